@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ログインボーナスダイアログ用スクリプト
+/// </summary>
+public class LoginBonusBaseMain : MonoBehaviour
+{
+}

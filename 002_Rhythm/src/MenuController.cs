@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// メニュー表示クラス
+/// </summary>
+public class MenuController : Base
+{
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// One callback per purchase request. All but OnPaymentTransaction carry a neterr_code beside their
+/// status.
+/// </summary>
+public interface PurchaseInterface {
+
+	void OnFindAgeLimitRequest( Purchase.AGE_LIMIT_REQUEST status, int year, int month, int neterr_code );
+
+	void OnUpdateAgeLimitRequest( Purchase.AGE_LIMIT_UPDATE status, int neterr_code );
+
+	void OnProductsListRequest( Purchase.PURCHASE_LIST_REQUEST status, PurchaseItemTypeData[] data, int neterr_code );
+
+	void OnCouldBuyPaymentFailed( Purchase.COULD_BUY_PAYMENT_FAILED status, int neterr_code, string title, string msg );
+
+	void OnPaymentTransaction( Purchase.PAYMENT_TRANSACTION status );
+
+	void OnGetSCTL( Purchase.SCTL_REQUEST status, string url, int neterr_code );
+}

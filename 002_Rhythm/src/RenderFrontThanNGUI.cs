@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Raises the render queue of this renderer and its direct children only; grandchildren are not
+/// touched.
+/// </summary>
+public class RenderFrontThanNGUI : MonoBehaviour {
+
+	[SerializeField]
+	private int _RenderQueue = 4000;
+
+	// Use this for initialization
+	void Start () {
+		if( renderer != null ){
+			renderer.material.renderQueue = _RenderQueue;
+		}
+		Transform _tpSelf = transform;
+		for (int ii = 0; ii < _tpSelf.childCount; ++ii){
+			Transform _tpChild = _tpSelf.GetChild( ii );
+			// Every direct child must have a renderer, or this line throws.
+			_tpChild.gameObject.renderer.material.renderQueue = _RenderQueue;
+		}
+	}
+}
