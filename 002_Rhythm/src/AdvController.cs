@@ -58,7 +58,7 @@ public class AdvController : Base {
 	// 初期化。一度だけコール
 	void		Awake()
 	{
-		Dorbetor.Boot.DebugInit(false);
+		Boot.DebugInit(false);
 
 		// キャラを設定
 		m_charas = new AdvChara[5];

@@ -275,7 +275,7 @@ public class AdxSoundManager : MonoBehaviour {
         return null;
     }
 
-	public CriAtomExPlayback? PlayBgm(string _cueName, bool isContinue)
+	public CriAtomExPlayback? PlayBgm(string _cueName, bool isContinue = false)
 	{
 		if (_cueName == null) {
 			Debug.LogError("error AdxSoundManager::PlayBgm CueName is null");

@@ -17,7 +17,7 @@ public class AtlasAssetCallback : AssetCallBackBase
 		this.m_atlas = null;
 		this.m_assetName = name_;
 		this.m_extCallBack = extCb_;
-		AssetbundleLoader.getInstance(false).Load(name_, new AssetbundleLoader.CallBack(this.BaseCallBack), null, false);
+		AssetbundleLoader.getInstance(false).Load(name_, new AssetbundleLoader.CallBack(this.BaseCallBack));
 	}
 
 	public AtlasAssetCallback(ref UIAtlas atlas_, string name_, AtlasAssetCallback.CallBack extCb_ = null)
@@ -26,7 +26,7 @@ public class AtlasAssetCallback : AssetCallBackBase
 		this.m_sprite = null;
 		this.m_assetName = name_;
 		this.m_extCallBack = extCb_;
-		AssetbundleLoader.getInstance(false).Load(name_, new AssetbundleLoader.CallBack(this.BaseCallBack), null, false);
+		AssetbundleLoader.getInstance(false).Load(name_, new AssetbundleLoader.CallBack(this.BaseCallBack));
 	}
 
 	/// <summary>

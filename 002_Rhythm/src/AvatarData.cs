@@ -172,12 +172,12 @@ public class AvatarData
 	/// keep their defaults.
 	/// </summary>
 	public AvatarData(
-		int id_, string name_, int price_, string assetName_, INTERIOR_PLACE place_, int num_, bool isOpen_, bool isNew_, bool isSale_,
-		string unlockText_, UNLOCK_ID unlockId_, int unlockValue0_, int unlockValue1_,
-		EFFECT_ID effectId_, float effectBonus_,
-		SERIES_ID seriesId_,                    // シリーズ名
-		string skillName_, string skillText_,   // スキル
-		string seriesName_, string seriesText_  // シリーズ効果
+		int id_, string name_, int price_, string assetName_, INTERIOR_PLACE place_, int num_, bool isOpen_ = true, bool isNew_ = false, bool isSale_ = true,
+		string unlockText_ = "", UNLOCK_ID unlockId_ = UNLOCK_ID.NONE, int unlockValue0_ = 0, int unlockValue1_ = 0,
+		EFFECT_ID effectId_ = EFFECT_ID.EP_BONUS, float effectBonus_ = 0f,
+		SERIES_ID seriesId_ = SERIES_ID.SERIES_A,                    // シリーズ名
+		string skillName_ = "", string skillText_ = "",   // スキル
+		string seriesName_ = "", string seriesText_ = ""  // シリーズ効果
 		)
 	{
 		id = id_;

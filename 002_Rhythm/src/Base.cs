@@ -21,7 +21,7 @@ public class Base : MonoBehaviour {
 		}
     }
 
-    protected static void SafeDestroy<T>(ref T _obj) where T : MonoBehaviour {
+    public static void SafeDestroy<T>(ref T _obj) where T : MonoBehaviour {
         if (_obj != null) {
             Destroy (_obj);
             _obj = null;

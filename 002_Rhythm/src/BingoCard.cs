@@ -88,7 +88,7 @@ public class BingoCard : MonoBehaviour {
 		
 		//タイプ別のテーマカラーの指定
 		switch( bingoCardData.type ){
-		case (int)BingoCardData.BINGO_CARD_TYPE.NOMAL:
+		case (int)BingoCardData.BINGO_CARD_TYPE.NORMAL:
 			bannerBase.transform.FindChild("Grid").gameObject.GetComponent<UISprite>().color = new Color(0.929f,0.365f,0.576f);				//色をセットする
 			bannerBase.transform.FindChild("Grid_Line").gameObject.GetComponent<UISprite>().color = new Color(0.929f,0.365f,0.576f);			//色をセットする
 			bannerBase.transform.FindChild("PeriodText").FindChild("PeriodLabel").GetComponent<UILabel>().color = new Color(0.929f,0.365f,0.576f);	//色をセットする

@@ -137,7 +137,7 @@ public class BingoCardButton : MonoBehaviour {
 		// "..._text_03". Values of 10 or more would give three digits.
 		categoryName.spriteName = "bingo_common_bingocard_text_0" + bingoCardStatus.category.ToString();
 		switch( bingoCardData.type ){
-		case (int)BingoCardData.BINGO_CARD_TYPE.NOMAL:
+		case (int)BingoCardData.BINGO_CARD_TYPE.NORMAL:
 			this.gameObject.GetComponent< UISprite >().spriteName = "bingo_nomal_bingocard_square_01";
 			this.gameObject.transform.FindChild( "ClearBG" ).gameObject.GetComponent< UISprite >().spriteName = "bingo_nomal_bingocard_square_02";
 			this.gameObject.transform.FindChild( "CategoryName" ).gameObject.GetComponent< UISprite >().color = new Color(0.929f,0.365f,0.576f);				//色をセットする

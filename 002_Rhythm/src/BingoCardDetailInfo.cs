@@ -36,7 +36,7 @@ public class BingoCardDetailInfo : MonoBehaviour {
 
 		//背景表示変更
 		switch( bingoCardData.type ){
-		case (int)BingoCardData.BINGO_CARD_TYPE.NOMAL:
+		case (int)BingoCardData.BINGO_CARD_TYPE.NORMAL:
 			this.gameObject.GetComponent< UISprite >().spriteName = "bingo_nomal_detail_bg";
 			break;
 
@@ -76,14 +76,14 @@ public class BingoCardDetailInfo : MonoBehaviour {
 
 		// musicalId is only refreshed for the live scene. Other scenes keep the last value, but it
 		// is used only when sceneId is the live scene.
-		if( sceneId == (int)BingoCardData.SCENE_ID.ONSTAGE_LIVE ) {	// ライブの場合はmusical_idを入れる
+		if( sceneId == (int)BingoCardData.SCENE_ID.MUSICAL ) {	// ライブの場合はmusical_idを入れる
 			musicalId = _bingoCardStatus.musical_id;
 		}
 	}
 #region DelegateFunction
 	void OnClickDetailPositive(){
 		//移動先がライブの場合はmusical_idを渡してシーン遷移する
-		if( sceneId == (int)BingoCardData.SCENE_ID.ONSTAGE_LIVE ){
+		if( sceneId == (int)BingoCardData.SCENE_ID.MUSICAL ){
 			// The musical id is stored before the scene message is sent, so the receiving scene
 			// can read it.
 			Singleton<Rhythm.RhythmRamData>.GetInstance().playMusicalId = musicalId;

@@ -68,7 +68,7 @@ public class BingoCardLineRewardButton : MonoBehaviour {
 		infoState = lineReward.InfoState;
 
 		switch( bingoCardData.type ){
-		case (int)BingoCardData.BINGO_CARD_TYPE.NOMAL:
+		case (int)BingoCardData.BINGO_CARD_TYPE.NORMAL:
 			themeColor = new Color(0.929f,0.365f,0.576f);
 			break;
 
@@ -111,7 +111,7 @@ public class BingoCardLineRewardButton : MonoBehaviour {
 
 		// An unknown card type keeps the theme colour black.
 		switch( bingoCardData.type ){
-		case (int)BingoCardData.BINGO_CARD_TYPE.NOMAL:
+		case (int)BingoCardData.BINGO_CARD_TYPE.NORMAL:
 			themeColor = new Color(0.929f,0.365f,0.576f);
 			break;
 

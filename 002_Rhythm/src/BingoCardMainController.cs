@@ -1,4 +1,3 @@
-using JsonFormat;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

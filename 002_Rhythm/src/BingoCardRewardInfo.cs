@@ -149,7 +149,7 @@ public class BingoCardRewardInfo : MonoBehaviour
 
         string name;
         // Gallery cards show their rarity instead of a name from the local master.
-        if (_asset.assetType != (int)AssetData.TYPE.GALLERY_CARD)
+        if (_asset.assetType != (int)AssetData.TYPE.CARD)
         {
             name = DORVELIOCmnLib.GetInstance().GetNameFromLocalMaster((AssetData.TYPE)_asset.assetType, _asset.assetId);
         }

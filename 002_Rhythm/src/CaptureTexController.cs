@@ -1,11 +1,4 @@
 using UnityEngine;
-using DeckResponseTypes;
-using UnitResponseTypes;
-using HomeResponseTypes;
-using ItemResponseTypes;
-using MasterDataTable;
-using M4uContext;
-using GameStateState;
 
 /// <summary>
 /// Boot controller for the capture test scene; it queues master data and player requests before the

@@ -939,9 +939,9 @@ public class CardDetailDisp : MonoBehaviour {
 
 		case 3:
 			CardData _data = DispCardData;
-			// Only EVOLUTION_BEFORE cards can switch show type. Unawakened ones are refused before
+			// Only NORMAL (pre-awakening character) cards can switch show type. Unawakened ones are refused before
 			// any request is made.
-			if( _data.cardType != CardData.CardType.EVOLUTION_BEFORE )
+			if( _data.cardType != CardData.CARD_TYPE.NORMAL )
 			{
 				yield return StartCoroutine( m_onRequestCoroutine( RequestCallbackType.SPECIAL_SHOW_NG ) );
 			}
@@ -1053,9 +1053,9 @@ public class CardDetailDisp : MonoBehaviour {
 	{
 		// 覚醒前の進化可能カードのとき
 		CardData _data = DispCardData;
-		// Only awakened EVOLUTION_BEFORE cards get an active button. Everything else shows grey,
+		// Only awakened NORMAL cards get an active button. Everything else shows grey,
 		// and non-evolution cards show "---".
-		if( _data.awake != 0 && _data.cardType == CardData.CardType.EVOLUTION_BEFORE )
+		if( _data.awake != 0 && _data.cardType == CardData.CARD_TYPE.NORMAL )
 		{
 			m_SpecialButton.transform.FindChild("ButtonImage").GetComponent<UISprite>().spriteName = "cmn_win_button_white";
 
@@ -1071,7 +1071,7 @@ public class CardDetailDisp : MonoBehaviour {
 		else
 		{
 			m_SpecialButton.transform.FindChild("ButtonImage").GetComponent<UISprite>().spriteName = "layout_button_black";
-			LabelList[ (int)LABEL_LIST_ID.SPECIAL_BTN_DETAIL ].text = _data.cardType == CardData.CardType.EVOLUTION_BEFORE ? "覺醒後演出" :  "---";
+			LabelList[ (int)LABEL_LIST_ID.SPECIAL_BTN_DETAIL ].text = _data.cardType == CardData.CARD_TYPE.NORMAL ? "覺醒後演出" :  "---";
 			LabelList[ (int)LABEL_LIST_ID.SPECIAL_BTN_DETAIL ].color = new Color32(197,197,197,255);
 
 			m_ShowTypeIconSub.color = new Color32(197,197,197,255);

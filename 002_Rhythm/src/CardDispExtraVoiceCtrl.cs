@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using MasterData;
+using static MasterData;
 using UnityEngine;
 
 // ガシャ後に出るカードの紹介演出（ボイス）

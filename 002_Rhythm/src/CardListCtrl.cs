@@ -1996,7 +1996,7 @@ public class CardListCtrl : MonoBehaviour, CardThumbnailInterface
 	{
 		if( this.DecideBtnList[ (int)_mode ] == null ) return;
 	
-		var b = _active ? CardListBtn.MODE.SET_ON : CardListBtn.MODE.SET_OFF;
+		var b = _active ? CardListBtn.MODE.ON : CardListBtn.MODE.OFF;
 		this.DecideBtnList[ (int)_mode ].SetMode( b );
 	}
 
@@ -2048,7 +2048,7 @@ public class CardListCtrl : MonoBehaviour, CardThumbnailInterface
 		{
 		case CardDetailDisp.RequestCallbackType.LOCK:	//ロックさせる
 		case CardDetailDisp.RequestCallbackType.UNLOCK:	//アンロックさせる
-			m_Controller.Mode = (rct == CardDetailDisp.RequestCallbackType.LOCK)?(CardMainController.MODE.CARD_LOCK):(CardMainController.MODE.CARD_UNLOCK);
+			m_Controller.Mode = (rct == CardDetailDisp.RequestCallbackType.LOCK)?(CardMainController.MODE.CARD_LOCK_DECIDE):(CardMainController.MODE.CARD_UNLOCK_DECIDE);
 			break;
 			
 		case CardDetailDisp.RequestCallbackType.BUY:	//手放す処理

@@ -290,7 +290,7 @@ public class CardMainCalcUtil
 
 		// The markers show only for awakened character cards. The frame is hidden for every other
 		// card.
-		if(_dat.awake > 0 && _dat.cardType == CardData.CARD_TYPE.CHARACTER)
+		if(_dat.awake > 0 && _dat.cardType == CardData.CARD_TYPE.NORMAL)
 		{
 			_limitBreakFrame.gameObject.SetActive(true);
 			for(int i=0; i<CardData.GetMaxLimitBreakNum(); ++i)

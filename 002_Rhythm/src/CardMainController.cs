@@ -1,5 +1,4 @@
 using UnityEngine;
-using Master;
 
 public class CardMainController : Base
 {
@@ -68,6 +67,7 @@ public class CardMainController : Base
         SPECIAL_SHOW_ON,       // 特別絵柄表示ON
         SPECIAL_SHOW_OFF,      // 特別絵柄表示OFF
         MAX,
+        EVENT_DECK,            // イベントデッキ（この版には入口がない）
     }
 
     /// <summary>

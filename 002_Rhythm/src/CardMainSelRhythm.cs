@@ -86,7 +86,7 @@ public class CardMainSelRhythm : MenuBase, CardMainControllerInterface
             toGameObj = base.gameObject;
         }
         toGameObj.SetActive(true);
-        SetTweenAlpha(toGameObj, ref this.m_AlphaAnim, 0f, 1f, 0.2f, UITweener.Method.EaseIn, null);
+        SetTweenAlpha(toGameObj, ref this.m_AlphaAnim, 0f, 1f, 0.2f, UITweener.Method.EaseIn);
     }
 
     /// <summary>
@@ -100,7 +100,7 @@ public class CardMainSelRhythm : MenuBase, CardMainControllerInterface
         {
             fromGameObj = base.gameObject;
         }
-        SetTweenAlpha(fromGameObj, ref this.m_AlphaAnim, 1f, 0f, 0.2f, UITweener.Method.EaseIn, null);
+        SetTweenAlpha(fromGameObj, ref this.m_AlphaAnim, 1f, 0f, 0.2f, UITweener.Method.EaseIn);
         if (_callback == null)
         {
             EventDelegate item = new EventDelegate();

@@ -1,6 +1,4 @@
 using UnityEngine;
-using PBG;
-using PBG.UI;
 
 /// <summary>
 /// Press passes the GameObject and the other handlers pass card data. Edge, drag and release also

@@ -476,7 +476,7 @@ public class CastTreeBaseMain : SystemCtrlBase
 
         // The bar's full size is 229 by 26, and the sprite UV is scaled by percent to show partial
         // progress.
-        Singleton<YmCmnLib>.GetInstance().SpriteUVScaleNGUI(m_progressSpr, new Vector2(229, 26), percent);
+        Singleton<YmCmnLib>.GetInstance().SpriteUVScaleNGUI(m_progressSpr, new Vector2(229, 26), percent, false);
 
     }
 
@@ -599,7 +599,7 @@ public class CastTreeBaseMain : SystemCtrlBase
         // requirement text. For index 0 the name stays empty.
         if (m_treeIndex > 0)//プロフィールと同様のCharacterDataID
         {
-            CharacterDataProfile data = Singleton <CharacterDataProfileTable>.GetInstance().GetMainProfile( (CharacterData.ID)m_treeIndex );
+            CharacterDataProfileTable.CharacterDataMainProfile data = Singleton <CharacterDataProfileTable>.GetInstance().GetMainProfile( (CharacterData.ID)m_treeIndex );
             tempTitle = data.name;
         }
 

@@ -27,43 +27,43 @@ public class CastTreeController : SceneCtrlBase
 	protected override void OnRequestBoot()
 	{
 		//プレイヤー基本情報
-		RequestManager.GetInstance().RequestPlayerBasic( canBackKey_:true );
+		RequestManager.GetInstance().RequestPlayerBasic();
 		// Player state supplies the level that CastTreeUserData reads for level locks.
-		RequestManager.GetInstance().RequestPlayerState( canBackKey_:true );
+		RequestManager.GetInstance().RequestPlayerState();
 
 		// コレクションツリーレシピマスタ
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.COLLECTION_TREE_MST, canBackKey_:false );
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.COLLECTION_TREE_MST );
 		// コレクションツリーアセットマスタ
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.COLLECTION_TREE_ASSET_MST, canBackKey_:false );
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.COLLECTION_TREE_ASSET_MST );
 		// ストーリーのメンバーストーリーワークマスタ
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.STORY_MEMBER, canBackKey_:false );
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.STORY_MEMBER );
 		// ストーリーの特別ストーリーワークマスタ
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.STORY_LOVELY, canBackKey_:false );
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.STORY_LOVELY );
 		// ユーザーデータマスタ
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.USER_DATA_SYSTEM, canBackKey_:false );
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.USER_DATA_SYSTEM );
 
 		//カードマスタ 
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_MST,canBackKey_:false )			;
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_MST )			;
 		//カードスキルマスタ 
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_SKILL_MST,canBackKey_:false )		;
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_SKILL_MST )		;
 		//カードスキル詳細マスタ 
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_SKILL_DETAIL,canBackKey_:false )	;
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_SKILL_DETAIL )	;
 		//カードリーダースキルマスタ 
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_MST,canBackKey_:false ) ;
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_MST ) ;
 		//カードリーダースキル詳細マスタ 
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_DETAIL,canBackKey_:false ) ;
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_DETAIL ) ;
 		//スキルイベント継続条件マスタ 
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE,canBackKey_:false )	;
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE )	;
 		//スキルイベントターゲット条件マスタ 
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET,canBackKey_:false )	;
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET )	;
 		//スキルイベント発動条件マスタ 
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_PROC,canBackKey_:false )		;
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_PROC )		;
 		
 		// ストーリーデータ取得
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.COMMON_SD_COMMERCIAL_SCRIPT_MST, canBackKey_:false );
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.COMMON_SD_COMMERCIAL_SCRIPT_MST );
 
 		// アセットマスタ
-		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.ASSET_MST, canBackKey_:false );
+		MasterManager.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.ASSET_MST );
 	}
 
 	//リクエストの終了
@@ -99,7 +99,7 @@ public class CastTreeController : SceneCtrlBase
 		m_menuCommonDisp = sceneMain.SafeFind("MenuCommonDispPanel/MenuCommonDisp").GetSafeComponent<MenuCommonDisp>();
 
 		// Keeps the fade-out guarded until the background has loaded and StartSceneMain runs.
-		SetGuardFadeOut();
+		SetGuardFadeOut(Color.white);
 	}
 
 	//リクエスト処理
@@ -109,19 +109,19 @@ public class CastTreeController : SceneCtrlBase
 		RequestManager.GetInstance().RequestCharacterDataList();
 
 		// アイテムデータ取得
-		RequestManager.GetInstance().RequestItemList( canBackKey_:true );
+		RequestManager.GetInstance().RequestItemList();
 
 		// ドラマデータ取得
 		RequestManager.GetInstance().RequestStoryDataList();
 
 		// カード図鑑データ取得
-		RequestManager.GetInstance().RequestCardPictorial( canBackKey_:true );
+		RequestManager.GetInstance().RequestCardPictorial();
 
 		// ツリーデータ取得
-		RequestManager.GetInstance().RequestCollectionTreeUnlockList( canBackKey_:true );
+		RequestManager.GetInstance().RequestCollectionTreeUnlockList();
 
 		// ストーリーデータ取得
-		RequestManager.GetInstance().RequestStoryDataList( canBackKey_:true );
+		RequestManager.GetInstance().RequestStoryDataList();
 	}
 
 	//リクエスト終了後の描画処理
@@ -153,7 +153,7 @@ public class CastTreeController : SceneCtrlBase
 	private void OnFinishedAssetLoadBg( UITexture tex_ )
 	{
 		// メニューコモンセットアップ
-		m_menuCommonDisp.Init( titleExist:true );
+		m_menuCommonDisp.Init( true, true, true );
 
 		// ヘッダータイトル
 		string title = "DCT Collection";
@@ -170,9 +170,9 @@ public class CastTreeController : SceneCtrlBase
 			case CollectionTreeData.TREE_INDEX.CHARA_5:	title = "No."+CastTreeBaseMain.TreeGroupIndex ;break;
 			case CollectionTreeData.TREE_INDEX.CHARA_6:	title = "No."+CastTreeBaseMain.TreeGroupIndex ;break;
 		}
-		m_menuCommonDisp.InitTitle(	titleExist_:true
-									,titleJa_:title
-									,isOpenAnime_:true
+		m_menuCommonDisp.InitTitle(	_enable:true
+									,_label:title
+									,_fadedelay:true
 									);
 
 		// Starts the scene main only after the background and title are ready.

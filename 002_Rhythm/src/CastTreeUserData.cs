@@ -181,7 +181,7 @@ public class CastTreeUserData
 				}
 				// Only other-character episodes with an S-rank card or above count as cast
 				// stories.
-				if( tgtData.rarity >= CardData.RARITY_TYPE.S )
+				if( tgtData.rarity >= CardData.RARITY.SR )
 				{
 					num++;
 				}

@@ -48,7 +48,7 @@ public class CharaPtRankingMain : SystemTreeCtrlBase
 
 		if( isActive_ )
 		{
-			BeginGuardFadeIn( 0.3f );
+			BeginGuardFadeIn( 0.3f, Color.white );
 		}
 	}
 

@@ -31,6 +31,7 @@ public class CharacterData
         TAKURO = 5,
         AMANE = 6,
         SUBARU = 7,
+        DUMMY = NONE,
     }
 
     public int characterId;

@@ -157,6 +157,27 @@ public class ComponentCtrl : MonoBehaviour
     }
 
     //====================================================================================
+    // 名前だけで指定（型を問わず、その名前のオブジェクト）
+    //====================================================================================
+    public void SetActiveObject( string objectName_, bool isActive_ )
+    {
+        AccessObject( objectName_ ).SetActive( isActive_ );
+    }
+
+    public GameObject AccessObject( string objectName_ )
+    {
+        foreach ( MonoBehaviour _comp in m_componentHash.Values )
+        {
+            if ( _comp.transform.name == objectName_ )
+            {
+                return _comp.gameObject;
+            }
+        }
+        Debug.LogError( "AccessObject : unknown object name -> " + objectName_ );
+        return null;
+    }
+
+    //====================================================================================
     // コンポーネント要素の追加
     //====================================================================================
     public void AppendComponent<T>() where T : MonoBehaviour
@@ -286,6 +307,12 @@ public class ComponentCtrl : MonoBehaviour
     public void ChangeLabel( string key_, string text_ )
     {
         AccessComponent<UILabel>(key_).text = text_;
+    }
+
+    public void ChangeLabel( string key_, string text_, Color color_ )
+    {
+        AccessComponent<UILabel>(key_).text = text_;
+        AccessComponent<UILabel>(key_).color = color_;
     }
 
     //====================================================================================

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 
 /// <summary>
 /// opened cpk version for this gameobject lifetime and dispose

@@ -544,7 +544,7 @@ public class DeckMainListBase : MonoBehaviour, DeckMainListBaseInterface, CardTh
 		// During a rhythm tutorial, taps on thumbnails are ignored.
 		if ( this.mController is CardMainPanelByRhythm ) {
 			var controller = mController as CardMainPanelByRhythm;
-			if( controller.m_cardMainSelRhythm.m_SelRhythmCastingController.m_tutorialMode != CardTutorialCtrl.TYPE.NORMAL ) {
+			if( controller.m_cardMainSelRhythm.m_SelRhythmCastingController.m_tutorialMode != (int)RhythmRamData.TutorialType.NOT_TUTORIAL ) {
 				return false;
 			}
 		}

@@ -47,6 +47,11 @@ public class DialogBuilder : SystemCtrlBase {
 	}
 
 	// 表示設定.
+	public DialogBuilder PartsActive( string objectName_, bool isActive_ ) {
+		SetActiveObject( objectName_, isActive_ );
+		return this;
+	}
+
 	public DialogBuilder PartsActive< T >( string objectName_,  bool isActive_ ) where T : MonoBehaviour {
 		SetActiveObject< T >( objectName_, isActive_ );
 		return this;
@@ -183,6 +188,11 @@ public class DialogBuilder : SystemCtrlBase {
 	}
 
 	// 座標変更.
+	public DialogBuilder ChangePos( string key_, Vector3 pos_ ) {
+		AccessObject( key_ ).transform.localPosition = pos_;
+		return this;
+	}
+
 	public DialogBuilder ChangePos< T >( string key_, Vector3 pos_ ) where T : MonoBehaviour  {
 		AccessComponent< T >( key_ ).transform.localPosition = pos_;
 		return this;

@@ -4,6 +4,7 @@
 //-----------------------------------------------------------------------------------
 using UnityEngine;
 using System.Collections.Generic;
+using DorviTra = YmCmnLib;
 
 public class DragHitFruit : MonoBehaviourCtrl
 {

@@ -168,7 +168,7 @@ public class DramaPtRankingMain : SystemTreeCtrlBase
 	/// </summary>
 	public bool OnTermScrollListToFadeIn( List<ScrollListBuilderObject> cellList_ )
 	{
-		BeginGuardFadeIn( 0.5f );
+		BeginGuardFadeIn( 0.5f, Color.white );
 		return false;
 	}
 

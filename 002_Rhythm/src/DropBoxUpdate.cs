@@ -1,4 +1,5 @@
 using UnityEngine;
+using DorviTra = YmCmnLib;
 
 public class DropBoxUpdate : MonoBehaviour
 {

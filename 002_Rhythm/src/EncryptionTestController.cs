@@ -1,11 +1,4 @@
 using UnityEngine;
-using DeckResponseTypes;
-using UnitResponseTypes;
-using HomeResponseTypes;
-using ItemResponseTypes;
-using MasterDataTable;
-using M4uContext;
-using GameStateState;
 
 /// <summary>
 /// Boot controller for the encryption test scene; it loads the same menu data as the menu header

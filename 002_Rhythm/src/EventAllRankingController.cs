@@ -1,5 +1,4 @@
 using UnityEngine;
-using SM;
 
 /// <summary>
 /// Drives the event ranking scene: loads master data and the ranking lists for the chosen mode,

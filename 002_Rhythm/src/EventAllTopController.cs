@@ -325,7 +325,7 @@ public class EventAllTopController : SceneCtrlBase
       CardData cardData = (CardData)Singleton<UserStatus>.GetInstance().cardPictorialTable[m_endingReward.assetId];
       // A newbie card gets its own presentation screen, which opens once the fade-out has
       // finished.
-      if (cardData.cardType == Master.ACTRESS_TYPE.NEWBIE)
+      if (cardData.storyNewbieMstId != 0)
       {
         cardNewbieMain.SetNewbieCard(cardData);
         BeginGuardFadeOut(0.5f, Color.white, OnFinishedFadeToOpenNewbie);

@@ -71,7 +71,7 @@ public class EventRewardController : MonoBehaviour
                 string name = DORVELIOCmnLib.GetInstance().GetNameFromLocalMaster((AssetData.TYPE)assetList[i].assetType, assetList[i].assetId, true);
                 // Character cards show their name and a rarity line instead of a count. Rarities
                 // other than 1 to 3 keep the prefab's default sprite.
-                if (assetList[i].assetType == (int)AssetData.TYPE.CHARA_CARD)
+                if (assetList[i].assetType == (int)AssetData.TYPE.CARD)
                 {
                     label.text = name;
                     agree.gameObject.SetActive(true);

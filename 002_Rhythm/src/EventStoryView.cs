@@ -25,7 +25,7 @@ public class EventStoryView : MonoBehaviour
         this.m_storySceneMain.LoadScript(DramaData.GetScriptFileName(EventStoryViewController.StoryType, EventStoryViewController.StoryID));
 
         // Set Reward Data
-        UserFirstEventAsset firstEventAsset = Singleton<UserStatus>.GetInstance().orderDramaStart;
+        OrderData.DramaStartData firstEventAsset = Singleton<UserStatus>.GetInstance().orderDramaStart;
         // Rewards are attached only on the first read of this story.
         if (firstEventAsset != null && firstEventAsset.readNum < 1)
         {

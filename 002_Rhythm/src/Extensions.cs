@@ -21,11 +21,17 @@ public static class Extensions
 		return result;
 	}
 
-	public static Transform SafeFind(this Transform obj, string _name)
+	public static T AddSafeComponent<T>( this GameObject obj ) where T : MonoBehaviour
+	{
+		T result = obj.GetComponent<T>();
+		return result != null ? result : obj.AddComponent<T>();
+	}
+
+	public static Transform SafeFind(this Transform obj, string _name, bool isLog_ = true)
 	{
 		// Transform.Find also takes a slash-separated path to a nested child.
 		Transform result = obj.Find( _name );
-		if( result == null )	Log.e( "Can't find transform " + _name + " in " + obj );
+		if( result == null && isLog_ )	Log.e( "Can't find transform " + _name + " in " + obj );
 		return result;
 	}
 }

@@ -4,6 +4,7 @@
 //-----------------------------------------------------------------------------------
 using UnityEngine;
 using System;
+using DorviTra = YmCmnLib;
 
 [Serializable()]
 public class ExtraActionParam

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SM;
 
 /// <summary>
 /// Favourite-points tab (per-character totals) and score tab (per-player ranking) that share one

@@ -285,7 +285,7 @@ public class FolderTreeCtrl : SystemCtrlBase
 		}
 
 		// 初次登台/必要演員数の値をボタンに設定
-		if( info_.lock_drama_type != FolderTreeCellState.DRAMA_LOCK_TYPE.NO_SET )
+		if( info_.lock_drama_type != FolderTreeCellState.DRAMA_LOCK_TYPE.NONE )
 		{
 			// DramaTgtSprを表示
 			obj_.transform.SafeFind("CellBtnBase/CellBgSpr/DramaTgtSpr").gameObject.SetActive( true );
@@ -711,7 +711,7 @@ public class FolderTreeCtrl : SystemCtrlBase
 		}
 
 		// 初次登台/必要演員数の値をボタンに設定
-		if( info_.lock_drama_type != FolderTreeCellState.DRAMA_LOCK_TYPE.NO_SET )
+		if( info_.lock_drama_type != FolderTreeCellState.DRAMA_LOCK_TYPE.NONE )
 		{
 			// DramaIconSprを表示
 			footerBase.SafeFind("TgtRankBaseSpr/DramaIconSpr").gameObject.SetActive( true );

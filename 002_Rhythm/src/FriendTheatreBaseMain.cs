@@ -100,13 +100,13 @@ public class FriendTheatreBaseMain : SystemCtrlBase
 			string fileName = Singleton<UserStatus>.GetInstance().friendInteriorList[interiorId_].assetName;
 
 			//配置の仕方がちょっと特殊
-			switch( (TheaterMain.DLOCAL)placeId_ )
+			switch( placeId_ )
 			{
-			case TheaterMain.DLOCAL.LFET:       fileName += "_left";  break;
-			case TheaterMain.DLOCAL.CENTER:     fileName += "_center";break;
+			case 0:       fileName += "_left";  break;
+			case 1:     fileName += "_center";break;
 			// The premium slot uses the center variant of the asset.
-			case TheaterMain.DLOCAL.PREMIUM: fileName += "_center";break;
-			case TheaterMain.DLOCAL.RIGHT:      fileName += "_right"; break;
+			case 2: fileName += "_center";break;
+			case 3:      fileName += "_right"; break;
 			default: break;
 			}
 

@@ -1,4 +1,3 @@
-using StateManager;
 using UnityEngine;
 
 /// <summary>

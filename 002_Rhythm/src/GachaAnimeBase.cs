@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ValraLix;
 using System.Collections.Generic;
 
 // ガチャ演出ベースクラス

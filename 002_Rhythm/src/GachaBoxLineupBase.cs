@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CardDetailDispSpace;
 
 public class GachaBoxLineupBase : GachaBase, CardThumbnailInterface
 {

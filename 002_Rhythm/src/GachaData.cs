@@ -46,6 +46,7 @@ public class GachaData
 		Ticket,			/** チケットガチャ */
 		Friend,			/** フレンドガチャ */
 		Max,
+		MAX = Max,
 	};
 
 	/// <summary>

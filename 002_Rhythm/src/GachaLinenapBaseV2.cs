@@ -149,7 +149,7 @@ public class GachaLinenapBaseV2 : GachaBase
 		
 		// Assumes every banner has a card master entry; cardMst is read without a null check. Each
 		// title is added at the same index as its banner.
-		mGachaBannerList = MasterFinder<MasterData.GachaCommercial>.Instance.FindValues((item) => item.gacha_mst_id == mGachaData.gachaID);
+		mGachaBannerList = Singleton<MasterStatus>.GetInstance().GetGachaCommercial(mGachaData.gachaID);
 		if( mGachaBannerList != null && mGachaBannerList.Count > 0 )
 		{
 			mGachaBannerTitleList = new System.Collections.Generic.List<string>();

@@ -1,6 +1,4 @@
 using UnityEngine;
-using PBG;
-using PBG.UI;
 
 /// <summary>
 /// ガチャのインターフェース

@@ -26,6 +26,7 @@ public class GachaRateData
 		Multi,
 		Special,
 		Max,
+		MAX = Max,
 	}
 
 	public enum UpDownType : int

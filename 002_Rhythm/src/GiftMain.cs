@@ -293,7 +293,7 @@ public class GiftMain : MenuBase
 			{
 				foreach (GiftData.GiftItem.favData current in giftItemTmp.favList)
 				{
-					if((current.type == GiftData.GiftItem.favData.FAV_TYPE.CHARACTER || current.type == GiftData.GiftItem.favData.FAV_TYPE.DETAIL_CHARA) && current.charaID == m_CharaID && giftItemTmp.sendCharaIDs.Contains(current.charaID))
+					if(current.type > GiftData.GiftItem.FAVTYPE._BAD && current.charaID == m_CharaID && giftItemTmp.sendCharaIDs.Contains(current.charaID))
 					{
 						favCharaID = current.charaID;
 						break;
@@ -502,7 +502,7 @@ public class GiftMain : MenuBase
 			{
 				foreach (GiftData.GiftItem.favData current2 in giftItem.favList)
 				{
-					if(current2.type == GiftData.GiftItem.favData.FAV_TYPE.CHARACTER || current2.type == GiftData.GiftItem.favData.FAV_TYPE.DETAIL_CHARA)
+					if(current2.type > GiftData.GiftItem.FAVTYPE._BAD)
 					{
 						num++;
 						if(giftItem.sendCharaIDs.Count>0 && giftItem.sendCharaIDs.Contains(current2.charaID))

@@ -284,7 +284,7 @@ public class GoodsShopController : MonoBehaviour
 				m_menuCommonDisp.gameObject.SetActive( true );
 
 				// ヘッダーを初期化
-				m_menuCommonDisp.Init( true, false );
+				m_menuCommonDisp.Init( true, false, false );
 				m_menuCommonDisp.InitPlayerStateDisp();
 
 				GOODS_MODE goodsMode = GoodsMode;

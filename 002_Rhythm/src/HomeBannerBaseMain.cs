@@ -39,7 +39,7 @@ public class HomeBannerBaseMain : SystemCtrlBase
     {
         m_guardMaskCtrl.On();
         // とりあえず強制で取ってみる
-        MonoSingleton<RequestManager>.GetInstance().RequestPlayerBannerList(isWait: true, checkRenewTime: true, isForceFirstReq: true);
+        MonoSingleton<RequestManager>.GetInstance().RequestPlayerBannerList(_isForce: true);
     }
 
     private void OnFinishedRequest()

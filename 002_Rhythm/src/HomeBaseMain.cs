@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using YmCmnLib;
+using static YmCmnLib;
 
 /// <summary>
 /// Home screen flow. Queued first-time screens (news, login bonus) come first, then the card
@@ -94,7 +94,7 @@ public class HomeBaseMain : SystemCtrlBase
             DispGuardMaskLayer(true);
             m_captureCtrl.Name = "ARSO.ari";
             m_captureCtrl.Callback = OnFinishedReadTex;
-            StartCoroutine(m_captureCtrl.CoroutineReadTex());
+            StartCoroutine(m_captureCtrl.CoroutineReadTex(true));
         }
         else
         {
@@ -290,7 +290,7 @@ public class HomeBaseMain : SystemCtrlBase
             DispGuardMaskLayer(true);
             m_captureCtrl.Name = "ARSO.ari";
             m_captureCtrl.Callback = OnFinishedReadTexStart;
-            StartCoroutine(m_captureCtrl.CoroutineReadTex());
+            StartCoroutine(m_captureCtrl.CoroutineReadTex(true));
         }
     }
 
@@ -382,7 +382,7 @@ public class HomeBaseMain : SystemCtrlBase
         
         // The menu is set up before the footer tutorial check, so both the tutorial path and the
         // plain path have it.
-        m_menuCommonDisp.Init(isInfoDisp: false, isFadePlay: true, isSleep: true, isPlayFooterMotion: true);
+        m_menuCommonDisp.Init(_btn_return: false, _header: true, _footer: true, _fadedelay: true);
 
         // The footer tutorial is only for a new player: level 1 with exp at most 4. When it ends,
         // OnFinishedFooterTutorial shows the UI.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using YmCmnLib;
+using static YmCmnLib;
 
 /// <summary>
 /// Shows the deck's characters one at a time. They change by drag, by button, or every

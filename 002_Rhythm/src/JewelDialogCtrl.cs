@@ -8,7 +8,7 @@ public class JewelDialogCtrl : MonoBehaviour
 	private MenuCommonDisp m_menuCommonDisp = null;		//メニューコモンコンポーネント.
 
 	private TweenScale      m_scale			= null;			//スケールTween
-	private AgeCheckDialogCtrl m_ageCheckDialog = null;
+	private AgeCheckDialog2Ctrl m_ageCheckDialog = null;
 
 	//リストの親
 	private Transform		m_listParent	= null;

@@ -657,7 +657,7 @@ public class MasterData {
         /// <summary>
         /// The record's key is its own id field, so two rows with the same id give the same key.
         /// </summary>
-        public override int GetMasterKey() { return id; }
+        public int GetMasterKey() { return id; }
         /// <summary>
         /// Overridden to 5 here, while EventRankingRewardAgree reports 7; each ItemMst subclass
         /// states its own slot count.
@@ -686,7 +686,7 @@ public class MasterData {
         /// <summary>
         /// The key is taken from id, as in the other ItemMst subclasses in this file.
         /// </summary>
-        public override int GetMasterKey() { return id; }
+        public int GetMasterKey() { return id; }
         public override int length { get { return 5; } }
     }
 
@@ -708,7 +708,7 @@ public class MasterData {
         /// getAgreeMstID. Adding or removing a slot means changing this value, the fields and the
         /// switch together.
         /// </summary>
-        public override int length { get { return 7; } }
+        public int length { get { return 7; } }
         /// <summary>
         /// Returns the user agreement master ID held in slot _idx. It never throws, whatever the
         /// index.
@@ -795,7 +795,7 @@ public class MasterData {
         /// <summary>
         /// The key is taken from id, as in the other ItemMst subclasses in this file.
         /// </summary>
-        public override int GetMasterKey() { return id; }
+        public int GetMasterKey() { return id; }
         public override int length { get { return 5; } }
     }
 

@@ -6,8 +6,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Dorbetor;
-using MasterData;
-using MasterBase;
+using static MasterData;
+using static MasterBase;
 
 public class MasterManager : MonoSingleton<MasterManager>
 {
@@ -1419,9 +1419,9 @@ public class MasterManager : MonoSingleton<MasterManager>
             
         //■スキル_条件----------------------------------------------
 		case MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE:
-			RequestOrderMst((MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE), "OrderMstSkillContinueTerms", (List<SkillContinueTerms> _dat) =>
+			RequestOrderMst((MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE), "OrderMstSkillContinueTerms", (List<MasterData.SkillContinueTerms> _dat) =>
 			{
-				foreach(SkillContinueTerms data in _dat)
+				foreach(MasterData.SkillContinueTerms data in _dat)
 			{
 				Singleton<MasterStatus>.GetInstance().SetSkillContinueTerms(data);
 				}
@@ -1433,9 +1433,9 @@ public class MasterManager : MonoSingleton<MasterManager>
 			break;
 		
 		case MasterManager.MASTER_TYPE.SKILL_TERMS_PROC:
-			RequestOrderMst((MasterManager.MASTER_TYPE.SKILL_TERMS_PROC), "OrderMstSkillProcTerms", (List<SkillProcTerms> _dat) =>
+			RequestOrderMst((MasterManager.MASTER_TYPE.SKILL_TERMS_PROC), "OrderMstSkillProcTerms", (List<MasterData.SkillProcTerms> _dat) =>
 			{
-				foreach(SkillProcTerms data in _dat)
+				foreach(MasterData.SkillProcTerms data in _dat)
 			{
 				Singleton<MasterStatus>.GetInstance().SetSkillProcTerms(data);
 				}
@@ -1447,9 +1447,9 @@ public class MasterManager : MonoSingleton<MasterManager>
 			break;
 		
 		case MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET:
-			RequestOrderMst((MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET), "OrderMstSkillTargetTerms", (List<SkillTargetTerms> _dat) =>
+			RequestOrderMst((MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET), "OrderMstSkillTargetTerms", (List<MasterData.SkillTargetTerms> _dat) =>
 			{
-				foreach(SkillTargetTerms data in _dat)
+				foreach(MasterData.SkillTargetTerms data in _dat)
 			{
 				Singleton<MasterStatus>.GetInstance().SetSkillTargetTerms(data);
 				}

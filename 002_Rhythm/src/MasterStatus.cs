@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 using System;
 
 public class MasterStatus : Singleton<MasterStatus>

@@ -43,7 +43,7 @@ public class MenuBingoCheckMain : MonoBehaviour
 
 		m_pageNo = 0;
 
-		m_dlgCtrl = this.GetSafeComponent<CommonDialogCtrl>();
+		m_dlgCtrl = this.transform.GetSafeComponent<CommonDialogCtrl>();
 		m_step = STEP.CONNECT_0;
 	}
 

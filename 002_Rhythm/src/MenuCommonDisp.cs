@@ -57,6 +57,7 @@ public class MenuCommonDisp : MenuBase
 	private RequestCtrl m_requestCtrl = null;
 	
 	public bool isShopBtnActive = true;
+	public AllowDispCtrl InfoMessage;
 	private bool m_isFuncBtnActive = true;
 
 	//フェード前

@@ -1,11 +1,4 @@
 using UnityEngine;
-using DeckResponseTypes;
-using UnitResponseTypes;
-using HomeResponseTypes;
-using ItemResponseTypes;
-using MasterDataTable;
-using M4uContext;
-using GameStateState;
 
 /// <summary>
 /// Test scene for the common menu header, shown with a title and with the menu button hidden.
@@ -84,16 +77,16 @@ public class MenuCommonDispTestController : SceneCtrlBase
 		// Init must be called before InitTitle, and both run only after the requests finish so the
 		// header has data to show.
 		m_menuCommonDisp.Init(
-			isMenuButtonDisp: false,
-			isAnchorAdjust: true,
-			isUpdateAlertDisp: true,
-			isRefreshEventWalk: true
+			_btn_return: false,
+			_header: true,
+			_footer: true,
+			_fadedelay: true
 		);
 		// The title text is fixed here for the test and shown with event walk enabled.
 		m_menuCommonDisp.InitTitle(
-			titleIsExists: true,
-			titleText: "MenuCommonDispTest",
-			isEventWalk: true
+			_enable: true,
+			_label: "MenuCommonDispTest",
+			_fadedelay: true
 		);
 
 		StartSceneMain();

@@ -510,9 +510,9 @@ public class MenuSdInfoCtrl : MonoBehaviour
         {
             if (this.menuController != null)
             {
-                // No notice is shown while the theatre is before PREMIERE_MENU_1; with no
+                // No notice is shown while the theatre is before MAIN; with no
                 // controller found, notices go ahead.
-                if (this.menuController.TheaterMode < TheatreController.MODE.PREMIERE_MENU_1)
+                if (this.menuController.TheaterMode < TheatreController.THEATER_MODE.MAIN)
                 {
                     return;
                 }

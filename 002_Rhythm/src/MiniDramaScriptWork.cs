@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using XmlDataDefine;
 
 /// <summary>
 /// シナリオ演出専用のクラス

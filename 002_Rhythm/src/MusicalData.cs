@@ -31,7 +31,7 @@ public class MusicalData
 		/// <summary>
 		/// Card rewards show a generic icon unless the specific card should be revealed.
 		/// </summary>
-		public string GetTextureName( bool isSpecificCard )
+		public string GetTextureName( bool isSpecificCard = true )
 		{
 			if( type == AssetData.TYPE.CARD && !isSpecificCard )
 			{

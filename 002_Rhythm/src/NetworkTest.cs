@@ -71,9 +71,9 @@ public class NetworkTest : MonoBehaviour, PaymentVerifyInterface ,PurchaseInterf
 
 		Http.Init (new Dorbetor.HttpConnector.Creater (Dorbetor.UniWebConnector.Factory));
 		if (ip == lanvania_ip_addr) {
-			Base.SetUrlBase ("http://xxx.xxx.xxx.xxx");
+			DataBase.Base.SetUrlBase ("http://xxx.xxx.xxx.xxx");
 		} else {
-			Base.SetUrlBase ("http://" + ip + ":8080/");
+			DataBase.Base.SetUrlBase ("http://" + ip + ":8080/");
 		}
 
 		if (bStaticMstDelete) {
@@ -499,7 +499,7 @@ public class NetworkTest : MonoBehaviour, PaymentVerifyInterface ,PurchaseInterf
 					timingLagTime.Add (3);
 					timingLagTime.Add (4);
 					timingLagTime.Add (5);
-					RequestManager.GetInstance ().RequestOrderFinishByMusical (musicalId, playingLogId, 123455, 2, 145, timingLagTime, 1, MusicalData.ComboStatus.NO_ACHIEVED);
+					RequestManager.GetInstance ().RequestOrderFinishByMusical (musicalId, playingLogId, 123455, 2, 145, timingLagTime, 1, MusicalData.ComboStatus.NO_ACHIEVED, false, 0, 0, 0, 0);
 				}
 				BUTTON_BASE_Y += BUTTON_HEIGHT;
 				if (GUI.Button (new Rect (BUTTON_BASE_X, BUTTON_BASE_Y += BUTTON_HEIGHT, BUTTON_WIDTH, BUTTON_HEIGHT), "UpdateBackstageStatus")) {

@@ -178,7 +178,7 @@ public class OptionMenuController : MonoBehaviour
 			btnList,
 			false,
 			OnClickEffectOffDialog,
-			osize: new Vector2(700f, 440f));
+			winSize: new Vector2(700f, 440f));
 	}
 	
 	private void OnClickEffectOffDialog(int idx)

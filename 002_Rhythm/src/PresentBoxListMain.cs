@@ -239,7 +239,7 @@ public class PresentBoxListMain : SystemTreeCtrlBase, CardNewbieSceneInterface
     /// </summary>
     public bool OnTermScrollListToFadeIn(List<ScrollListBuilderObject> cellList_)
     {
-        BeginGuardFadeIn(0.5f);
+        BeginGuardFadeIn(0.5f, Color.white);
         return false;
     }
 

@@ -71,7 +71,7 @@ public class PresentMain : MonoBehaviour
 		// 表示データをに分割する
 		foreach(PresentBoxData data in UserStatus.GetInstance().presentBoxList)
 		{
-			if(data.status == PresentBoxData.STATUS.UNUSED)
+			if(data.status == PresentBoxData.STATUS.DEFAULT)
 			{
 				m_presentInfoList.Add(data);
 			}

@@ -141,7 +141,7 @@ public class ProfileInputCtrl : MonoBehaviour {
 		string ngResult;
 		MasterData.NgWord.TYPE checkType;
 		// Name fields use the name word list; other fields use the NONE type.
-		if((this.m_inputMode == ProfilePlaneBaseMain.INPUT_MODE.CHARA_NAME) || (this.m_inputMode == ProfilePlaneBaseMain.INPUT_MODE.USER_NAME)){
+		if((this.m_inputMode == ProfilePlaneBaseMain.INPUT_MODE.CHARA_NAME) || (this.m_inputMode == ProfilePlaneBaseMain.INPUT_MODE.NAME)){
 			checkType = MasterData.NgWord.TYPE.NAME;
 		}
 		else{

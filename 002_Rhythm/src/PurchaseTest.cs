@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Network;
 using live2d;
 using live2d.framework;
 using Ralnezo;

@@ -671,7 +671,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                         UserStatus.GetInstance().visitorList = _dat.visitorList;
                         // The loop only logs. Visitors with type NONE are left in the stored list.
                         foreach(VisitorData data in _dat.visitorList) {
-                            if(data.visitorType != VisitorType.NONE) {
+                            if(data.visitorType != VisitorData.VISITOR_TYPE.NONE) {
                                 Debug.Log("friend set index = "+data.index);
                             }
                         }

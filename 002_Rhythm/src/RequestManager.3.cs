@@ -368,7 +368,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 		{
 			// Without a host, the musical data is filled by the rhythm selection manager rather
 			// than assigned here.
-			Dorbetor.JuggleGrilsProject.Rhythm.SelMusicalManager.SettingMusicalByNohost();
+			Rhythm.SelMusicalManager.SettingMusicalByNohost();
 			setRequest("MusicalList", false);
 		}
 	}
@@ -415,7 +415,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 		}
 		else
 		{
-			Dorbetor.JuggleGrilsProject.Rhythm.SelMusicalManager.SettingMusicalByNohost();
+			Rhythm.SelMusicalManager.SettingMusicalByNohost();
 			
 			setRequest("MusicalRankingList", false);
 		}
@@ -521,12 +521,12 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 		else
 		{
 			// Without a host there are three fixed dummy opponents, numbered 1 to 3.
-			Singleton<UserStatus>.GetInstance().musicalMatchingUserInfoList = new List<Dorbetor.JuggleGrilsProject.Rhythm.RhythmEventMatchingUserInfo>();
+			Singleton<UserStatus>.GetInstance().musicalMatchingUserInfoList = new List<Rhythm.RhythmEventMatchingUserInfo>();
 			
 			Singleton<UserStatus>.GetInstance().musicalMatchingMusicalMstId = 100311;
-			Singleton<UserStatus>.GetInstance().musicalMatchingUserInfoList.Add(Dorbetor.JuggleGrilsProject.Rhythm.RhythmEventMatchingUserInfo.GetDummy(1));
-			Singleton<UserStatus>.GetInstance().musicalMatchingUserInfoList.Add(Dorbetor.JuggleGrilsProject.Rhythm.RhythmEventMatchingUserInfo.GetDummy(2));
-			Singleton<UserStatus>.GetInstance().musicalMatchingUserInfoList.Add(Dorbetor.JuggleGrilsProject.Rhythm.RhythmEventMatchingUserInfo.GetDummy(3));
+			Singleton<UserStatus>.GetInstance().musicalMatchingUserInfoList.Add(Rhythm.RhythmEventMatchingUserInfo.GetDummy(1));
+			Singleton<UserStatus>.GetInstance().musicalMatchingUserInfoList.Add(Rhythm.RhythmEventMatchingUserInfo.GetDummy(2));
+			Singleton<UserStatus>.GetInstance().musicalMatchingUserInfoList.Add(Rhythm.RhythmEventMatchingUserInfo.GetDummy(3));
 			setRequest ("MusicalBattleUserList", false);
 		}
 	}

@@ -530,58 +530,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 		int sendTime = (int)Time.realtimeSinceStartup;
 		if (isNoHost == false)
 		{
-			connectStd<UserStatus>(strMethod, param, _isLogin, (_dat, _err, _httpcode, _recon) =>
-			{
-#if !NEVER_ERROR
-				if (GetErrorResponce(_err, _httpcode, _recon, _isUseCw, strMethod) == false)
-#endif // !NEVER_ERROR
-				{
-					if (null != _dat.playerState)
-					{
-						_dat.playerState.localTime = sendTime;
-					}
-					if (null != _dat.playerBasic)
-					{
-						_dat.playerBasic.localTime = sendTime;
-					}
-					if (null != _dat.playerDetail)
-					{
-						_dat.playerDetail.localTime = sendTime;
-					}
-					if (null != _dat.loginBonusList)
-					{
-						for (int i = 0; i < _dat.loginBonusList.Count; ++i)
-						{
-							_dat.loginBonusList[i].localTime = sendTime;
-						}
-					}
-					_dat.sdCommercial.updateLocalTime = sendTime;
-					for (int i = 0; i < _dat.commercialStory.Count; ++i)
-					{
-						_dat.commercialStory[i].updateLocalTime = sendTime;
-					}
-					_dat.playerAcceptFriends.updateLocalTime = sendTime;
-					_dat.eventBingoCards.localTime = sendTime;
-					if (null != _dat.quest)
-					{
-						_dat.quest.localTime = sendTime;
-					}
-					_dat.talkCharacter.localTime = sendTime;
-
-					Singleton<UserStatus>.GetInstance().playerState = _dat.playerState;
-					Singleton<UserStatus>.GetInstance().playerBasic = _dat.playerBasic;
-					Singleton<UserStatus>.GetInstance().playerDetail = _dat.playerDetail;
-					Singleton<UserStatus>.GetInstance().loginBonusList = _dat.loginBonusList;
-					Singleton<UserStatus>.GetInstance().sdCommercial = _dat.sdCommercial;
-					Singleton<UserStatus>.GetInstance().commercialStory = _dat.commercialStory;
-					Singleton<UserStatus>.GetInstance().playerAcceptFriends = _dat.playerAcceptFriends;
-					Singleton<UserStatus>.GetInstance().eventBingoCards = _dat.eventBingoCards;
-					Singleton<UserStatus>.GetInstance().rewardQuestData = _dat.quest;
-					Singleton<UserStatus>.GetInstance().talkCharacter = _dat.talkCharacter;
-
-					setRequest("GetHomeData", false);
-				}
-			}, 15);
+			connectStd<UserStatus>(strMethod, param, _isLogin, new HomeSceneDataRequest { _isUseCw = _isUseCw, strMethod = strMethod, sendTime = sendTime, _index = _index, _isForce = _isForce, _isLogin = _isLogin, manager = this }.OnReceived, 15);
 		}
 		else
 		{
@@ -613,65 +562,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 		int sendTime = (int)Time.realtimeSinceStartup;
 		if (isNoHost == false)
 		{
-			connectStd<UserStatus>(strMethod, param, _isLogin, (_dat, _err, _httpcode, _recon) =>
-			{
-#if !NEVER_ERROR
-				if (GetErrorResponce(_err, _httpcode, _recon, _isUseCw, strMethod) == false)
-#endif
-				{
-					if (null != _dat.playerState)
-					{
-						_dat.playerState.localTime = sendTime;
-					}
-					if (null != _dat.playerBasic)
-					{
-						_dat.playerBasic.localTime = sendTime;
-					}
-					if (null != _dat.playerDetail)
-					{
-						_dat.playerDetail.localTime = sendTime;
-					}
-					if (null != _dat.playerBadgeState)
-					{
-						_dat.playerBadgeState.localTime = sendTime;
-					}
-					if (null != _dat.theatreAvatar)
-					{
-						_dat.theatreAvatar.localTime = sendTime;
-					}
-					if (null != _dat.avatarDeckDatas)
-					{
-						for (int i = 0; i < _dat.avatarDeckDatas.Count; ++i)
-						{
-							_dat.avatarDeckDatas[i].localTime = sendTime;
-						}
-					}
-					if (null != _dat.updateSpectator)
-					{
-						_dat.updateSpectator.localTime = sendTime;
-					}
-					if (null != _dat.talkCharacter)
-					{
-						_dat.talkCharacter.localTime = sendTime;
-					}
-					if (null != _dat.playerFriends)
-					{
-						_dat.playerFriends.localTime = sendTime;
-					}
-
-					Singleton<UserStatus>.GetInstance().playerState = _dat.playerState;
-					Singleton<UserStatus>.GetInstance().playerBasic = _dat.playerBasic;
-					Singleton<UserStatus>.GetInstance().playerDetail = _dat.playerDetail;
-					Singleton<UserStatus>.GetInstance().playerBadgeState = _dat.playerBadgeState;
-					Singleton<UserStatus>.GetInstance().theatreAvatar = _dat.theatreAvatar;
-					Singleton<UserStatus>.GetInstance().avatarDeckDatas = _dat.avatarDeckDatas;
-					Singleton<UserStatus>.GetInstance().updateSpectator = _dat.updateSpectator;
-					Singleton<UserStatus>.GetInstance().talkCharacter = _dat.talkCharacter;
-					Singleton<UserStatus>.GetInstance().playerFriends = _dat.playerFriends;
-
-					setRequest("GetTheatreSceneData", false);
-				}
-			}, 15);
+			connectStd<UserStatus>(strMethod, param, _isLogin, new TheatreSceneDataRequest { _isUseCw = _isUseCw, strMethod = strMethod, sendTime = sendTime, _index = _index, _isForce = _isForce, _isLogin = _isLogin, manager = this }.OnReceived, 15);
 		}
 		else
 		{

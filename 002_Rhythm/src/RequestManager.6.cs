@@ -46,7 +46,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 // 応えられる人認定
                 foreach (PlayerData.Friend friend in Singleton<UserStatus>.GetInstance().playerFriends)
                 {
-                    if (friend.id == friendUid_)
+                    if (friend.id == (ulong)friendUid_)
                     {
                         friend.cheer = true;
                         break;

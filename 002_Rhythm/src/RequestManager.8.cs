@@ -817,7 +817,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 	/// runs 1 to 5, and isNew is set on even indexes. For example, index 6 gives time 1200, level 2
 	/// and isNew true.
 	/// </summary>
-	private static PlayerData.Friend GetDummyFriend(int index)
+	private PlayerData.Friend GetDummyFriend(int index)
 	{
 		List<CharacterData> cds = new List<CharacterData>() {
 			new CharacterData(1, string.Empty, string.Empty, string.Empty, string.Empty, 10, 5, 0, null),

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Ionic.Zlib;
-using Network;
 
 public partial class RequestManager : MonoSingleton<RequestManager>
 {
@@ -11,8 +10,6 @@ public partial class RequestManager : MonoSingleton<RequestManager>
     /// </summary>
     public delegate void StdCallback<DataType>(DataType data, ErrorResponse err, int status_code, Reconnector recon);
 
-    public delegate void onRequestCompletedCallback(string _method);
-    public delegate void onRequestFailedCallback(string _method, ErrorResponse _error);
     public delegate void Reconnector();
 
     /// <summary>
@@ -305,15 +302,14 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                 status.badgeInfo.update(oldBadge);
             }
 
-            // Only the final page clears GetTheatreSceneData. A non-final page here calls
-            // RequestHomeSceneData for its follow-up.
+            // Only the final page clears GetTheatreSceneData; otherwise the next page is requested.
             if (_dat.isApiFinish)
             {
                 manager.setRequest("GetTheatreSceneData", false);
             }
             else
             {
-                manager.RequestHomeSceneData(++_index, _isForce, _isUseCw, _isLogin);
+                manager.RequestTheatreSceneData(++_index, _isForce, _isUseCw, _isLogin);
             }
         }
     }

@@ -90,7 +90,7 @@ public class RewardJacketBasePanelMain : SystemCtrlBase
                     }
 
                     // Only tree-item rewards become list rows; every other reward type is skipped.
-                    if (it2.reward.type != (int)PresentBox.PRESENT_ITEM_TYPE.TREE_ITEM)
+                    if (it2.reward.type != (int)ColectionTreeAssetData.COLLECTION_TREE_ASSET_TYPE.JACKET)
                     {
                         continue;
                     }

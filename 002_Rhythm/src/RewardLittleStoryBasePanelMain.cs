@@ -90,7 +90,7 @@ public class RewardLittleStoryBasePanelMain : SystemCtrlBase
 
                     // Only cells whose reward is a little story are listed. Cells with no reward
                     // are skipped before the type check.
-                    if( cellState.reward.type != Reward.TYPE.LITTLE_STORY )
+                    if( cellState.reward.type != (int)ColectionTreeAssetData.COLLECTION_TREE_ASSET_TYPE.LITTLESTORY )
                         continue;
 
                     CastTreeRewardController.ListInfo listInfo = new CastTreeRewardController.ListInfo();

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Global = SMR.Define.Global;
-using Cute;
-using TorratixCustomUIDefine;
+using DorviTra = YmCmnLib;
 
 /// <summary>
 /// RewardMiniDramaBasePanelMain.
@@ -115,9 +113,9 @@ public class RewardMiniDramaBasePanelMain : SystemCtrlBase
 					if (info.reward == null)
 						continue;
 
-					// Only cells whose reward type is MINIDRAMA are listed. Cells with no reward
+					// Only cells whose reward type is OTHER (mini drama) are listed. Cells with no reward
 					// are skipped first, so reward is never null in m_assetDataList.
-					if (info.reward.type != (int)AssetData.REWARD_TYPE.MINIDRAMA)
+					if (info.reward.type != (int)ColectionTreeAssetData.COLLECTION_TREE_ASSET_TYPE.OTHER)
 						continue;
 				
 					CastTreeRewardController.ListInfo add = new CastTreeRewardController.ListInfo ();

@@ -40,6 +40,7 @@ public class RewardQuestData
 
     public enum SCENE_ID
     {
+        NONE = 0,
         THEATRE = 1,
         BACKSTAGE = 2,
         MUSICAL = 3,

@@ -59,7 +59,7 @@ public class RewardVoiceBasePanelMain : SystemCtrlBase {
                     // Only cells whose reward is a cast voice are kept; cells with no reward are
                     // skipped.
                     if(cellState.reward == null) { continue; }
-                    if(cellState.reward.type != (int)RewardType.CAST_VOICE) { continue; }
+                    if(cellState.reward.type != (int)ColectionTreeAssetData.COLLECTION_TREE_ASSET_TYPE.TYPE_SE) { continue; }
 
                     CastTreeRewardController.ListInfo info = new CastTreeRewardController.ListInfo();
                     info.treeId = i;

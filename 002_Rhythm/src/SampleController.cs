@@ -1,5 +1,4 @@
 using UnityEngine;
-using CoMP;
 
 /// <summary>
 /// Sample screen flow: it waits for the session key, makes player requests, then shows the main or

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CoMP;
 
 
 public class SampleMain : MenuBase 

@@ -38,7 +38,7 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 		this.CreateRewardRankLineList();
 		// The list is built once here from whatever ranking data is already loaded; only this
 		// first build fades the screen in when cell setup ends.
-		this.m_scrollList.Build(this.m_dataList.Count, -1, -1, null, -1, null, -1, false, null, false).SetCellSettingInitDelegate(new        ScrollListBuilder.CellSettingDelegate(this.OnInitScrollList)).SetCellSettingTermDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnTermScrollListToFadeIn));
+		this.m_scrollList.Build(this.m_dataList.Count).SetCellSettingInitDelegate(new        ScrollListBuilder.CellSettingDelegate(this.OnInitScrollList)).SetCellSettingTermDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnTermScrollListToFadeIn));
 		this.m_sortModeLabel = this.AccessComponent<UILabel>("_Label");
 		this.m_sortMode = EventAllRankingBase.SORT_MODE.RANK;
 		this.m_listTop = 0;
@@ -89,13 +89,13 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 			switch (this.m_sortMode)
 			{
 				case EventAllRankingBase.SORT_MODE.RANK:
-					this.ChangeLabel("InfoLabel", "排行榜統計中", Color.white, true);
+					this.ChangeLabel("InfoLabel", "排行榜統計中", Color.white);
 					break;
 				case EventAllRankingBase.SORT_MODE.OWN:
-					this.ChangeLabel("InfoLabel", "未參加本活動", Color.white, true);
+					this.ChangeLabel("InfoLabel", "未參加本活動", Color.white);
 					break;
 				case EventAllRankingBase.SORT_MODE.REWARD:
-					this.ChangeLabel("InfoLabel", "查無符合USER", Color.white, true);
+					this.ChangeLabel("InfoLabel", "查無符合USER", Color.white);
 					break;
 			}
 		}
@@ -138,37 +138,37 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 			{
 				case 0:
 					// 1位時の色変え
-					obj2.Contents.ChangeSprite("BgSpr", "event_ranking_base_1st", false, false);
+					obj2.Contents.ChangeSprite("BgSpr", "event_ranking_base_1st", false);
 					obj2.Contents.SetActiveObject<UILabel>("RankingLabel", false);
-					obj2.Contents.ChangeSprite("RankingSpr", "event_ranking_1st", true, false);
-					obj2.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xff, 0xd7, 1, 0xff), Color.white, true);
+					obj2.Contents.ChangeSprite("RankingSpr", "event_ranking_1st", true);
+					obj2.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xff, 0xd7, 1, 0xff), Color.white);
 					break;
 				case 1:
 					// 2位時の色変え
-					obj2.Contents.ChangeSprite("BgSpr", "event_ranking_base_2nd", false, false);
+					obj2.Contents.ChangeSprite("BgSpr", "event_ranking_base_2nd", false);
 					obj2.Contents.SetActiveObject<UILabel>("RankingLabel", false);
-					obj2.Contents.ChangeSprite("RankingSpr", "event_ranking_2nd", true, false);
-					obj2.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xd1, 220, 0xe5, 0xff), Color.white, true);
+					obj2.Contents.ChangeSprite("RankingSpr", "event_ranking_2nd", true);
+					obj2.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xd1, 220, 0xe5, 0xff), Color.white);
 					break;
 				case 2:
 					// 3位時の色変え
-					obj2.Contents.ChangeSprite("BgSpr", "event_ranking_base_3rd", false, false);
+					obj2.Contents.ChangeSprite("BgSpr", "event_ranking_base_3rd", false);
 					obj2.Contents.SetActiveObject<UILabel>("RankingLabel", false);
-					obj2.Contents.ChangeSprite("RankingSpr", "event_ranking_3rd", true, false);
-					obj2.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xe7, 160, 120, 0xff), Color.white, true);
+					obj2.Contents.ChangeSprite("RankingSpr", "event_ranking_3rd", true);
+					obj2.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xe7, 160, 120, 0xff), Color.white);
 					break;
 
 				default:
 					// それ以外は文字だけにする
 					obj2.Contents.SetActiveObject<UISprite>("RankingSpr", false);
-					obj2.Contents.ChangeLabel("RankingLabel", ((data.ranking - 1) + 1) + "名", Color.white, true);
-					obj2.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xeb, 0x54, 0x9b, 0xff), Color.white, true);
+					obj2.Contents.ChangeLabel("RankingLabel", ((data.ranking - 1) + 1) + "名", Color.white);
+					obj2.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xeb, 0x54, 0x9b, 0xff), Color.white);
 					break;
 			}
 			// 共通の色変え
-			obj2.Contents.ChangeLabel("RankNumLabel", data.rank.ToString(), Color.white, true);
-			obj2.Contents.ChangeLabel("EvPtNumLabel", data.evPt.ToString(), Singleton<YmCmnLib>.GetInstance().Color(0x13, 0xb1, 0x42, 0xff), Color.white, true);
-			obj2.Contents.ChangeTexture("IconTex", data.leaderCard.fileIconS, new TextureAssetCallBack.CallBack(this.OnFinishedLoadTex), true, string.Empty, null);
+			obj2.Contents.ChangeLabel("RankNumLabel", data.rank.ToString(), Color.white);
+			obj2.Contents.ChangeLabel("EvPtNumLabel", data.evPt.ToString(), Singleton<YmCmnLib>.GetInstance().Color(0x13, 0xb1, 0x42, 0xff), Color.white);
+			obj2.Contents.ChangeTexture("IconTex", data.leaderCard.fileIconS, new TextureAssetCallBack.CallBack(this.OnFinishedLoadTex));
 			if (data.mstId != Singleton<UserStatus>.GetInstance().playerBasic.id)
 			{
 				obj2.Contents.SetActiveObject<UISprite>("OwnFrameSpr", false);
@@ -232,7 +232,7 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 		{
 			case EventAllRankingBase.SORT_MODE.RANK:
 				this.m_sortModeLabel.text = "第一名";
-				base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new EventDelegate.Callback(this.OnFinishedGetRankingRequest), false, true);
+				base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new EventDelegate.Callback(this.OnFinishedGetRankingRequest));
 				break;
 
 			case EventAllRankingBase.SORT_MODE.OWN:
@@ -241,18 +241,18 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 				// otherwise the list just scrolls to it.
 				if (this.m_listOwnNo == -1)
 				{
-					base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new EventDelegate.Callback(this.OnFinishedGetRankingRequest), false, true);
+					base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new EventDelegate.Callback(this.OnFinishedGetRankingRequest));
 				}
 				else
 				{
-					this.m_scrollList.ToIndexScroll(this.m_listOwnNo, -1, -1, null, null, false, true);
+					this.m_scrollList.ToIndexScroll(this.m_listOwnNo);
 				}
 				break;
 
 			case EventAllRankingBase.SORT_MODE.REWARD:
 				// Reading this index is safe only while m_rewardLineList is non-empty.
 				this.m_sortModeLabel.text = this.m_rewardLineList[this.m_rewardSortIdx] + "名";
-				base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new EventDelegate.Callback(this.OnFinishedGetRankingRequest), false, true);
+				base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new EventDelegate.Callback(this.OnFinishedGetRankingRequest));
 				break;
 		}
 	}
@@ -312,11 +312,11 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 		{
 			// The scroll to the player runs after cell setup, because m_listOwnNo is set only
 			// while cells are being initialized.
-			this.m_scrollList.Build(this.m_dataList.Count, -1, -1, null, -1, null, -1, false, null, false).SetCellSettingTermDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnFinishedCellSettingToIndexScroll));
+			this.m_scrollList.Build(this.m_dataList.Count).SetCellSettingTermDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnFinishedCellSettingToIndexScroll));
 		}
 		else
 		{
-			this.m_scrollList.Build(this.m_dataList.Count, -1, -1, null, -1, null, -1, false, null, false);
+			this.m_scrollList.Build(this.m_dataList.Count);
 		}
 	}
 
@@ -327,7 +327,7 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 	/// <returns></returns>
 	private bool OnFinishedCellSettingToIndexScroll(List<ScrollListBuilderObject> cellList_)
 	{
-		this.m_scrollList.ToIndexScroll(this.m_listOwnNo, -1, -1, null, null, false, true);
+		this.m_scrollList.ToIndexScroll(this.m_listOwnNo);
 		return false;
 	}
 }

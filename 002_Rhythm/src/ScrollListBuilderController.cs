@@ -1,8 +1,4 @@
 using UnityEngine;
-using ItemResponseTypes;
-using DeckResponseTypes;
-using UnitResponseTypes;
-using MasterDataTable;
 
 /// <summary>
 /// Boot controller for the scroll list test; it loads card and skill masters and then present box

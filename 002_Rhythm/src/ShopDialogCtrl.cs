@@ -335,7 +335,7 @@ public class ShopDialogCtrl : MonoBehaviour, PaymentVerifyInterface, PurchaseInt
 					);
 					// The item with id 1002 is shown as an extra amount, not as a bonus. If there
 					// are several other bonuses, only the last one is kept.
-					if (temp.assetType == AssetData.ASSET_TYPE_INFO.ITEM && temp.assetId == 1002) {
+					if (temp.assetType == (int)AssetData.TYPE.ITEM && temp.assetId == 1002) {
 						shopDataOne.assetAppendNum = temp.assetNum;
 						continue;
 					}
@@ -468,7 +468,7 @@ public class ShopDialogCtrl : MonoBehaviour, PaymentVerifyInterface, PurchaseInt
 
 		//受け取ったデータからディスカウントアイテムも作成
 		if (data.discount_assets != null) {
-			foreach (PaymentDiscountData bonus in data.discount_assets) {
+			foreach (PurchaseDiscountTypeData bonus in data.discount_assets) {
 				Dorbetor.Log.i("found bonus asset. type:"+bonus.asset_type_id);
 				assetOne = new AssetData.Asset (
 					bonus.asset_type_id,

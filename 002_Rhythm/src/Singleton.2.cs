@@ -21,6 +21,8 @@ public class Singleton< T > where T : class , new()
     return m_instance;
   }
 
+  public static T Instance { get { return GetInstance(); } }
+
   /// <summary>
   /// インスタンのを削除
   /// </summary>

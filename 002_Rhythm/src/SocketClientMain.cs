@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
-using YmCommonLib;
-using YmGameLib;
+using static YmCmnLib;
+using static YmGameLib;
 
 /// <summary>
 /// Sender side of the picture transfer. Each step closes the current dialog and starts the next

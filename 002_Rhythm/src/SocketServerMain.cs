@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
-using YmCommonLib;
-using YmGameLib;
+using static YmCmnLib;
+using static YmGameLib;
 
 /// <summary>
 /// Receiver side. It shows its own address, waits for one sender, then displays the picture and

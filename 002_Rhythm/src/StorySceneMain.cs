@@ -191,7 +191,7 @@ public class StorySceneMain : MenuBase
     public void SetRewardData(AssetData.Asset _reward)
     {
         if (_reward == null) return;
-        if (_reward.assetType == AssetData.ASSET_TYPE._NONE) return;
+        if (_reward.assetType == (int)AssetData.TYPE.NONE) return;
 
         m_bOpenRewardWindow = true;
         

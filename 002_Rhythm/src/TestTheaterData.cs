@@ -549,7 +549,7 @@ public class TestTheaterData : Singleton<TestTheaterData>
 				// Random.Range(0, 0) returns 0. If friendList or otherList is empty, the index
 				// below throws, so both lists must hold at least one entry.
 				int fremdId = UnityEngine.Random.Range(0, Singleton<TestFriendData>.GetInstance().friendList.Length);
-				TestFriendData.FriendInfo friendInfo = Singleton<TestFriendData>.GetInstance().friendList[fremdId];
+				TestFriendData.FriendData friendInfo = Singleton<TestFriendData>.GetInstance().friendList[fremdId];
 
 				FriendMessageInfo info = new FriendMessageInfo(friendInfo.name, "活動！", false);
 				m_friendMessageInfoList.Add(info);
@@ -557,7 +557,7 @@ public class TestTheaterData : Singleton<TestTheaterData>
 			else
 			{
 				int fremdId = UnityEngine.Random.Range(0, Singleton<TestFriendData>.GetInstance().otherList.Length);
-				TestFriendData.FriendInfo otherInfo = Singleton<TestFriendData>.GetInstance().otherList[fremdId];
+				TestFriendData.FriendData otherInfo = Singleton<TestFriendData>.GetInstance().otherList[fremdId];
 
 				FriendMessageInfo info = new FriendMessageInfo(otherInfo.name, "請當我的朋友吧！", true);
 				m_friendMessageInfoList.Add(info);

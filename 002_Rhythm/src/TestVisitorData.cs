@@ -2,9 +2,6 @@
 using System.Collections;
 using System.Security.Cryptography;
 using UnityEngine;
-using TownFacilityResponseTypes;
-using FixedActionQueueTypes;
-using MasterDataTable;
 
 /// <summary>
 /// Holds visitor entries for tests; visitorList stays null until Load is called, so callers must

@@ -718,7 +718,7 @@ public class TheaterMain : MonoBehaviourCtrl {
 			return;
 		}
 		
-		if (m_menuController.TheaterMode < TheatreController.THEATER_MODE.UNSET_DECO_START){
+		if (m_menuController.TheaterMode < TheatreController.THEATER_MODE.START_MAIN){
 			return;
 		}
 		

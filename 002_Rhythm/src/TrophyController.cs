@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using DorviTra = YmCmnLib;
 
 /// <summary>
 /// Loads player data, shows the trophy menus, and then runs queued TrophyMode changes one per step
@@ -225,7 +226,7 @@ public class TrophyController : MonoBehaviour
         case MODE.NO:
             // The basic player request is sent only on the first pass. The player state request
             // below is sent on every call.
-            MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(isNeedFriendStatus:false);
+            MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic();
             break;
         case MODE.TROPHY:
             switch ( TrophyMode )
@@ -239,7 +240,7 @@ public class TrophyController : MonoBehaviour
             break;
 		}
 
-        MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(isNeedNewAvatar:false); 
+        MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(); 
 		
 	}
 

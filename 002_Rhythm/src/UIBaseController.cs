@@ -38,7 +38,7 @@ public class UIBaseController : MonoBehaviour
 		if (m_CardListCtrl != null)
 		{
 			m_CardListCtrl.Init();
-			m_CardListCtrl.Setting(CardListCtrl.MODE.CARD_LIST);
+			m_CardListCtrl.Setting(CardListCtrl.MODE.CARD_LIST, null);
 		}
 		
 		if (m_CardDeckFrame != null)

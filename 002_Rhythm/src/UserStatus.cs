@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Ralnezo.CmnAccount;
-using Tellarel.TellarelAccount;
+using static Ralnezo.CmnAccount;
+using static Tellarel.TellarelAccount;
 
 /// <summary>
 /// Process-wide store of the player's account state. Lists start null until the matching server
@@ -1396,7 +1396,7 @@ public class UserStatus : Singleton<UserStatus>
                 // of being patched locally.
                 MonoSingleton<RequestManager>.GetInstance().RequestCardList(true, true, true);
                 break;
-            case (int)AssetData.TYPE.GIFT_ITEM:
+            case (int)AssetData.TYPE.BACKSTAGE:
                 if (giftItemList == null)
                 {
                     return;
@@ -1420,7 +1420,7 @@ public class UserStatus : Singleton<UserStatus>
                     MonoSingleton<RequestManager>.GetInstance().RequestGiftItemList(true, true, true);
                 }
                 break;
-            case (int)AssetData.TYPE.THEATRE_AVATAR:
+            case (int)AssetData.TYPE.AVATAR:
                 // An empty avatar list means avatars were never loaded, so no refresh is asked for
                 // here; the full list is fetched when it is first needed.
                 if (allAvatarList.Count == 0)

@@ -474,7 +474,7 @@ public class VisitorMain : MonoBehaviour
 			break;
 		default:
 			// Unknown rarity is logged and shown as a common fruit.
-			global::Debug.Log("VisitorMain BearFruit: unknown fruit rarity. " + this.m_data.rarity);
+			Debug.Log("VisitorMain BearFruit: unknown fruit rarity. " + this.m_data.rarity);
 			MonoSingleton<TheaterSound>.GetInstance().PlaySE(TheaterSound.SE_LABEL.BEAR_FRUIT, true, false);
 			this.m_fruitType = FruitMain.FRUIT_TYPE.TYPE_CMN;
 			break;
@@ -513,7 +513,7 @@ public class VisitorMain : MonoBehaviour
 		// Hit effect sits 160 units above the seat, one depth below the visitor.
 		Singleton<TheaterComponent>.GetInstance().effectFruitHitCtrl.Disp(base.transform.parent.localPosition + base.transform.parent.parent.localPosition + new Vector3(0f, 160f, 0f), 1f, 0.5f, this.m_spr.depth - 1, false);
 		// The playback is kept so ExecVisitorAction can stop the sound.
-		this.m_playSeCtrl = new CriAtomExPlayback?(MonoSingleton<TheaterSound>.GetInstance().PlaySE(TheaterSound.SE_LABEL.GET_FRUIT, 5, true));
+		this.m_playSeCtrl = MonoSingleton<TheaterSound>.GetInstance().PlaySE(TheaterSound.SE_LABEL.GET_FRUIT, 5, true);
 		this.m_hitExecTween.ResetToBeginning();
 		this.m_hitExecTween.PlayForward();
 		VisitorAction safeComponent = base.transform.GetSafeComponent<VisitorAction>();

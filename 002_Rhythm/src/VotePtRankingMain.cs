@@ -61,7 +61,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 		// later becomes available.
 		if (this.m_favoriteDataList.Count > 0)
 		{
-			this.m_scrollList.Build(this.m_favoriteDataList.Count, -1, -1, null, -1, null, -1, false, null, false).SetCellSettingInitDelegate        (new ScrollListBuilder.CellSettingDelegate(this.OnInitScrollList));
+			this.m_scrollList.Build(this.m_favoriteDataList.Count).SetCellSettingInitDelegate        (new ScrollListBuilder.CellSettingDelegate(this.OnInitScrollList));
 		}
 		else
 		{
@@ -160,13 +160,13 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			switch (this.m_sortMode)
 			{
 				case EventAllRankingBase.SORT_MODE.RANK:
-					this.ChangeLabel("InfoLabel", "排行榜統計中", Color.white, true);
+					this.ChangeLabel("InfoLabel", "排行榜統計中", Color.white);
 					break;
 				case EventAllRankingBase.SORT_MODE.OWN:
-					this.ChangeLabel("InfoLabel", "未參加本活動", Color.white, true);
+					this.ChangeLabel("InfoLabel", "未參加本活動", Color.white);
 					break;
 				case EventAllRankingBase.SORT_MODE.REWARD:
-					this.ChangeLabel("InfoLabel", "查無符合USER", Color.white, true);
+					this.ChangeLabel("InfoLabel", "查無符合USER", Color.white);
 					break;
 			}
 		}
@@ -189,7 +189,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 
 			// 順位は付けず、名前の色を変える
 			cell.Contents.SetActiveObject<UISprite>("FavoriteRankingSpr", false);
-			cell.Contents.ChangeLabel("FavoriteNameLabel", Singleton<CharacterDataProfileTable>.GetInstance().GetMainProfile(data.charaId).name, Singleton<YmCmnLib>.GetInstance().Color(0xeb, 0x54, 0x9b, 0xff), Color.white, true);
+			cell.Contents.ChangeLabel("FavoriteNameLabel", Singleton<CharacterDataProfileTable>.GetInstance().GetMainProfile(data.charaId).name, Singleton<YmCmnLib>.GetInstance().Color(0xeb, 0x54, 0x9b, 0xff), Color.white);
 
 			// 共通設定
 			cell.Contents.ChangeSprite("FavoriteCharaSpr", "event_ranking_chara2_" + ((int)data.charaId-1), false);
@@ -218,7 +218,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 	/// </summary>
 	private void OnFinishedGuardFadeOut()
 	{
-		base.Request(RequestGetCharRankingForTop, OnFinishedRequestGetCharRankingForTop, false, true);
+		base.Request(RequestGetCharRankingForTop, OnFinishedRequestGetCharRankingForTop);
 	}
 
 	/// <summary>
@@ -260,37 +260,37 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			{
 				case 0:
 					// 1位時の色変え
-					cell.Contents.ChangeSprite("BgSpr", "event_ranking_base_1st", false, false);
+					cell.Contents.ChangeSprite("BgSpr", "event_ranking_base_1st", false);
 					cell.Contents.SetActiveObject<UILabel>("RankingLabel", false);
-					cell.Contents.ChangeSprite("RankingSpr", "event_ranking_1st", true, false);
-					cell.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xff, 0xd7, 1, 0xff), Color.white, true);
+					cell.Contents.ChangeSprite("RankingSpr", "event_ranking_1st", true);
+					cell.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xff, 0xd7, 1, 0xff), Color.white);
 					break;
 				case 1:
 					// 2位時の色変え
-					cell.Contents.ChangeSprite("BgSpr", "event_ranking_base_2nd", false, false);
+					cell.Contents.ChangeSprite("BgSpr", "event_ranking_base_2nd", false);
 					cell.Contents.SetActiveObject<UILabel>("RankingLabel", false);
-					cell.Contents.ChangeSprite("RankingSpr", "event_ranking_2nd", true, false);
-					cell.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xd1, 220, 0xe5, 0xff), Color.white, true);
+					cell.Contents.ChangeSprite("RankingSpr", "event_ranking_2nd", true);
+					cell.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xd1, 220, 0xe5, 0xff), Color.white);
 					break;
 				case 2:
 					// 3位時の色変え
-					cell.Contents.ChangeSprite("BgSpr", "event_ranking_base_3rd", false, false);
+					cell.Contents.ChangeSprite("BgSpr", "event_ranking_base_3rd", false);
 					cell.Contents.SetActiveObject<UILabel>("RankingLabel", false);
-					cell.Contents.ChangeSprite("RankingSpr", "event_ranking_3rd", true, false);
-					cell.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xe7, 160, 120, 0xff), Color.white, true);
+					cell.Contents.ChangeSprite("RankingSpr", "event_ranking_3rd", true);
+					cell.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xe7, 160, 120, 0xff), Color.white);
 					break;
 
 				default:
 					// それ以外は文字だけにする
 					cell.Contents.SetActiveObject<UISprite>("RankingSpr", false);
-					cell.Contents.ChangeLabel("RankingLabel", ((compTargetNum) + 1) + "名", Color.white, true);
-					cell.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xeb, 0x54, 0x9b, 0xff), Color.white, true);
+					cell.Contents.ChangeLabel("RankingLabel", ((compTargetNum) + 1) + "名", Color.white);
+					cell.Contents.ChangeLabel("NameLabel", data.name, Singleton<YmCmnLib>.GetInstance().Color(0xeb, 0x54, 0x9b, 0xff), Color.white);
 					break;
 			}
 			// 共通の色変え
-			cell.Contents.ChangeLabel("RankNumLabel", data.rank.ToString(), Color.white, true);
-			cell.Contents.ChangeLabel("EvPtNumLabel", data.evPt.ToString(), Singleton<YmCmnLib>.GetInstance().Color(0x13, 0xb1, 0x42, 0xff), Color.white, true);
-			cell.Contents.ChangeTexture("IconTex", data.leaderCard.fileIconS, new TextureAssetCallBack.CallBack(this.OnFinishedLoadTex), true, string.Empty, null);
+			cell.Contents.ChangeLabel("RankNumLabel", data.rank.ToString(), Color.white);
+			cell.Contents.ChangeLabel("EvPtNumLabel", data.evPt.ToString(), Singleton<YmCmnLib>.GetInstance().Color(0x13, 0xb1, 0x42, 0xff), Color.white);
+			cell.Contents.ChangeTexture("IconTex", data.leaderCard.fileIconS, new TextureAssetCallBack.CallBack(this.OnFinishedLoadTex));
 			if (data.mstId != Singleton<UserStatus>.GetInstance().playerBasic.id)
 			{
 				cell.Contents.SetActiveObject<UISprite>("OwnFrameSpr", false);
@@ -339,24 +339,24 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			{
 				case EventAllRankingBase.SORT_MODE.RANK:
 					this.m_sortModeLabel.text = "第一名";
-					base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new	EventDelegate.Callback(this.OnFinishedGetRankingRequest), false, true);
+					base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new	EventDelegate.Callback(this.OnFinishedGetRankingRequest));
 					break;
 
 				case EventAllRankingBase.SORT_MODE.OWN:
 					this.m_sortModeLabel.text = "自己";
 					if (this.m_listOwnNo == -1)
 					{
-						base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new	EventDelegate.Callback(this.OnFinishedGetRankingRequest), false, true);
+						base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new	EventDelegate.Callback(this.OnFinishedGetRankingRequest));
 					}
 					else
 					{
-						this.m_scrollList.ToIndexScroll(this.m_listOwnNo, -1, -1, null, null, false, true);
+						this.m_scrollList.ToIndexScroll(this.m_listOwnNo);
 					}
 					break;
 
 				case EventAllRankingBase.SORT_MODE.REWARD:
 					this.m_sortModeLabel.text = this.m_rewardLineList[this.m_rewardSortIdx] + "名";
-					base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new	EventDelegate.Callback(this.OnFinishedGetRankingRequest), false, true);
+					base.Request(new EventDelegate.Callback(this.RequestEventPointUserRankingForTop), new	EventDelegate.Callback(this.OnFinishedGetRankingRequest));
 					break;
 			}
 		}
@@ -415,11 +415,11 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 		{
 			// Both builds need the score cell initializer again, because the favorite tab sets a
 			// different one.
-			this.m_scrollList.Build(this.m_scoreDataList.Count, -1, -1, null, -1, null, -1, false, null, false).SetCellSettingInitDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnInitScoreScrollList)  ).SetCellSettingTermDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnFinishedCellSettingToIndexScroll));
+			this.m_scrollList.Build(this.m_scoreDataList.Count).SetCellSettingInitDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnInitScoreScrollList)  ).SetCellSettingTermDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnFinishedCellSettingToIndexScroll));
 		}
 		else
 		{
-			this.m_scrollList.Build(this.m_scoreDataList.Count, -1, -1, null, -1, null, -1, false, null, false).SetCellSettingInitDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnInitScoreScrollList));
+			this.m_scrollList.Build(this.m_scoreDataList.Count).SetCellSettingInitDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnInitScoreScrollList));
 		}
 	}
 
@@ -430,7 +430,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 	/// <returns></returns>
 	private bool OnFinishedCellSettingToIndexScroll(List<ScrollListBuilderObject> cellList_)
 	{
-		this.m_scrollList.ToIndexScroll(this.m_listOwnNo, -1, -1, null, null, false, true);
+		this.m_scrollList.ToIndexScroll(this.m_listOwnNo);
 		return false;
 	}
 
@@ -465,7 +465,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			this.AccessComponent<TabSwitchAction>("ScoreTabSwitch").Switch();
 			this.m_listMode = LIST_MODE.FAVORITE;
 			CreateFavoriteDataList();
-			this.m_scrollList.Build(this.m_favoriteDataList.Count, -1, -1, null, -1, null, -1, false, null, false).SetCellSettingInitDelegate        (new ScrollListBuilder.CellSettingDelegate(this.OnInitScrollList));
+			this.m_scrollList.Build(this.m_favoriteDataList.Count).SetCellSettingInitDelegate        (new ScrollListBuilder.CellSettingDelegate(this.OnInitScrollList));
 		}
 		else if (clickObjName == "ScoreTabSwitch")
 		{
@@ -479,7 +479,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			// Built with isCreate_ true, so existing rows are always shown, whatever sort mode was
 			// last used.
 			CreateScoreDataList();
-			this.m_scrollList.Build(this.m_scoreDataList.Count, -1, -1, null, -1, null, -1, false, null, false).SetCellSettingInitDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnInitScoreScrollList));
+			this.m_scrollList.Build(this.m_scoreDataList.Count).SetCellSettingInitDelegate(new ScrollListBuilder.CellSettingDelegate(this.OnInitScoreScrollList));
 		}
 
 		if (this.m_listMode == LIST_MODE.FAVORITE)

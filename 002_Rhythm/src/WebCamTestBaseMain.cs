@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using YmGameLib;
+using static YmGameLib;
 
 public class WebCamTestBaseMain : SystemCtrlBase
 {
@@ -80,7 +80,7 @@ public class WebCamTestBaseMain : SystemCtrlBase
         m_captureCtrl.Callback = OnFinishedSnap;
 
         // The capture runs as a coroutine, so the callback fires on a later frame.
-        StartCoroutine(m_captureCtrl.CoroutineScreenCapture());
+        StartCoroutine(m_captureCtrl.CoroutineScreenCapture(true));
     }
 
     /// <summary>

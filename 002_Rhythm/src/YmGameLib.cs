@@ -619,7 +619,7 @@ public class YmGameLib : Singleton<YmGameLib> {
             public Vector3 pos;
             public float rad;
 
-            public Node(Vector3 pos_, int rad_)
+            public Node(Vector3 pos_, int rad_ = 0)
             {
                 pos = pos_;
                 rad = rad_;

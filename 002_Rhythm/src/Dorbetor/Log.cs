@@ -30,7 +30,7 @@ namespace Dorbetor
             mLvLock = is_lock;
         }
 
-		public static void e(object mes)
+		public static void e(object mes, params object[] args)
 		{
             Singleton<AppLog>.GetInstance().Set(mes,false,AppLog.TYPE.ERROR);
 			switch (mLevel)
@@ -47,7 +47,7 @@ namespace Dorbetor
 			}
 		}
 
-		public static void w(object mes)
+		public static void w(object mes, params object[] args)
 		{
             Singleton<AppLog>.GetInstance().Set(mes,false,AppLog.TYPE.WARNING);
 			switch (mLevel)
@@ -64,7 +64,7 @@ namespace Dorbetor
 			}
 		}
 
-		public static void i(object mes)
+		public static void i(object mes, params object[] args)
 		{
             Singleton<AppLog>.GetInstance().Set(mes,false,AppLog.TYPE.INFO);
 			switch (mLevel)
@@ -82,7 +82,7 @@ namespace Dorbetor
 			
 		}
 
-		public static void d(object mes)
+		public static void d(object mes, params object[] args)
 		{
             Singleton<AppLog>.GetInstance().Set(mes,false,AppLog.TYPE.INFO);
 			switch (mLevel)

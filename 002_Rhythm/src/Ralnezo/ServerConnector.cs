@@ -39,7 +39,7 @@ namespace Ralnezo
 
                 if (rp.err != null)
                 {
-                    int err = (int)rp.err;
+                    int err = (int)(double)rp.err;
                     if (err == 1)
                     {
                         cb(RetMes.FAILED, this, -1);

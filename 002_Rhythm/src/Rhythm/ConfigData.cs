@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using SERVER;
+using Server;
 
 namespace Rhythm
 {

@@ -87,7 +87,7 @@ namespace Rhythm
 				pressEffect = new GameObjectAccessor<Transform>( gageObj[2].transform.FindChild( "press" ).transform );
 				// Below High quality the press particle is disabled and its spawned clone hidden,
 				// so it never shows.
-				if (Singleton<OptionMenuData>.GetInstance().typeRhythmQuality != OptionMenuData.RhythmQuality.High) {
+				if (Singleton<OptionMenuData>.GetInstance().typeRhythmQuality != OptionMenuData.RhythmQuality.HIGH) {
 					pressEffect.transform.GetComponent<ParticleWrapper>().enabled = false;
 					pressEffect.transform.FindChild("press(Clone)").gameObject.SetActive(false);
 				}

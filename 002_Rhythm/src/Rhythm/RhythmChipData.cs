@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Message;
 
 namespace Rhythm {
 	public class RhythmChipData {

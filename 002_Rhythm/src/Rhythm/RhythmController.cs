@@ -209,8 +209,8 @@ namespace Rhythm
 				Singleton<RhythmRamData>.GetInstance().selectFriendId = Singleton<UserStatus>.GetInstance().musicalFriendActorList[0].id;
 				Singleton<RhythmRamData>.GetInstance().useTensionPoint = true;
 				Singleton<OptionMenuData>.GetInstance().InitData();
-				Singleton<OptionMenuData>.GetInstance().swRhythmEffect[(int)OptionMenuData.RhythmSwitch.MASTER] = true;
-				Singleton<OptionMenuData>.GetInstance().swRhythmEffect[(int)OptionMenuData.RhythmSwitch.MAGNIFICATION] = Singleton<RhythmTestData>.GetInstance().rhythmQuality == OptionMenuData.RhythmQuality.HIGH;
+				Singleton<OptionMenuData>.GetInstance().swRhythmEffect[0] = true;
+				Singleton<OptionMenuData>.GetInstance().swRhythmEffect[2] = Singleton<RhythmTestData>.GetInstance().rhythmQuality == OptionMenuData.RhythmQuality.HIGH;
 
 				var ps = new MasterData.PerformSystem();
 				ps.start_date = "2000-01-01 00:00:00";
@@ -613,7 +613,7 @@ namespace Rhythm
 					m_cardNewbieScene.gameObject.SetActive(false);
 					// A full-combo clear picks tips set 1. Otherwise, during an event, half of the
 					// plays pick set 2 or 3 depending on the event type.
-					if(m_gameData.m_isFinish && m_gameData.scoreClearType == MusicalData.ClearType.FULL_COMBO)
+					if(m_gameData.m_isFinish && m_gameData.comboStatus == MusicalData.ComboStatus.ACHIEVED_FULL)
 					{
 						m_tipsController.m_useArrayIndex = 1;
 					}
@@ -937,7 +937,7 @@ namespace Rhythm
 		private IEnumerator PauseObserver()
 		{
 			bool isContinue = false;
-			while (!m_guiCtrl.m_pauseMenuWindow.GetResult(out isContinue))
+			while (!m_guiCtrl.m_pauseMenuWindow.GetResult(ref isContinue))
 			{
 				yield return null;
 			}
@@ -2632,7 +2632,7 @@ namespace Rhythm
 
         private void UpdateMcEffectEx()
         {
-			if(Singleton<OptionMenuData>.GetInstance().swRhythmEffect[(int)OptionMenuData.RhythmSwitch.MASTER])
+			if(Singleton<OptionMenuData>.GetInstance().swRhythmEffect[0])
 			{
                 if (m_gameData.m_leaderCard.isMainCharacter)
                 {
@@ -3230,7 +3230,7 @@ namespace Rhythm
 					m_gameData.m_leaderCard.characterId, 308, "sv_");
 			}
 			m_guiCtrl.m_continueWindow.OpenWindow(m_gameData.IsScoreBattlePlay);
-			while (!m_guiCtrl.m_continueWindow.GetResult(out isContinue))
+			while (!m_guiCtrl.m_continueWindow.GetResult(ref isContinue))
 			{
 				yield return null;
 			}
@@ -3287,7 +3287,7 @@ namespace Rhythm
 
 		private void RequestSkillEffect(int panelIndex)
 		{
-			if (Singleton<OptionMenuData>.GetInstance().swRhythmEffect[(int)OptionMenuData.RhythmSwitch.SKILL_CUTIN] &&
+			if (Singleton<OptionMenuData>.GetInstance().swRhythmEffect[1] &&
 				m_skillEffectStep != 1)
 			{
 				m_skillEffectStep = 1;

@@ -1,4 +1,3 @@
-using Dorbetor.CsvDatabase.SchemeAttribute;
 
 namespace Rhythm
 {

@@ -884,7 +884,7 @@ namespace Rhythm
 				add_score = add_score * cd.m_timingRatio[(int)rank] / 100;
 			}
 			
-			if(rcd.m_slideType != RhythmChipData.SlideType.NO)
+			if(rcd.m_slideType != RhythmChipData.SlideType.NONE)
 			{
 				add_score = add_score * cd.m_slideRatio / 100;
 			}
@@ -1039,7 +1039,7 @@ namespace Rhythm
 		
 		public static bool CheckBreak(RhythmChipData rcd,MusicalData.NoteResult rank,long lag,RhythmController.PlaySkillResult psr,bool isPreActionStart)
 		{
-			if(rcd.m_breakType == RhythmChipData.BreakType.NO)return false;
+			if(rcd.m_breakType == RhythmChipData.BreakType.NONE)return false;
 			// BACK breaks count only after the pre-action; FRONT breaks on hold notes count only
 			// during it.
 			if(rcd.m_breakType == RhythmChipData.BreakType.BACK && isPreActionStart)return false;

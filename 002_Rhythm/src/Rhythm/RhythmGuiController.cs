@@ -229,7 +229,7 @@ namespace Rhythm
 		
 		private void Update()
 		{
-			if (isSetOk == false || m_rhythmGameData.m_calibrationMode != MusicalCommonData.CalibrationMode.NONE)
+			if (isSetOk == false || m_rhythmGameData.m_calibrationMode != 0)
 			{
 				return;
 			}
@@ -244,7 +244,7 @@ namespace Rhythm
 				// The high score mark turns on once the shown score passes the stored high score,
 				// except in the first tutorial part. It is never turned off here.
 				if(m_dispScore > m_rhythmGameData.m_highScore){
-					m_spriteHighScore.gameObject.SetActive(m_rhythmGameData.m_tutorialMode != RhythmGameData.TutorialMode.PART_1 && true);
+					m_spriteHighScore.gameObject.SetActive(m_rhythmGameData.m_tutorialMode != (int)RhythmRamData.TutorialType.NORMAL_TUTO && true);
 				}
 			}
 			
@@ -354,7 +354,7 @@ namespace Rhythm
 			}
 			
 			// SNSの操作を出現できるようにする
-			if(rgd.m_tutorialMode == RhythmGameData.TutorialMode.NONE || rgd.m_tutorialMode == RhythmGameData.TutorialMode.MAIN){
+			if(rgd.m_tutorialMode == (int)RhythmRamData.TutorialType.NOT_TUTORIAL || rgd.m_tutorialMode == (int)RhythmRamData.TutorialType.FIRST_TIME){
 				m_snsButton.SetActive(true);
 			}
 			
@@ -511,19 +511,19 @@ namespace Rhythm
 				m_partEnable = false;
 			}
 			
-			if(rgd.m_tutorialMode == RhythmGameData.TutorialMode.PART_1){
+			if(rgd.m_tutorialMode == (int)RhythmRamData.TutorialType.NORMAL_TUTO){
 				Transform centerTransform = transform.FindChild("GameGui").FindChild("SpriteBaseTop").FindChild("CenterTop");
 				centerTransform.gameObject.SetActive(false);
 				m_partEnable = false;
-				if (rgd.m_tutorialModeSub == RhythmGameData.TutorialModeSub.PlayTime) {
+				if (rgd.m_tutorialModeSub == 0) {
 					m_pauseButtonCollision.gameObject.SetActive(false);
 				}
-			}else if(rgd.m_tutorialMode == RhythmGameData.TutorialMode.TENSION_BONUS){
+			}else if(rgd.m_tutorialMode == (int)RhythmRamData.TutorialType.FIRST_MUSICAL){
 				m_pauseButtonCollision.gameObject.SetActive(false);
 			}
 			
 			// 画質設定によって拠り所を消す(super)
-			if (rq != OptionMenuData.RhythmQuality.Super)
+			if (rq != OptionMenuData.RhythmQuality.HIGH)
 			{
 				transform.FindChild("GameGui/SpriteBaseBottom/rhythm_base_info_bottom/rhythm_base").gameObject.SetActive(false);
 				transform.FindChild("GameGui/SpriteBaseTop/rhythm_base_info_top/rhythm_base").gameObject.SetActive(false);

@@ -3,11 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SBGameScene;
-using ExitGames.Client.Photon;
-using XmlData;
-using SBDefine;
-using SBXml;
 
 namespace Rhythm
 {

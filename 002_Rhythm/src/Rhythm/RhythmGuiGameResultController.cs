@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rhythm_Rams;
 using System.Collections;
 using System.Collections.Generic;
 

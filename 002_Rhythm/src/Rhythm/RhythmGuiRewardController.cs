@@ -64,7 +64,7 @@ namespace Rhythm
 
 		public static void SetSpriteByRankState(ref UISprite sprite, RewardGetType sta){
 			switch (sta) {
-			case RewardGetType.RT_NONE:
+			case RewardGetType.RT_NOT:
 				sprite.spriteName = "rankpresent_lock";
 				break;
 			// A new reward still shows the lock; OpenReward swaps it for the got sprite during the
@@ -548,7 +548,7 @@ namespace Rhythm
 			{
 				if (m_animation.isPlaying == false)
 				{
-					m_tutorialController.SetupTutorial(RhythmController.Tutorial.RewardTouch);
+					m_tutorialController.SetupTutorial(3);
 					effectStep = 100+1;
 				}
 			}

@@ -183,7 +183,7 @@ namespace Rhythm
 			int ratioPoint = putHitTriggerResult.panelRatioPoint;
 			
 			// Love表示設定
-			if (Singleton<OptionMenuData>.GetInstance().swRhythmEffect[(int)OptionMenuData.RhythmOption.LOVE] == false)
+			if (Singleton<OptionMenuData>.GetInstance().swRhythmEffect[2] == false)
 			{
 				effect.m_loveLvBase.SetActive(false);
 				// isLoveEffect is written back through the ref argument so the caller knows

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MusicalData;
+using static MusicalData;
 
 namespace Rhythm{
     public class RhythmPanelController : MonoBehaviour {
@@ -142,7 +142,7 @@ namespace Rhythm{
                             effTf.gameObject.SetActive(false);
 
                             // ライトクオリティなら動作に影響の大きそうなエフェクトはけす
-                            if (rq != OptionMenuData.RhythmQuality.NORMAL) {
+                            if (rq != OptionMenuData.RhythmQuality.HIGH) {
                                 effTf.FindChild("TAIL/eff_basic(Clone)/Particle System/Particle System 1").gameObject.SetActive(false);
                                 effTf.FindChild("MainEff/eff_basic(Clone)/Particle System/Particle System 1").gameObject.SetActive(false);
                             }
@@ -487,7 +487,7 @@ namespace Rhythm{
         public RhythmChipData.ResultIF PutBar(PutChipData pmData) {
             RhythmBarObs barObs = new RhythmBarObs();
             barObs.chipCtrl = chipCtrl[flipIndex];
-            barObs.chipCtrl.StartAction(pmData, m_soundCtrl.getPlayTime(), (pmData.m_slideType == PutStateType.PUS_NONE) ? null : m_slideLine);
+            barObs.chipCtrl.StartAction(pmData, m_soundCtrl.getPlayTime(), (pmData.m_slideType == RhythmChipData.SlideType.NONE) ? null : m_slideLine);
 
             // A new linked note arriving after the previous chain already has its end chip cuts
             // that line so a fresh chain starts below.
@@ -521,7 +521,7 @@ namespace Rhythm{
                 flipIndex = 0;
             }
 
-            if (pmData.m_slideType != PutStateType.PUS_NONE) {
+            if (pmData.m_slideType != RhythmChipData.SlideType.NONE) {
                 m_slideLine.Setup(corePos, pmData.m_slidePos, PanelIndex, pmData);
             }
             // New notes go to the front, so index Count-1 is always the oldest pending note;
@@ -555,7 +555,7 @@ namespace Rhythm{
                 bool highScore = false;
                 RhythmBarObs target = rhythmBarObsList[i];
 
-                if (target.result.state == ChipResultState.CRS_NONE) {
+                if (target.result.state == ChipResultState.CRS_POLLING) {
                     // ミス判定ライン突破
 
                     if (target.chipCtrl.GetHitLag() > adjustBound) {
@@ -625,7 +625,7 @@ namespace Rhythm{
             for (int i = rhythmBarObsList.Count - 1; i >= 0; --i) {
                 RhythmBarObs target = rhythmBarObsList[i];
 
-                if (target.result.state == ChipResultState.CRS_NONE && hitInfo == RhythmController.HitInfo.HIT_TOUCH) {
+                if (target.result.state == ChipResultState.CRS_POLLING && hitInfo == RhythmController.HitInfo.HIT_TOUCH) {
                     long hitLag = target.chipCtrl.GetHitLag();
                     // A tap counts only inside the symmetric window; in calibration the window
                     // widens to CalibCheckBorder (500) on both sides.
@@ -668,7 +668,7 @@ namespace Rhythm{
             for (int i = rhythmBarObsList.Count - 1; i >= 0; --i) {
                 RhythmBarObs target = rhythmBarObsList[i];
 
-                if (target.result.state == ChipResultState.CRS_NONE) {
+                if (target.result.state == ChipResultState.CRS_POLLING) {
                     long hitLag = target.chipCtrl.GetHitLag();
                     // Auto play fires exactly on time (lag >= 0) rather than inside a window.
                     if (hitLag >= 0) {

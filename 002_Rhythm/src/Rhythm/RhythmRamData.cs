@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Rhythm
 {
 	// 別画面から>Rhythmの画面ゲームに値を渡すためのクラス
-	public class RhythmRamData : Singleton<RhythmRamData>
+	public partial class RhythmRamData : Singleton<RhythmRamData>
 	{
 		// プレイする楽譜ID
 		public int playMusicalId;

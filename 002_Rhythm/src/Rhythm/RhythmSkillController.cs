@@ -312,7 +312,7 @@ namespace Rhythm
 						if (isPreStart == false && 
 						    RhythmGameData.ChipResultState2ComboEnable(noteResult))
 						{
-							if (preNoteResult == MusicalData.NoteResult.MUDA ||
+							if (preNoteResult == MusicalData.NoteResult.NO ||
 							    RhythmGameData.ChipResultState2ComboEnable(preNoteResult))
 							{
 								// The count includes the note just hit; with a value of 10, combo
@@ -549,7 +549,7 @@ namespace Rhythm
 			}
 
 			// チュートリアルのときはスキルなし
-			if (rgd.m_tutorialMode == 1 || rgd.m_calibrationMode != RhythmGameData.CALIBRATION_MODE.NODE)
+			if (rgd.m_tutorialMode == 1 || rgd.m_calibrationMode != 0)
 			{
 				// Cleared last so tutorial and calibration runs never have skills, even from the
 				// tension bonus.
@@ -622,7 +622,7 @@ namespace Rhythm
 
 				foreach (SkillProcTerms spt in serverSkill.procTerms)
 				{
-					if (spt.type != SkillProcType.SPT_NONE)
+					if (spt.type != SkillProcType.SPT_0NONE)
 					{
 						if (spt.type == SkillProcType.SPT_001)
 						{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Text.RegularExpressions;
 using CriMana;
-using CriWare;
+using static CriWare;
 using UnityEngine;
 
 namespace Rhythm

@@ -100,7 +100,7 @@ namespace Rhythm
 			// チュートリアルが進んでいたら飛ばす
 			if (Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN008) && !Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN009))
 			{
-				Singleton<RhythmRamData>.GetInstance().tutorialType = (int)RhythmController.TutorialType.FIRST_MUSICAL;
+				Singleton<RhythmRamData>.GetInstance().tutorialType = (int)RhythmRamData.TutorialType.FIRST_MUSICAL;
 			}
 
 			m_tutorialMode = Singleton<RhythmRamData>.GetInstance().tutorialType;
@@ -149,10 +149,10 @@ namespace Rhythm
 			// 各シーンの前処理
 			switch (m_tutorialMode)
 			{
-				case (int)RhythmController.TutorialType.NOT_TUTORIAL:
+				case (int)RhythmRamData.TutorialType.NOT_TUTORIAL:
 				default:
 					break;
-				case (int)RhythmController.TutorialType.REVIEW:
+				case (int)RhythmRamData.TutorialType.REVIEW:
 					// 戻るボタン非表示
 					m_menuDisp.Init(false, false, false);
 					Transform buttonFrame = m_menuDisp.transform.SafeFind("Footer/FunctionFrame");
@@ -167,11 +167,11 @@ namespace Rhythm
 					
 					break;
 
-				case (int)RhythmController.TutorialType.FIRST:
+				case (int)RhythmRamData.TutorialType.FIRST:
 					break;
-				case (int)RhythmController.TutorialType.HOLD:
+				case (int)RhythmRamData.TutorialType.HOLD:
 					break;
-				case (int)RhythmController.TutorialType.FIRST_MUSICAL:
+				case (int)RhythmRamData.TutorialType.FIRST_MUSICAL:
 					break;
 			}
 
@@ -180,9 +180,9 @@ namespace Rhythm
 			if (performMst != null)
 			{
 				bool flag = false;
-				// Communication stages, and event stages while a drama event is on, swap in the
+				// Special stages, and event stages while a drama event is on, swap in the
 				// second background texture.
-				if (performMst.type == (int)MusicalData.Type.COMMUNICATION)
+				if (performMst.type == (int)MusicalData.Type.SPECIAL)
 				{
 					flag = true;
 				}
@@ -218,17 +218,17 @@ namespace Rhythm
 
 			// 選曲時に使用するデータを取得.
 			MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true, true, true);
-			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBannerList(isAllBanner:true, sync:true, lockMainThread:true);
-			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(isLoginBonus:false, sync:true, lockMainThread:true);
-			MonoSingleton<RequestManager>.GetInstance().RequestCardList(isPostResponseTutorialCompleteCMMain:false, sync:true, lockMainThread:true);
-			MonoSingleton<RequestManager>.GetInstance().RequestGetDeckList(sync:true, lockMainThread:true);
-			MonoSingleton<RequestManager>.GetInstance().RequestCardPictorial(m_tutorialMode == (int)RhythmController.TutorialType.REVIEW, true, true);
-			MonoSingleton<RequestManager>.GetInstance().RequestItemList(sync:true, isCompleteDebitAP:true, lockMainThread:true); 
+			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBannerList(_isForce:true);
+			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(_isForce:true);
+			MonoSingleton<RequestManager>.GetInstance().RequestCardList(_isForce:true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetDeckList(_isForce:true);
+			MonoSingleton<RequestManager>.GetInstance().RequestCardPictorial(m_tutorialMode == (int)RhythmRamData.TutorialType.REVIEW, true, true);
+			MonoSingleton<RequestManager>.GetInstance().RequestItemList(_isForce:true); 
 
 			// 強制ダウンロード以外は選曲データを取得しない
 			if (!Singleton<RhythmRamData>.GetInstance().isMusicalListUpdateSkip)
 			{
-				MonoSingleton<RequestManager>.GetInstance().RequestMusicalList(sync:true, isCompleteDebitAP:true, lockMainThread:true);
+				MonoSingleton<RequestManager>.GetInstance().RequestMusicalList(_isForce:true);
 
 				AdxSoundManager.GetInstance().PlayBgm("bgm_home01");
 			}
@@ -370,13 +370,13 @@ namespace Rhythm
 			}
 
 			// チュートリアル以外時に指定
-			if (m_tutorialMode != (int)RhythmController.TutorialType.REVIEW)
+			if (m_tutorialMode != (int)RhythmRamData.TutorialType.REVIEW)
 			{
 				m_menuDisp.transform.FindChild("Header/NameBase").gameObject.SetActive(false);
 				m_menuDisp.Init(true, true, false, true);
 			}
 			
-			if (m_tutorialMode == (int)RhythmController.TutorialType.FIRST_MUSICAL)
+			if (m_tutorialMode == (int)RhythmRamData.TutorialType.FIRST_MUSICAL)
 			{
 				m_menuDisp.CloseBtnReturn();
 				m_menuDisp.JewelShopBtnActive(false);
@@ -426,9 +426,9 @@ namespace Rhythm
 			}
 
 			// チュートリアル以外
-			if (m_tutorialMode != (int)RhythmController.TutorialType.REVIEW)
+			if (m_tutorialMode != (int)RhythmRamData.TutorialType.REVIEW)
 			{
-				m_menuDisp.Init(isReturn:true, isArrows:false, isEpGage:true);
+				m_menuDisp.Init(_btn_return:true, _footer:false, _header:true);
 			}
 
 			// 隊伍側から入ったとき「友情演出選択」をスキップしない
@@ -456,7 +456,7 @@ namespace Rhythm
 		public void GoToSelecotr()
 		{
 			// チュートリアル以外時に指定
-			if (m_tutorialMode != (int)RhythmController.TutorialType.REVIEW)
+			if (m_tutorialMode != (int)RhythmRamData.TutorialType.REVIEW)
 			{
 				m_menuDisp.transform.FindChild("Header/NameBase").gameObject.SetActive(true);
 				m_menuDisp.Init(false, true, true);
@@ -649,7 +649,7 @@ namespace Rhythm
 				selectFriend = Singleton<UserStatus>.GetInstance().musicalFriendActorList.Find(item => item.id == m_selRhythmFriend.currentFriendId);
 			}
 
-			MonoSingleton<RequestManager>.GetInstance().RequestLoginCheck(sync:true, isCompleteDebitAP:true, lockMainThread:true);
+			MonoSingleton<RequestManager>.GetInstance().RequestLoginCheck(_isForce:true);
 			while (MonoSingleton<RequestManager>.GetInstance().GetIsRequesting())
 			{
 				yield return null;
@@ -733,7 +733,7 @@ namespace Rhythm
 
 					case MiniTutorialCtrl.TYPE.MUSICAL_PLAYING3:
 						// The MUSICAL_PLAYING3 hint appears outside tutorial modes only.
-						if (m_tutorialMode == (int)RhythmController.TutorialType.NOT_TUTORIAL &&
+						if (m_tutorialMode == (int)RhythmRamData.TutorialType.NOT_TUTORIAL &&
 							MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.MUSICAL_PLAYING3))
 						{
 							// チュートリアルを表示するか。
@@ -751,7 +751,7 @@ namespace Rhythm
 			// Cleared whether or not the hints ran, so the suppression covers a single play start.
 			m_matchingFlag = false;
 
-			if (m_tutorialMode == (int)RhythmController.TutorialType.REVIEW)
+			if (m_tutorialMode == (int)RhythmRamData.TutorialType.REVIEW)
 			{
 				// -1 means no choice yet; OnClickTutorialDialog stores the pressed button's index,
 				// and 0, the practice button, switches the next play to the HOLD tutorial.
@@ -770,7 +770,7 @@ namespace Rhythm
 				// ボタンを押したとき
 				if (m_dialogResultIndex == 0)
 				{
-					Singleton<RhythmRamData>.GetInstance().tutorialType = (int)RhythmController.TutorialType.HOLD;
+					Singleton<RhythmRamData>.GetInstance().tutorialType = (int)RhythmRamData.TutorialType.HOLD;
 				}
 			}
 
@@ -787,7 +787,7 @@ namespace Rhythm
 				yield return null;
 			}
 
-			m_menuDisp.SetChangeMusicPlay(on:true);
+			m_menuDisp.SetChangeMusicPlay(isMuteSE:true);
 		}
 
 		/// <summary>
@@ -993,12 +993,12 @@ namespace Rhythm
 					if (Singleton<UserStatus>.GetInstance().playerState.jewel >= m_selRhythmMusical.m_apRecoveryJewelNum)
 					{
 
-						MonoSingleton<RequestManager>.GetInstance().RequestOrderHealStamina(sync: false, isCompleteDebitAP: true, lockMainThread: true);
+						MonoSingleton<RequestManager>.GetInstance().RequestOrderHealStamina(_isForce: false);
 						while (MonoSingleton<RequestManager>.GetInstance().GetIsRequesting())
 						{
 							yield return null;
 						}
-						MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(isLoginBonus: true, sync: true, lockMainThread: true);
+						MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(_isForce: true);
 						while (MonoSingleton<RequestManager>.GetInstance().GetIsRequesting())
 						{
 							yield return null;
@@ -1087,7 +1087,7 @@ namespace Rhythm
 		/// </summary>
 		private void InsertSimulateTemporary(MusicalGameData mgd, MusicalData.RewardData reward, int rewardIndex)
 		{
-			if (reward.type != MusicalData.RewardData.TYPE.NO)
+			if (reward.type != AssetData.TYPE.NONE)
 			{
 				// Rewards are matched to their column by debug string, so two rewards with the
 				// same string share one column.
@@ -1191,12 +1191,12 @@ namespace Rhythm
 				MonoSingleton<RequestManager>.GetInstance().isNoHost	= true;
 
 				// 実装時には無いけど、対象画面ではProgressBaseを作るため7つのAPIの通信が成功しないと遷移できない。
-				MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(isLoginBonus:false, sync:true, lockMainThread:true);
-				MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(isTPCharge:false, sync:true, lockMainThread:true, lockMainThreadOneMore:true);
-				MonoSingleton<RequestManager>.GetInstance().RequestCardList(isPostResponseTutorialCompleteCMMain:false, sync:true, lockMainThread:true);
-				MonoSingleton<RequestManager>.GetInstance().RequestGetDeckList(sync:true, lockMainThread:true);
-				MonoSingleton<RequestManager>.GetInstance().RequestCharacterDataList(sync:true, lockMainThread:true);
-				MonoSingleton<RequestManager>.GetInstance().RequestMusicalList(sync:true, isCompleteDebitAP:true, lockMainThread:true);
+				MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(_isForce:true);
+				MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(_isForce:true);
+				MonoSingleton<RequestManager>.GetInstance().RequestCardList(_isForce:true);
+				MonoSingleton<RequestManager>.GetInstance().RequestGetDeckList(_isForce:true);
+				MonoSingleton<RequestManager>.GetInstance().RequestCharacterDataList(_isForce:true);
+				MonoSingleton<RequestManager>.GetInstance().RequestMusicalList(_isForce:true);
 				MonoSingleton<RequestManager>.GetInstance().RequestFindFriendActorList(false, true, true);
 				MonoSingleton<RequestManager>.GetInstance().RequestCardPictorial(false, true, true);
 				MonoSingleton<RequestManager>.GetInstance().RequestPlayerBadgeState(false, true, false);

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MasterData;
-using Upload;
-using CardData = Upload.CardData;
-using PlayerData = Upload.PlayerData;
+using static MasterData;
 
 namespace Rhythm
 {

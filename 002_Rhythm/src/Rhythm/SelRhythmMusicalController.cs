@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Rhythm
 {
-	public class SelRhythmMusicalController : MonoBehaviour
+	public partial class SelRhythmMusicalController : MonoBehaviour
 	{
 		public SelMusicalManager selMusicalManager;
 
@@ -381,7 +381,7 @@ namespace Rhythm
 			// server list.
 			if (Singleton<UserStatus>.GetInstance().sKey == null || MonoSingleton<RequestManager>.GetInstance().isNoHost) {
 				m_infoList = new List<PlayerData.BannerInfo>();
-				m_infoList.Add(new PlayerData.BannerInfo("event_00000_top"));
+				m_infoList.Add(new PlayerData.BannerInfo("event_00000_top", (int)PlayerData.BannerInfo.SCENE_ID.EVENT_TOP));
 			}
 
 			m_guiData.m_EventBanner.SetActive(false);
@@ -532,7 +532,7 @@ namespace Rhythm
 		}
 
 		IEnumerator UpdateStoryBadge() {
-			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBadgeState(is_update_story: false, is_update_item: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBadgeState();
 			while (MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()) {
 				yield return null;
 			}
@@ -573,7 +573,7 @@ namespace Rhythm
 						}
 
 						if (m_tutorialMode == 2) {
-							m_selRhythmTutorial.RequestMeaage(SelRhythmTutorialContoroller.CHECK_MESSAGE_TYPE.MUSICAL_START);
+							m_selRhythmTutorial.RequestMeaage(5);
 							m_tutorialStep = TUTORIALSTEP.EXPLAN_DIFFICULT;
 							m_step = STEP.TUTORIAL_WAIT;
 							SelectorMusicalData cData = m_musicalData[m_currentMusicalType].getData(m_musicalData[m_currentMusicalType].m_currentDataIndex, MusicalData.Rank.NO);
@@ -599,14 +599,14 @@ namespace Rhythm
 							switch (m_tutorialStep) {
 								case TUTORIALSTEP.EXPLAN_DIFFICULT:
 									m_guiData.m_ButtonDifficulty.gameObject.GetComponent<BoxCollider>().enabled = true;
-									m_selRhythmTutorial.m_emphasisSprite[(int)SelRhythmTutorialContoroller.PARTS.DIFFICULT].SetActive(true);
-									m_selRhythmTutorial.m_emphasisSprite[(int)SelRhythmTutorialContoroller.PARTS.GIRL].SetActive(false);
+									m_selRhythmTutorial.m_emphasisSprite[8].SetActive(true);
+									m_selRhythmTutorial.m_emphasisSprite[9].SetActive(false);
 									break;
 								case TUTORIALSTEP.SELECT_DIFFICULT:
 									// This step sets the rank back to EASY and plays the rank
 									// change. ChangeRank then puts the tutorial back into
 									// TUTORIAL_WAIT at SELECT_PARTS.
-									m_selRhythmTutorial.RequestMeaage(SelRhythmTutorialContoroller.STORY_MESSAGE_TYPE.DIFFICULT_STRINGEST);
+									m_selRhythmTutorial.RequestMeaage(0);
 
 									m_musicalData[m_currentMusicalType].m_currentRankIndex = MusicalData.Rank.EASY;
 									ButtonDifficultChange(true);
@@ -620,7 +620,7 @@ namespace Rhythm
 									break;
 								case TUTORIALSTEP.SELECT_PARTS:
 									m_guiData.m_SpritePartPanel[0].gameObject.GetComponent<BoxCollider>().enabled = true;
-									m_selRhythmTutorial.m_emphasisSprite[(int)SelRhythmTutorialContoroller.PARTS.SELECT].SetActive(true);
+									m_selRhythmTutorial.m_emphasisSprite[0].SetActive(true);
 
 									m_step = STEP.POLLING;
 									break;
@@ -1868,9 +1868,9 @@ namespace Rhythm
 				// Reaching HARD during the difficulty explanation moves the tutorial on. Returning
 				// to EASY in SELECT_PARTS hands control back to the tutorial wait.
 				if (m_musicalData[m_currentMusicalType].m_currentRankIndex == MusicalData.Rank.HARD && m_tutorialStep == TUTORIALSTEP.EXPLAN_DIFFICULT) {
-					m_selRhythmTutorial.RequestMeaage(SelRhythmTutorialContoroller.CHECK_MESSAGE_TYPE.DIFFICULT_ORDER);
+					m_selRhythmTutorial.RequestMeaage(6);
 
-					m_selRhythmTutorial.m_emphasisSprite[(int)SelRhythmTutorialContoroller.PARTS.DIFFICULT].SetActive(false);
+					m_selRhythmTutorial.m_emphasisSprite[8].SetActive(false);
 					m_tutorialStep = TUTORIALSTEP.SELECT_DIFFICULT;
 					m_step = STEP.TUTORIAL_WAIT;
 				} else if (m_musicalData[m_currentMusicalType].m_currentRankIndex == MusicalData.Rank.EASY && m_tutorialStep == TUTORIALSTEP.SELECT_PARTS) {

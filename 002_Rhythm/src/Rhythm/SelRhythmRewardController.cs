@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using MasterData;
+using static MasterData;
 
 namespace Rhythm
 {
@@ -349,7 +349,7 @@ namespace Rhythm
 				var comboreward = m_panelComboReward.m_PanelCombo[parts].transform.FindChild("SpriteComboReward" + i.ToString()).gameObject;
 				// Slots past the end of the list, or holding a NONE reward, are hidden. The grid
 				// reposition after the loop closes the gaps they leave.
-				if (i < mgd.mm_allComboRewardList.Length   &&   mgd.mm_allComboRewardList[i].type != MusicalData.Reward.RewardType.NONE) {
+				if (i < mgd.mm_allComboRewardList.Length   &&   mgd.mm_allComboRewardList[i].type != AssetData.TYPE.NONE) {
 					var paneltransform = comboreward.transform.FindChild("Panel");
 					var panel = paneltransform.GetComponent<UIPanel>();
 					panel.transform.FindChild("Sprite").GetComponent<UISprite>().spriteName = mgd.mm_allComboRewardList[i].GetSelectorRarityIcon();
@@ -377,7 +377,7 @@ namespace Rhythm
 				// Slots are checked in order. A slot without a reward hides every child and shows
 				// the "no reward" note, and a later slot that has a reward shows its own panel
 				// again and hides the note. So the result depends on slot order.
-				if (mgd.mm_playNumRewardList != null  &&  i < mgd.mm_playNumRewardList.Length  &&  mgd.mm_playNumRewardList[i].type != MusicalData.Reward.RewardType.NONE) {
+				if (mgd.mm_playNumRewardList != null  &&  i < mgd.mm_playNumRewardList.Length  &&  mgd.mm_playNumRewardList[i].type != AssetData.TYPE.NONE) {
 					// 上の報酬表示にヌケがあるかもしれない
 					var specialReward = m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("SpriteSpecialReward" + innerCounter.ToString() + "/Panel").gameObject;
 					specialReward.SetActive(true);

@@ -1,6 +1,5 @@
 using System;
-using MasterData;
-using Upload;
+using static MasterData;
 
 namespace Rhythm
 {
@@ -92,7 +91,7 @@ namespace Rhythm
 					mm_rank = _rank,
 					mm_groupID = i % 8 + 1001 + i / 8 * 1000,
 					mm_type = (MusicalData.Type)type,
-					mm_needAP = segment == (int)MusicalData.Segment.BASIC
+					mm_needAP = segment == (int)MusicalData.Segment.FULL
 						? 99 * (rank + 1)
 						: 4 * (rank + 1),
 					mm_rankBorderList = new int[] { 1000, 2000, 3000, 4000 },
@@ -130,7 +129,7 @@ namespace Rhythm
 					var rewardData = new MusicalData.RewardData();
 					rewardData.rarity = (MusicalData.RewardData.RARITY)(j % 3 + 1);
 					rewardData.name = j % 2 == 0 ? "轉蛋 pt" : "戀愛度";
-					rewardData.type = (j % 2 == 0) ? AssetData.TYPE.GASHA_POINT : AssetData.TYPE.LOVE;
+					rewardData.type = (j % 2 == 0) ? AssetData.TYPE.GACHA : AssetData.TYPE.LOVELY;
 					rewardData.num = j + 1;
 					mgd.mm_comboRewardList[j] = rewardData;
 				}
@@ -141,7 +140,7 @@ namespace Rhythm
 					var rewardData = new MusicalData.RewardData();
 					rewardData.rarity = (MusicalData.RewardData.RARITY)(j % 3 + 1);
 					rewardData.name = j % 2 == 0 ? "轉蛋 pt" : "戀愛度";
-					rewardData.type = (j % 2 == 0) ? AssetData.TYPE.GASHA_POINT : AssetData.TYPE.LOVE;
+					rewardData.type = (j % 2 == 0) ? AssetData.TYPE.GACHA : AssetData.TYPE.LOVELY;
 					rewardData.num = j + 1;
 					mgd.mm_allComboRewardList[j] = rewardData;
 				}
@@ -163,7 +162,7 @@ namespace Rhythm
 					var rewardPlayData = new MusicalData.RewardData();
 					rewardPlayData.rarity = (MusicalData.RewardData.RARITY)(j % 3 + 1);
 					rewardPlayData.name = j % 2 == 0 ? "親密度" : "戀愛度";
-					rewardPlayData.type = (j % 2 == 0) ? AssetData.TYPE.FRIEND : AssetData.TYPE.GASHA_POINT;
+					rewardPlayData.type = (j % 2 == 0) ? AssetData.TYPE.FRIENDLY : AssetData.TYPE.GACHA;
 					rewardPlayData.num = j + 1;
 					mgd.mm_playNumRewardList[j] = rewardPlayData;
 				}
@@ -174,8 +173,8 @@ namespace Rhythm
 				mgd.md_playStatus = MusicalData.PlayStatus.NO_PLAY;
 				mgd.md_clearRank = MusicalData.ClearType.B;
 				mgd.md_comboStatus = (segment == (int)MusicalData.Segment.FULL)
-					? MusicalData.ComboStatus.ALL_COMBO
-					: MusicalData.ComboStatus.FULL_COMBO;
+					? MusicalData.ComboStatus.ACHIEVED_PERFECT
+					: MusicalData.ComboStatus.ACHIEVED_FULL;
 				mgd.mm_mstID = 0;
 				// Builds the id as group*100 + rank*10 + segment; for example, group 1001, rank 2,
 				// segment 3 gives 100123. Rank and segment must stay below 10 or the id fields

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// One layer of the aura around a visitor carrying a rare fruit; its texture follows the visitor's
+/// look and facing.
+/// </summary>
+public class AulaCtrl : MonoBehaviour
+{
+	/// <summary>
+	/// Indexed like VisitorMain.VISITOR_TYPE.
+	/// </summary>
+	private static string[] visitorTypeName = new string[]
+	{
+		"a",
+		"b",
+		"c"
+	};
+
+	/// <summary>
+	/// Indexed like VisitorMain.VISITOR_DIRE.
+	/// </summary>
+	private static string[] visitorDireName = new string[]
+	{
+		"angle",
+		"back"
+	};
+
+	private UITexture m_tex;
+
+	/// <summary>
+	/// Loads the aura for the visitor, e.g. type B facing back gives "theatre_aula_b_back", and draws
+	/// it at depth_.
+	/// </summary>
+	public void SetTexture(VisitorMain.VISITOR_TYPE type_, VisitorMain.VISITOR_DIRE dire_, int depth_)
+	{
+		if (this.m_tex == null)
+		{
+			this.m_tex = base.transform.GetSafeComponent<UITexture>();
+		}
+		this.m_tex.depth = depth_;
+		new TextureAssetCallBack(ref this.m_tex, "theatre_aula_" + AulaCtrl.visitorTypeName[(int)type_] + "_" + AulaCtrl.visitorDireName[(int)dire_], null);
+	}
+}

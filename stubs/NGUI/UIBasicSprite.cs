@@ -1,0 +1,31 @@
+// Stand-in for NGUI (not rebuilt): UIBasicSprite, the base of UISprite and UITexture: how the image fills the
+// widget (type, flip, fill amount). The values are kept; nothing is drawn.
+using UnityEngine;
+
+public abstract class UIBasicSprite : UIWidget
+{
+	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
+	public enum Flip { Nothing, Horizontally, Vertically, Both }
+
+	[SerializeField] protected Type mType = Type.Simple;
+	[SerializeField] protected Flip mFlip = Flip.Nothing;
+	[SerializeField] protected float mFillAmount = 1f;
+
+	public Type type
+	{
+		get { return mType; }
+		set { mType = value; }
+	}
+
+	public Flip flip
+	{
+		get { return mFlip; }
+		set { mFlip = value; }
+	}
+
+	public float fillAmount
+	{
+		get { return mFillAmount; }
+		set { mFillAmount = Mathf.Clamp01(value); }
+	}
+}

@@ -1,0 +1,30 @@
+// Stand-in for NGUI (not rebuilt): UIFont, a bitmap font, and its BMFont data: the glyphs it has, by character code.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIFont : MonoBehaviour
+{
+	[SerializeField] BMFont mFont = new BMFont();
+
+	public BMFont bmFont { get { return mFont; } }
+}
+
+[System.Serializable]
+public class BMFont
+{
+	[SerializeField] List<BMGlyph> mSaved = new List<BMGlyph>();
+
+	/// <summary>The glyph for that character code, or null if the font has none.</summary>
+	public BMGlyph GetGlyph(int index)
+	{
+		foreach (BMGlyph g in mSaved)
+			if (g != null && g.index == index) return g;
+		return null;
+	}
+}
+
+[System.Serializable]
+public class BMGlyph
+{
+	public int index;
+}

@@ -1,0 +1,86 @@
+// Stand-in for the Unity engine (not rebuilt): colliders keep their settings; there is no physics world, so every
+// query (raycast, overlap) finds nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+	}
+
+	public class Collider2D : Behaviour
+	{
+		public bool OverlapPoint(Vector2 point) => false;
+	}
+
+	public class BoxCollider2D : Collider2D
+	{
+		public Vector2 size { get; set; } = Vector2.one;
+	}
+
+	public struct Ray
+	{
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			this.origin = origin;
+			this.direction = direction.normalized;
+		}
+
+		public Vector3 origin { get; }
+		public Vector3 direction { get; }
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider { get; }
+	}
+
+	public struct RaycastHit2D
+	{
+		public Collider2D collider { get; }
+		public Transform transform => collider != null ? collider.transform : null;
+
+		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+	}
+
+	public static class Physics
+	{
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = default(RaycastHit);
+			return false;
+		}
+	}
+
+	public static class Physics2D
+	{
+		public static Collider2D OverlapPoint(Vector2 point) => null;
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default(RaycastHit2D);
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) => new RaycastHit2D[0];
+	}
+
+	// Layer names are project settings, which are not part of the source: Unity's built-in layers keep their
+	// numbers, and each other name the code asks for gets the next free user layer (8..31), as the project defined it.
+	public struct LayerMask
+	{
+		static readonly List<string> s_Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+
+		public static int NameToLayer(string layerName)
+		{
+			int i = s_Names.IndexOf(layerName);
+			if (i >= 0 && layerName != "") return i;
+			if (s_Names.Count == 32) return -1;
+			s_Names.Add(layerName);
+			return s_Names.Count - 1;
+		}
+
+		public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Count ? s_Names[layer] : "";
+	}
+}
