@@ -44,7 +44,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
 		AnimationClip m_Clip;
-		bool m_Ticking;
+		[System.NonSerialized] bool m_Ticking;
 
 		public AnimationClip clip
 		{

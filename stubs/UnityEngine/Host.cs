@@ -502,7 +502,8 @@ namespace UnityEngine
 			return g;
 		}
 
-		// Unity copies serialized fields; engine components (not scripts) keep all their state.
+		// Unity copies serialized fields; engine components (not scripts) keep all their state but what is marked
+		// [NonSerialized] (run-time bookkeeping).
 		static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)
 		{
 			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
@@ -510,7 +511,7 @@ namespace UnityEngine
 				bool engine = t.Assembly == typeof(Object).Assembly && !typeof(MonoBehaviour).IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t);
 				foreach (FieldInfo f in t.GetFields(AnyInstance))
 				{
-					if (f.IsLiteral || f.IsInitOnly) continue;
+					if (f.IsLiteral || f.IsInitOnly || f.IsNotSerialized) continue;
 					if (!engine && !IsSerialized(f)) continue;
 					object v = f.GetValue(src);
 					bool ok;
@@ -525,7 +526,7 @@ namespace UnityEngine
 			ok = true;
 			if (v == null) return null;
 			Object o = v as Object;
-			if (o != null)
+			if ((object)o != null)
 			{
 				object mapped;
 				return map.TryGetValue(o, out mapped) ? mapped : o;

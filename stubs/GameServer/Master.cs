@@ -1,0 +1,166 @@
+// Stand-in for the game's server (not rebuilt): its master data, read from a small file of its own
+// (master.json). Each table has rows in the {k, v} form the game downloads (column names, rows of string
+// cells). A table with an "id" is one of the game's masters (MasterManager.MASTER_TYPE) and is served by
+// common/get_master_recode and listed in the version master; a table with only a "name" is the stand-in's
+// own data (characters, items, login bonuses, …) from which it computes its answers. A table's revision is
+// worked out from its content, so the game downloads a table again exactly when it changed.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Dorbetor;
+
+namespace GameServer
+{
+	sealed class Master
+	{
+		public class Table
+		{
+			public int id;
+			public string name;
+			public List<string> k = new List<string>();
+			public List<List<string>> v = new List<List<string>>();
+			public int revision;
+		}
+
+		class Content
+		{
+			public List<Table> tables = new List<Table>();
+		}
+
+		readonly List<Table> tables;
+		readonly int versionRevision;
+
+		Master(List<Table> tables)
+		{
+			this.tables = tables;
+			foreach (Table t in tables) t.revision = Revision(NewJSON.JsonEncode(t.k) + NewJSON.JsonEncode(t.v));
+			versionRevision = Revision(string.Join(",", tables.Select(t => t.id + ":" + t.name + ":" + t.revision)));
+		}
+
+		public static Master Load(string path)
+		{
+			Content file = NewJSON.JsonDecode<Content>(File.ReadAllText(path));
+			if (file == null || file.tables == null) throw new InvalidDataException("master file " + path + " is not a {\"tables\": […]} JSON object");
+			return new Master(file.tables);
+		}
+
+		static int Revision(string content)
+		{
+			int r = BitConverter.ToInt32(SHA256.HashData(Encoding.UTF8.GetBytes(content)), 0) & 0x7fffffff;
+			return r == 0 ? 1 : r;
+		}
+
+		// The {k, v} answer of common/get_master_recode for a master id; the version master (id 1) lists the
+		// game's masters of the file with their revisions. A master the file does not hold has no rows.
+		public MasterManager.MasterDataArray Download(int masterId, out bool known)
+		{
+			var array = new MasterManager.MasterDataArray();
+			if (masterId == (int)MasterManager.MASTER_TYPE.VERSION_MASTER)
+			{
+				known = true;
+				array.k = new List<string> { "id", "name", "revision" };
+				array.v.Add(new List<string> { "1", "version_master", versionRevision.ToString() });
+				foreach (Table t in tables.Where(t => t.id > 0))
+				{
+					array.v.Add(new List<string> { t.id.ToString(), t.name, t.revision.ToString() });
+				}
+				return array;
+			}
+			Table table = tables.FirstOrDefault(t => t.id == masterId && masterId > 0);
+			known = table != null;
+			if (table != null)
+			{
+				array.k = table.k;
+				array.v = table.v;
+			}
+			return array;
+		}
+
+		// The rows of a table as objects of a class whose fields are named by the columns, the way the game
+		// decodes them (MasterManager.ConvertArrayToHash).
+		public List<T> Rows<T>(MasterManager.MASTER_TYPE type) { return Rows<T>(tables.FirstOrDefault(t => t.id == (int)type)); }
+
+		public List<T> Rows<T>(string name) { return Rows<T>(tables.FirstOrDefault(t => t.id == 0 && t.name == name)); }
+
+		static List<T> Rows<T>(Table table)
+		{
+			var rows = new ArrayList();
+			if (table != null)
+			{
+				foreach (List<string> row in table.v)
+				{
+					var hash = new Hashtable();
+					for (int i = 0; i < table.k.Count && i < row.Count; i++) hash[table.k[i]] = row[i];
+					rows.Add(hash);
+				}
+			}
+			return NewJSON.JsonDecode<List<T>>(NewJSON.JsonEncode(rows));
+		}
+	}
+
+	// Rows of the stand-in's own tables.
+	class CharacterRow
+	{
+		public int character_mst_id;
+		public string name;
+		public string flavor_text;
+		public string illustrator_name;
+		public string cv_name;
+		public int starter_card_mst_id;
+	}
+
+	class CharacterTalkRow
+	{
+		public int character_mst_id;
+		public string talk_text;
+		public string voice;
+		public int face_type;
+	}
+
+	class ItemRow
+	{
+		public int item_mst_id;
+		public int group;
+		public string name;
+		public int type;
+		public bool list_used_flg;
+		public string flavor_text;
+		public string unit;
+		public int value;
+		public int initial_num;
+	}
+
+	class LoginBonusRow
+	{
+		public int day;
+		public int bonus_type;
+		public int chara_id;
+		public string text;
+		public int asset_type;
+		public int asset_id;
+		public int asset_num;
+		public string asset_name;
+	}
+
+	class BannerRow
+	{
+		public string asset_name;
+		public int scene_id;
+		public int info_mst_id;
+		public string weburl;
+	}
+
+	class NewPlayerRow
+	{
+		public int jewel_free;
+		public int money;
+		public int gacha;
+		public int emotional;
+		public int tension;
+		public int ticket;
+	}
+}

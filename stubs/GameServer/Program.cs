@@ -1,0 +1,131 @@
+// Stand-in for the game's server (not rebuilt): the start of the program and its HTTP side. It listens on
+// 127.0.0.1 only and takes requests in normal form ("POST /symfony/web/app.php/…") and in proxy form
+// ("GET http://game.example/symfony/web/app.php/… HTTP/1.1", as the game's first call arrives through the
+// http_proxy setting). Settings: --port N (or GAMESERVER_PORT, default 8080), --data DIR (or GAMESERVER_DATA,
+// default ./data: the player store), --master FILE (or GAMESERVER_MASTER, default master.json beside the
+// program), --contents DIR (or GAMESERVER_CONTENTS, default DIR/contents of the data folder: the static files
+// under /contents/).
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+	static class Program
+	{
+		static int Main(string[] args)
+		{
+			string port = Setting(args, "--port", "GAMESERVER_PORT", "8080");
+			string data = Path.GetFullPath(Setting(args, "--data", "GAMESERVER_DATA", "data"));
+			string master = Path.GetFullPath(Setting(args, "--master", "GAMESERVER_MASTER", Path.Combine(AppContext.BaseDirectory, "master.json")));
+			string contents = Path.GetFullPath(Setting(args, "--contents", "GAMESERVER_CONTENTS", Path.Combine(data, "contents")));
+
+			var listener = new TcpListener(IPAddress.Loopback, int.Parse(port));
+			listener.Start();
+			int bound = ((IPEndPoint)listener.LocalEndpoint).Port;
+			var api = new Api(Master.Load(master), Store.Open(Path.Combine(data, "players.json")), "127.0.0.1:" + bound);
+			Console.WriteLine($"GameServer listening on http://127.0.0.1:{bound}/ (master {master}, data {data})");
+
+			while (true)
+			{
+				TcpClient client = listener.AcceptTcpClient();
+				Task.Run(() => Serve(client, api, contents));
+			}
+		}
+
+		static string Setting(string[] args, string flag, string env, string fallback)
+		{
+			int i = Array.IndexOf(args, flag);
+			if (i >= 0 && i + 1 < args.Length) return args[i + 1];
+			return Environment.GetEnvironmentVariable(env) ?? fallback;
+		}
+
+		// One request per connection: the request line and headers are read, the body (the game sends an
+		// empty form) is read past, the answer is written and the connection closed.
+		static void Serve(TcpClient client, Api api, string contents)
+		{
+			using (client)
+			using (NetworkStream stream = client.GetStream())
+			{
+				try
+				{
+					string requestLine = ReadLine(stream);
+					if (string.IsNullOrEmpty(requestLine)) return;
+					int length = 0;
+					for (string h = ReadLine(stream); !string.IsNullOrEmpty(h); h = ReadLine(stream))
+					{
+						if (h.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(h.Substring(15).Trim());
+					}
+					for (var skip = new byte[4096]; length > 0;)
+					{
+						int n = stream.Read(skip, 0, Math.Min(skip.Length, length));
+						if (n <= 0) break;
+						length -= n;
+					}
+
+					string[] parts = requestLine.Split(' ');
+					string path = parts.Length > 1 ? parts[1] : "/";
+					int scheme = path.IndexOf("://", StringComparison.Ordinal);
+					if (scheme >= 0)
+					{
+						int slash = path.IndexOf('/', scheme + 3);
+						path = slash >= 0 ? path.Substring(slash) : "/";
+					}
+					int query = path.IndexOf('?');
+					if (query >= 0) path = path.Substring(0, query);
+					path = Uri.UnescapeDataString(path);
+
+					const string app = "/symfony/web/app.php/";
+					int at = path.IndexOf(app, StringComparison.Ordinal);
+					if (at >= 0)
+					{
+						string body = api.Handle(parts[0], path.Substring(at + app.Length));
+						Write(stream, 200, "OK", Encoding.ASCII.GetBytes(body));
+					}
+					else if (path.StartsWith("/contents/", StringComparison.Ordinal))
+					{
+						string file = Path.GetFullPath(Path.Combine(contents, path.Substring("/contents/".Length)));
+						bool found = file.StartsWith(contents + Path.DirectorySeparatorChar, StringComparison.Ordinal) && File.Exists(file);
+						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} {(found ? "file" : "no such file (404)")}");
+						if (found) Write(stream, 200, "OK", File.ReadAllBytes(file));
+						else Write(stream, 404, "Not Found", new byte[0]);
+					}
+					else
+					{
+						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} unknown route (404)");
+						Write(stream, 404, "Not Found", new byte[0]);
+					}
+				}
+				catch (Exception e) when (!(e is IOException))
+				{
+					Console.WriteLine($"{DateTime.Now:HH:mm:ss} bad request: {e.Message}");
+				}
+				catch (IOException)
+				{
+				}
+			}
+		}
+
+		static string ReadLine(Stream stream)
+		{
+			var line = new StringBuilder();
+			for (int b = stream.ReadByte(); b >= 0 && b != '\n'; b = stream.ReadByte())
+			{
+				if (b != '\r') line.Append((char)b);
+			}
+			return line.ToString();
+		}
+
+		static void Write(Stream stream, int status, string reason, byte[] body)
+		{
+			string head = $"HTTP/1.1 {status} {reason}\r\nContent-Type: text/plain\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n";
+			byte[] h = Encoding.ASCII.GetBytes(head);
+			stream.Write(h, 0, h.Length);
+			stream.Write(body, 0, body.Length);
+			stream.Flush();
+		}
+	}
+}

@@ -1,0 +1,116 @@
+// Stand-in for the game's server (not rebuilt): what it stores for each player, kept in one JSON file
+// (players.json in the data folder, written with the game's Dorbetor.NewJSON after every call that changed
+// it). A player is created at sign-up with a uuid (the login key the game keeps) and a session id (sent with
+// every later call); logging in again with the uuid finds the same player and gives a new session id. The
+// Tellarel SDK's session tokens are linked here to the account they signed up.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using Dorbetor;
+
+namespace GameServer
+{
+	class Player
+	{
+		public string uuid;
+		public string sid;
+		public PlayerData.Basic basic;
+		public PlayerData.State state;
+		public int tutorialNewMain;
+		public bool dataCreated;
+		public List<CardData> cards = new List<CardData>();
+		public List<CardData.Pictorial> pictorial = new List<CardData.Pictorial>();
+		public List<DeckData> decks = new List<DeckData>();
+		public List<ItemData> items = new List<ItemData>();
+		public List<CharacterData> characters = new List<CharacterData>();
+		public List<int> avatars = new List<int>();
+		public List<GiftData.GiftItem> gifts = new List<GiftData.GiftItem>();
+		public List<PresentBoxData> presents = new List<PresentBoxData>();
+		public List<long> collectionAssets = new List<long>();
+		public string loginBonusDate;
+		public int loginBonusDays;
+		public ulong lastCardDataId;
+		public ulong lastPresentId;
+	}
+
+	class TellarelLink
+	{
+		public string session;
+		public string account;
+		public string uuid;
+	}
+
+	sealed class Store
+	{
+		class Content
+		{
+			public long lastPlayerId;
+			public List<Player> players = new List<Player>();
+			public List<TellarelLink> tellarel = new List<TellarelLink>();
+		}
+
+		readonly string path;
+		readonly Content content;
+
+		Store(string path, Content content)
+		{
+			this.path = path;
+			this.content = content;
+		}
+
+		public static Store Open(string path)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			Content content = File.Exists(path) ? NewJSON.JsonDecode<Content>(File.ReadAllText(path)) : new Content();
+			if (content == null) throw new InvalidDataException("player store " + path + " is not readable JSON");
+			return new Store(path, content);
+		}
+
+		public void Save()
+		{
+			string tmp = path + ".tmp";
+			File.WriteAllText(tmp, NewJSON.JsonEncode(content));
+			File.Move(tmp, path, true);
+		}
+
+		public static string NewKey()
+		{
+			return Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+		}
+
+		public Player ByUuid(string uuid) { return string.IsNullOrEmpty(uuid) ? null : content.players.FirstOrDefault(p => p.uuid == uuid); }
+
+		public Player BySid(string sid) { return string.IsNullOrEmpty(sid) ? null : content.players.FirstOrDefault(p => p.sid == sid); }
+
+		public Player Add(string uuid)
+		{
+			var player = new Player { uuid = uuid, sid = NewKey() };
+			player.basic = new PlayerData.Basic
+			{
+				id = ++content.lastPlayerId,
+				name = string.Empty,
+				nameReal = string.Empty,
+				canChangeName = true,
+				myselfComment = string.Empty,
+				thxComment = string.Empty,
+				comment = string.Empty,
+			};
+			player.basic.publicId = (100000000 + player.basic.id).ToString();
+			content.players.Add(player);
+			return player;
+		}
+
+		public TellarelLink Tellarel(string session)
+		{
+			TellarelLink link = content.tellarel.FirstOrDefault(t => t.session == session);
+			if (link == null)
+			{
+				link = new TellarelLink { session = session, account = "T" + (1000000 + content.tellarel.Count + 1), uuid = string.Empty };
+				content.tellarel.Add(link);
+			}
+			return link;
+		}
+	}
+}
