@@ -1,9 +1,9 @@
-// The start: does the host's part that Unity (not rebuilt) does for the game, and no more. It holds the table of
-// scene names to the controller classes that drive them, registers the Java side of the Tellarel SDK and the object
-// that receives its answers, points the game's HTTP at the server stand-in, and runs the frame loop from scene Boot
-// (or the scene named on the command line). Touch input is a device: each line of standard input names a public
+// The start: does the host's part that Unity (not rebuilt) does for the game, and no more. It points the game's HTTP
+// at the server stand-in, has PlayerHost register the scene table and the Java side and load the first scene, and
+// runs the frame loop from scene Boot (or the scene named on the command line, played as the scene open in Unity's
+// editor: its controller's isTestLogin ticked). Touch input is a device: each line of standard input names a public
 // method that a button of the open scene would call, with an optional string argument, and is sent to the scene's
-// objects as Unity's SendMessage does.
+// objects as Unity's SendMessage does; for a method without a parameter the argument names the button pressed.
 //   Player [SCENE] [--server http://127.0.0.1:PORT] [--data FOLDER]
 // --server (or the standard http_proxy variable) sends every HTTP call to the server stand-in; --data (or
 // PERSISTENT_DATA_PATH) is the folder of Application.persistentDataPath, "save" in the current folder by default.
@@ -27,63 +27,7 @@ if (server != null) HttpClient.DefaultProxy = new WebProxy(server);
 if (data != null || Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") == null)
 	Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.GetFullPath(data ?? "save"));
 
-(string, Type)[] scenes =
-{
-	("Boot", typeof(Boot)),
-	("Title", typeof(TitleController)),
-	("TutorialNameEntry", typeof(TutorialNameEntryController)),
-	("TutorialCastSelectOnly", typeof(TutorialCastSelectController)),
-	("TutorialCastGachaOnly", typeof(TutorialCastSelectController)),
-	("TutorialCastDeckOnly", typeof(TutorialCastSelectController)),
-	("TutorialHome", typeof(TutorialHomeController)),
-	("TutorialTheatre", typeof(TutorialTheatreController)),
-	("TutorialSkip", typeof(TutorialSkip)),
-	("Home", typeof(HomeController)),
-	("SelRhythm", typeof(Rhythm.SelMusicalManager)),
-	("Rhythm", typeof(Rhythm.RhythmController)),
-	("RhythmTest", typeof(Rhythm.RhythmTestController)),
-	("StoryMain", typeof(StoryMainController)),
-	("CardMain", typeof(CardMainController)),
-	("EtcMenu", typeof(EtcMenuMainController)),
-	("Album", typeof(AlbumController)),
-	("AlbumTop", typeof(AlbumTopController)),
-	("Trophy", typeof(TrophyController)),
-	("GachaMain", typeof(GachaMainController)),
-	("GoodsShop", typeof(GoodsShopController)),
-	("ItemShop", typeof(ItemShopController)),
-	("ShopAllTop", typeof(ShopAllTopController)),
-	("CharaProfile", typeof(CharaProfileController)),
-	("Backstage", typeof(BackstageController)),
-	("GiftMain", typeof(GiftMainController)),
-	("ItemSelect", typeof(ItemSelectController)),
-	("RewardQuest", typeof(RewardQuestController)),
-	("EventAllTop", typeof(EventAllTopController)),
-	("EventAllRanking", typeof(EventAllRankingController)),
-	("EventReward", typeof(EventRewardMainController)),
-	("EventStoryView", typeof(EventStoryViewController)),
-	("PresentBox", typeof(PresentBoxSceneController)),
-	("FriendTheatre", typeof(FriendTheatreController)),
-	("BingoCardMain", typeof(BingoCardMainController)),
-	("CastTree", typeof(CastTreeController)),
-	("CastTreeMenu", typeof(CastTreeMenuController)),
-	("CastTreeReward", typeof(CastTreeRewardController)),
-	("Theatre", typeof(TheatreController)),
-	("Sample", typeof(SampleController)),
-	("SoundTest", typeof(SoundTestController)),
-	("WebCamTest", typeof(WebCamTestController)),
-	("SocketTest", typeof(SocketTestController)),
-};
-foreach (var (name, controller) in scenes) Host.RegisterScene(name, controller);
-TellarelUnityGameActivity.Register();
-
-// The objects of the first scene that the code finds there and keeps across scenes: the SDK's object, which the
-// Java side answers by UnitySendMessage, and the sound manager with the CRIWARE objects it looks up by name.
-UnityEngine.Object.DontDestroyOnLoad(new GameObject("TellarelPluginManager", typeof(TellarelPluginManager)));
-GameObject sound = new GameObject("AdxSoundManager");
-new GameObject("CriWareLibraryInitializer", typeof(CriWareInitializer)).transform.parent = sound.transform;
-new GameObject("CRIWARE", typeof(CriAtom), typeof(CriAtomSource), typeof(CriAtomSource), typeof(CriAtomSource), typeof(CriAtomSource)).transform.parent = sound.transform;
-UnityEngine.Object.DontDestroyOnLoad(sound.AddComponent<AdxSoundManager>());
-Host.LoadScene(scene);
+PlayerHost.Start(scene, args.Contains(scene));
 
 new Thread(() =>
 {
@@ -96,7 +40,17 @@ new Thread(() =>
 			GameObject[] targets = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
 				.Where(mb => mb.GetType().GetMethods().Any(m => m.Name == tap[0])).Select(mb => mb.gameObject).Distinct().ToArray();
 			if (targets.Length == 0) UnityEngine.Debug.LogError("tap " + tap[0] + ": no object of the open scene has it");
-			foreach (GameObject go in targets) go.SendMessage(tap[0], tap.Length > 1 ? tap[1] : null, SendMessageOptions.DontRequireReceiver);
+			string arg = tap.Length > 1 ? tap[1] : null;
+			foreach (GameObject go in targets)
+			{
+				// A method without a parameter, given BUTTON (a path under its object), runs as NGUI runs it when the press
+				// animation of that button ends: with the animation's tween as UITweener.current.
+				UITweener was = UITweener.current;
+				if (arg != null && go.GetComponents<MonoBehaviour>().All(mb => mb.GetType().GetMethods().All(m => m.Name != tap[0] || m.GetParameters().Length == 0)))
+					UITweener.current = go.transform.Find(arg + "/Press")?.GetComponent<TweenScale>() ?? was;
+				go.SendMessage(tap[0], arg, SendMessageOptions.DontRequireReceiver);
+				UITweener.current = was;
+			}
 		});
 	}
 }) { IsBackground = true }.Start();

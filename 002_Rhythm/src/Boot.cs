@@ -438,7 +438,7 @@ public class Boot : MonoBehaviour
 	{
 		if (mes != Tellarel.TellarelAccount.RetMes.SUCCESS)
 		{
-			if (mes != Tellarel.TellarelAccount.RetMes.SVERROR)
+			if (mes == Tellarel.TellarelAccount.RetMes.SVERROR)
 			{
 				Dorbetor.Log.w("Wecan帳號製作　連線錯誤 -> 重新連線", new object[0]);
 				Boot.addTimeout();
@@ -458,7 +458,7 @@ public class Boot : MonoBehaviour
 				}
 				else
 				{
-					acc.FindUser(PlayerPrefs.GetString(Boot.UUIDPrefKey), new Tellarel.TellarelAccount.ConnectCallBack(Boot.CreateTellarelCb), Boot.timeout);
+					acc.CreateUser(PlayerPrefs.GetString(Boot.UUIDPrefKey), Singleton<UserStatus>.GetInstance().tellarelSession, new Tellarel.TellarelAccount.ConnectCallBack(Boot.CreateTellarelCb), Boot.timeout);
 				}
 			}
 		}

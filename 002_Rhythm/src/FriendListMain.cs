@@ -7,6 +7,8 @@ public class FriendListMain : MenuBase {
 	public UITweener[] ActiveTweeners;
 	public FriendList m_FriendList;
 
+	protected virtual PlayerData.FRIEND_STAT ListStat { get { return PlayerData.FRIEND_STAT.FRIEND; } }
+
 	//////////////////////////////////////////////////////////////////////
 	// Animation.
 
@@ -51,7 +53,7 @@ public class FriendListMain : MenuBase {
 
 		m_FriendList.gameObject.SetActive(true);
 		// Rebuilt on every enable from the current player data.
-		m_FriendList.Init(PlayerData.FRIEND_STAT.FRIEND, gameObject);
+		m_FriendList.Init(ListStat, gameObject);
 	}
 
 	void Start()

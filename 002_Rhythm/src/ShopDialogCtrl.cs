@@ -141,9 +141,9 @@ public class ShopDialogCtrl : MonoBehaviour, PaymentVerifyInterface, PurchaseInt
 	private void OnRequestPurchaseSetAge() {
 		// 年齢制限設定値更新
 		Dorbetor.Log.i ("OnRequestPurchaseSetAge");
-		// The birth year and month from the age dialog are incremented by one before they are
-		// sent, e.g. month 0 is sent as 1.
-		PurchaseService.setAge(m_ageCheckDialogCtrl.birthYear + 1,m_ageCheckDialogCtrl.birthMonth + 1);
+		// The age dialog holds the calendar year and a 0-based month; the month is sent 1-based,
+		// e.g. month 0 is sent as 1.
+		PurchaseService.setAge(m_ageCheckDialogCtrl.birthYear,m_ageCheckDialogCtrl.birthMonth + 1);
 	}
 
 	private void OnFinishedPurchaseSetAge() {

@@ -39,6 +39,8 @@ namespace GameServer
 		readonly object gate = new object();
 		readonly Dictionary<string, Func<Call, object>> accountCalls;
 		readonly Dictionary<string, Func<Call, object>> playerCalls;
+		// Calls Purchase reads without the envelope: their answer object is the whole reply.
+		static readonly HashSet<string> bareCalls = new HashSet<string> { "purchase/list_android", "purchase/get_sctl_param" };
 
 		public Api(Master master, Store store, string host)
 		{
@@ -46,7 +48,8 @@ namespace GameServer
 			this.store = store;
 			this.host = host;
 
-			// Calls made before there is a session, or answered with a number as "err".
+			// Calls made before there is a session, or answered with a number as "err" (the purchase/* calls of
+			// Purchase and PaymentVerify, which find their player themselves).
 			accountCalls = new Dictionary<string, Func<Call, object>>
 			{
 				["ralnezo/connector"] = Connector,
@@ -56,6 +59,11 @@ namespace GameServer
 				["ralnezo/create"] = Create,
 				["test/test_create_user"] = TestCreateUser,
 				["purchase/verify_payment"] = VerifyPayment,
+				["purchase/list_android"] = PurchaseList,
+				["purchase/find_age_limit"] = FindAgeLimit,
+				["purchase/update_age_limit"] = UpdateAgeLimit,
+				["purchase/could_buy_payment"] = CouldBuyPayment,
+				["purchase/get_sctl_param"] = SctlParam,
 			};
 
 			// Calls of a player, found by the session id ("sid") of the payload.
@@ -90,8 +98,17 @@ namespace GameServer
 				["theatre_avatar/get_avatar_list"] = c => Avatars(c.player),
 				["backstage/get_present_list"] = c => Gifts(c.player),
 				["collectiontree/user"] = c => new CollectionTreeUnlockListClass { collection_asset_mst_id = c.player.collectionAssets },
-				["story_data/get_story_data_list"] = c => new Hashtable { [nameof(UserStatus.dramaList)] = Stories() },
-				["musical/get_musical_list"] = c => new Hashtable { [nameof(UserStatus.musicalGameDataList)] = Musicals() },
+				["story_data/get_story_data_list"] = c => new Hashtable { [nameof(UserStatus.dramaList)] = Stories(c.player) },
+				["story_data/start_story"] = StartStory,
+				["story_data/finish_story"] = FinishStory,
+				["user_data/set_leader_char"] = SetLeaderChar,
+				["musical/get_musical_list"] = c => new Hashtable { [nameof(UserStatus.musicalGameDataList)] = Musicals(c.player) },
+				["musical/spend_by_musical"] = SpendByMusical,
+				["musical/retry_by_musical"] = RetryByMusical,
+				["musical/finish_by_musical"] = FinishByMusical,
+				["musical/find_friend_actor_list"] = FriendActors,
+				["musical/get_ranking_data"] = Ranking,
+				["purchase/cancel_buy_payment"] = CancelBuyPayment,
 			};
 		}
 
@@ -105,14 +122,15 @@ namespace GameServer
 
 			lock (gate)
 			{
-				Hashtable envelope;
+				object envelope;
 				string outcome;
 				try
 				{
 					Func<Call, object> f;
 					if (accountCalls.TryGetValue(name, out f))
 					{
-						envelope = new Hashtable { ["data"] = f(call) };
+						object data = f(call);
+						envelope = bareCalls.Contains(name) ? data : new Hashtable { ["data"] = data };
 						outcome = "answered";
 					}
 					else if (playerCalls.TryGetValue(name, out f))
@@ -165,6 +183,8 @@ namespace GameServer
 		static string Str(Hashtable args, string key) { return args[key] as string; }
 
 		static int Int(Hashtable args, string key) { return args[key] is double d ? (int)d : args[key] is string s && int.TryParse(s, out int i) ? i : 0; }
+
+		static bool Bool(Hashtable args, string key) { return args[key] is bool b ? b : Int(args, key) != 0; }
 
 		static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
@@ -652,8 +672,9 @@ namespace GameServer
 			return list;
 		}
 
-		// The main story by chapters, from the STORY_MAIN master; the master file holds no other stories.
-		DramaData Stories()
+		// The main story by chapters, from the STORY_MAIN master, with how often the player read each; the
+		// master file holds no other stories.
+		DramaData Stories(Player p)
 		{
 			var drama = new DramaData
 			{
@@ -670,34 +691,612 @@ namespace GameServer
 					number = chapter.Key,
 					text = string.Empty,
 					image = string.Empty,
-					Episode = chapter.OrderBy(r => r.index).Select(r => new DramaData.EpisodeData { id = r.story_mst_id, title = r.title, subtitle = r.flavor_text, image = r.thumbnail }).ToList(),
+					Episode = chapter.OrderBy(r => r.index).Select(r => new DramaData.EpisodeData { id = r.story_mst_id, title = r.title, subtitle = r.flavor_text, image = r.thumbnail, readCount = ReadNum(p, DramaData.STORY_TYPE.MAIN, r.story_mst_id) }).ToList(),
 				});
 			}
 			return drama;
 		}
 
-		// The songs of the PERFORM_MST master; the player has played none of them yet.
-		List<MusicalGameData> Musicals()
+		// The songs of the PERFORM_MST master with the player's results on each; the rewards are the same
+		// for every song (the musical_reward table).
+		List<MusicalGameData> Musicals(Player p)
 		{
 			var list = new List<MusicalGameData>();
 			foreach (MasterData.PerformMst row in master.Rows<MasterData.PerformMst>(MasterManager.MASTER_TYPE.PERFORM_MST).Where(r => r.active_flg))
 			{
-				list.Add(new MusicalGameData
-				{
-					mm_mstID = row.perform_publicly_mst_id,
-					mm_title = row.title,
-					mm_groupID = row.perform_publicly_musical_group_mst_id,
-					mm_type = (MusicalData.Type)row.type,
-					mm_attribute = (CardData.ATTRIBUTE)row.attribute,
-					mm_rank = (MusicalData.Rank)row.rank,
-					mm_level = row.level,
-					mm_segment = (MusicalData.Segment)row.segment,
-					mm_needAP = row.cost,
-					mm_damageList = new[] { row.boo_damage_value, row.bad_damage_value, 0, 0, 0 },
-					md_playStatus = MusicalData.PlayStatus.NO_PLAY,
-				});
+				list.Add(Musical(p, row));
 			}
 			return list;
+		}
+
+		MusicalGameData Musical(Player p, MasterData.PerformMst row)
+		{
+			List<MusicalRewardRow> rewards = master.Rows<MusicalRewardRow>("musical_reward");
+			List<MusicalRewardRow> playNum = rewards.Where(r => r.kind == "play_num").OrderBy(r => r.border).ToList();
+			MusicalRecord rec = p.musicals.FirstOrDefault(m => m.musicalId == row.perform_publicly_mst_id) ?? new MusicalRecord();
+			var data = new MusicalGameData
+			{
+				mm_mstID = row.perform_publicly_mst_id,
+				mm_title = row.title,
+				mm_groupID = row.perform_publicly_musical_group_mst_id,
+				mm_type = (MusicalData.Type)row.type,
+				mm_attribute = (CardData.ATTRIBUTE)row.attribute,
+				mm_rank = (MusicalData.Rank)row.rank,
+				mm_level = row.level,
+				mm_segment = (MusicalData.Segment)row.segment,
+				mm_needAP = row.cost,
+				mm_damageList = new[] { row.boo_damage_value, row.bad_damage_value, 0, 0, 0 },
+				mm_rankBorderList = RankBorders(row),
+				mm_rankRewardList = Enumerable.Range(0, RankCount).Select(i => Reward(rewards.FirstOrDefault(r => r.kind == "rank" && r.index == i))).ToArray(),
+				mm_comboBorderList = ComboBorders(row),
+				mm_comboRewardList = Enumerable.Range(0, MusicalData.MAX_COMBO_REWARD_NUM).Select(i => new MusicalData.RewardData()).ToArray(),
+				mm_allComboRewardList = rewards.Where(r => r.kind == "combo").Select(Reward).ToArray(),
+				mm_playNumBorderList = playNum.Select(r => r.border).ToArray(),
+				mm_playNumRewardList = playNum.Select(Reward).ToArray(),
+				mm_addExp = row.cost,
+				md_playStatus = rec.playNum == 0 ? MusicalData.PlayStatus.NO_PLAY : rec.clearNum == 0 ? MusicalData.PlayStatus.NO_CLAER : MusicalData.PlayStatus.CLAER,
+				md_clearRank = rec.clearRank,
+				md_comboStatus = rec.comboStatus,
+				md_highScore = rec.highScore,
+				md_maxCombo = rec.maxCombo,
+				md_totalPlayNum = rec.playNum,
+				md_totalClearNum = rec.clearNum,
+				md_ranking_manager_id = row.perform_publicly_mst_id,
+			};
+			MusicalGameData play = p.playing;
+			if (play != null && play.mm_mstID == row.perform_publicly_mst_id)
+			{
+				data.mm_comboBorderList = play.mm_comboBorderList;
+				data.mm_comboRewardList = play.mm_comboRewardList;
+				data.mm_mcReward = play.mm_mcReward;
+				data.md_playingLogId = play.md_playingLogId;
+				data.md_tensionBonusResult = play.md_tensionBonusResult;
+			}
+			return data;
+		}
+		#endregion
+
+		#region stories
+		// The master of each story type whose stories the master file can hold.
+		static readonly Dictionary<DramaData.STORY_TYPE, MasterManager.MASTER_TYPE> StoryMasters = new Dictionary<DramaData.STORY_TYPE, MasterManager.MASTER_TYPE>
+		{
+			[DramaData.STORY_TYPE.MAIN] = MasterManager.MASTER_TYPE.STORY_MAIN,
+			[DramaData.STORY_TYPE.MEMBER] = MasterManager.MASTER_TYPE.STORY_MEMBER,
+			[DramaData.STORY_TYPE.LOVELY] = MasterManager.MASTER_TYPE.STORY_LOVELY,
+			[DramaData.STORY_TYPE.NEWBIE] = MasterManager.MASTER_TYPE.STORY_NEWBIE,
+			[DramaData.STORY_TYPE.BACKSTAGE] = MasterManager.MASTER_TYPE.STORY_BACKSTAGE,
+		};
+
+		static int ReadNum(Player p, DramaData.STORY_TYPE type, int id)
+		{
+			StoryRecord read = p.stories.FirstOrDefault(s => s.type == type && s.id == id);
+			return read != null ? read.readNum : 0;
+		}
+
+		// The story a call names ("story_type", "story_id"): an active row of its type's master.
+		MasterBase.DramaMst Story(Call c, out DramaData.STORY_TYPE type)
+		{
+			type = (DramaData.STORY_TYPE)Int(c.args, "story_type");
+			int id = Int(c.args, "story_id");
+			MasterManager.MASTER_TYPE mst;
+			MasterBase.DramaMst row = StoryMasters.TryGetValue(type, out mst) ? master.Rows<MasterBase.DramaMst>(mst).FirstOrDefault(r => r.story_mst_id == id && r.active_flg) : null;
+			if (row == null) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no story " + type + " " + id), "no story " + type + " " + id);
+			c.note = type + " " + id;
+			return row;
+		}
+
+		// What a story gives when it is read the first time: its STORY_CLEAR_REWARD row, if it has one.
+		AssetData.Asset StoryReward(MasterBase.DramaMst row)
+		{
+			MasterData.StoryClearReward reward = master.Rows<MasterData.StoryClearReward>(MasterManager.MASTER_TYPE.STORY_CLEAR_REWARD).FirstOrDefault(r => r.story_clear_reward_mst_id == row.clear_reward_mst_id);
+			return row.clear_reward_mst_id > 0 && reward != null ? new AssetData.Asset(0, (AssetData.TYPE)reward.asset_type, reward.asset_id, reward.asset_num, row.title) : null;
+		}
+
+		object StartStory(Call c)
+		{
+			MasterBase.DramaMst row = Story(c, out DramaData.STORY_TYPE type);
+			int readNum = ReadNum(c.player, type, row.story_mst_id);
+			return new Hashtable { [nameof(UserStatus.orderDramaStart)] = new OrderData.DramaStartData { readNum = readNum, isFirst = readNum == 0, asset = readNum == 0 ? StoryReward(row) : null } };
+		}
+
+		// A story read to its end counts once more; the first time, its reward is given.
+		object FinishStory(Call c)
+		{
+			MasterBase.DramaMst row = Story(c, out DramaData.STORY_TYPE type);
+			StoryRecord read = c.player.stories.FirstOrDefault(s => s.type == type && s.id == row.story_mst_id);
+			if (read == null) c.player.stories.Add(read = new StoryRecord { type = type, id = row.story_mst_id });
+			read.readNum++;
+			AssetData.Asset reward = read.readNum == 1 ? StoryReward(row) : null;
+			if (reward != null) Give(c.player, reward, row.title);
+			c.note += ", read " + read.readNum + (reward != null ? ", gave " + (AssetData.TYPE)reward.assetType + " " + reward.assetId + " x" + reward.assetNum : string.Empty);
+			return new Hashtable
+			{
+				[nameof(UserStatus.orderDramaFinish)] = new OrderData.DramaFinishData { readNum = read.readNum },
+				[nameof(UserStatus.mainQuestClearInfoList)] = new List<PlayerData.MainQuestInfo>(),
+			};
+		}
+
+		object SetLeaderChar(Call c)
+		{
+			int charId = Int(c.args, "char_id");
+			if (!master.Rows<CharacterRow>("character").Any(r => r.character_mst_id == charId)) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no character " + charId), "no character " + charId);
+			c.player.state.leaderCharacter = charId;
+			c.note = "character " + charId;
+			return true;
+		}
+		#endregion
+
+		#region what the player is given and spends
+		const int JewelBuyItem = 1001; // the jewel items, as UserStatus.AddPlayerAsset counts them
+		const int JewelFreeItem = 1002;
+
+		// A reward: jewels, items, money, gacha points, experience and cards are given at once; anything else
+		// goes to the present box (then the answer is true).
+		bool Give(Player p, AssetData.Asset asset, string message)
+		{
+			switch ((AssetData.TYPE)asset.assetType)
+			{
+			case AssetData.TYPE.ITEM:
+				if (asset.assetId == JewelBuyItem) p.state.jewelBuy += asset.assetNum;
+				else if (asset.assetId == JewelFreeItem) p.state.jewelFree += asset.assetNum;
+				else
+				{
+					ItemData own = p.items.FirstOrDefault(i => i.mstId == asset.assetId);
+					if (own == null) p.items.Add(own = new ItemData { mstId = asset.assetId });
+					own.num += asset.assetNum;
+				}
+				return false;
+			case AssetData.TYPE.MONEY:
+				p.state.money += asset.assetNum;
+				return false;
+			case AssetData.TYPE.GACHA:
+				p.state.gacha += asset.assetNum;
+				return false;
+			case AssetData.TYPE.EXP:
+				AddExp(p, asset.assetNum);
+				return false;
+			case AssetData.TYPE.CARD:
+				for (int i = 0; i < Math.Max(asset.assetNum, 1); i++) GiveCard(p, asset.assetId);
+				return false;
+			default:
+				GivePresent(p, asset, message);
+				return true;
+			}
+		}
+
+		// Experience, and the levels of the USER_DATA_LV master it reaches (a row's exp is the total it needs).
+		void AddExp(Player p, int exp)
+		{
+			p.state.exp += exp;
+			for (MasterData.UserDataLv next = Level(p.state.level + 1); next != null && p.state.exp >= next.exp; next = Level(p.state.level + 1)) p.state.level++;
+		}
+
+		// Jewels spent, the free ones first.
+		void SpendJewels(Player p, int num)
+		{
+			if (p.state.jewelFree + p.state.jewelBuy < num) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "夢石不足"), "jewels " + (p.state.jewelFree + p.state.jewelBuy) + " < " + num);
+			int free = Math.Min(p.state.jewelFree, num);
+			p.state.jewelFree -= free;
+			p.state.jewelBuy -= num - free;
+		}
+
+		// AP as the game counts it (MenuCommonDisp): full at SpTime, one point short for every SpHealSec
+		// before it; AP above the maximum stays until it is spent.
+		int Ap(Player p, out int max, out int heal)
+		{
+			MasterData.UserDataLv lv = Level(p.state.level);
+			MasterData.UserDataSystem system = UserSystem();
+			max = lv != null ? lv.stamina_max : 0;
+			heal = system != null ? system.stamina_recover_time : 0;
+			int remain = p.state.SpTime - Now();
+			if (p.state.Sp >= max) return p.state.Sp;
+			if (remain <= 0 || heal <= 0) return max;
+			return max - (remain + heal - 1) / heal;
+		}
+
+		void SetAp(Player p, int ap)
+		{
+			int max, heal;
+			Ap(p, out max, out heal);
+			p.state.Sp = ap;
+			p.state.SpTime = Now() + Math.Max(0, max - ap) * heal;
+		}
+		#endregion
+
+		#region songs
+		const int RankCount = 4; // clear ranks C, B, A, S
+		const int RankingSize = 100;
+
+		MasterData.PerformMst Song(int id)
+		{
+			MasterData.PerformMst row = master.Rows<MasterData.PerformMst>(MasterManager.MASTER_TYPE.PERFORM_MST).FirstOrDefault(r => r.perform_publicly_mst_id == id && r.active_flg);
+			if (row == null) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no song " + id), "no song " + id);
+			return row;
+		}
+
+		MasterData.PerformSystem PerformSystem()
+		{
+			return master.Rows<MasterData.PerformSystem>(MasterManager.MASTER_TYPE.PERFORM_SYSTEM).FirstOrDefault(r => r.active_flg);
+		}
+
+		// The score borders of the clear ranks: C and S from the song's master row, B and A evenly between.
+		static int[] RankBorders(MasterData.PerformMst row)
+		{
+			int c = row.performance_border_c, s = row.performance_border_s;
+			return new[] { c, c + (s - c) / 3, c + (s - c) * 2 / 3, s };
+		}
+
+		// The combo borders of the combo rewards: a quarter, half, three quarters and all of the song's notes.
+		static int[] ComboBorders(MasterData.PerformMst row)
+		{
+			return Enumerable.Range(1, MusicalData.MAX_COMBO_REWARD_NUM).Select(k => row.note_max * k / MusicalData.MAX_COMBO_REWARD_NUM).ToArray();
+		}
+
+		static MusicalData.RewardData Reward(MusicalRewardRow row)
+		{
+			if (row == null) return new MusicalData.RewardData();
+			return new MusicalData.RewardData { name = row.name, type = (AssetData.TYPE)row.asset_type, num = row.asset_num, rarity = (MusicalData.RewardData.RARITY)row.rarity, mstId = row.asset_id };
+		}
+
+		static AssetData.Asset Asset(MusicalData.RewardData reward)
+		{
+			return new AssetData.Asset(0, reward.type, reward.mstId, reward.num, reward.name);
+		}
+
+		static T Draw<T>(List<T> rows) { return rows.Count > 0 ? rows[Random.Shared.Next(rows.Count)] : default(T); }
+
+		// A play begins: the song's AP is spent (and the tension points, when they are used), its combo
+		// rewards and MC reward are drawn from the musical_reward table, and a tension bonus from the
+		// tension_bonus table (five effects; the first is the one that counts, as the game reads it).
+		object SpendByMusical(Call c)
+		{
+			Player p = c.player;
+			MasterData.PerformMst row = Song(Int(c.args, "musical_id"));
+			DeckData deck = p.decks.FirstOrDefault(d => d.index == Int(c.args, "deck_index"));
+			if (deck == null || !deck.cardList.Any(d => d.cardDataId > 0)) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no cards in deck " + Int(c.args, "deck_index")), "no deck " + Int(c.args, "deck_index"));
+			int ap = Ap(p, out int max, out int heal);
+			if (ap < row.cost) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "AP不足"), "AP " + ap + " < " + row.cost);
+
+			var play = new MusicalGameData { mm_mstID = row.perform_publicly_mst_id, md_playingLogId = Store.NewKey(), mm_comboBorderList = ComboBorders(row) };
+			if (Bool(c.args, "is_use_tension"))
+			{
+				MasterData.UserDataSystem system = UserSystem();
+				int used = system != null ? system.tension_used : 0;
+				List<TensionBonusRow> effects = master.Rows<TensionBonusRow>("tension_bonus");
+				if (p.state.tension < used || effects.Count == 0) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "tension " + p.state.tension + " < " + used), "tension " + p.state.tension + " < " + used);
+				p.state.tension -= used;
+				play.md_tensionBonusResult = new MusicalData.TensionBonusResult
+				{
+					lotteryEffect = Enumerable.Range(0, 5).Select(i => Draw(effects)).Select(e => new MusicalData.TensionBonusResult.Effect { type = (MusicalData.TensionBonusResult.EffectType)e.type, value = e.value }).ToList(),
+				};
+			}
+			List<MusicalRewardRow> rewards = master.Rows<MusicalRewardRow>("musical_reward");
+			List<MusicalRewardRow> combo = rewards.Where(r => r.kind == "combo").ToList();
+			play.mm_comboRewardList = Enumerable.Range(0, MusicalData.MAX_COMBO_REWARD_NUM).Select(i => Reward(Draw(combo))).ToArray();
+			MusicalRewardRow mc = Draw(rewards.Where(r => r.kind == "mc").ToList());
+			play.mm_mcReward = mc != null ? Reward(mc) : null;
+
+			SetAp(p, ap - row.cost);
+			p.playing = play;
+			p.playingDeckIndex = deck.index;
+			c.note = "song " + row.perform_publicly_mst_id + ", AP " + ap + " -> " + (ap - row.cost) + (play.md_tensionBonusResult != null ? ", tension bonus " + play.md_tensionBonusResult.currentEffect.type : string.Empty);
+			return new Hashtable
+			{
+				[nameof(UserStatus.playerState)] = State(p),
+				[nameof(UserStatus.musicalGameDataList)] = new List<MusicalGameData> { play },
+			};
+		}
+
+		// Going on after failing the play in progress costs the song's retry_used_jewel_num jewels.
+		object RetryByMusical(Call c)
+		{
+			Player p = c.player;
+			MasterData.PerformMst row = Song(Int(c.args, "musical_id"));
+			if (p.playing == null || p.playing.mm_mstID != row.perform_publicly_mst_id) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no play of song " + row.perform_publicly_mst_id), "no play in progress");
+			SpendJewels(p, row.retry_used_jewel_num);
+			c.note = "song " + row.perform_publicly_mst_id + ", " + row.retry_used_jewel_num + " jewels";
+			return new Hashtable
+			{
+				[nameof(UserStatus.itemStock)] = Items(p),
+				[nameof(UserStatus.playerState)] = State(p),
+			};
+		}
+
+		// The play in progress ends (song 0: a play with no song, the tutorial's or the timing calibration's,
+		// which gives nothing). The clear rank comes from the score; the rewards given are those of the clear
+		// ranks newly reached, the combo rewards whose border the longest combo reached, the MC reward when
+		// the MC part was cleared, the clear-count reward whose border the clears now reach, the song's AP
+		// cost as experience, the helper's gacha points and the tension bonus's experience or gacha points.
+		object FinishByMusical(Call c)
+		{
+			Player p = c.player;
+			int id = Int(c.args, "musical_id");
+			var result = new UserStatus.MusicalFinishResult { loveStoryList = new List<string>(), memberStoryList = new List<string>() };
+			var answer = new Hashtable
+			{
+				[nameof(UserStatus.musicalFinishResult)] = result,
+				[nameof(UserStatus.mainQuestClearInfoList)] = new List<PlayerData.MainQuestInfo>(),
+			};
+			if (id == 0)
+			{
+				c.note = "no song: nothing given";
+				return answer;
+			}
+			MasterData.PerformMst row = Song(id);
+			MusicalGameData play = p.playing;
+			if (play == null || play.mm_mstID != id || play.md_playingLogId != Str(c.args, "playing_log_id")) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no such play of song " + id), "no play " + Str(c.args, "playing_log_id"));
+			p.playing = null;
+
+			MusicalRecord rec = p.musicals.FirstOrDefault(m => m.musicalId == id);
+			if (rec == null) p.musicals.Add(rec = new MusicalRecord { musicalId = id });
+			int score = Int(c.args, "score"), combo = Int(c.args, "combo");
+			int[] borders = RankBorders(row);
+			var clear = (MusicalData.ClearType)borders.Count(b => score >= b);
+			MusicalGameData song = Musical(p, row);
+			var given = new List<AssetData.Asset>();
+			for (int i = (int)rec.clearRank; i < (int)clear; i++) given.Add(Asset(song.mm_rankRewardList[i]));
+			for (int i = 0; i < play.mm_comboBorderList.Length; i++)
+			{
+				if (combo >= play.mm_comboBorderList[i]) given.Add(Asset(play.mm_comboRewardList[i]));
+			}
+			if (Bool(c.args, "is_mc_clear") && play.mm_mcReward != null) given.Add(Asset(play.mm_mcReward));
+			rec.playNum++;
+			if (clear > MusicalData.ClearType.NO)
+			{
+				rec.clearNum++;
+				int k = Array.IndexOf(song.mm_playNumBorderList, rec.clearNum);
+				if (k >= 0) given.Add(Asset(song.mm_playNumRewardList[k]));
+			}
+			given.Add(new AssetData.Asset(0, AssetData.TYPE.EXP, 0, row.cost, "EXP"));
+			Player helper = store.Players.FirstOrDefault(o => o != p && (ulong)o.basic.id == (ulong)Int(c.args, "friend_id"));
+			MasterData.PerformSystem system = PerformSystem();
+			if (helper != null && system != null) given.Add(new AssetData.Asset(0, AssetData.TYPE.GACHA, 0, system.appear_other_gacha_point, string.Empty));
+			MusicalData.TensionBonusResult.Effect bonus = play.md_tensionBonusResult != null ? play.md_tensionBonusResult.currentEffect : null;
+			if (bonus != null && bonus.type == MusicalData.TensionBonusResult.EffectType.EXP_BONUS) given.Add(new AssetData.Asset(0, AssetData.TYPE.EXP, 0, bonus.value, "EXP"));
+			if (bonus != null && bonus.type == MusicalData.TensionBonusResult.EffectType.GACHA_BONUS) given.Add(new AssetData.Asset(0, AssetData.TYPE.GACHA, 0, bonus.value, string.Empty));
+
+			foreach (AssetData.Asset asset in given.Where(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0))
+			{
+				if (Give(p, asset, row.title)) result.isGotoPresentBox = true;
+			}
+			if (score > rec.highScore)
+			{
+				rec.highScore = score;
+				DeckData deck = p.decks.FirstOrDefault(d => d.index == p.playingDeckIndex);
+				rec.bestDeck = deck == null ? new List<int>() : deck.cardList.OrderBy(d => d.index).Select(d => p.cards.FirstOrDefault(card => card.dataId == d.cardDataId)).Select(card => card != null ? card.mstId : 0).ToList();
+			}
+			rec.maxCombo = Math.Max(rec.maxCombo, combo);
+			rec.comboStatus = (MusicalData.ComboStatus)Math.Max((int)rec.comboStatus, Int(c.args, "combo_status"));
+			if (clear > rec.clearRank) rec.clearRank = clear;
+			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0);
+			return answer;
+		}
+
+		// The helpers of a play: the other players, those nearest the player's level first, at most
+		// PERFORM_SYSTEM's other_friend_actor_max. The store keeps no friends, so each brings
+		// appear_other_gacha_point gacha points.
+		object FriendActors(Call c)
+		{
+			MasterData.PerformSystem system = PerformSystem();
+			if (system == null) return new List<PlayerData.Friend>();
+			return store.Players
+				.Where(o => o != c.player && o.state != null && o.decks.Count > 0)
+				.OrderBy(o => Math.Abs(o.state.level - c.player.state.level)).ThenBy(o => o.basic.id)
+				.Take(system.other_friend_actor_max)
+				.Select(o => Friend(o, system.appear_other_gacha_point))
+				.ToList();
+		}
+
+		PlayerData.Friend Friend(Player o, int gachaPoint)
+		{
+			CardData leader = o.cards.FirstOrDefault(card => card.dataId == o.state.leaderCardDataId);
+			return new PlayerData.Friend
+			{
+				id = (ulong)o.basic.id,
+				name = o.basic.name,
+				level = o.state.level,
+				comment = o.basic.comment,
+				thxComment = o.basic.thxComment,
+				stat = PlayerData.FRIEND_STAT.NO,
+				leaderCardData = leader != null ? Card(o, leader) : null,
+				leaderCharacter = o.state.leaderCharacter,
+				lovelyRanking = Characters(o).OrderByDescending(ch => ch.lovelyExpTotal).ThenBy(ch => ch.characterId).ToList(),
+				gachaPoint = gachaPoint,
+			};
+		}
+
+		// The ranking of a song (its ranking manager id is the song's id): every player's best score on it,
+		// highest first; the player's own place and the one above it in rankingData. The store keeps no
+		// friends, so the friends' ranking is empty.
+		object Ranking(Call c)
+		{
+			int id = Int(c.args, "ranking_manager_id");
+			var entries = store.Players
+				.Select(o => new { player = o, rec = o.musicals.FirstOrDefault(m => m.musicalId == id) })
+				.Where(e => e.rec != null && e.rec.highScore > 0)
+				.OrderByDescending(e => e.rec.highScore).ThenByDescending(e => e.rec.maxCombo).ThenBy(e => e.player.basic.id)
+				.ToList();
+			var list = new List<MusicalRankingData>();
+			for (int i = 0; i < entries.Count && i < RankingSize; i++)
+			{
+				List<int> deck = entries[i].rec.bestDeck;
+				list.Add(new MusicalRankingData
+				{
+					m_rank = i + 1,
+					m_user_id = (int)entries[i].player.basic.id,
+					m_score = entries[i].rec.highScore,
+					m_combo = entries[i].rec.maxCombo,
+					m_deck_index_1 = deck.ElementAtOrDefault(0),
+					m_deck_index_2 = deck.ElementAtOrDefault(1),
+					m_deck_index_3 = deck.ElementAtOrDefault(2),
+					m_deck_index_4 = deck.ElementAtOrDefault(3),
+					m_deck_index_5 = deck.ElementAtOrDefault(4),
+					m_deck_index_6 = deck.ElementAtOrDefault(5),
+					m_deck_index_7 = deck.ElementAtOrDefault(6),
+					Friend = Friend(entries[i].player, 0),
+				});
+			}
+			var data = new MusicalRankingClassData { aggregate_date = ServerClock().ToString("yyyy-MM-dd HH:mm:ss") };
+			int own = entries.FindIndex(e => e.player == c.player);
+			if (own >= 0)
+			{
+				data.user_rank_name = "第" + (own + 1) + "名";
+				data.user_score = entries[own].rec.highScore;
+				if (own > 0)
+				{
+					data.next_range_name = "第" + own + "名";
+					data.next_range_score = entries[own - 1].rec.highScore;
+				}
+			}
+			c.note = "song " + id + ", " + entries.Count + " ranked";
+			return new MusicalRankingList { rankingList = list, rankingFriendData = new List<MusicalRankingData>(), rankingData = data };
+		}
+		#endregion
+
+		#region purchase
+		// The caller of a purchase/* call; these answer a number as "err".
+		Player Buyer(Call c)
+		{
+			c.player = store.BySid(Str(c.args, "sid"));
+			if (c.player == null) throw new Refusal(1, "no such session");
+			return c.player;
+		}
+
+		// The products of the purchase_item table on sale now (server time within effective_from..to).
+		List<PurchaseItemRow> Products()
+		{
+			string now = ServerClock().ToString("yyyy-MM-dd HH:mm:ss");
+			return master.Rows<PurchaseItemRow>("purchase_item")
+				.Where(r => string.CompareOrdinal(r.effective_from ?? string.Empty, now) <= 0 && string.CompareOrdinal(now, r.effective_to ?? string.Empty) <= 0)
+				.OrderBy(r => r.purchase_item_data_id).ToList();
+		}
+
+		static int Bought(Player p, PurchaseItemRow row) { return p.purchases.Count(b => b.purchaseItemDataId == row.purchase_item_data_id); }
+
+		// The product list, in the form Purchase.getProductsList reads (not in the envelope), with how often
+		// this player bought each product.
+		object PurchaseList(Call c)
+		{
+			Player p = Buyer(c);
+			var list = new ArrayList();
+			foreach (PurchaseItemRow row in Products())
+			{
+				var bonus = new ArrayList();
+				if (row.bonus_asset_count > 0) bonus.Add(new Hashtable { ["asset_type_id"] = row.bonus_asset_type_id, ["asset_id"] = row.bonus_asset_id, ["asset_count"] = row.bonus_asset_count });
+				list.Add(new Hashtable
+				{
+					["purchase_item_data_id"] = row.purchase_item_data_id,
+					["name"] = row.name,
+					["price"] = row.price,
+					["item_identifier"] = row.item_identifier,
+					["asset_type_id"] = row.asset_type_id,
+					["asset_id"] = row.asset_id,
+					["asset_count"] = row.asset_count,
+					["effective_from"] = row.effective_from,
+					["effective_to"] = row.effective_to,
+					["unityasset"] = row.unityasset,
+					["purchase_campain_sale_count"] = row.sale_count,
+					["purchase_campain_user_sale_count"] = row.sale_count > 0 ? Bought(p, row) : 0,
+					["discount_assets"] = bonus,
+				});
+			}
+			c.note = list.Count + " products";
+			return new Hashtable { ["purchase_list"] = list };
+		}
+
+		// The player's age in whole years on the server's day, counted as the game's age dialog counts it
+		// (AgeCheckInfoDialogCtrl); -1 when no birth month was given.
+		int Age(Player p)
+		{
+			if (p.birthYear <= 0) return -1;
+			DateTimeOffset now = ServerClock();
+			return now.Year - p.birthYear - (now.Month < p.birthMonth ? 1 : 0);
+		}
+
+		static Hashtable AgeLimit(Player p)
+		{
+			return new Hashtable { ["error"] = 0, ["input_year"] = p.birthYear.ToString(), ["input_month"] = p.birthMonth.ToString() };
+		}
+
+		// The stored birth month; "error" 1 (and the question to ask) when none was given yet.
+		object FindAgeLimit(Call c)
+		{
+			Player p = Buyer(c);
+			c.note = p.birthYear > 0 ? "born " + p.birthYear + "-" + p.birthMonth : "no birth month yet";
+			if (p.birthYear <= 0) return new Hashtable { ["error"] = 1, ["confrim_msg"] = "購買夢石前需要年齡認證。\n請輸入您的出生年月。" };
+			return AgeLimit(p);
+		}
+
+		// Stores the birth month the first time it is given (a year from 1900 on, a month not in the future);
+		// once stored it stays, so the age limit cannot be lifted by giving another one, and the stored one
+		// is answered.
+		object UpdateAgeLimit(Call c)
+		{
+			Player p = Buyer(c);
+			if (p.birthYear > 0)
+			{
+				c.note = "kept born " + p.birthYear + "-" + p.birthMonth;
+				return AgeLimit(p);
+			}
+			int year = Int(c.args, "year"), month = Int(c.args, "month");
+			DateTimeOffset now = ServerClock();
+			if (year < 1900 || month < 1 || month > 12 || year > now.Year || (year == now.Year && month > now.Month)) throw new Refusal(1, "birth month " + year + "-" + month + " is not possible");
+			p.birthYear = year;
+			p.birthMonth = month;
+			c.note = "born " + year + "-" + month;
+			return AgeLimit(p);
+		}
+
+		// Whether the product may be bought now: "error" 1 when the player's age limit (the purchase_age_limit
+		// table: the spending of a calendar month, server time, of players under an age) would be passed, or
+		// no birth month was given; 3 when the player bought the product as often as its sale count allows.
+		// Allowed, it is the product being bought until cancel_buy_payment or verify_payment.
+		object CouldBuyPayment(Call c)
+		{
+			Player p = Buyer(c);
+			string productId = Str(c.args, "product_id");
+			PurchaseItemRow row = Products().FirstOrDefault(r => r.item_identifier == productId);
+			if (row == null) throw new Refusal(2, "no product " + productId + " on sale");
+			int age = Age(p);
+			AgeLimitRow limit = master.Rows<AgeLimitRow>("purchase_age_limit").Where(r => age < r.age_below).OrderBy(r => r.age_below).FirstOrDefault();
+			string month = ServerClock().ToString("yyyy-MM");
+			int spent = p.purchases.Where(b => b.date != null && b.date.StartsWith(month, StringComparison.Ordinal)).Sum(b => b.price);
+			if (age < 0)
+			{
+				c.note = productId + ": no birth month";
+				return new Hashtable { ["error"] = 1, ["dialog_title"] = "年齡認証錯誤", ["dialog_msg"] = "請先輸入您的出生年月。" };
+			}
+			if (limit != null && spent + row.price > limit.monthly_limit)
+			{
+				c.note = productId + ": age " + age + ", spent " + spent + " + " + row.price + " > " + limit.monthly_limit;
+				return new Hashtable { ["error"] = 1, ["dialog_title"] = "超過限購額度", ["dialog_msg"] = "未滿" + limit.age_below + "歳，每月使用金額上限為" + limit.monthly_limit + "円。\n本月已使用" + spent + "円。" };
+			}
+			if (row.sale_count > 0 && Bought(p, row) >= row.sale_count)
+			{
+				c.note = productId + ": bought " + Bought(p, row) + " of " + row.sale_count;
+				return new Hashtable { ["error"] = 3, ["dialog_title"] = "購買錯誤", ["dialog_msg"] = "此商品每人限購" + row.sale_count + "次。" };
+			}
+			p.buyingProduct = row.item_identifier;
+			c.note = productId + ": allowed (age " + age + ", spent " + spent + " this month)";
+			return new Hashtable { ["error"] = 0 };
+		}
+
+		// A purchase that failed or was cancelled is dropped; true when it was the one being bought.
+		object CancelBuyPayment(Call c)
+		{
+			string productId = Str(c.args, "item_identifier");
+			bool buying = c.player.buyingProduct != null && c.player.buyingProduct == productId;
+			if (buying) c.player.buyingProduct = null;
+			c.note = productId + (buying ? ": dropped" : ": was not being bought");
+			return buying;
+		}
+
+		// The seller's notice (the sctl table), in the form Purchase reads (not in the envelope).
+		object SctlParam(Call c)
+		{
+			Buyer(c);
+			SctlRow row = master.Rows<SctlRow>("sctl").FirstOrDefault() ?? new SctlRow();
+			return new Hashtable { ["sctl_param"] = new Hashtable { ["title"] = row.title, ["message"] = row.message, ["url"] = "http://" + host + row.url } };
 		}
 		#endregion
 	}

@@ -154,6 +154,64 @@ namespace GameServer
 		public string weburl;
 	}
 
+	// A reward of the songs (every song has the same): kind "rank" (index 0-3: clear rank C, B, A, S),
+	// "combo" (the pool the combo rewards of a play are drawn from), "mc" (the pool of the MC reward) or
+	// "play_num" (given when the clears of a song reach border).
+	class MusicalRewardRow
+	{
+		public string kind;
+		public int index;
+		public int border;
+		public int rarity;
+		public int asset_type;
+		public int asset_id;
+		public int asset_num;
+		public string name;
+	}
+
+	// The effects a tension bonus is drawn from (MusicalData.TensionBonusResult.EffectType).
+	class TensionBonusRow
+	{
+		public int type;
+		public int value;
+	}
+
+	// A product of the jewel shop: what it gives (and a bonus), its price in yen, its sale window and
+	// how often one player may buy it (0: no limit).
+	class PurchaseItemRow
+	{
+		public int purchase_item_data_id;
+		public string name;
+		public int price;
+		public string item_identifier;
+		public int asset_type_id;
+		public int asset_id;
+		public int asset_count;
+		public int bonus_asset_type_id;
+		public int bonus_asset_id;
+		public int bonus_asset_count;
+		public string effective_from;
+		public string effective_to;
+		public string unityasset;
+		public int sale_count;
+	}
+
+	// The monthly spending limit of players under an age (the game's texts: under 13, 5000 yen; under 20,
+	// 20000 yen); from age_below on there is none.
+	class AgeLimitRow
+	{
+		public int age_below;
+		public int monthly_limit;
+	}
+
+	// The seller's notice (特定商取引法表記) purchase/get_sctl_param answers; url is a path on this server.
+	class SctlRow
+	{
+		public string title;
+		public string message;
+		public string url;
+	}
+
 	class NewPlayerRow
 	{
 		public int jewel_free;

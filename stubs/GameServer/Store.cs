@@ -33,6 +33,45 @@ namespace GameServer
 		public int loginBonusDays;
 		public ulong lastCardDataId;
 		public ulong lastPresentId;
+		public List<StoryRecord> stories = new List<StoryRecord>();
+		public List<MusicalRecord> musicals = new List<MusicalRecord>();
+		public MusicalGameData playing; // the play begun by musical/spend_by_musical, until it is finished
+		public int playingDeckIndex;
+		public int birthYear; // the birth year and month of purchase/update_age_limit (0: not given)
+		public int birthMonth;
+		public string buyingProduct; // the product purchase/could_buy_payment allowed, until the purchase ends
+		public List<PurchaseRecord> purchases = new List<PurchaseRecord>();
+	}
+
+	// How often the player has read a story.
+	class StoryRecord
+	{
+		public DramaData.STORY_TYPE type;
+		public int id;
+		public int readNum;
+	}
+
+	// The player's results on a song, and the deck of the best score (the card masters, for the ranking).
+	class MusicalRecord
+	{
+		public int musicalId;
+		public MusicalData.ClearType clearRank;
+		public MusicalData.ComboStatus comboStatus;
+		public int highScore;
+		public int maxCombo;
+		public int playNum;
+		public int clearNum;
+		public List<int> bestDeck = new List<int>();
+	}
+
+	// A paid purchase, as a verified payment records it (the billing stand-in never pays, so none is made
+	// here; the age limit counts them).
+	class PurchaseRecord
+	{
+		public int purchaseItemDataId;
+		public string itemIdentifier;
+		public int price;
+		public string date; // server time, yyyy-MM-dd HH:mm:ss
 	}
 
 	class TellarelLink
@@ -83,6 +122,8 @@ namespace GameServer
 		public Player ByUuid(string uuid) { return string.IsNullOrEmpty(uuid) ? null : content.players.FirstOrDefault(p => p.uuid == uuid); }
 
 		public Player BySid(string sid) { return string.IsNullOrEmpty(sid) ? null : content.players.FirstOrDefault(p => p.sid == sid); }
+
+		public List<Player> Players { get { return content.players; } }
 
 		public Player Add(string uuid)
 		{

@@ -2,7 +2,7 @@
 // frame loop updates: after its delay it moves its factor from 0 to 1 (or back) over its duration, eases it
 // (method, animationCurve) and hands it to OnUpdate; a Once tween then disables itself and runs onFinished,
 // with UITweener.current set to it. The game's own NGUI keeps a count of running tweens (IsStartTween) that
-// its input guard polls; a tween marked isNoControllStartTween is left out of it.
+// its input guard polls; a tween marked isNoControllStartTween is left out of it. The scenes' tweens rest disabled.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,6 +13,10 @@ public abstract class UITweener : MonoBehaviour
 
 	/// <summary>The tween whose onFinished is running.</summary>
 	public static UITweener current;
+
+	// The scenes hold their tweens at rest (disabled): the code plays them and reads enabled as "playing". So a
+	// tween that stands for the missing scene's (a blank, see the engine's Host) starts disabled.
+	static UITweener() { Host.BlankSetup += c => { if (c is UITweener) ((UITweener)c).enabled = false; }; }
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt): Camera keeps its settings and maps screen, viewport and world points
 // from its transform and a perspective projection (Unity's default, as nothing here makes a camera orthographic);
-// nothing is drawn.
+// nothing is drawn. A scene holds a main camera.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,13 +37,17 @@ namespace UnityEngine
 			}
 		}
 
-		// The first enabled camera tagged "MainCamera".
+		// The first enabled camera tagged "MainCamera"; with none while a scene is open, the one the missing scene
+		// held, on a blank scene root object (see Host).
 		public static Camera main
 		{
 			get
 			{
 				foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
-				return null;
+				if (!Host.SceneOpen) return null;
+				GameObject g = Host.NewBlank("Main Camera", null);
+				g.tag = "MainCamera";
+				return g.GetComponent<Camera>();
 			}
 		}
 

@@ -1,4 +1,7 @@
 // Stand-in for the Unity engine (not rebuilt): GameObject, a named node of the scene holding components.
+// A blank scene object (see Host) given a lookup that finds nothing makes what the missing scene held: the
+// component asked for, or, for GameObject.Find while a scene is open, a blank root object; objects the game
+// makes itself answer null, as in Unity.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +15,7 @@ namespace UnityEngine
 		internal readonly Transform m_Transform;
 		internal bool m_ActiveSelf = true;
 		internal bool m_DontDestroyOnLoad;
+		internal bool m_Blank;   // made by the scene fill or from a blank object: stands for the missing scene's content
 
 		public GameObject() : this("New Game Object") { }
 
@@ -93,14 +97,14 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_Components)
 				if (type.IsInstanceOfType(c)) return c;
-			return null;
+			return Host.AddBlank(this, type);
 		}
 
 		public T GetComponent<T>()
 		{
 			foreach (Component c in m_Components)
 				if (c is T) return (T)(object)c;
-			return default(T);
+			return (T)(object)Host.AddBlank(this, typeof(T));
 		}
 
 		public Component GetComponent(string type)
@@ -121,7 +125,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			foreach (Component c in Host.ComponentsInChildren(this, typeof(T), false)) return (T)(object)c;
-			return default(T);
+			return (T)(object)Host.AddBlank(this, typeof(T));
 		}
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -147,12 +151,22 @@ namespace UnityEngine
 
 		// ---- find ----
 
-		// By name, or by path "a/b" (a leading '/' anchors at a root); active objects only, as in Unity.
+		// By name, or by path "a/b" (a leading '/' anchors at a root); active objects only, as in Unity. Not found
+		// while a scene is open: a blank root object of that name (path), but for a controller of another scene.
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
 			bool rooted = name.StartsWith("/");
 			string[] parts = name.Trim('/').Split('/');
+			GameObject found = Search(parts, rooted);
+			if (found != null || !Host.SceneOpen || Array.Exists(parts, Host.IsControllerName)) return found;
+			GameObject top = Search(new[] { parts[0] }, true);
+			Transform t = (top != null && top.m_Blank ? top : Host.NewBlank(parts[0], null)).m_Transform;
+			return parts.Length == 1 ? t.m_GameObject : t.Find(string.Join("/", parts, 1, parts.Length - 1)).m_GameObject;
+		}
+
+		static GameObject Search(string[] parts, bool rooted)
+		{
 			foreach (GameObject go in Host.AllGameObjects())
 			{
 				if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;

@@ -1,6 +1,12 @@
 // Stand-in for the Unity engine (not rebuilt): the host that Unity is. It keeps the objects, runs the frame loop
 // (Start, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy, scene load), loads scenes from a table of
 // scene names to controller classes, and bridges Java calls. Player, tests and plugin stand-ins drive it.
+// Scene files are not written: a scene is its controller on a root object named after the controller's class,
+// with blank objects for its serialized fields (an array of objects that the code did not size holds one) and the
+// scripts that only the scene holds. These blank scene objects stand for what the missing scene held under them:
+// a child looked up by name (Transform), a component asked for (GameObject), an object looked up by name while the
+// scene is open (GameObject.Find, Camera.main) is made, blank, when first asked for. Objects the game makes stay
+// ordinary.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,7 +26,8 @@ namespace UnityEngine
 	{
 		static readonly List<GameObject> s_GameObjects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
-		static readonly Dictionary<string, Type> s_Scenes = new Dictionary<string, Type>();
+		static readonly Dictionary<string, (Type controller, Action<MonoBehaviour> setup)> s_Scenes = new Dictionary<string, (Type, Action<MonoBehaviour>)>();
+		static FillContext s_SceneFill;   // the open scene's fill (null: no scene open)
 		internal static readonly Dictionary<string, IJavaObject> s_JavaClasses = new Dictionary<string, IJavaObject>();
 		static readonly object s_PostLock = new object();
 		static List<Action> s_Posts = new List<Action>();
@@ -35,9 +42,10 @@ namespace UnityEngine
 
 		// ================= public host API =================
 
-		public static void RegisterScene(string name, Type controller)
+		// setup: the settings the scene file would hold, run on the controller after the fill and before Awake.
+		public static void RegisterScene(string name, Type controller, Action<MonoBehaviour> setup = null)
 		{
-			s_Scenes[name] = controller;
+			s_Scenes[name] = (controller, setup);
 		}
 
 		public static void RegisterJavaClass(string className, IJavaObject statics)
@@ -142,6 +150,7 @@ namespace UnityEngine
 			s_DestroyQueue.Clear();
 			s_TimedDestroys.Clear();
 			s_PendingScene = null;
+			s_SceneFill = null;
 			s_InFrame = false;
 			s_InEndOfFrame = false;
 			s_Loading = false;
@@ -480,6 +489,7 @@ namespace UnityEngine
 		{
 			GameObject g = new GameObject(src.name);
 			g.m_ActiveSelf = src.m_ActiveSelf;
+			g.m_Blank = src.m_Blank;
 			g.tag = src.tag;
 			g.layer = src.layer;
 			map[src] = g;
@@ -576,8 +586,8 @@ namespace UnityEngine
 
 		static void DoLoadScene(string name)
 		{
-			Type controller;
-			if (name == null || !s_Scenes.TryGetValue(name, out controller))
+			(Type controller, Action<MonoBehaviour> setup) scene;
+			if (name == null || !s_Scenes.TryGetValue(name, out scene))
 			{
 				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
 				return;
@@ -587,29 +597,92 @@ namespace UnityEngine
 			s_DestroyQueue.RemoveAll(Object.IsNull);
 
 			s_Loading = true;
-			try { CreateScene(name, controller); }
+			try
+			{
+				s_SceneFill = new FillContext { game = scene.controller.Assembly };
+				AddBlank(NewBlank(scene.controller.Name, null), scene.controller, c =>
+				{
+					scene.setup?.Invoke((MonoBehaviour)c);
+					foreach (Type t in SceneScripts(scene.controller)) AddBlank(NewBlank(t.Name, c.transform), t);
+				});
+			}
 			finally { s_Loading = false; }
 		}
 
-		static void CreateScene(string name, Type controller)
+		internal static bool SceneOpen { get { return s_SceneFill != null; } }
+
+		// Scripts that only a scene file holds: wired to its controller by a serialized field, and held by no field of
+		// the code (so nothing finds them). The scene is loaded with them, on blank children of its root.
+		static HashSet<Type> s_Held;
+		static List<Type> SceneScripts(Type controller)
 		{
-			GameObject root = new GameObject(name);
+			if (s_Held == null)
+			{
+				s_Held = new HashSet<Type>();
+				foreach (Type t in controller.Assembly.GetTypes())
+					if (!t.IsDefined(typeof(CompilerGeneratedAttribute), false) && !(t.DeclaringType?.IsDefined(typeof(CompilerGeneratedAttribute), false) ?? false))
+						foreach (FieldInfo f in t.GetFields(AnyInstance | BindingFlags.Static))
+							s_Held.Add(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType);
+			}
+			List<Type> list = new List<Type>();
+			foreach (Type t in controller.Assembly.GetTypes())
+				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !s_Held.Contains(t)
+					&& Array.Exists(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), f => IsSerialized(f) && f.FieldType == controller))
+					list.Add(t);
+			return list;
+		}
+
+		// A controller's object exists only while its scene is open (the code tests GameObject.Find("AlbumController")).
+		internal static bool IsControllerName(string name)
+		{
+			foreach (var scene in s_Scenes.Values)
+				if (scene.controller.Name == name) return true;
+			return false;
+		}
+
+		// A blank scene object: it stands for what the missing scene held there.
+		internal static GameObject NewBlank(string name, Transform parent)
+		{
+			GameObject g = new GameObject(name) { m_Blank = true };
+			g.m_Transform.AttachRaw(parent);
+			return g;
+		}
+
+		// How the scenes hold a blank component of an outside product (e.g. their tweens at rest), run after its fill.
+		public static Action<Component> BlankSetup;
+
+		// The component a blank scene object was asked for and lacks: added with its serialized fields filled as the
+		// scene's are (then BlankSetup and setup), then Awake and OnEnable, the fill's objects first. Else null.
+		internal static Component AddBlank(GameObject go, Type type, Action<Component> setup = null, int depth = 1)
+		{
+			if (Object.IsNull(go) || !go.m_Blank || s_SceneFill == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract
+				|| type == typeof(Transform) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
+				return null;
+			bool outer = s_Deferring;
+			int from = s_Deferred.Count;
 			s_Deferring = true;
-			MonoBehaviour main;
+			int had = go.m_Components.Count;
+			Component c;
 			try
 			{
-				main = (MonoBehaviour)AddComponent(root, controller);
-				FillContext ctx = new FillContext { game = controller.Assembly };
-				ctx.reuse[controller] = main;
-				Fill(main, root, ctx, 1);
+				c = AddComponent(go, type);
+				if (c == null) return null;
+				if (type.Assembly == s_SceneFill.game && !s_SceneFill.reuse.ContainsKey(type)) s_SceneFill.reuse[type] = c;
+				foreach (Component added in go.m_Components.GetRange(had, go.m_Components.Count - had))
+				{
+					Fill(added, go, s_SceneFill, depth);
+					BlankSetup?.Invoke(added);
+				}
+				setup?.Invoke(c);
 			}
-			finally { s_Deferring = false; }
-			List<MonoBehaviour> order = new List<MonoBehaviour>(s_Deferred);
-			s_Deferred.Clear();
-			order.Remove(main);
-			order.Add(main);
+			finally { s_Deferring = outer; }
+			if (outer) return c;
+			List<MonoBehaviour> order = s_Deferred.GetRange(from, s_Deferred.Count - from);
+			s_Deferred.RemoveRange(from, order.Count);
+			if (c is MonoBehaviour) { order.Remove((MonoBehaviour)c); order.Add((MonoBehaviour)c); }
 			foreach (MonoBehaviour mb in order)
 				if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Activate(mb);
+			return c;
 		}
 
 		sealed class FillContext
@@ -618,48 +691,53 @@ namespace UnityEngine
 			public readonly Dictionary<Type, Component> reuse = new Dictionary<Type, Component>();
 		}
 
-		// What the missing scene would have set: blank objects for serialized fields that are still null.
+		// What the missing scene would have set: blank objects for serialized fields that are still null, and for the
+		// empty places of arrays of objects.
 		static void Fill(object target, GameObject owner, FillContext ctx, int depth)
 		{
 			for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(AnyInstance))
 				{
-					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+					if (!IsSerialized(f)) continue;
+					object v = f.GetValue(target);
 					try
 					{
-						object v = Blank(f.FieldType, f.Name, owner, ctx, depth);
+						if (v == null) v = Blank(f.FieldType, f.Name, owner, ctx, depth);
+						else if (v is Array a && a.Rank == 1 && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType())) FillArray(a, f.Name, owner, ctx, depth);
 						if (v != null) f.SetValue(target, v);
 					}
 					catch (Exception e) { Debug.LogException(e); }
 				}
 		}
 
-		static object Blank(Type t, string name, GameObject owner, FillContext ctx, int depth)
+		// Each place of its own blank object.
+		static void FillArray(Array a, string name, GameObject owner, FillContext ctx, int depth)
+		{
+			for (int i = 0; i < a.Length; i++)
+				if (a.GetValue(i) == null) a.SetValue(Blank(a.GetType().GetElementType(), name, owner, ctx, depth, false), i);
+		}
+
+		static object Blank(Type t, string name, GameObject owner, FillContext ctx, int depth, bool reuse = true)
 		{
 			if (t == typeof(string)) return "";
-			if (t.IsArray) return t.GetArrayRank() == 1 ? Array.CreateInstance(t.GetElementType(), 0) : null;
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
-			if (t == typeof(GameObject))
+			if (t.IsArray)
 			{
-				GameObject g = new GameObject(name);
-				g.m_Transform.AttachRaw(owner.m_Transform);
-				return g;
+				// An array of objects that the code did not size holds one blank; other arrays are empty.
+				if (t.GetArrayRank() != 1) return null;
+				Type e = t.GetElementType();
+				Array a = Array.CreateInstance(e, typeof(Object).IsAssignableFrom(e) && !e.IsAbstract ? 1 : 0);
+				FillArray(a, name, owner, ctx, depth);
+				return a;
 			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+			if (t == typeof(GameObject)) return NewBlank(name, owner.m_Transform);
 			if (typeof(Component).IsAssignableFrom(t))
 			{
 				Component c;
-				if (t.Assembly == ctx.game && ctx.reuse.TryGetValue(t, out c)) return c;
+				if (reuse && t.Assembly == ctx.game && ctx.reuse.TryGetValue(t, out c)) return c;
 				if (depth > MaxDepth) return null;
-				GameObject g = new GameObject(name);
-				g.m_Transform.AttachRaw(owner.m_Transform);
-				if (t == typeof(Transform)) return g.m_Transform;
-				if (t.IsAbstract) return null;
-				c = AddComponent(g, t);
-				if (c == null) return null;
-				if (t.Assembly == ctx.game) ctx.reuse[t] = c;
-				foreach (Component added in g.m_Components.ToArray())
-					if (!(added is Transform)) Fill(added, g, ctx, depth + 1);
-				return c;
+				GameObject g = NewBlank(name, owner.m_Transform);
+				return t == typeof(Transform) ? g.m_Transform : AddBlank(g, t, null, depth + 1);
 			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt): Transform, the hierarchy and placement of a GameObject. World
-// position, rotation and scale are computed through the parents.
+// position, rotation and scale are computed through the parents. On a blank scene object (see Host), Find makes
+// the missing children it is asked for, blank, as the missing scene held them.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -78,7 +79,8 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_Children[index]; }
 
-		// A child by name, or a path of names "a/b"; inactive children included.
+		// A child by name, or a path of names "a/b"; inactive children included. Under a blank scene object a missing
+		// name is an active blank child.
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -87,8 +89,8 @@ namespace UnityEngine
 				Transform found = null;
 				foreach (Transform c in t.m_Children)
 					if (c.name == part) { found = c; break; }
-				if (found == null) return null;
-				t = found;
+				if (found == null && !t.m_GameObject.m_Blank) return null;
+				t = found ?? Host.NewBlank(part, t).m_Transform;
 			}
 			return t;
 		}

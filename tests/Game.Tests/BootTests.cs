@@ -1,10 +1,48 @@
+// J01 Boot and J02 the Tellarel SDK bridge, through the Player's start and the server stand-in.
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class BootTests
 {
-	[Fact]
-	public void BaseUrlNamesTheSymfonyFrontController()
+	[Theory]
+	[InlineData(null)]
+	[InlineData("tellarel/create_user")]   // the sign-up's link to the Tellarel account gets no answer at first
+	public void FirstRunSignsUpAndNextRunLogsInAsTheSamePlayer(string dropped)
 	{
-		Assert.Equal("http://127.0.0.1:8080/symfony/web/app.php/", Boot.GetBaseUrl("127.0.0.1:8080"));
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.DropNext = dropped;
+		GameServerProcess.FirstRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		string uuid = PlayerPrefs.GetString("GaiaUserUUID");
+		Assert.NotEmpty(uuid);
+		Assert.NotNull(Singleton<UserStatus>.GetInstance().sKey.sid);
+		Assert.Equal(uuid, Singleton<UserStatus>.GetInstance().lKey.uuid);
+		string player = Assert.Single(GameServerProcess.Calls("ralnezo/create", from)).Split(' ')[3];
+		Assert.Contains("made now", Assert.Single(GameServerProcess.Calls("user_data/create_user", from)));
+
+		from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		Assert.Equal(player, Assert.Single(GameServerProcess.Calls("ralnezo/login", from)).Split(' ')[3]);
+		Assert.Empty(GameServerProcess.Calls("ralnezo/create", from));
+		Assert.Equal(uuid, PlayerPrefs.GetString("GaiaUserUUID"));
+	}
+
+	[Fact]
+	public void LandingAnswerReachesBootAndCloseWithoutSessionReopensLanding()
+	{
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.FirstRun();
+		// Boot listens for the SDK once it has asked for the landing screen; the SDK is closed first.
+		Assert.True(Frames.StepUntil(() => TellarelPluginManager.CallBack != null));
+		MonoSingleton<TellarelPluginManager>.GetInstance().getResponse("close SDK");
+		Assert.True(Frames.StepUntil(() => Singleton<UserStatus>.GetInstance().sKey != null));
+
+		string token = File.ReadAllText(Path.Combine(Application.persistentDataPath, "tellarel_session")).Trim();
+		Assert.Equal(token, Singleton<UserStatus>.GetInstance().tellarelSession);
+		Assert.Single(GameServerProcess.Calls("tellarel/find_user", from));
+		Assert.NotNull(Singleton<UserStatus>.GetInstance().tellarelAccount.account);
+		Assert.Null(TellarelPluginManager.CallBack);
 	}
 }

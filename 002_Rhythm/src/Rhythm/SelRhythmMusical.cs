@@ -127,11 +127,10 @@ namespace Rhythm
 			m_LevelTweenColor = m_SpriteDirricultyPanel.GetComponent<TweenColor>();
 			m_LabelDifficultyRank = m_SpriteDirricultyPanel.transform.FindChild("LabelDifficultyRank").GetComponent<UILabel>();
 			// One icon per two levels: the second half of the levels shows the same icons big.
-			List<UISprite> levelIcons = new List<UISprite>();
-			for (Transform icon = m_SpriteDirricultyPanel.transform.FindChild("SpriteLevelIcon0"); icon != null; icon = m_SpriteDirricultyPanel.transform.FindChild("SpriteLevelIcon" + levelIcons.Count)) {
-				levelIcons.Add(icon.GetComponent<UISprite>());
+			m_SpriteLevelIcon = new UISprite[MusicalData.MAX_MUSICAL_LEVEL_NUM / 2];
+			for (int i = 0; i < m_SpriteLevelIcon.Length; ++i) {
+				m_SpriteLevelIcon[i] = m_SpriteDirricultyPanel.transform.FindChild("SpriteLevelIcon" + i).GetComponent<UISprite>();
 			}
-			m_SpriteLevelIcon = levelIcons.ToArray();
 
 			for (int i = 0; i < m_SpritePartPanel.Length; ++i) {
 				Transform part = tr.FindChild("ContainerPart/SpritePartPanel" + i);

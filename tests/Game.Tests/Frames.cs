@@ -1,0 +1,50 @@
+// Runs the engine stand-in's frame loop for the tests, the way the Player runs it: one frame at a time, with real
+// time passing so that HTTP answers (posted to the loop) arrive.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Frames
+{
+	public static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+	[ModuleInitializer]
+	internal static void PointSaveFolder()
+	{
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveFolder);
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(SaveFolder)) Directory.Delete(SaveFolder, true); };
+	}
+
+	/// <summary>A fresh world: no objects, no saved data.</summary>
+	public static void Reset()
+	{
+		Host.Reset();
+		if (Directory.Exists(SaveFolder)) Directory.Delete(SaveFolder, true);
+		Directory.CreateDirectory(SaveFolder);
+		PreviewLabs.PlayerPrefs.DeleteSaveFile();
+	}
+
+	/// <summary>Steps frames until done() holds; false when the time runs out first.</summary>
+	public static bool StepUntil(Func<bool> done, double seconds = 20)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			if (clock.Elapsed.TotalSeconds > seconds) return false;
+			Host.Step(1f / 60f);
+			Thread.Sleep(1);
+		}
+		return true;
+	}
+
+	public static void Step(int frames)
+	{
+		for (int i = 0; i < frames; i++) Host.Step(1f / 60f);
+	}
+}

@@ -1,0 +1,111 @@
+// The server stand-in (stubs/GameServer) as its own process, started at the first HTTP call of the test run on a
+// free port with its player store in a temp folder. Every HTTP call of the tests goes to it, as the Player's
+// --server setting sends them (HttpClient.DefaultProxy), so no test reaches the hosts compiled into Boot.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+
+static class GameServerProcess
+{
+	static readonly object s_startLock = new object();
+	static readonly List<string> s_log = new List<string>();
+	static Uri s_uri;
+
+	/// <summary>The next call whose path holds this text gets no answer, as when the network drops.</summary>
+	public static volatile string DropNext;
+
+	[ModuleInitializer]
+	internal static void PointHttp()
+	{
+		HttpClient.DefaultProxy = new Proxy();
+	}
+
+	sealed class Proxy : IWebProxy
+	{
+		public ICredentials Credentials { get; set; }
+		public Uri GetProxy(Uri destination)
+		{
+			string drop = DropNext;
+			if (drop == null || !destination.AbsolutePath.Contains(drop)) return Uri;
+			DropNext = null;
+			return new Uri("http://127.0.0.1:1/");   // nothing listens there
+		}
+		public bool IsBypassed(Uri host) { return false; }
+	}
+
+	static Uri Uri
+	{
+		get { lock (s_startLock) return s_uri ?? (s_uri = Start()); }
+	}
+
+	static Uri Start()
+	{
+		string data = Frames.SaveFolder + "-server";
+		var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+		foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), "--port", "0", "--data", data }) psi.ArgumentList.Add(a);
+		Process server = Process.Start(psi);
+		AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+		{
+			server.Kill();
+			server.WaitForExit();
+			Directory.Delete(data, true);
+		};
+		var first = new ManualResetEventSlim();
+		new Thread(() =>
+		{
+			for (string line; (line = server.StandardOutput.ReadLine()) != null; first.Set())
+				lock (s_log) s_log.Add(line);
+			first.Set();
+		}) { IsBackground = true }.Start();
+		first.Wait(TimeSpan.FromSeconds(30));
+		// "GameServer listening on http://127.0.0.1:PORT/ (...)"
+		return new Uri(Lines().FirstOrDefault()?.Split(' ')[3] ?? throw new InvalidOperationException("GameServer did not start"));
+	}
+
+	/// <summary>The server's log lines so far, one a call: "HH:mm:ss POST ralnezo/login player=3 answered".</summary>
+	public static string[] Lines()
+	{
+		lock (s_log) return s_log.ToArray();
+	}
+
+	/// <summary>The log lines from line <paramref name="from"/> on of the call <paramref name="name"/>.</summary>
+	public static string[] Calls(string name, int from)
+	{
+		return Lines().Skip(from).Where(l => l.Contains(" " + name + " player=")).ToArray();
+	}
+
+	/// <summary>A fresh device (no saved data) running the Player's start from scene Boot.</summary>
+	public static void FirstRun()
+	{
+		Frames.Reset();
+		NextRun();
+	}
+
+	/// <summary>The same device started again: its saved data kept, the program's memory fresh.</summary>
+	public static void NextRun()
+	{
+		Host.Reset();
+		Boot.Reboot();
+		Singleton<UserStatus>.Destroy();
+		Singleton<MasterStatus>.Destroy();
+		TellarelPluginManager.ClearListener();
+		PlayerHost.Start("Boot", false);
+	}
+
+	/// <summary>Steps frames until the Title scene's master data are set up.</summary>
+	public static bool StepToTitle()
+	{
+		return Frames.StepUntil(() =>
+		{
+			var masters = (UIMasterController)UnityEngine.Object.FindObjectOfType(typeof(UIMasterController));
+			return masters != null && masters.IsSetupComplete;
+		}, 60);
+	}
+}
