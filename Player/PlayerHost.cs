@@ -13,7 +13,12 @@ public static class PlayerHost
 		(string, Type, Action<MonoBehaviour>)[] scenes =
 		{
 			("Boot", typeof(Boot), null),
-			("Title", typeof(TitleController), null),
+			("Title", typeof(TitleController), c =>
+			{
+				// Its download window is hidden until the controller shows it.
+				((TitleController)c).m_downloadDisp.gameObject.SetActive(false);
+				Download(((TitleController)c).m_downloadDisp, c, "EventOnStartDownload", "EventOnFinishDownload", "EventOnRetryDownload", "EventOnCancelDownload");
+			}),
 			("TutorialNameEntry", typeof(TutorialNameEntryController), null),
 			("TutorialCastSelectOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.SELECT),
 			("TutorialCastGachaOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.GACHA),
@@ -22,7 +27,7 @@ public static class PlayerHost
 			("TutorialTheatre", typeof(TutorialTheatreController), null),
 			("TutorialSkip", typeof(TutorialSkip), null),
 			("Home", typeof(HomeController), null),
-			("SelRhythm", typeof(Rhythm.SelMusicalManager), null),
+			("SelRhythm", typeof(Rhythm.SelMusicalManager), c => Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null)),
 			("Rhythm", typeof(Rhythm.RhythmController), null),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
 			("StoryMain", typeof(StoryMainController), null),
@@ -81,5 +86,14 @@ public static class PlayerHost
 		Host.LoadScene(scene);
 		// The system dialog that the first scene holds at a root of its own: it keeps itself across scenes.
 		GameObject.Find("SystemDialog").GetComponent<SystemDialogController>();
+	}
+
+	// The download window's events, as the scene wires them to its controller's methods (none: left blank).
+	static void Download(DownloadDispMain window, MonoBehaviour controller, string start, string finish, string retry, string cancel)
+	{
+		if (start != null) window.OnStartDownload = new EventDelegate(controller, start);
+		if (finish != null) window.OnFinishDownload = new EventDelegate(controller, finish);
+		if (retry != null) window.OnRetryDownload = new EventDelegate(controller, retry);
+		if (cancel != null) window.OnCancelDownload = new EventDelegate(controller, cancel);
 	}
 }

@@ -43,13 +43,25 @@ new Thread(() =>
 			string arg = tap.Length > 1 ? tap[1] : null;
 			foreach (GameObject go in targets)
 			{
-				// A method without a parameter, given BUTTON (a path under its object), runs as NGUI runs it when the press
-				// animation of that button ends: with the animation's tween as UITweener.current.
+				// A method without a parameter, given BUTTON (a path under its object), runs as NGUI runs it when that
+				// button is clicked (the button as UIButton.current) or when its press animation ends (the animation's
+				// tween as UITweener.current).
 				UITweener was = UITweener.current;
+				UIButton wasButton = UIButton.current;
+				UIButtonCustom wasCustom = UIButtonCustom.current;
 				if (arg != null && go.GetComponents<MonoBehaviour>().All(mb => mb.GetType().GetMethods().All(m => m.Name != tap[0] || m.GetParameters().Length == 0)))
+				{
 					UITweener.current = go.transform.Find(arg + "/Press")?.GetComponent<TweenScale>() ?? was;
+					// The button it has; a blank object (the missing scene's) has the game's own button.
+					Transform pressed = go.transform.Find(arg);
+					UIButton button = pressed == null ? null : pressed.GetComponents<UIButton>().FirstOrDefault() ?? pressed.GetComponent<UIButtonCustom>();
+					UIButton.current = button ?? wasButton;
+					UIButtonCustom.current = button as UIButtonCustom ?? wasCustom;
+				}
 				go.SendMessage(tap[0], arg, SendMessageOptions.DontRequireReceiver);
 				UITweener.current = was;
+				UIButton.current = wasButton;
+				UIButtonCustom.current = wasCustom;
 			}
 		});
 	}

@@ -250,10 +250,14 @@ public class EventDataAccessor
                     var _reward = _tmpData.m_storyClearReward.Find(item => item.id == _tmpData.m_storyContents[i].clear_reward_mst_id);
                     if (_reward != null)
                     {
-                        // The reward list is only created fresh here. A chapter's own clear reward
-                        // items are not copied in, so each chapter's list is empty until the
-                        // complete reward below is added.
                         _data.rewardList = new List<AssetData.Asset>();
+                        for (int j = 1; j <= _reward.length; j++)
+                        {
+                            if (_reward.getAssetType(j) != 0)
+                            {
+                                _data.rewardList.Add(new AssetData.Asset(_reward.getAssetType(j), _reward.getAssetId(j), _reward.getAssetNum(j)));
+                            }
+                        }
                     }
                     _tmpData.mc_storyContentsList.Add(_data);
                 }

@@ -221,7 +221,7 @@ public class GachaData
 
 		if (boxInfoData != null)
 		{
-			if ((CardData.RARITY.N == _rarity))
+			if ((CardData.RARITY.NO == _rarity))
 			{
 				if (boxInfoData.remainNow == 0)
 				{

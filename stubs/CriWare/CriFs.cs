@@ -211,7 +211,11 @@ public static class CriFsUtility
 	{
 		var request = new CriFsLoadAssetBundleRequest();
 		byte[] bytes = CriFsBinder.Read(binder, path);
-		if (bytes != null) request.assetBundle = new AssetBundle();
+		if (bytes != null)
+		{
+			request.assetBundle = AssetBundle.CreateFromMemoryImmediate(bytes);
+			request.assetBundle.name = Path.GetFileNameWithoutExtension(path);
+		}
 		request.Done(bytes == null ? "Failed to load " + path + ": not found" : null);
 		return request;
 	}

@@ -307,7 +307,8 @@ namespace GameServer
 		#endregion
 
 		#region player
-		// The player's game data, made once after sign-up: characters, items and theatre avatars to start with.
+		// The player's game data, made once after sign-up: characters, items and theatre avatars to start with, and
+		// the decks, empty (deck 1 the main deck), which the tutorial's first song plays with.
 		object CreateUserData(Call c)
 		{
 			Player p = c.player;
@@ -325,6 +326,12 @@ namespace GameServer
 				foreach (MasterData.TheatreAvatarMst row in master.Rows<MasterData.TheatreAvatarMst>(MasterManager.MASTER_TYPE.THEATRE_AVATAR_MST))
 				{
 					if (row.active_flg && row.price == 0 && row.jewel == 0) p.avatars.Add(row.theatre_avatar_mst_id);
+				}
+				for (int d = 1; d <= DeckCount; d++)
+				{
+					var deck = new DeckData { index = d, name = string.Empty, mainFlg = d == 1 ? DeckData.TYPE.MAIN : DeckData.TYPE.NONE, cardList = new List<DeckData.DeckDetail>() };
+					for (int i = 0; i < DeckSize; i++) deck.cardList.Add(new DeckData.DeckDetail { index = i + 1 });
+					p.decks.Add(deck);
 				}
 				p.dataCreated = true;
 			}
@@ -531,15 +538,15 @@ namespace GameServer
 			return card;
 		}
 
-		// The first decks: deck 1 (the main deck) holds the starter card of every character, the chosen
-		// character's card as leader; the other decks are empty. The chosen character leads the player.
+		// The first cards: deck 1 (the main deck) gets the starter card of every character, the chosen character's
+		// card as leader; the other decks stay empty. The chosen character leads the player.
 		object CreateStarterDeck(Call c)
 		{
 			Player p = c.player;
 			int charId = Int(c.args, "char_id");
 			List<CharacterRow> characters = master.Rows<CharacterRow>("character").OrderBy(r => r.character_mst_id).ToList();
 			if (!characters.Any(r => r.character_mst_id == charId)) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no character " + charId), "no character " + charId);
-			if (p.decks.Count > 0)
+			if (p.decks.Any(d => d.cardList.Any(card => card.cardDataId > 0)))
 			{
 				c.note = "made before";
 				return p.decks;
@@ -550,15 +557,8 @@ namespace GameServer
 			{
 				if (row.starter_card_mst_id > 0) ids.Add(GiveCard(p, row.starter_card_mst_id).dataId);
 			}
-			for (int d = 1; d <= DeckCount; d++)
-			{
-				var deck = new DeckData { index = d, name = string.Empty, mainFlg = d == 1 ? DeckData.TYPE.MAIN : DeckData.TYPE.NONE, cardList = new List<DeckData.DeckDetail>() };
-				for (int i = 0; i < DeckSize; i++)
-				{
-					deck.cardList.Add(new DeckData.DeckDetail { index = i + 1, cardDataId = d == 1 && i < ids.Count ? ids[i] : 0 });
-				}
-				p.decks.Add(deck);
-			}
+			DeckData main = p.decks.First(d => d.index == 1);
+			for (int i = 0; i < DeckSize && i < ids.Count; i++) main.cardList[i].cardDataId = ids[i];
 			p.state.leaderCharacter = charId;
 			p.state.leaderCardDataId = ids.Count > 0 ? ids[0] : 0;
 			return p.decks;
@@ -672,8 +672,8 @@ namespace GameServer
 			return list;
 		}
 
-		// The main story by chapters, from the STORY_MAIN master, with how often the player read each; the
-		// master file holds no other stories.
+		// The main story by chapters, from the STORY_MAIN master, with how often the player read each; each
+		// character's list (one per character) is empty: no character story is unlocked (CHARACTER_LOVELY names none).
 		DramaData Stories(Player p)
 		{
 			var drama = new DramaData
@@ -684,6 +684,8 @@ namespace GameServer
 				OtherCharaDrama = new DramaData.CharaList { MainEpisode = new List<DramaData.EpisodeData>(), SubEpisode = new List<DramaData.EpisodeData>(), ExtEpisode = new List<DramaData.EpisodeData>() },
 				CollectionDrama = new List<DramaData.EpisodeData>(),
 			};
+			foreach (CharacterRow row in master.Rows<CharacterRow>("character").OrderBy(r => r.character_mst_id))
+				drama.MainCharaDrama.Add(new DramaData.CharaList { MainEpisode = new List<DramaData.EpisodeData>(), SubEpisode = new List<DramaData.EpisodeData>(), ExtEpisode = new List<DramaData.EpisodeData>() });
 			foreach (var chapter in master.Rows<MasterData.StoryMain>(MasterManager.MASTER_TYPE.STORY_MAIN).Where(r => r.active_flg).GroupBy(r => r.chapter_mst_id).OrderBy(g => g.Key))
 			{
 				drama.MainDrama.Add(new DramaData.ChapterData
@@ -1080,7 +1082,7 @@ namespace GameServer
 			MasterData.PerformSystem system = PerformSystem();
 			if (system == null) return new List<PlayerData.Friend>();
 			return store.Players
-				.Where(o => o != c.player && o.state != null && o.decks.Count > 0)
+				.Where(o => o != c.player && o.state != null && o.state.leaderCardDataId > 0)
 				.OrderBy(o => Math.Abs(o.state.level - c.player.state.level)).ThenBy(o => o.basic.id)
 				.Take(system.other_friend_actor_max)
 				.Select(o => Friend(o, system.appear_other_gacha_point))

@@ -3,10 +3,12 @@
 // ("GET http://game.example/symfony/web/app.php/… HTTP/1.1", as the game's first call arrives through the
 // http_proxy setting). Settings: --port N (or GAMESERVER_PORT, default 8080), --data DIR (or GAMESERVER_DATA,
 // default ./data: the player store), --master FILE (or GAMESERVER_MASTER, default master.json beside the
-// program), --contents DIR (or GAMESERVER_CONTENTS, default DIR/contents of the data folder: the static files
-// under /contents/).
+// program), --contents DIR (or GAMESERVER_CONTENTS, default the contents folder beside the program: the static
+// files under /contents/; a folder named X.cpk there is served as the CPK X.cpk, zipped as the CriWare stand-in
+// reads a CPK).
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -21,7 +23,7 @@ namespace GameServer
 			string port = Setting(args, "--port", "GAMESERVER_PORT", "8080");
 			string data = Path.GetFullPath(Setting(args, "--data", "GAMESERVER_DATA", "data"));
 			string master = Path.GetFullPath(Setting(args, "--master", "GAMESERVER_MASTER", Path.Combine(AppContext.BaseDirectory, "master.json")));
-			string contents = Path.GetFullPath(Setting(args, "--contents", "GAMESERVER_CONTENTS", Path.Combine(data, "contents")));
+			string contents = Path.GetFullPath(Setting(args, "--contents", "GAMESERVER_CONTENTS", Path.Combine(AppContext.BaseDirectory, "contents")));
 
 			var listener = new TcpListener(IPAddress.Loopback, int.Parse(port));
 			listener.Start();
@@ -88,9 +90,13 @@ namespace GameServer
 					else if (path.StartsWith("/contents/", StringComparison.Ordinal))
 					{
 						string file = Path.GetFullPath(Path.Combine(contents, path.Substring("/contents/".Length)));
-						bool found = file.StartsWith(contents + Path.DirectorySeparatorChar, StringComparison.Ordinal) && File.Exists(file);
-						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} {(found ? "file" : "no such file (404)")}");
-						if (found) Write(stream, 200, "OK", File.ReadAllBytes(file));
+						bool inside = file.StartsWith(contents + Path.DirectorySeparatorChar, StringComparison.Ordinal);
+						bool found = inside && (File.Exists(file) || file.EndsWith(".cpk", StringComparison.Ordinal) && Directory.Exists(file));
+						// An asset bundle it has no file for is the art it doesn't have: a blank bundle (no bytes), which the
+						// engine reads as a blank placeholder.
+						bool blank = !found && path.EndsWith(".unity3d", StringComparison.Ordinal);
+						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} {(found ? "file" : blank ? "blank bundle" : "no such file (404)")}");
+						if (found || blank) Write(stream, 200, "OK", !found ? new byte[0] : File.Exists(file) ? File.ReadAllBytes(file) : Zip(file));
 						else Write(stream, 404, "Not Found", new byte[0]);
 					}
 					else
@@ -107,6 +113,18 @@ namespace GameServer
 				{
 				}
 			}
+		}
+
+		// A folder's files as a zip archive, by their paths under it.
+		static byte[] Zip(string folder)
+		{
+			var bytes = new MemoryStream();
+			using (var zip = new ZipArchive(bytes, ZipArchiveMode.Create, true))
+			{
+				foreach (string f in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+					zip.CreateEntryFromFile(f, Path.GetRelativePath(folder, f).Replace(Path.DirectorySeparatorChar, '/'));
+			}
+			return bytes.ToArray();
 		}
 
 		static string ReadLine(Stream stream)

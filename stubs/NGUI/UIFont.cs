@@ -14,12 +14,13 @@ public class BMFont
 {
 	[SerializeField] List<BMGlyph> mSaved = new List<BMGlyph>();
 
-	/// <summary>The glyph for that character code, or null if the font has none.</summary>
+	/// <summary>The glyph for that character code, or null if the font has none. A font that holds no glyphs (a blank
+	/// placeholder: missing art) has a blank glyph for every character asked of it.</summary>
 	public BMGlyph GetGlyph(int index)
 	{
 		foreach (BMGlyph g in mSaved)
 			if (g != null && g.index == index) return g;
-		return null;
+		return mSaved.Count == 0 ? new BMGlyph { index = index } : null;
 	}
 }
 

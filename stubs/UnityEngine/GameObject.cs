@@ -152,7 +152,8 @@ namespace UnityEngine
 		// ---- find ----
 
 		// By name, or by path "a/b" (a leading '/' anchors at a root); active objects only, as in Unity. Not found
-		// while a scene is open: a blank root object of that name (path), but for a controller of another scene.
+		// while a scene is open: a blank object of that name (path), but for a controller of another scene; a root
+		// when the name is anchored, else under a blank parent, as the scene held it somewhere.
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
@@ -160,8 +161,8 @@ namespace UnityEngine
 			string[] parts = name.Trim('/').Split('/');
 			GameObject found = Search(parts, rooted);
 			if (found != null || !Host.SceneOpen || Array.Exists(parts, Host.IsControllerName)) return found;
-			GameObject top = Search(new[] { parts[0] }, true);
-			Transform t = (top != null && top.m_Blank ? top : Host.NewBlank(parts[0], null)).m_Transform;
+			GameObject top = Search(new[] { parts[0] }, rooted);
+			Transform t = (top != null && top.m_Blank ? top : Host.NewBlank(parts[0], rooted ? null : Host.NewBlank("", null).m_Transform)).m_Transform;
 			return parts.Length == 1 ? t.m_GameObject : t.Find(string.Join("/", parts, 1, parts.Length - 1)).m_GameObject;
 		}
 

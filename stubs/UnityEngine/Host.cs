@@ -652,7 +652,9 @@ namespace UnityEngine
 		public static Action<Component> BlankSetup;
 
 		// The component a blank scene object was asked for and lacks: added with its serialized fields filled as the
-		// scene's are (then BlankSetup and setup), then Awake and OnEnable, the fill's objects first. Else null.
+		// scene's are (then BlankSetup and setup), then Awake and OnEnable, the fill's objects first. Else null. The
+		// scene held it on an object active when it loaded, so it has woken even where the game has hidden the object
+		// since (Awake; OnEnable only while active).
 		internal static Component AddBlank(GameObject go, Type type, Action<Component> setup = null, int depth = 1)
 		{
 			if (Object.IsNull(go) || !go.m_Blank || s_SceneFill == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract
@@ -681,7 +683,7 @@ namespace UnityEngine
 			s_Deferred.RemoveRange(from, order.Count);
 			if (c is MonoBehaviour) { order.Remove((MonoBehaviour)c); order.Add((MonoBehaviour)c); }
 			foreach (MonoBehaviour mb in order)
-				if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Activate(mb);
+				if (!mb.m_Destroyed) Activate(mb);
 			return c;
 		}
 
@@ -742,6 +744,7 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				if (t.IsAbstract) return null;
+				if (t == typeof(Texture)) t = typeof(Texture2D);   // a texture a scene holds is of a kind: blank, a 2D one
 				// Unity's serializer makes assets without a script constructor: so here, where there is none to call.
 				Object o = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 					? (Object)Activator.CreateInstance(t, true) : (Object)RuntimeHelpers.GetUninitializedObject(t);

@@ -6,9 +6,12 @@ namespace UnityEngine
 {
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
+		Texture2D m_Texture;
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0) => new Sprite { texture = texture };
+		// A sprite the missing scene held (a blank placeholder) has a blank texture.
+		public Texture2D texture { get { return m_Texture ?? (m_Texture = new Texture2D(0, 0)); } }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0) => new Sprite { m_Texture = texture };
 	}
 
 	public sealed class Shader : Object
@@ -66,9 +69,17 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		public Mesh sharedMesh { get; set; }
+
+		// A filter of the missing scene (a blank object) held that scene's mesh: a blank placeholder, Unity's built-in
+		// quad (corners at ±0.5). Another filter with no mesh gets a new, empty one.
 		public Mesh mesh
 		{
-			get => sharedMesh ?? (sharedMesh = new Mesh());
+			get => sharedMesh ?? (sharedMesh = !gameObject.m_Blank ? new Mesh() : new Mesh
+			{
+				vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) },
+				uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) },
+				triangles = new[] { 0, 3, 1, 3, 0, 2 },
+			});
 			set => sharedMesh = value;
 		}
 	}
@@ -112,7 +123,9 @@ namespace UnityEngine
 
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
+		[SerializeField] Sprite m_Sprite;
+
+		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Color color { get; set; } = Color.white;
 	}
 

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (not rebuilt): Resources, loading by path from the folder Host.ResourcesPath
-// (the game's 002_Rhythm/Resources, copied beside the program). Images load as Texture2D, other files as
-// TextAsset; a path with no file (as every prefab here) gives null.
+// (the game's 002_Rhythm/Resources, copied beside the program). Images load as Texture2D, a .prefab file as a
+// blank prefab (the missing art: a blank object kept as an asset, one per path, which answers for what is asked of
+// it as a blank scene object does), other files as TextAsset; a path with no file gives null.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -25,6 +27,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly string[] s_ImageExtensions = { ".png", ".jpg", ".jpeg" };
+		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -36,7 +39,13 @@ namespace UnityEngine
 			if (file == null) return null;
 			byte[] bytes = File.ReadAllBytes(file);
 			Object asset;
-			if (Array.IndexOf(s_ImageExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0)
+			GameObject prefab;
+			if (Path.GetExtension(file) == ".prefab")
+			{
+				if (!s_Prefabs.TryGetValue(file, out prefab) || prefab == null) s_Prefabs[file] = prefab = BlankPrefab(Path.GetFileNameWithoutExtension(file));
+				asset = prefab;
+			}
+			else if (Array.IndexOf(s_ImageExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0)
 			{
 				Texture2D tex = new Texture2D(2, 2);
 				tex.LoadImage(bytes);
@@ -46,6 +55,14 @@ namespace UnityEngine
 			if (!systemTypeInstance.IsInstanceOfType(asset)) return null;
 			asset.name = Path.GetFileNameWithoutExtension(file);
 			return asset;
+		}
+
+		// A blank prefab (an asset of the missing art): a blank object kept across scenes.
+		internal static GameObject BlankPrefab(string name)
+		{
+			GameObject prefab = Host.NewBlank(name, null);
+			Object.DontDestroyOnLoad(prefab);
+			return prefab;
 		}
 
 		// The file whose path, without its extension, is the resource path.

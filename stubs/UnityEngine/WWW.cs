@@ -110,12 +110,16 @@ namespace UnityEngine
 		public string text { get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
 		public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
 
-		// The downloaded bundle (see AssetBundle: its assets are not read).
+		// The downloaded bundle, named after its file (see AssetBundle: its assets are blank).
 		public AssetBundle assetBundle
 		{
 			get
 			{
-				if (m_AssetBundle == null && m_Done && m_Error == null) m_AssetBundle = new AssetBundle();
+				if (m_AssetBundle == null && m_Done && m_Error == null)
+				{
+					m_AssetBundle = AssetBundle.CreateFromMemoryImmediate(m_Bytes);
+					m_AssetBundle.name = Path.GetFileNameWithoutExtension(m_Url.Split('?')[0]);
+				}
 				return m_AssetBundle;
 			}
 		}

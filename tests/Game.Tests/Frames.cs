@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -41,6 +42,20 @@ static class Frames
 			Thread.Sleep(1);
 		}
 		return true;
+	}
+
+	/// <summary>A tap, as the Player's touch device sends it: the method to every object of the open scene that has it;
+	/// for a method without a parameter, arg names the button pressed (its press tween is UITweener.current).</summary>
+	public static void Tap(string method, string arg = null)
+	{
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(mb => mb.GetType().GetMethods().Any(m => m.Name == method)).Select(mb => mb.gameObject).Distinct().ToArray())
+		{
+			UITweener was = UITweener.current;
+			if (arg != null && go.GetComponents<MonoBehaviour>().All(mb => mb.GetType().GetMethods().All(m => m.Name != method || m.GetParameters().Length == 0)))
+				UITweener.current = go.transform.Find(arg + "/Press")?.GetComponent<TweenScale>() ?? was;
+			go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
+			UITweener.current = was;
+		}
 	}
 
 	public static void Step(int frames)

@@ -8,6 +8,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -21,6 +23,9 @@ static class GameServerProcess
 	/// <summary>The next call whose path holds this text gets no answer, as when the network drops.</summary>
 	public static volatile string DropNext;
 
+	/// <summary>The next call whose path holds this text is answered 503, as a server under maintenance answers.</summary>
+	public static volatile string MaintenanceNext;
+
 	[ModuleInitializer]
 	internal static void PointHttp()
 	{
@@ -32,13 +37,37 @@ static class GameServerProcess
 		public ICredentials Credentials { get; set; }
 		public Uri GetProxy(Uri destination)
 		{
-			string drop = DropNext;
+			string drop = DropNext, busy = MaintenanceNext;
+			if (busy != null && destination.AbsolutePath.Contains(busy))
+			{
+				MaintenanceNext = null;
+				return s_maintenance.Value;
+			}
 			if (drop == null || !destination.AbsolutePath.Contains(drop)) return Uri;
 			DropNext = null;
 			return new Uri("http://127.0.0.1:1/");   // nothing listens there
 		}
 		public bool IsBypassed(Uri host) { return false; }
 	}
+
+	// A listener that reads a request and answers 503.
+	static readonly Lazy<Uri> s_maintenance = new Lazy<Uri>(() =>
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		new Thread(() =>
+		{
+			for (;;)
+				using (TcpClient client = listener.AcceptTcpClient())
+				using (var reader = new StreamReader(client.GetStream()))
+				{
+					while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+					byte[] answer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 503 Service Unavailable\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+					client.GetStream().Write(answer, 0, answer.Length);
+				}
+		}) { IsBackground = true }.Start();
+		return new Uri("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
+	});
 
 	static Uri Uri
 	{
@@ -88,15 +117,18 @@ static class GameServerProcess
 		NextRun();
 	}
 
-	/// <summary>The same device started again: its saved data kept, the program's memory fresh.</summary>
-	public static void NextRun()
+	/// <summary>The same device started again: its saved data kept, the program's memory fresh; from another scene
+	/// than Boot, played as the scene open in Unity's editor (its test login).</summary>
+	public static void NextRun(string scene = "Boot")
 	{
 		Host.Reset();
 		Boot.Reboot();
 		Singleton<UserStatus>.Destroy();
 		Singleton<MasterStatus>.Destroy();
+		Singleton<OptionMenuData>.Destroy();
+		typeof(TitleController).GetField("m_isMentenanceMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		TellarelPluginManager.ClearListener();
-		PlayerHost.Start("Boot", false);
+		PlayerHost.Start(scene, scene != "Boot");
 	}
 
 	/// <summary>Steps frames until the Title scene's master data are set up.</summary>

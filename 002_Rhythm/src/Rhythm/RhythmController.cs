@@ -3804,8 +3804,8 @@ namespace Rhythm
 			MusicalData.NoteResult decideResult = baseResult;
 
 			// borderUpMask takes priority over borderUpValue. When any mask bit is set, the
-			// additive widening is ignored. Each bit raises one result by exactly one grade: BAD
-			// to SAFE, SAFE to GREAT, GREAT to BRAVO. The BOO bit leaves BOO as it is.
+			// additive widening is ignored. Each bit raises one result by exactly one grade: BOO
+			// to BAD, BAD to SAFE, SAFE to GREAT, GREAT to BRAVO.
 			if (prs.borderUpMask > 0)
 			{
 				switch (decideResult)
@@ -3813,7 +3813,7 @@ namespace Rhythm
 					case MusicalData.NoteResult.BOO:
 						if ((prs.borderUpMask & (1 << 0/*BOO*/)) != 0)
 						{
-							decideResult = MusicalData.NoteResult.BOO;
+							decideResult = MusicalData.NoteResult.BAD;
 						}
 						break;
 					case MusicalData.NoteResult.BAD:

@@ -43,8 +43,7 @@ namespace Rhythm
 		public bool hasMainQuestClearInfo
 		{
 			get{
-				// True only for more than one entry. A single clear-info entry counts as none.
-				return m_mainQuestClearInfoList != null && m_mainQuestClearInfoList.Count > 1;
+				return m_mainQuestClearInfoList != null && m_mainQuestClearInfoList.Count > 0;
 			}
 		}
 		

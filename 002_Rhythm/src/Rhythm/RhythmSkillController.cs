@@ -404,9 +404,9 @@ namespace Rhythm
 					// BRAVO回以上連続ノーツタップ
 					case SkillProcType.SPT_064:
 
-					// Uses the enum order, so any judgement at or below the mapped one keeps the
+					// Uses the enum order, so any judgement at or above the mapped one keeps the
 					// run going.
-					if (noteResult <= m_skillProcToResult[spt.type])
+					if (noteResult >= m_skillProcToResult[spt.type])
 					{
 						sd.m_continuityCount++;
 						if (sd.m_continuityCount >= spt.value)

@@ -1,0 +1,30 @@
+// J06 cache repair on the title: through the Player's start, the server stand-in and taps.
+using UnityEngine;
+using Xunit;
+using static TitleTests;
+
+public class CacheCleanTests
+{
+	[Fact]
+	public void CleanCacheDropsTheSavedMastersAndBootsAgain()
+	{
+		PlayerAt(PlayerData.TutorialMainID.NONE);
+		System.Func<string> versions = () => PreviewLabs.PlayerPrefs.GetString("MasterRecodeInClientValues_" + (int)MasterManager.MASTER_TYPE.VERSION_MASTER);
+		Assert.NotEqual("", versions());
+		Frames.Tap("OnClickCleanCache");
+		SystemDialogBase ask = Find<TitleController>().m_CleanCache;
+		Assert.True(ask.gameObject.activeInHierarchy);
+		EventDelegate.Add(ask.m_tweenScale.onFinished, ask.OnFinishedTween);   // as the dialog's prefab wires its tween
+		Frames.Step(30);
+		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+		Assert.True(Frames.StepUntil(() => SystemDialogController.GetInstance().IsActiveDialog()));
+		Assert.Equal("刪除快取", SystemDialogController.GetInstance().m_DialogTitleLabel.text);
+		Assert.Null(Singleton<MasterStatus>.GetInstance().versionMasterList);
+		Assert.Equal("", versions());
+		SystemDialogBase restart = SystemDialogController.GetInstance().m_DialogCtrl;
+		EventDelegate.Add(restart.m_tweenScale.onFinished, restart.OnFinishedTween);
+		Frames.Step(30);
+		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+		Assert.True(Frames.StepUntil(() => Find<Boot>() != null));
+	}
+}

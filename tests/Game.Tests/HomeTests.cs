@@ -1,0 +1,129 @@
+// J16 Home and J17 the login bonus: Home through the Player's start (played as the scene open in Unity's editor:
+// its test login) and the server stand-in; then the rules by which RequestManager.9.cs's HomeSceneDataRequest takes
+// the pages of home_scene/index into UserStatus.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Dorbetor;
+using Ralnezo;
+using Xunit;
+
+public class HomeTests
+{
+	static bool HomeDataTaken(int from)
+	{
+		return Frames.StepUntil(() => GameServerProcess.Calls("home_scene/index", from).Length == 1 && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting());
+	}
+
+	[Fact]
+	public void HomeTakesItsDataAndTheDaysLoginBonusOnlyOnce()
+	{
+		GameServerProcess.FirstRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		Assert.True(HomeDataTaken(from));
+		UserStatus status = Singleton<UserStatus>.GetInstance();
+		Assert.Single(GameServerProcess.Calls("ralnezo/login", from));
+		Assert.NotEmpty(status.playerState.lovelyRanking);
+		Assert.True(status.badgeInfo.present);   // the bonus waits in the present box
+		Assert.Single(status.loginBonus.bonusInfoList);
+		Assert.Single(GameServerProcess.Calls("present_box/get_list", from));
+
+		// the same day again: no bonus, and the present box is not asked again
+		from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		Assert.True(HomeDataTaken(from));
+		Assert.Null(Singleton<UserStatus>.GetInstance().loginBonus);
+		Assert.Empty(GameServerProcess.Calls("present_box/get_list", from));
+	}
+
+	// J21: Home's present button opens the present box, which lists the day's login bonus waiting there.
+	[Fact]
+	public void PresentButtonOpensTheBoxHoldingTheDaysBonus()
+	{
+		GameServerProcess.FirstRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		Assert.True(HomeDataTaken(from));
+		string bonus = Singleton<UserStatus>.GetInstance().loginBonus.bonusInfoList[0].text;
+		from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickPresent");
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<PresentBoxSceneController>() != null));
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("present_box/get_list", from).Length == 1 && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		Assert.Equal(bonus, Assert.Single(Singleton<UserStatus>.GetInstance().presentBoxList).message);
+	}
+
+	// Answers home_scene/index with the pages in turn; other calls get no answer.
+	class Pages : HttpConnector
+	{
+		public static readonly Queue<Hashtable> Replies = new Queue<Hashtable>();
+		public static readonly List<string> Sent = new List<string>();
+		byte[] m_data;
+		public override void connect(HttpHandler handler)
+		{
+			Sent.Add(handler.url);
+			if (handler.url.StartsWith("home_scene/index/"))
+				m_data = Encoding.UTF8.GetBytes(Security.encrypt(Security.Mode.X_OR, NewJSON.JsonEncode(new Hashtable { ["data"] = Replies.Dequeue() })));
+		}
+		public override Status status() { return m_data != null ? Status.LOADED : Status.WAIT; }
+		public override float progress() { return 0f; }
+		public override byte[] data() { return m_data; }
+		public override int error() { return 0; }
+	}
+
+	static object Sent(string url, string key)
+	{
+		return ((Hashtable)NewJSON.JsonDecode(Security.decrypt(Security.Mode.X_OR, url.Split('/')[2])))[key];
+	}
+
+	[Fact]
+	public void PagesGiveOnlyTheirFlaggedSectionsUntilTheLast()
+	{
+		Frames.Reset();
+		Singleton<UserStatus>.Destroy();
+		UserStatus status = Singleton<UserStatus>.GetInstance();
+		status.sKey = new CmnAccount.SessionKey { sid = "sid" };
+		status.playerBasic = new PlayerData.Basic { name = "before" };
+		status.characterList = Enumerable.Range(1, 3).Select(i => new CharacterData { characterId = i }).ToList();
+		status.badgeInfo = new PlayerData.BadgeInfo { story = true };
+		Pages.Sent.Clear();
+		Http.Init(() => new Pages());
+		var talk = new List<CharacterData.TheatreTalkInfo> { new CharacterData.TheatreTalkInfo { talkText = "hi" } };
+		var bonus = new PlayerData.LoginBonusData { bonusInfoList = new List<PlayerData.LoginBonusInfo> { new PlayerData.LoginBonusInfo { text = "day 1" } } };
+		Pages.Replies.Enqueue(new Hashtable
+		{
+			["homeSceneConnection"] = new UserStatus.HomeSceneConnection { playerState = true, characterTalk = true, badgeInfo = true, loginBonus = true },
+			["playerBasic"] = new PlayerData.Basic { name = "not flagged" },
+			["playerState"] = new PlayerData.State { leaderCharacter = 3 },
+			["characterTalk"] = talk,
+			["bingoCardInfoList"] = new List<BingoCardInfo>(),
+			["badgeInfo"] = new PlayerData.BadgeInfo { musical = true },
+			["loginBonus"] = bonus,
+			["isApiFinish"] = false,
+		});
+		Pages.Replies.Enqueue(new Hashtable
+		{
+			["homeSceneConnection"] = new UserStatus.HomeSceneConnection { loginBonus = true },
+			["loginBonus"] = new PlayerData.LoginBonusData { bonusInfoList = new List<PlayerData.LoginBonusInfo>() },
+			["isApiFinish"] = true,
+		});
+
+		RequestManager rm = MonoSingleton<RequestManager>.GetInstance();
+		rm.RequestHomeSceneData(0, true);
+		Assert.True(Frames.StepUntil(() => !rm.isRequest("GetHomeData"), 2));
+
+		Assert.Equal(new[] { 0, 1 }, Pages.Sent.Where(u => u.StartsWith("home_scene/index/")).Select(u => System.Convert.ToInt32(Sent(u, "index"))));
+		Assert.Equal("before", status.playerBasic.name);
+		Assert.Equal(3, status.playerState.leaderCharacter);
+		Assert.Equal("hi", status.characterList[2].theatreTalk.Single().talkText);
+		Assert.NotNull(status.bingoCardInfoList);
+		Assert.True(status.badgeInfo.musical && status.badgeInfo.story);
+		Assert.Null(status.loginBonus);   // an empty bonus is none
+		// the first page's bonus had the player state and present box asked again, once
+		Assert.Equal(new[] { "user_data/get_state", "present_box/get_list", "present_box/get_list_num", "present_box/get_log" },
+			Pages.Sent.Where(u => !u.StartsWith("home_scene/index/")).Select(u => u.Substring(0, u.LastIndexOf('/'))));
+	}
+}

@@ -1,0 +1,30 @@
+// J20a the common menu's navigation (MenuCommonDisp): a footer or header button fades to its scene by LEVEL_ID, and
+// the back button returns to the last level remembered, which the pass-through levels (the shops, cast tree,
+// rhythm) never are. Through the Player's start from Home (its test login), the server stand-in and taps.
+using UnityEngine;
+using Xunit;
+using static TitleTests;
+
+public class MenuNavigationTests
+{
+	[Fact]
+	public void FooterAndBackButtonsFollowTheRememberedLevels()
+	{
+		GameServerProcess.FirstRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("home_scene/index", from).Length == 1 && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		Frames.Step(60);
+
+		Frames.Tap("OnClickStorySel");
+		Assert.True(Frames.StepUntil(() => Find<StoryMainController>() != null));
+		Frames.Step(60);
+		Frames.Tap("OnClickShopBtn");
+		Assert.True(Frames.StepUntil(() => Find<ShopAllTopController>() != null));
+		Frames.Step(60);
+		Frames.Tap("OnClickReturn");
+		Assert.True(Frames.StepUntil(() => Find<StoryMainController>() != null));
+		Assert.Equal(MenuCommonDisp.LEVEL_ID.STORY_MAIN, MenuCommonDisp.GetLastSeqLevel());
+	}
+}

@@ -1,0 +1,150 @@
+// J03 Title, J04 the terms/policy notice, J07 maintenance, through the Player's start, the server stand-in and
+// taps as the Player sends them.
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Step = PlayerData.TutorialMainID;
+
+public class TitleTests
+{
+	internal static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+
+	// A player whose tutorial has reached the step, on the title with its master data set up.
+	internal static void PlayerAt(Step step)
+	{
+		GameServerProcess.FirstRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		if (step == Step.NONE) return;
+		MonoSingleton<RequestManager>.GetInstance().RequestOrderUpdateTutorialMain(step, false, true, true);
+		Assert.True(Frames.StepUntil(() => !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		GameServerProcess.NextRun();
+		Assert.True(GameServerProcess.StepToTitle());
+	}
+
+	// The title's tap, and what follows until the scene opens.
+	internal static bool TapToStart(Type scene)
+	{
+		Frames.Tap("SetSkipMain");
+		return StartsInto(scene);
+	}
+
+	// Steps until the title opens the scene, with an OK to the download window once it has opened to ask.
+	internal static bool StartsInto(Type scene)
+	{
+		int shown = 0;
+		return Frames.StepUntil(() =>
+		{
+			CommonDialogCtrl ask = Find<TitleController>()?.m_downloadDisp.m_loadStartWindow;
+			if (ask != null && ask.gameObject.activeInHierarchy && ++shown == 30) Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+			return UnityEngine.Object.FindObjectOfType(scene) != null;
+		}, 60);
+	}
+
+	[Theory]
+	[InlineData(Step.NONE, typeof(TutorialNameEntryController), 0)]
+	[InlineData(Step.MAIN002, typeof(Rhythm.RhythmController), 1)]
+	[InlineData(Step.MAIN004, typeof(TutorialCastSelectController), 0)]
+	[InlineData(Step.MAIN005, typeof(Rhythm.SelMusicalManager), 2)]
+	[InlineData(Step.MAIN006, typeof(TutorialHomeController), 0)]
+	[InlineData(Step.MAIN007, typeof(HomeController), 0)]
+	public void TapOnTitleOpensTheSceneOfThePlayersTutorialStep(Step step, Type scene, int tutorialType)
+	{
+		PlayerAt(step);
+		int from = GameServerProcess.Lines().Length;
+		Assert.True(TapToStart(scene));
+		Assert.Null(Find<TitleController>());
+		if (tutorialType > 0)   // the rhythm scenes take the tutorial type the title sets
+			Assert.Equal(tutorialType, scene.GetField("m_tutorialMode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType(scene)));
+		// a new player is made and its tutorial begun (MAIN001) on the way
+		Assert.Equal(step == Step.NONE ? 1 : 0, GameServerProcess.Calls("user_data/create_user", from).Length);
+		Assert.Equal(step == Step.NONE ? 1 : 0, GameServerProcess.Calls("user_data/update_tutorial_main", from).Length);
+		if (scene == typeof(TutorialCastSelectController))
+			Assert.Equal(TutorialCastSelectController.CAST_SELECT_MODE.SELECT, Find<TutorialCastSelectController>().startMode);
+	}
+
+	// J07: a server under maintenance answers 503, to Boot's first call (before any key) or to the title's own: Title
+	// opens the maintenance page and asks for nothing more; closing the page boots again.
+	[Theory]
+	[InlineData("ralnezo/connector")]
+	[InlineData("user_data/get_basic")]
+	public void MaintenanceOpensItsPageOnTitleAndClosingItBootsAgain(string call)
+	{
+		GameServerProcess.MaintenanceNext = call;
+		GameServerProcess.FirstRun();
+		Assert.True(Frames.StepUntil(() => Find<TitleController>() != null));
+		// the web view's frame opens with a tween, as the scene holds it (a blank frame has none)
+		Find<TitleController>().m_webview.transform.Find("WebViewFrame").gameObject.AddComponent<TweenScale>();
+		Assert.True(Frames.StepUntil(() => Find<TitleController>().IsOpenMentenanceWeb()));
+		Assert.True(Frames.StepUntil(() => Find<TitleController>().m_webview.IsActive()));
+		Frames.Step(60);   // its close button works once it has opened
+		Assert.Null(Singleton<UserStatus>.GetInstance().playerBasic);
+		Assert.Equal(call == "ralnezo/connector", Singleton<UserStatus>.GetInstance().sKey == null);
+
+		Frames.Tap("Close");
+		Assert.True(Frames.StepUntil(() => Find<Boot>() != null));
+	}
+
+	// J07: a client older than the server allows (1004) cannot start: the title's tap only opens the update window.
+	[Fact]
+	public void OutdatedClientsTapOnlyOpensTheUpdateWindow()
+	{
+		PlayerAt(Step.NONE);
+		int from = GameServerProcess.Lines().Length;
+		string reply = Ralnezo.Security.encrypt(Ralnezo.Security.Mode.X_OR, "{\"data\":null,\"err\":{\"code\":1004,\"type\":0,\"title\":\"E\",\"msg\":\"請更新\"}}");
+		var err = new Ralnezo.Rpc<bool, RequestManager.ErrorResponse>(Ralnezo.Security.Mode.X_OR, System.Text.Encoding.UTF8.GetBytes(reply)).err;
+		MonoSingleton<RequestManager>.GetInstance().GetErrorResponce(err, -1, null, true, "user_data/get_basic");
+		Frames.Step(30);
+		Frames.Tap("SetSkipMain");
+		Frames.Step(120);
+		Assert.True(SystemDialogController.GetInstance().IsActiveDialog());
+		Assert.Equal("請更新", SystemDialogController.GetInstance().m_DialogMsgLabel.text);
+		Assert.NotNull(Find<TitleController>());
+		Assert.Empty(GameServerProcess.Calls("user_data/update_tutorial_main", from));
+	}
+
+	// J03: Boot does not wait for the login before it opens Title; Title stays still until the key comes.
+	[Fact]
+	public void TitleWaitsForTheSessionKey()
+	{
+		PlayerAt(Step.NONE);
+		Ralnezo.CmnAccount.SessionKey key = Singleton<UserStatus>.GetInstance().sKey;
+		Singleton<UserStatus>.GetInstance().sKey = null;
+		Host.LoadScene("Title");
+		int from = GameServerProcess.Lines().Length;
+		Frames.Step(60);
+		Assert.False(Find<TitleController>().m_goLogo.activeSelf || Find<TitleController>().m_goMain.activeSelf);
+		Assert.Empty(GameServerProcess.Calls("user_data/get_basic", from));
+		Singleton<UserStatus>.GetInstance().sKey = key;
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/get_basic", from).Length == 1));
+	}
+
+	// J04: a notice in the player's basic data is shown before the download; the server is told it was read only
+	// when its box is ticked, and the game goes on either way.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void NoticeIsAcknowledgedOnlyWhenTickedAndNeverHoldsTheGame(bool ticked)
+	{
+		PlayerAt(Step.NONE);
+		int from = GameServerProcess.Lines().Length;
+		Singleton<UserStatus>.GetInstance().playerBasic.warnData = new PlayerData.InformWarning { id = 7, titleh = "隱私權政策", message = "更新" };
+		// the notice dialog sits under the title, as in the scene (the blank scene shares the hidden download window's)
+		CommonDialogCtrl notice = Find<TitleController>().m_informWarnCommonDialogCtrl;
+		notice.transform.parent = Find<TitleController>().transform;
+		Frames.Tap("SetSkipMain");
+		Assert.True(Frames.StepUntil(() => notice.gameObject.activeSelf));
+		Assert.Equal("隱私權政策", notice.transform.Find("DialogPanel/InfoDialogBase/TitleLabel").GetComponent<UILabel>().text);
+		Frames.Step(30);
+		if (ticked) Frames.Tap("OnClickInformWarnDialogCheckBoxClick");
+		Frames.Tap("OnClickInformWarnDialogOK");
+		Assert.True(Frames.StepUntil(() => !notice.gameObject.activeSelf));
+		if (ticked)   // the server stand-in does not answer this call yet, so the title waits on it here
+			Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/set_inform_warn_received", from).Length == 1));
+		else
+		{
+			Assert.True(StartsInto(typeof(TutorialNameEntryController)));
+			Assert.Empty(GameServerProcess.Calls("user_data/set_inform_warn_received", from));
+		}
+	}
+}
