@@ -13,7 +13,7 @@ using Ralnezo;
 
 namespace GameServer
 {
-	sealed class Api
+	sealed partial class Api
 	{
 		const int ServerTimeDiff = 28800; // the server's clock is UTC+8, as the game assumes (MasterBase.ActiveTime)
 		const int DeckCount = 5;
@@ -110,7 +110,17 @@ namespace GameServer
 				["musical/get_ranking_data"] = Ranking,
 				["purchase/cancel_buy_payment"] = CancelBuyPayment,
 			};
+			AddEventCalls();
+			AddCardCalls();
+			AddShopCalls();
+			AddSocialCalls();
 		}
+
+		// The calls of each area, in a file of its own (ApiEvents.cs, ApiCards.cs, ApiShops.cs, ApiSocial.cs).
+		partial void AddEventCalls();
+		partial void AddCardCalls();
+		partial void AddShopCalls();
+		partial void AddSocialCalls();
 
 		// route: the path after ".../app.php/", e.g. "user_data/get_basic/<payload>" or "/touring/list/<payload>/".
 		public string Handle(string method, string route)
