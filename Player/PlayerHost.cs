@@ -1,18 +1,78 @@
 // The start's work, for Program and tests: the table of scene names to the controller classes that drive them,
-// with the settings the scene files would hold; the Java side of the Tellarel SDK; the first scene with the objects
-// that the code finds there and keeps across scenes. Start may run again after Host.Reset().
+// with what the scene files would hold (settings, the scenes' own panels, Boot's objects kept across scenes, how
+// the prefabs wire their tweens); the Java side of the Tellarel SDK; the first scene. Start may run again after
+// Host.Reset().
 using System;
 using UnityEngine;
 
 public static class PlayerHost
 {
+	// How the prefabs hold their parts, on each blank of the type: a dialog hidden until it is opened; a panel's own
+	// tweens wired to its handlers, a dialog's open/close scale (from nothing) or a fade (from clear) whose end goes
+	// to the handler that reads where it ended.
+	static PlayerHost()
+	{
+		Host.BlankSetup += c =>
+		{
+			switch (c)
+			{
+				case SystemDialogBase d:
+					Ends(d.m_tweenScale ?? d.transform.Find("DialogPanel/InfoDialogBase").GetComponent<TweenScale>(), d.OnFinishedTween);
+					d.gameObject.SetActive(false);
+					break;
+				case CommonDialogCtrl d: d.gameObject.SetActive(false); break;
+				case MenuFunctionBtnCtrl d:   // its buttons' sprites, named "<part>_<part>_<part>_on|off" as the footer's art is
+					foreach (string button in new[] { "BtnHome", "BtnTheatre", "BtnDeck", "BtnMusic", "BtnStory", "BtnGacha", "BtnMenu" })
+						d.transform.Find(button).GetComponent<UISprite>().spriteName = "menu_footer_" + button.Substring(3).ToLower() + "_off";
+					break;
+				case DispTweenCtrl d:   // its show (group 0) and hide (group 1) slides, at rest
+					for (int group = 0; group < 2; group++)
+					{
+						TweenPosition slide = d.gameObject.AddComponent<TweenPosition>();
+						slide.tweenGroup = group;
+						slide.enabled = false;
+					}
+					break;
+				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case MarkListDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case FriendGoListCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case DetailPanelMain d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedTweenScale); break;
+				case ProfileInputCtrl d: Ends(d.transform.Find("InputDialog").GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case SortPanelController d: Ends(d.transform.Find("CmnWindowPanel/BaseSprite").GetComponent<TweenScale>(), d.OnFinishedWindowScale); break;
+				case HelpMainController d:
+					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
+					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);
+					break;
+				case LoginBonusBase2Main d:   // its stamp is hidden until the panel has faded in
+					Ends(d.GetComponent<TweenAlpha>(), d.OnFinishedTween);
+					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTweenWait);
+					d.transform.Find("MarkEffectBase").gameObject.SetActive(false);
+					break;
+				case MarkEffectCtrl d:   // the stamp, hidden until shown, plays its scale as it shows
+					d.transform.Find("stamp/parts1").GetComponent<TweenScale>().enabled = true;
+					d.transform.Find("stamp").gameObject.SetActive(false);
+					Ends(d.GetComponent<TweenParam>(), d.OnFinishedWait);
+					break;
+			}
+		};
+	}
+
+	static void Ends(UITweener tween, EventDelegate.Callback handler)
+	{
+		if (tween is TweenScale scale) scale.from = Vector3.zero;
+		if (tween is TweenAlpha fade) fade.from = 0f;
+		EventDelegate.Add(tween.onFinished, handler);
+	}
+
 	// testLogin: the first scene is played as the scene open in Unity's editor, its controller's isTestLogin
 	// ticked (a SceneCtrlBase logs in at the 127.0.0.1 server, which --server or http_proxy reaches).
 	public static void Start(string scene, bool testLogin)
 	{
 		(string, Type, Action<MonoBehaviour>)[] scenes =
 		{
-			("Boot", typeof(Boot), null),
+			("Boot", typeof(Boot), c => BootObjects()),
 			("Title", typeof(TitleController), c =>
 			{
 				// Its download window is hidden until the controller shows it.
@@ -23,10 +83,20 @@ public static class PlayerHost
 			("TutorialCastSelectOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.SELECT),
 			("TutorialCastGachaOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.GACHA),
 			("TutorialCastDeckOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.DECK),
-			("TutorialHome", typeof(TutorialHomeController), null),
-			("TutorialTheatre", typeof(TutorialTheatreController), null),
+			("TutorialHome", typeof(TutorialHomeController), c => Panels(c, ("", typeof(TutorialHomeBaseMain)), ("HomeBgPanel/HomeCardBase", typeof(TutorialHomeCardBaseMain)),
+				("HomeUIPanel/BannerBase/LoopBannerPosBase/LoopBannerBase", typeof(TutorialBannerBaseMain)))),
+			("TutorialTheatre", typeof(TutorialTheatreController), c => Panels(c, ("", typeof(TutorialMenuBaseMain)))),
 			("TutorialSkip", typeof(TutorialSkip), null),
-			("Home", typeof(HomeController), null),
+			("Home", typeof(HomeController), c =>
+			{
+				Panels(c, ("", typeof(HomeBaseMain)), ("UIPanel/BannerBase", typeof(HomeBannerBaseMain)), ("UIPanel/HomeCommentBase", typeof(HomeCommentBaseMain)),
+					("UIPanel/HomeScheduleBase", typeof(HomeScheduleCtrl)), ("ColliderPlane", typeof(HomeCheckColliderDrag)));
+				Panels(c, false, ("FirstDispPanel/LoginBonusBase2", typeof(LoginBonusBase2Main)));
+				// the banners' menu is the scene's
+				HomeBannerBaseMain banner = ((HomeController)c).sceneMain.Find("UIPanel/BannerBase").GetComponent<HomeBannerBaseMain>();
+				UnityEngine.Object.Destroy(banner.menuCommonDisp.gameObject);
+				banner.menuCommonDisp = ((HomeController)c).sceneMain.Find("MenuCommonDispPanel/MenuCommonDisp").GetComponent<MenuCommonDisp>();
+			}),
 			("SelRhythm", typeof(Rhythm.SelMusicalManager), c => Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null)),
 			("Rhythm", typeof(Rhythm.RhythmController), null),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
@@ -34,58 +104,100 @@ public static class PlayerHost
 			("CardMain", typeof(CardMainController), null),
 			("EtcMenu", typeof(EtcMenuMainController), null),
 			("Album", typeof(AlbumController), null),
-			("AlbumTop", typeof(AlbumTopController), null),
+			("AlbumTop", typeof(AlbumTopController), c => Panels(c, ("", typeof(AlbumTopBaseMain)))),
 			("Trophy", typeof(TrophyController), null),
 			("GachaMain", typeof(GachaMainController), null),
 			("GoodsShop", typeof(GoodsShopController), null),
 			("ItemShop", typeof(ItemShopController), null),
 			("ShopAllTop", typeof(ShopAllTopController), null),
 			("CharaProfile", typeof(CharaProfileController), null),
-			("Backstage", typeof(BackstageController), null),
+			("Backstage", typeof(BackstageController), c => Panels(c, ("", typeof(BackstageBaseMain)))),
 			("GiftMain", typeof(GiftMainController), null),
 			("ItemSelect", typeof(ItemSelectController), null),
 			("RewardQuest", typeof(RewardQuestController), null),
-			("EventAllTop", typeof(EventAllTopController), null),
+			("EventAllTop", typeof(EventAllTopController), c =>
+			{
+				Panels(c, ("", typeof(EventAllTopBase)));
+				Panels(c, false, ("TypeScoreBase", typeof(TypeScoreBase)), ("TypeDramaBase", typeof(TypeDramaBase)));
+			}),
 			("EventAllRanking", typeof(EventAllRankingController), null),
 			("EventReward", typeof(EventRewardMainController), null),
 			("EventStoryView", typeof(EventStoryViewController), null),
 			("PresentBox", typeof(PresentBoxSceneController), null),
 			("FriendTheatre", typeof(FriendTheatreController), null),
 			("BingoCardMain", typeof(BingoCardMainController), null),
-			("CastTree", typeof(CastTreeController), null),
-			("CastTreeMenu", typeof(CastTreeMenuController), null),
-			("CastTreeReward", typeof(CastTreeRewardController), null),
+			("CastTree", typeof(CastTreeController), c => Panels(c, ("", typeof(CastTreeBaseMain)))),
+			("CastTreeMenu", typeof(CastTreeMenuController), c => Panels(c, ("", typeof(CastTreeMenuBaseMain)))),
+			("CastTreeReward", typeof(CastTreeRewardController), c =>
+			{
+				Panels(c, ("", typeof(CastTreeRewardBaseMain)));
+				Panels(c, false, ("RewardVoiceBasePanel", typeof(RewardVoiceBasePanelMain)), ("RewardSnapshotBasePanel", typeof(RewardSnapshotBasePanelMain)),
+					("RewardLittleStoryBasePanel", typeof(RewardLittleStoryBasePanelMain)), ("RewardJacketBasePanel", typeof(RewardJacketBasePanelMain)),
+					("RewardMiniDramaBasePanel", typeof(RewardMiniDramaBasePanelMain)));
+			}),
 			("Theatre", typeof(TheatreController), null),
 			("Sample", typeof(SampleController), null),
 			("SoundTest", typeof(SoundTestController), null),
-			("WebCamTest", typeof(WebCamTestController), null),
-			("SocketTest", typeof(SocketTestController), null),
+			("WebCamTest", typeof(WebCamTestController), c => Panels(c, ("", typeof(WebCamTestBaseMain)))),
+			("SocketTest", typeof(SocketTestController), c => Panels(c, ("", typeof(SocketTestBaseMain)))),
 		};
 		foreach (var (name, controller, setup) in scenes)
 		{
 			bool first = testLogin && name == scene;
 			Host.RegisterScene(name, controller, c =>
 			{
+				// A SceneCtrlBase scene holds its guard mask, a texture, under its guard mask layer, and its sceneMain
+				// hidden until the controller starts it (StartSceneMain).
+				if (c is SceneCtrlBase)
+				{
+					((SceneCtrlBase)c).guardMaskLayer.Find("GuardMask").GetComponent<UITexture>();
+					((SceneCtrlBase)c).sceneMain.gameObject.SetActive(false);
+				}
 				setup?.Invoke(c);
-				// A SceneCtrlBase scene holds its guard mask, a texture, under its guard mask layer.
-				if (c is SceneCtrlBase) ((SceneCtrlBase)c).guardMaskLayer.Find("GuardMask").GetComponent<UITexture>();
 				if (!first) return;
+				BootObjects();
 				c.GetType().GetField("isTestLogin")?.SetValue(c, true);
 				if (c is SceneCtrlBase) ((SceneCtrlBase)c).LoginServer = SceneCtrlBase.SERVER_IP.LOCAL;
 			});
 		}
 		TellarelUnityGameActivity.Register();
-
-		// The objects of the first scene that the code finds there and keeps across scenes: the SDK's object, which the
-		// Java side answers by UnitySendMessage, and the sound manager with the CRIWARE objects it looks up by name.
-		UnityEngine.Object.DontDestroyOnLoad(new GameObject("TellarelPluginManager", typeof(TellarelPluginManager)));
-		GameObject sound = new GameObject("AdxSoundManager");
-		new GameObject("CriWareLibraryInitializer", typeof(CriWareInitializer)).transform.parent = sound.transform;
-		new GameObject("CRIWARE", typeof(CriAtom), typeof(CriAtomSource), typeof(CriAtomSource), typeof(CriAtomSource), typeof(CriAtomSource)).transform.parent = sound.transform;
-		UnityEngine.Object.DontDestroyOnLoad(sound.AddComponent<AdxSoundManager>());
+		// Played first, another scene (the test login) finds Boot's objects, made before it (its own sound manager
+		// would otherwise be the one).
+		if (scene != "Boot") BootObjects();
 		Host.LoadScene(scene);
-		// The system dialog that the first scene holds at a root of its own: it keeps itself across scenes.
-		GameObject.Find("SystemDialog").GetComponent<SystemDialogController>();
+	}
+
+	// The objects of scene Boot that the code finds there and keeps across scenes, made with it where missing (a
+	// reboot has ended the sound manager): the SDK's object, which the Java side answers by UnitySendMessage; the
+	// sound manager with the CRIWARE objects it looks up by name; the system dialog at a root of its own (while a
+	// scene is open).
+	static void BootObjects()
+	{
+		if (UnityEngine.Object.FindObjectOfType(typeof(TellarelPluginManager)) == null)
+			UnityEngine.Object.DontDestroyOnLoad(new GameObject("TellarelPluginManager", typeof(TellarelPluginManager)));
+		if (UnityEngine.Object.FindObjectOfType(typeof(AdxSoundManager)) == null)
+		{
+			GameObject sound = new GameObject("AdxSoundManager");
+			new GameObject("CriWareLibraryInitializer", typeof(CriWareInitializer)).transform.parent = sound.transform;
+			new GameObject("CRIWARE", typeof(CriAtom), typeof(CriAtomSource), typeof(CriAtomSource), typeof(CriAtomSource), typeof(CriAtomSource)).transform.parent = sound.transform;
+			UnityEngine.Object.DontDestroyOnLoad(sound.AddComponent<AdxSoundManager>());
+		}
+		if (SystemDialogController.GetInstance() == null) GameObject.Find("SystemDialog")?.GetComponent<SystemDialogController>();
+	}
+
+	// The scene's own panels, which nothing else makes: at their places under its sceneMain ("" for sceneMain
+	// itself), waking when the controller starts it; those the controller shows itself (shown false) held hidden.
+	static void Panels(MonoBehaviour c, params (string at, Type panel)[] panels) { Panels(c, true, panels); }
+
+	static void Panels(MonoBehaviour c, bool shown, params (string at, Type panel)[] panels)
+	{
+		Transform main = ((SceneCtrlBase)c).sceneMain;
+		foreach (var (at, panel) in panels)
+		{
+			Transform t = at == "" ? main : main.Find(at);
+			t.gameObject.GetComponent(panel);
+			if (!shown) t.gameObject.SetActive(false);
+		}
 	}
 
 	// The download window's events, as the scene wires them to its controller's methods (none: left blank).

@@ -88,7 +88,7 @@ namespace GameServer
 				["news_info/banner_list"] = c => Banners(),
 				["present_box/get_list"] = c => Presents(c, PresentBoxData.STATUS.DEFAULT),
 				["present_box/get_list_num"] = c => c.player.presents.Count(b => b.status == PresentBoxData.STATUS.DEFAULT),
-				["present_box/get_log"] = c => Presents(c, PresentBoxData.STATUS.USED),
+				["present_box/get_log"] = c => Presents(c, PresentBoxData.STATUS.POP),   // taken: the log, as the present box screen reads it
 				["card_data/get_card_list"] = CardList,
 				["card_data/pictorial_data"] = c => c.player.pictorial,
 				["card_deck/get_deck_list"] = c => c.player.decks,

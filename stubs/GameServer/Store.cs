@@ -41,6 +41,13 @@ namespace GameServer
 		public int birthMonth;
 		public string buyingProduct; // the product purchase/could_buy_payment allowed, until the purchase ends
 		public List<PurchaseRecord> purchases = new List<PurchaseRecord>();
+		public List<GachaRecord> gachas = new List<GachaRecord>(); // the presses of each gacha's buttons and the cards drawn from its box (ApiCards.cs)
+		public OrderData.TakeOverPassword takeOver; // the take-over code of user_data/get_take_over_data, until it is used or expires
+		public List<long> informWarnReceived = new List<long>(); // the notices the player has read (user_data/set_inform_warn_received)
+		public List<int> rewardQuestGot = new List<int>(); // the reward quest steps whose reward the player took (ApiEvents.cs)
+		public List<EventRecord> events = new List<EventRecord>(); // the player's points in each event (ApiEvents.cs)
+		public List<ShopBuy> shopBuys = new List<ShopBuy>(); // the item and goods shop purchases, which their trade limits count (ApiShops.cs)
+		public List<FriendLink> friends = new List<FriendLink>(); // friends and friend requests, kept on both players (ApiSocial.cs)
 	}
 
 	// How often the player has read a story.

@@ -4,6 +4,9 @@ using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
+	// A blank asked for as any rect (see the engine's Host) is the plainest, a widget.
+	static UIRect() { Host.BlankTypes[typeof(UIRect)] = typeof(UIWidget); }
+
 	/// <summary>One side's anchor: the target it follows, and the offset from it.</summary>
 	[System.Serializable]
 	public class AnchorPoint

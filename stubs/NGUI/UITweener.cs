@@ -15,8 +15,13 @@ public abstract class UITweener : MonoBehaviour
 	public static UITweener current;
 
 	// The scenes hold their tweens at rest (disabled): the code plays them and reads enabled as "playing". So a
-	// tween that stands for the missing scene's (a blank, see the engine's Host) starts disabled.
-	static UITweener() { Host.BlankSetup += c => { if (c is UITweener) ((UITweener)c).enabled = false; }; }
+	// tween that stands for the missing scene's (a blank, see the engine's Host) starts disabled; one asked for as
+	// any tween is the plainest, a TweenScale.
+	static UITweener()
+	{
+		Host.BlankSetup += c => { if (c is UITweener) ((UITweener)c).enabled = false; };
+		Host.BlankTypes[typeof(UITweener)] = typeof(TweenScale);
+	}
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;

@@ -137,7 +137,7 @@ namespace UnityEngine
 			if (s_QuitRequested) Quit();
 		}
 
-		// For tests: destroy every object and clear the loop, Time, posts and scene.
+		// For tests: destroy every object and clear the loop, Time, posts, scene and the scene table.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_GameObjects.ToArray())
@@ -150,12 +150,14 @@ namespace UnityEngine
 			s_DestroyQueue.Clear();
 			s_TimedDestroys.Clear();
 			s_PendingScene = null;
+			s_Scenes.Clear();
 			s_SceneFill = null;
 			s_InFrame = false;
 			s_InEndOfFrame = false;
 			s_Loading = false;
 			s_Deferring = false;
 			s_Deferred.Clear();
+			s_Chain.Clear();
 			s_QuitRequested = false;
 			Time.Reset();
 			PlayerPrefs.Forget();
@@ -408,7 +410,10 @@ namespace UnityEngine
 		static void CallMessage(MonoBehaviour mb, string name)
 		{
 			MethodInfo m = Callback(mb.GetType(), name);
-			if (m != null) Call(mb, m, null);
+			if (m == null) return;
+			s_Chain.Add(mb);
+			try { Call(mb, m, null); }
+			finally { s_Chain.RemoveAt(s_Chain.Count - 1); }
 		}
 
 		// Calls a game method; an exception is logged and the loop goes on, as in Unity.
@@ -651,12 +656,26 @@ namespace UnityEngine
 		// How the scenes hold a blank component of an outside product (e.g. their tweens at rest), run after its fill.
 		public static Action<Component> BlankSetup;
 
+		// What a blank of an abstract component type is: the concrete type that its product names (in the abstract
+		// type's class constructor), e.g. NGUI's plainest tween for a UITweener.
+		public static readonly Dictionary<Type, Type> BlankTypes = new Dictionary<Type, Type>();
+
+		static Type Concrete(Type t)
+		{
+			if (!t.IsAbstract) return t;
+			RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+			Type c;
+			return BlankTypes.TryGetValue(t, out c) ? c : t;
+		}
+
 		// The component a blank scene object was asked for and lacks: added with its serialized fields filled as the
 		// scene's are (then BlankSetup and setup), then Awake and OnEnable, the fill's objects first. Else null. The
 		// scene held it on an object active when it loaded, so it has woken even where the game has hidden the object
-		// since (Awake; OnEnable only while active).
+		// since (Awake; OnEnable only while active); but what the loading scene holds under a hidden object wakes when
+		// that is shown, as in Unity.
 		internal static Component AddBlank(GameObject go, Type type, Action<Component> setup = null, int depth = 1)
 		{
+			type = Concrete(type);
 			if (Object.IsNull(go) || !go.m_Blank || s_SceneFill == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract
 				|| type == typeof(Transform) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
 				return null;
@@ -664,12 +683,13 @@ namespace UnityEngine
 			int from = s_Deferred.Count;
 			s_Deferring = true;
 			int had = go.m_Components.Count;
-			Component c;
+			Component c = null;
 			try
 			{
 				c = AddComponent(go, type);
 				if (c == null) return null;
-				if (type.Assembly == s_SceneFill.game && !s_SceneFill.reuse.ContainsKey(type)) s_SceneFill.reuse[type] = c;
+				s_SceneFill.root = s_SceneFill.root ?? c;
+				s_Chain.Add(c);
 				foreach (Component added in go.m_Components.GetRange(had, go.m_Components.Count - had))
 				{
 					Fill(added, go, s_SceneFill, depth);
@@ -677,21 +697,28 @@ namespace UnityEngine
 				}
 				setup?.Invoke(c);
 			}
-			finally { s_Deferring = outer; }
+			finally
+			{
+				s_Deferring = outer;
+				if ((object)c != null) s_Chain.Remove(c);
+			}
 			if (outer) return c;
 			List<MonoBehaviour> order = s_Deferred.GetRange(from, s_Deferred.Count - from);
 			s_Deferred.RemoveRange(from, order.Count);
 			if (c is MonoBehaviour) { order.Remove((MonoBehaviour)c); order.Add((MonoBehaviour)c); }
 			foreach (MonoBehaviour mb in order)
-				if (!mb.m_Destroyed) Activate(mb);
+				if (!mb.m_Destroyed && (!s_Loading || mb.m_GameObject.activeInHierarchy)) Activate(mb);
 			return c;
 		}
 
 		sealed class FillContext
 		{
 			public Assembly game;
-			public readonly Dictionary<Type, Component> reuse = new Dictionary<Type, Component>();
+			public Component root;   // the scene's controller, which every field of its type in the scene holds
 		}
+
+		// The components being filled, or whose Awake, Start, Update… the loop is running, outermost first.
+		static readonly List<Component> s_Chain = new List<Component>();
 
 		// What the missing scene would have set: blank objects for serialized fields that are still null, and for the
 		// empty places of arrays of objects.
@@ -727,7 +754,7 @@ namespace UnityEngine
 				// An array of objects that the code did not size holds one blank; other arrays are empty.
 				if (t.GetArrayRank() != 1) return null;
 				Type e = t.GetElementType();
-				Array a = Array.CreateInstance(e, typeof(Object).IsAssignableFrom(e) && !e.IsAbstract ? 1 : 0);
+				Array a = Array.CreateInstance(e, typeof(Object).IsAssignableFrom(e) && !Concrete(e).IsAbstract ? 1 : 0);
 				FillArray(a, name, owner, ctx, depth);
 				return a;
 			}
@@ -735,8 +762,10 @@ namespace UnityEngine
 			if (t == typeof(GameObject)) return NewBlank(name, owner.m_Transform);
 			if (typeof(Component).IsAssignableFrom(t))
 			{
-				Component c;
-				if (reuse && t.Assembly == ctx.game && ctx.reuse.TryGetValue(t, out c)) return c;
+				// Each field its own blank; but a field of the type of one up the chain (being filled, or running the
+				// code that asked for this blank) or of the scene's controller holds that one, which ends the cycle.
+				Component c = !reuse || t.Assembly != ctx.game ? null : s_Chain.FindLast(t.IsInstanceOfType) ?? (t.IsInstanceOfType(ctx.root) ? ctx.root : null);
+				if ((object)c != null) return c;
 				if (depth > MaxDepth) return null;
 				GameObject g = NewBlank(name, owner.m_Transform);
 				return t == typeof(Transform) ? g.m_Transform : AddBlank(g, t, null, depth + 1);

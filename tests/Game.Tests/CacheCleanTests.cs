@@ -14,17 +14,15 @@ public class CacheCleanTests
 		Frames.Tap("OnClickCleanCache");
 		SystemDialogBase ask = Find<TitleController>().m_CleanCache;
 		Assert.True(ask.gameObject.activeInHierarchy);
-		EventDelegate.Add(ask.m_tweenScale.onFinished, ask.OnFinishedTween);   // as the dialog's prefab wires its tween
 		Frames.Step(30);
 		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
 		Assert.True(Frames.StepUntil(() => SystemDialogController.GetInstance().IsActiveDialog()));
 		Assert.Equal("刪除快取", SystemDialogController.GetInstance().m_DialogTitleLabel.text);
 		Assert.Null(Singleton<MasterStatus>.GetInstance().versionMasterList);
 		Assert.Equal("", versions());
-		SystemDialogBase restart = SystemDialogController.GetInstance().m_DialogCtrl;
-		EventDelegate.Add(restart.m_tweenScale.onFinished, restart.OnFinishedTween);
 		Frames.Step(30);
 		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
 		Assert.True(Frames.StepUntil(() => Find<Boot>() != null));
+		Assert.True(GameServerProcess.StepToTitle());   // the reboot comes back to the title, its masters fetched anew
 	}
 }

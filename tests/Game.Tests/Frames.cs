@@ -31,15 +31,18 @@ static class Frames
 		PreviewLabs.PlayerPrefs.DeleteSaveFile();
 	}
 
-	/// <summary>Steps frames until done() holds; false when the time runs out first.</summary>
+	/// <summary>Steps frames until done() holds, each frame's time the real time since the last, as the Player runs
+	/// them (so that the game's own request time-outs count real time); false when the time runs out first.</summary>
 	public static bool StepUntil(Func<bool> done, double seconds = 20)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
+		for (double last = 0; !done();)
 		{
 			if (clock.Elapsed.TotalSeconds > seconds) return false;
-			Host.Step(1f / 60f);
 			Thread.Sleep(1);
+			double now = clock.Elapsed.TotalSeconds;
+			Host.Step((float)(now - last));
+			last = now;
 		}
 		return true;
 	}

@@ -74,26 +74,28 @@ static class GameServerProcess
 		get { lock (s_startLock) return s_uri ?? (s_uri = Start()); }
 	}
 
+	// The server writes its log to a file, a call's line before its answer, and Lines() reads what has come on: a
+	// call that has been answered is in the log.
+	static StreamReader s_reader;
+	static string s_partial = "";
+
 	static Uri Start()
 	{
-		string data = Frames.SaveFolder + "-server";
-		var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-		foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), "--port", "0", "--data", data }) psi.ArgumentList.Add(a);
+		string data = Frames.SaveFolder + "-server", log = data + ".log";
+		var psi = new ProcessStartInfo("/bin/sh") { UseShellExecute = false };
+		foreach (string a in new[] { "-c", "exec dotnet \"$0\" --port 0 --data \"$1\" > \"$2\"", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), data, log }) psi.ArgumentList.Add(a);
+		File.WriteAllText(log, "");
 		Process server = Process.Start(psi);
 		AppDomain.CurrentDomain.ProcessExit += (s, e) =>
 		{
 			server.Kill();
 			server.WaitForExit();
 			Directory.Delete(data, true);
+			File.Delete(log);
 		};
-		var first = new ManualResetEventSlim();
-		new Thread(() =>
-		{
-			for (string line; (line = server.StandardOutput.ReadLine()) != null; first.Set())
-				lock (s_log) s_log.Add(line);
-			first.Set();
-		}) { IsBackground = true }.Start();
-		first.Wait(TimeSpan.FromSeconds(30));
+		s_reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete));
+		Stopwatch clock = Stopwatch.StartNew();
+		while (Lines().Length == 0 && clock.Elapsed.TotalSeconds < 30) Thread.Sleep(50);
 		// "GameServer listening on http://127.0.0.1:PORT/ (...)"
 		return new Uri(Lines().FirstOrDefault()?.Split(' ')[3] ?? throw new InvalidOperationException("GameServer did not start"));
 	}
@@ -101,7 +103,17 @@ static class GameServerProcess
 	/// <summary>The server's log lines so far, one a call: "HH:mm:ss POST ralnezo/login player=3 answered".</summary>
 	public static string[] Lines()
 	{
-		lock (s_log) return s_log.ToArray();
+		lock (s_log)
+		{
+			if (s_reader != null)
+			{
+				s_partial += s_reader.ReadToEnd();
+				string[] parts = s_partial.Split('\n');
+				s_log.AddRange(parts.Take(parts.Length - 1));
+				s_partial = parts[parts.Length - 1];   // a line is whole once its end has come
+			}
+			return s_log.ToArray();
+		}
 	}
 
 	/// <summary>The log lines from line <paramref name="from"/> on of the call <paramref name="name"/>.</summary>
@@ -118,7 +130,8 @@ static class GameServerProcess
 	}
 
 	/// <summary>The same device started again: its saved data kept, the program's memory fresh; from another scene
-	/// than Boot, played as the scene open in Unity's editor (its test login).</summary>
+	/// than Boot, played as the scene open in Unity's editor (its test login), returning once a SceneCtrlBase scene has
+	/// started (shown its sceneMain), as the player sees it before touching it.</summary>
 	public static void NextRun(string scene = "Boot")
 	{
 		Host.Reset();
@@ -129,6 +142,8 @@ static class GameServerProcess
 		typeof(TitleController).GetField("m_isMentenanceMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		TellarelPluginManager.ClearListener();
 		PlayerHost.Start(scene, scene != "Boot");
+		if (scene != "Boot")
+			Frames.StepUntil(() => (UnityEngine.Object.FindObjectOfType(typeof(SceneCtrlBase)) as SceneCtrlBase)?.sceneMain.gameObject.activeSelf != false, 30);
 	}
 
 	/// <summary>Steps frames until the Title scene's master data are set up.</summary>

@@ -37,8 +37,8 @@ public class NameEntryTests
 	}
 
 	// The name as the confirmation shows it (and its decide button sends it): blank takes the default name, a long one
-	// is cut to eight characters, one holding NGUI markup is refused after the confirmation, with nothing sent. (The
-	// error dialog is not looked at: the blank scene gives it the confirmation's dialog.)
+	// is cut to eight characters, one holding NGUI markup is refused after the confirmation, in the error dialog, with
+	// nothing sent.
 	[Fact]
 	public void BlankNameTakesTheDefaultLongNameIsCutAndMarkupIsRefused()
 	{
@@ -60,6 +60,8 @@ public class NameEntryTests
 		Assert.Equal("確認使用\n[b]Aoi 嗎？", confirm("[b]Aoi"));
 		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
 		Frames.Step(60);
+		Assert.True(controller.GetErrorCtrl().gameObject.activeSelf);
+		Assert.False(controller.GetDialogCtrl().gameObject.activeSelf);
 		Assert.Empty(GameServerProcess.Calls("user_data/entry_player_name_both", from));
 		Assert.Null(Find<Rhythm.RhythmController>());
 

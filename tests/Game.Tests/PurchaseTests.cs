@@ -36,9 +36,6 @@ public class PurchaseTests
 		Host.LoadScene("Menu");
 		var menu = (MenuCommonDisp)Object.FindObjectOfType(typeof(MenuCommonDisp));
 		Transform info = menu.transform.SafeFind("ShopDialog/ShopInfoPanel/ShopInfoDialogBase");
-		TweenScale tween = info.GetSafeComponent<TweenScale>();   // the info dialog's open/close scale, as the prefab has it
-		tween.from = Vector3.zero;
-		EventDelegate.Add(tween.onFinished, info.GetSafeComponent<ShopInfoPanelCtrl>().OnFinishedScale);
 		ShopDialogCtrl shop = menu.transform.SafeFind("ShopDialog").GetSafeComponent<ShopDialogCtrl>();
 		JewelDialogCtrl jewel = shop.transform.SafeFind("JewelDialogBase").GetSafeComponent<JewelDialogCtrl>();
 		// The player sees the products once the list has come and the shop's RequestCtrl is done with its order.

@@ -56,7 +56,8 @@ public class TitleTests
 		Assert.Null(Find<TitleController>());
 		if (tutorialType > 0)   // the rhythm scenes take the tutorial type the title sets
 			Assert.Equal(tutorialType, scene.GetField("m_tutorialMode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType(scene)));
-		// a new player is made and its tutorial begun (MAIN001) on the way
+		// a new player is made and its tutorial begun (MAIN001) on the way, its answer coming as the scene opens
+		Assert.True(Frames.StepUntil(() => !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.Equal(step == Step.NONE ? 1 : 0, GameServerProcess.Calls("user_data/create_user", from).Length);
 		Assert.Equal(step == Step.NONE ? 1 : 0, GameServerProcess.Calls("user_data/update_tutorial_main", from).Length);
 		if (scene == typeof(TutorialCastSelectController))
@@ -73,8 +74,6 @@ public class TitleTests
 		GameServerProcess.MaintenanceNext = call;
 		GameServerProcess.FirstRun();
 		Assert.True(Frames.StepUntil(() => Find<TitleController>() != null));
-		// the web view's frame opens with a tween, as the scene holds it (a blank frame has none)
-		Find<TitleController>().m_webview.transform.Find("WebViewFrame").gameObject.AddComponent<TweenScale>();
 		Assert.True(Frames.StepUntil(() => Find<TitleController>().IsOpenMentenanceWeb()));
 		Assert.True(Frames.StepUntil(() => Find<TitleController>().m_webview.IsActive()));
 		Frames.Step(60);   // its close button works once it has opened
@@ -83,6 +82,7 @@ public class TitleTests
 
 		Frames.Tap("Close");
 		Assert.True(Frames.StepUntil(() => Find<Boot>() != null));
+		Assert.True(GameServerProcess.StepToTitle());
 	}
 
 	// J07: a client older than the server allows (1004) cannot start: the title's tap only opens the update window.
@@ -129,9 +129,7 @@ public class TitleTests
 		PlayerAt(Step.NONE);
 		int from = GameServerProcess.Lines().Length;
 		Singleton<UserStatus>.GetInstance().playerBasic.warnData = new PlayerData.InformWarning { id = 7, titleh = "隱私權政策", message = "更新" };
-		// the notice dialog sits under the title, as in the scene (the blank scene shares the hidden download window's)
 		CommonDialogCtrl notice = Find<TitleController>().m_informWarnCommonDialogCtrl;
-		notice.transform.parent = Find<TitleController>().transform;
 		Frames.Tap("SetSkipMain");
 		Assert.True(Frames.StepUntil(() => notice.gameObject.activeSelf));
 		Assert.Equal("隱私權政策", notice.transform.Find("DialogPanel/InfoDialogBase/TitleLabel").GetComponent<UILabel>().text);

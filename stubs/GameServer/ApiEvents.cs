@@ -1,0 +1,362 @@
+// Stand-in for the game's server (not rebuilt): the calls of the account's data take-over, the notices, the present
+// box's accepting and the events (event story, event rankings, reward quests, bingo cards), computed from what the
+// Store holds for the player and from the Master file.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	sealed partial class Api
+	{
+		const int TakeOverDays = 7; // how long an issued take-over code is valid
+		const int TakeOverError = 1101; // the error by which the game asks the code again (RequestManager.GetErrorResponce)
+
+		partial void AddEventCalls()
+		{
+			playerCalls["user_data/get_take_over_data"] = TakeOverData;
+			playerCalls["user_data/take_over_user"] = TakeOverUser;
+			playerCalls["user_data/set_inform_warn_received"] = InformWarnReceived;
+			playerCalls["present_box/accept_present"] = AcceptPresents;
+			playerCalls["quest/get_reward_quest"] = RewardQuest;
+			playerCalls["quest/order_reward_quest_get"] = RewardQuestGet;
+			playerCalls["bingocard/get_active_bingo_card_list"] = c => BingoCards();
+			playerCalls["event_story/get_contents_list"] = EventStoryContents;
+			playerCalls["event_common/get_user_ranking_top"] = c => EventRanking(c, 0, true);
+			playerCalls["event_common/get_user_ranking_user"] = c => EventRanking(c, 0, false);
+			playerCalls["event_common/get_char_ranking_top"] = c => EventRanking(c, Int(c.args, "char_id"), true);
+			playerCalls["event_common/get_char_ranking_user"] = c => EventRanking(c, Int(c.args, "char_id"), false);
+			playerCalls["event_common/get_char_ranking_char"] = EventCharacterPoints;
+			// The player's state names the event of the event master (Api.State does not know the events).
+			foreach (string name in new[] { "user_data/get_state", "user_data/get_detail" })
+			{
+				Func<Call, object> state = playerCalls[name];
+				playerCalls[name] = c => EventState(c.player, (PlayerData.State)state(c));
+			}
+		}
+
+		#region take-over
+		static ulong NowMs() { return (ulong)Now() * 1000; }
+
+		// The player's take-over code (the id is the player's public id, the password new), valid for TakeOverDays
+		// days, the time in milliseconds as the title reads it; while it is valid the same code is answered.
+		object TakeOverData(Call c)
+		{
+			Player p = c.player;
+			if (p.takeOver == null || p.takeOver.validTime <= NowMs())
+			{
+				const string letters = "abcdefghjkmnpqrstuvwxyz23456789";
+				p.takeOver = new OrderData.TakeOverPassword
+				{
+					takeOverId = p.basic.publicId,
+					password = new string(Enumerable.Range(0, 8).Select(i => letters[Random.Shared.Next(letters.Length)]).ToArray()),
+					validTime = (ulong)(Now() + TakeOverDays * 86400) * 1000,
+				};
+				c.note = "issued";
+			}
+			return p.takeOver;
+		}
+
+		// The account of a valid take-over id and password moves to the calling device: the device's login key logs
+		// in to it from now on, the device's own account is left without a key, the old device's key logs in no more
+		// and its session ends. The code is used up. A wrong or expired id or password is refused with 1101.
+		object TakeOverUser(Call c)
+		{
+			string id = Str(c.args, "take_over_id"), password = Str(c.args, "password");
+			Player old = store.Players.FirstOrDefault(o => o.takeOver != null && o.takeOver.takeOverId == id);
+			if (old == null || old.takeOver.password != password || old.takeOver.validTime <= NowMs())
+				throw new Refusal(Error(TakeOverError, RequestManager.ErrorResponse.TYPE.NONE, "引繼ID或密碼錯誤，或已超過有效期限。"), "no valid take-over code " + id);
+			Player device = c.player;
+			string uuid = device.uuid;
+			if (old != device)
+			{
+				device.uuid = string.Empty;
+				device.sid = null;
+				old.uuid = uuid;
+				old.sid = Store.NewKey();
+			}
+			old.takeOver = null;
+			c.note = "player " + old.basic.id + " to the device of player " + device.basic.id + " (" + Str(c.args, "os_version") + ")";
+			return true;
+		}
+		#endregion
+
+		// The player has read the notice (the terms or privacy policy update) with this id.
+		object InformWarnReceived(Call c)
+		{
+			long id = Int(c.args, "id");
+			if (!c.player.informWarnReceived.Contains(id)) c.player.informWarnReceived.Add(id);
+			c.note = "notice " + id;
+			return true;
+		}
+
+		#region present box
+		// The presents of the ids are given to the player and move to the log; a card only while it fits in the
+		// player's card storage, and only what the store can hold (others stay in the box). The answer is the ids
+		// accepted now.
+		object AcceptPresents(Call c)
+		{
+			Player p = c.player;
+			var ids = (c.args["ids"] as ArrayList ?? new ArrayList()).OfType<double>().Select(d => (ulong)d).ToList();
+			int room = State(p).CardMax - p.cards.Count;
+			var accepted = new List<ulong>();
+			foreach (ulong id in ids)
+			{
+				PresentBoxData box = p.presents.FirstOrDefault(b => b.id == id && b.status == PresentBoxData.STATUS.DEFAULT);
+				if (box == null) continue;
+				AssetData.Asset asset = box.asset;
+				if (asset.AssetType == AssetData.TYPE.CARD)
+				{
+					if (asset.assetNum > room) continue;
+					room -= asset.assetNum;
+				}
+				if (!GivePresentAsset(p, asset, box.message)) continue;
+				box.status = PresentBoxData.STATUS.POP;
+				box.updateDate = ServerClock().ToString("yyyy-MM-dd HH:mm:ss");
+				accepted.Add(id);
+			}
+			c.note = accepted.Count + " of " + ids.Count + " accepted";
+			return accepted;
+		}
+
+		// A present's asset given to the player; false when the store has no place for its type.
+		bool GivePresentAsset(Player p, AssetData.Asset asset, string message)
+		{
+			switch (asset.AssetType)
+			{
+			case AssetData.TYPE.ITEM:
+			case AssetData.TYPE.MONEY:
+			case AssetData.TYPE.GACHA:
+			case AssetData.TYPE.EXP:
+			case AssetData.TYPE.CARD:
+				Give(p, asset, message);
+				return true;
+			case AssetData.TYPE.EMOTIONAL:
+				p.state.emotional += asset.assetNum;
+				return true;
+			case AssetData.TYPE.TICKET:
+				p.state.ticket += asset.assetNum;
+				return true;
+			case AssetData.TYPE.AVATAR:
+				for (int i = 0; i < Math.Max(asset.assetNum, 1); i++) p.avatars.Add(asset.assetId);
+				return true;
+			case AssetData.TYPE.BACKSTAGE:
+				GiftData.GiftItem gift = p.gifts.FirstOrDefault(g => g.stdId == asset.assetId);
+				if (gift == null) p.gifts.Add(gift = new GiftData.GiftItem { stdId = asset.assetId });
+				gift.num += asset.assetNum;
+				return true;
+			default:
+				return false;
+			}
+		}
+		#endregion
+
+		#region reward quests
+		// The reward quest the player is on: the first of the reward_quest table whose steps' rewards were not all
+		// taken (else the last). A step is clear when what the store holds reaches its value: stories read
+		// ("story"), songs played ("song"), cards held ("card") or the level ("level").
+		RewardQuestRow CurrentRewardQuest(Player p)
+		{
+			List<RewardQuestRow> quests = master.Rows<RewardQuestRow>("reward_quest").OrderBy(q => q.manager_mst_id).ToList();
+			return quests.FirstOrDefault(q => Steps(q).Any(s => !p.rewardQuestGot.Contains(s.mst_id))) ?? quests.LastOrDefault();
+		}
+
+		List<RewardQuestStepRow> Steps(RewardQuestRow quest)
+		{
+			return master.Rows<RewardQuestStepRow>("reward_quest_step").Where(s => s.manager_mst_id == quest.manager_mst_id).OrderBy(s => s.mst_id).ToList();
+		}
+
+		static bool IsClear(Player p, RewardQuestStepRow step)
+		{
+			switch (step.kind)
+			{
+			case "story": return p.stories.Count(s => s.readNum > 0) >= step.value;
+			case "song": return p.musicals.Sum(m => m.playNum) >= step.value;
+			case "card": return p.cards.Count >= step.value;
+			case "level": return p.state.level >= step.value;
+			default: return false;
+			}
+		}
+
+		object RewardQuest(Call c)
+		{
+			Player p = c.player;
+			RewardQuestRow quest = CurrentRewardQuest(p);
+			if (quest == null) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no reward quest"), "no reward quest");
+			c.note = "quest " + quest.manager_mst_id;
+			return new RewardQuestData
+			{
+				manager_mst_id = quest.manager_mst_id,
+				name = quest.name,
+				sub_name = quest.sub_name,
+				flavor_text = quest.flavor_text,
+				next_flavor_text = quest.next_flavor_text,
+				is_next_quest = master.Rows<RewardQuestRow>("reward_quest").Any(q => q.manager_mst_id > quest.manager_mst_id),
+				complete_reward = new AssetData.Asset(0, (AssetData.TYPE)quest.asset_type, quest.asset_id, quest.asset_num, quest.name),
+				status_list = Steps(quest).Select(s => new RewardQuestData.RewardQuestStatus
+				{
+					mst_id = s.mst_id,
+					title = s.title,
+					target = s.target,
+					scene_id = s.scene_id,
+					is_clear = IsClear(p, s),
+					is_get = p.rewardQuestGot.Contains(s.mst_id),
+					reward = new AssetData.Asset(0, (AssetData.TYPE)s.asset_type, s.asset_id, s.asset_num, s.title),
+				}).ToList(),
+			};
+		}
+
+		// A clear step's reward, once; with the quest's last one, the quest's complete reward (what Give cannot give
+		// at once goes to the present box).
+		object RewardQuestGet(Call c)
+		{
+			Player p = c.player;
+			RewardQuestRow quest = CurrentRewardQuest(p);
+			int id = Int(c.args, "mst_id");
+			RewardQuestStepRow step = quest != null && quest.manager_mst_id == Int(c.args, "manager_mst_id") ? Steps(quest).FirstOrDefault(s => s.mst_id == id) : null;
+			if (step == null || !IsClear(p, step) || p.rewardQuestGot.Contains(id))
+				throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "此任務尚未達成"), "step " + Int(c.args, "manager_mst_id") + "/" + id + " not clear or taken");
+			p.rewardQuestGot.Add(id);
+			Give(p, new AssetData.Asset(0, (AssetData.TYPE)step.asset_type, step.asset_id, step.asset_num, step.title), quest.name);
+			c.note = "step " + id;
+			if (Steps(quest).All(s => p.rewardQuestGot.Contains(s.mst_id)))
+			{
+				Give(p, new AssetData.Asset(0, (AssetData.TYPE)quest.asset_type, quest.asset_id, quest.asset_num, quest.name), quest.name + " " + quest.sub_name);
+				c.note += ", quest " + quest.manager_mst_id + " complete";
+			}
+			return true;
+		}
+		#endregion
+
+		// The bingo cards on now: the stand-in's bingo_card table holds none.
+		List<BingoCardInfo> BingoCards()
+		{
+			return new List<BingoCardInfo>();
+		}
+
+		#region events
+		static string ServerNow() { return ServerClock().ToString("yyyy-MM-dd HH:mm:ss"); }
+
+		// The event of the EVENT_MANAGER master on now or in its follow time (server time), the latest begun.
+		MasterData.EventManager CurrentEvent()
+		{
+			string now = ServerNow();
+			return master.Rows<MasterData.EventManager>(MasterManager.MASTER_TYPE.EVENT_MANAGER)
+				.Where(e => e.active_flg && string.CompareOrdinal(e.start_date, now) <= 0 && string.CompareOrdinal(now, e.follow_date) <= 0)
+				.OrderByDescending(e => e.start_date).FirstOrDefault();
+		}
+
+		EventRecord EventOf(Player p, int eventId)
+		{
+			return p.events.FirstOrDefault(e => e.eventId == eventId) ?? new EventRecord { eventId = eventId };
+		}
+
+		// The state names the current event, enabled until its end (then its follow time), with the player's points.
+		PlayerData.State EventState(Player p, PlayerData.State state)
+		{
+			MasterData.EventManager ev = CurrentEvent();
+			state.eventMangerMstId = ev != null ? ev.id : 0;
+			state.eventEnableFlag = ev != null && string.CompareOrdinal(ServerNow(), ev.end_date) <= 0;
+			state.eventPoint = ev != null ? EventOf(p, ev.id).point : 0;
+			return state;
+		}
+
+		// The chapters of the event's story (EVENT_STORY_CONTENTS of its config, in order), each open once the
+		// player's points reach its EVENT_STORY_CLEAR_TERMS point range; each with its clear reward.
+		object EventStoryContents(Call c)
+		{
+			int eventId = Int(c.args, "event_id");
+			MasterData.EventManager ev = master.Rows<MasterData.EventManager>(MasterManager.MASTER_TYPE.EVENT_MANAGER).FirstOrDefault(e => e.id == eventId && e.config_type == (int)EventDataAccessor.ConfigType.DRAMA);
+			if (ev == null) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no story event " + eventId), "no story event " + eventId);
+			int point = EventOf(c.player, eventId).point;
+			List<MasterData.EventStoryClearTerms> terms = master.Rows<MasterData.EventStoryClearTerms>(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_TERMS);
+			List<MasterData.EventStoryClearReward> rewards = master.Rows<MasterData.EventStoryClearReward>(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_REWARD);
+			var contents = new List<DramaData.EventStory.Contents>();
+			foreach (MasterData.EventStoryContents row in master.Rows<MasterData.EventStoryContents>(MasterManager.MASTER_TYPE.EVENT_STORY_CONTENTS).Where(r => r.config_mst_id == ev.config_mst_id).OrderBy(r => r.index))
+			{
+				MasterData.EventStoryClearTerms term = terms.FirstOrDefault(t => t.terms_mst_id == row.clear_terms_mst_id);
+				int range = 0;
+				for (int i = 1; term != null && i <= term.length; i++) if (term.getType(i) == (int)MasterBase.Terms.Type.EVENT_POINT_RANGE) range = term.getValue(i);
+				MasterData.EventStoryClearReward reward = rewards.FirstOrDefault(r => r.id == row.clear_reward_mst_id);
+				var assets = new List<AssetData.Asset>();
+				for (int i = 1; reward != null && i <= reward.length; i++) if (reward.getAssetType(i) != 0) assets.Add(new AssetData.Asset(reward.getAssetType(i), reward.getAssetId(i), reward.getAssetNum(i)));
+				contents.Add(new DramaData.EventStory.Contents { contentsId = row.id, name = string.Empty, termsText = range + "pt", assets = assets, clearFlg = point >= range, newFlg = true });
+			}
+			c.note = "event " + eventId + ", " + point + "pt, " + contents.Count(x => x.clearFlg) + " of " + contents.Count + " open";
+			return new DramaData.EventStory { contents = contents };
+		}
+
+		// An event ranking (char 0: the players' points, else their points for that character), highest first: the
+		// page from "offset" (top), or the "limit" places around the player's own (user).
+		object EventRanking(Call c, int character, bool top)
+		{
+			int eventId = Int(c.args, "event_id"), limit = Int(c.args, "limit");
+			Func<EventRecord, int> points = e => character == 0 ? e.point : e.characterPoints.ElementAtOrDefault(character - 1);
+			var ranked = store.Players.Select(o => new { player = o, point = points(EventOf(o, eventId)) }).Where(x => x.point > 0)
+				.OrderByDescending(x => x.point).ThenBy(x => x.player.basic.id).ToList();
+			int from = top ? Int(c.args, "offset") : Math.Max(0, ranked.FindIndex(x => x.player == c.player) - limit / 2);
+			c.note = "event " + eventId + (character > 0 ? " character " + character : string.Empty) + ", " + ranked.Count + " ranked";
+			return ranked.Skip(from).Take(limit).Select((x, i) =>
+			{
+				CardData leader = x.player.cards.FirstOrDefault(card => card.dataId == x.player.state.leaderCardDataId);
+				return new EventAllRankingBase.SCORE_PT_RANKING_DATA
+				{
+					name = x.player.basic.name,
+					mstId = x.player.basic.id,
+					rank = from + i + 1,
+					ranking = from + i + 1,
+					evPt = x.point,
+					leaderCard = leader != null ? Card(x.player, leader) : null,
+				};
+			}).ToList();
+		}
+
+		// Every character's points in the event, summed over the players.
+		object EventCharacterPoints(Call c)
+		{
+			int eventId = Int(c.args, "event_id");
+			return master.Rows<CharacterRow>("character").OrderBy(r => r.character_mst_id).Select(r => new EventAllRankingBase.FAVORITE_PT_RANKING_DATA
+			{
+				charaId = (CharacterData.ID)r.character_mst_id,
+				evPt = store.Players.Sum(o => EventOf(o, eventId).characterPoints.ElementAtOrDefault(r.character_mst_id - 1)),
+			}).ToList();
+		}
+		#endregion
+	}
+
+	// A player's points in an event, in all and for each character (by id - 1).
+	class EventRecord
+	{
+		public int eventId;
+		public int point;
+		public List<int> characterPoints = new List<int>();
+	}
+
+	// The stand-in's reward quests: a quest's complete reward, and its steps, each with what clears it and its reward.
+	class RewardQuestRow
+	{
+		public int manager_mst_id;
+		public string name;
+		public string sub_name;
+		public string flavor_text;
+		public string next_flavor_text;
+		public int asset_type;
+		public int asset_id;
+		public int asset_num;
+	}
+
+	class RewardQuestStepRow
+	{
+		public int manager_mst_id;
+		public int mst_id;
+		public string title;
+		public string target;
+		public int scene_id;
+		public string kind;
+		public int value;
+		public int asset_type;
+		public int asset_id;
+		public int asset_num;
+	}
+}

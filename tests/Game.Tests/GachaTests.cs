@@ -1,0 +1,237 @@
+// J31 gacha: the gacha screen (GachaMain) reached from Home's footer through the Player's start (Home played as the scene
+// open in the editor) against the server stand-in, which draws from the master's lineup with the GACHA_SYSTEM rates
+// and keeps the screen's checks: the paid or all jewels a button counts, tickets, gacha points, a button's presses,
+// the cards left in a box and its reset.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static TitleTests;
+
+// The steps the card and gacha tests share.
+static class CardFlow
+{
+	public static RequestManager Requests { get { return MonoSingleton<RequestManager>.GetInstance(); } }
+
+	public static UserStatus Status { get { return Singleton<UserStatus>.GetInstance(); } }
+
+	public static bool Answered(string call, int from, int count = 1)
+	{
+		return Frames.StepUntil(() => GameServerProcess.Calls(call, from).Count(l => l.Contains(" answered")) >= count && !Requests.GetIsRequesting());
+	}
+
+	// The screen's controller has settled in the step (its requests done, its menu's background loaded): a button
+	// pressed now starts that step's next mode.
+	public static bool At<T>(object step) where T : UnityEngine.MonoBehaviour
+	{
+		var field = typeof(T).GetField("m_step", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		return Frames.StepUntil(() => Find<T>() != null && Equals(field.GetValue(Find<T>()), step) && !Requests.GetIsRequesting());
+	}
+
+	// The server refused the call: the game shows the refusal in its system dialog, whose OK lets the screen go on.
+	public static void Refused(string call, int from)
+	{
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls(call, from).Any(l => l.Contains(" refused"))));
+		Assert.True(Frames.StepUntil(() => SystemDialogController.GetInstance().IsActiveDialog()));
+		Frames.Step(30);
+		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+		Assert.True(Frames.StepUntil(() => !Requests.GetIsRequesting()));
+		Assert.Empty(GameServerProcess.Calls(call, from).Where(l => l.Contains(" answered")));
+	}
+
+	// A request sent, then answered or refused.
+	public static void Sent(System.Action request, string call, bool answered)
+	{
+		int from = GameServerProcess.Lines().Length;
+		request();
+		if (answered) Assert.True(Answered(call, from));
+		else Refused(call, from);
+	}
+
+	// The player's state, asked again (the screens ask it at their next step).
+	public static PlayerData.State State()
+	{
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestPlayerState(true, true, true, true);
+		Assert.True(Answered("user_data/get_state", from));
+		return Status.playerState;
+	}
+
+	// A new player on Home; with a character, the starter cast the tutorial's cast select makes for it.
+	public static void Home(int character = 0)
+	{
+		GameServerProcess.FirstRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		Assert.True(Answered("home_scene/index", from));
+		Frames.Step(60);
+		if (character == 0) return;
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderCreateCardDeck(character, false, true, true);
+		Assert.True(Answered("card_data/get_card_list", from));
+	}
+
+	// The gachas listed, then a press of a button as the gacha screen sends it.
+	public static OrderData.GachaResultData Draw(int gacha, int button)
+	{
+		int from = GameServerProcess.Lines().Length;
+		if (Status.gachaDataList == null)
+		{
+			Requests.RequestGachaV2DataList(false, true, true);
+			Assert.True(Answered("gachanew/get_gacha_list", from));
+		}
+		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = gacha, buttonID = button }, true, true, true);
+		Assert.True(Answered("gachanew/draw_gacha", from));
+		return Status.orderGachaResult;
+	}
+}
+
+public class GachaTests
+{
+	static GachaMain Screen()
+	{
+		CardFlow.Home();
+		int from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickGacha");
+		Assert.True(CardFlow.Answered("gachanew/get_gacha_list", from));
+		Assert.True(CardFlow.At<GachaMainController>(GachaMainController.MODE.MAIN));
+		return Find<GachaMain>();
+	}
+
+	static GachaData Gacha(int id) { return CardFlow.Status.gachaDataList.Single(g => g.gachaID == id); }
+
+	// A draw button pressed on the screen and, when the screen asks, its OK (the dialog calls back index 1).
+	static void Press(GachaMain screen, int gacha, int button, bool ok = true)
+	{
+		screen.OnPressGachaSelect(Gacha(gacha), Gacha(gacha).GetButtonData(button));
+		if (ok) screen.PressGachaPlay(1);
+	}
+
+	[Fact]
+	public void ADrawOnTheGachaScreenSpendsItsJewelsAndBringsTheCard()
+	{
+		GachaMain screen = Screen();
+		Assert.Equal(new[] { 1, 2, 3, 4 }, CardFlow.Status.gachaDataList.Select(g => g.gachaID));
+		Assert.Equal(50, CardFlow.Status.playerState.jewel);
+		int from = GameServerProcess.Lines().Length;
+		Press(screen, 1, 1);
+		Assert.True(CardFlow.Answered("gachanew/draw_gacha", from));
+		CardData card = Assert.Single(CardFlow.Status.orderGachaResult.getBox).card;
+		Assert.Contains(card.mstId, new[] { 10101, 10102, 10103, 10104 });
+		Assert.Equal(card.mstId, CardFlow.Status.GetCardData(card.dataId).mstId);
+		Assert.True(CardFlow.Status.IsAlreadyObtainedCard(card.mstId));
+		Assert.True(CardFlow.At<GachaMainController>(GachaMainController.MODE.ANIME));   // the draw's animation plays
+		Assert.Equal(0, CardFlow.State().jewel);
+	}
+
+	[Fact]
+	public void JewelButtonsSpendWhatTheScreenCountsAndStopAtTheirPresses()
+	{
+		GachaMain screen = Screen();
+		// the ten-draw takes paid jewels only: the screen stops it, and so does the server
+		int from = GameServerProcess.Lines().Length;
+		Press(screen, 1, 2, ok: false);
+		Frames.Step(30);
+		Assert.Empty(GameServerProcess.Calls("gachanew/draw_gacha", from));
+		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 1, buttonID = 2 }, true, true, true);
+		CardFlow.Refused("gachanew/draw_gacha", from);
+
+		// the first draw at a sale price, once
+		Assert.Equal(1, Gacha(1).GetButtonData(3).canPlayCounts);
+		from = GameServerProcess.Lines().Length;
+		Press(screen, 1, 3);
+		Assert.True(CardFlow.Answered("gachanew/draw_gacha", from));
+		Assert.Equal(0, Gacha(1).GetButtonData(3).canPlayCounts);
+		var check = new GachaData.CheckResultData();
+		Assert.False(Gacha(1).GetButtonData(3).CheckGachaExec(GachaData.CONDITIONTYPE.SALE, ref check));
+		Assert.Equal(GachaData.ERROR_TYPE.LIMIT_NUMBER, check.errType);
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 1, buttonID = 3, isSale = 1 }, true, true, true);
+		CardFlow.Refused("gachanew/draw_gacha", from);
+
+		// 20 jewels left: a 50-jewel draw is refused
+		Assert.Equal(20, CardFlow.State().jewel);
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 1, buttonID = 1 }, true, true, true);
+		CardFlow.Refused("gachanew/draw_gacha", from);
+	}
+
+	static RequestManager Requests { get { return CardFlow.Requests; } }
+
+	[Fact]
+	public void TheTicketAndFriendGachasSpendTheirTicketAndGachaPoints()
+	{
+		CardFlow.Home();
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestItemList(true, true, true);
+		Assert.True(CardFlow.Answered("item_data/get_list", from));
+		Assert.Equal(1, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.GACHA_TICKET));
+		OrderData.GachaResultData ticket = CardFlow.Draw(2, 1);
+		Assert.Equal(3001, Assert.Single(ticket.usedAssets).assetId);
+		Assert.Equal(0, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.GACHA_TICKET));
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 2, buttonID = 1 }, true, true, true);
+		CardFlow.Refused("gachanew/draw_gacha", from);
+
+		Assert.Equal(100, CardFlow.Status.playerState.gacha);
+		OrderData.GachaResultData friend = CardFlow.Draw(3, 1);
+		Assert.Equal(100, friend.usedGachaPt);
+		Assert.Equal(0, CardFlow.Status.playerState.gacha);
+		Assert.Contains(Assert.Single(friend.getBox).card.mstId, new[] { 10001, 10002, 10003, 10004, 10005, 10006, 10007, 10102, 10104 });
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 3, buttonID = 1 }, true, true, true);
+		CardFlow.Refused("gachanew/draw_gacha", from);
+	}
+
+	[Fact]
+	public void TheRateScreenSharesEachRaritysMasterRateAmongItsCards()
+	{
+		GachaMain screen = Screen();
+		int from = GameServerProcess.Lines().Length;
+		screen.OnPressGachaRateButton(Gacha(1));
+		Assert.True(CardFlow.Answered("gachanew/get_gacha_rate", from));
+		Assert.True(CardFlow.At<GachaMainController>(GachaMainController.MODE.LINEUP_RATE_INFO));
+		GachaRateData.RateDataAll rates = CardFlow.Status.gachaRateData.tabInfoDataList[0].rateDataAllList[0];
+		// GACHA_SYSTEM's jewel rates: R 80, SR 17, UR 3 (N 0)
+		Assert.Equal(new[] { "10101 8.500%", "10102 80.000%", "10103 3.000%", "10104 8.500%" }, rates.cardLineupDataList.Select(c => c.id + " " + c.rate));
+		Assert.Equal(new[] { "R 80.000", "SR 17.000", "UR 3.000" }, rates.rateDataNowList.Select(r => r.rarity + " " + r.RateString));
+		Assert.Equal(new[] { "1次", "10次", "1次" }, CardFlow.Status.gachaRateData.tabInfoDataList.Select(t => t.tabName));
+		// the friend gacha takes the free rates (N 80, R 17, SR 3), N shared among its seven cards
+		Assert.Equal(new[] { "11.429%", "17.000%", "3.000%" }, new[] { 10001, 10102, 10104 }.Select(id => Gacha(3).cardLineupList.Single(c => c.id == id).RateString));
+	}
+
+	[Fact]
+	public void ABoxEmptiesAsItIsDrawnAndIsResetOnlyOnceItsTopCardIsOut()
+	{
+		GachaMain screen = Screen();
+		GachaData box = Gacha(4);
+		Assert.Equal("6", box.GetRemainText(CardData.RARITY.NO));
+		Assert.False(box.IsBoxResetOK());
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestBoxGachaReset(4, box.BoxID, true, true, true);
+		CardFlow.Refused("gachanew/box_reset", from);
+
+		var drawn = new List<int>();
+		for (int i = 0; i < 6; i++) drawn.Add(CardFlow.Draw(4, 1).getBox.Single().card.mstId);
+		Assert.Equal(new[] { 10102, 10102, 10102, 10103, 10104, 10104 }, drawn.OrderBy(id => id));
+		box = CardFlow.Status.orderGachaResult.afterData;   // the cached list keeps the buttons of the answer only
+		Assert.Equal(0, Gacha(4).GetButtonData(1).remainBox);
+		Assert.Equal("[ff0000]0", box.GetRemainText(CardData.RARITY.NO));
+		Assert.True(box.IsBoxResetOK());
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 4, buttonID = 1 }, true, true, true);
+		CardFlow.Refused("gachanew/draw_gacha", from);
+
+		// the thumbnail's reset, confirmed: the next box, full
+		from = GameServerProcess.Lines().Length;
+		Find<GachaMainTopBaseV2>().OnPressGachaThumbnailBoxReset(1);   // the recommended tab: gachas 1 and 4
+		screen.PressBoxGachaReset(1);
+		Assert.True(CardFlow.Answered("gachanew/box_reset", from));
+		GachaData next = CardFlow.Status.orderBoxGachaReset.afterData;
+		Assert.Equal(2, next.BoxID);
+		Assert.Equal("6", next.GetRemainText(CardData.RARITY.NO));
+		Assert.Equal(6, Gacha(4).GetButtonData(1).remainBox);
+		Assert.Equal(6, CardFlow.Status.cardStock.Count);
+	}
+}

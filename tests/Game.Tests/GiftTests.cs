@@ -1,0 +1,105 @@
+// J41 the backstage and J42 presents for the idols: the backstage (played as the scene open in the editor) shows the
+// player's leader and the idols they are fondest of; its present button opens GiftMain, where a present given raises
+// the idol's affection by the present's lovely (BACKSTAGE_PRESENT_MST), counted out in CHARACTER_LOVELY levels, and
+// the player's tension by its tension. The server stand-in takes a present the player holds first, else its price in
+// emotional points, and refuses a present neither pays for.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static CardFlow;
+
+public class GiftTests
+{
+	// A new player with the starter cast (character 1 leads), in the backstage.
+	static void Backstage()
+	{
+		GameServerProcess.FirstRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderCreateCardDeck(1);
+		Assert.True(Answered("card_deck/create_starter", from));
+		GameServerProcess.NextRun("Backstage");
+		Assert.True(Answered("backstage/update_backstage_status", from));
+	}
+
+	static CharacterData Idol(int id) { return Status.GetCharaData(id); }
+
+	static int Present(int stdId) { return Status.giftItemList.FindIndex(g => g.stdId == stdId); }
+
+	static GiftData.GiftResult Give(int idol, int present)
+	{
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderGiftItem(idol, present);
+		Assert.True(Answered("backstage/send_present", from));
+		return Status.giftResult;
+	}
+
+	static PlayerData.State State()
+	{
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestPlayerState(true);
+		Requests.RequestGiftItemList(true);
+		Assert.True(Answered("backstage/get_present_list", from));
+		return Status.playerState;
+	}
+
+	[Fact]
+	public void APresentFromTheBackstageRaisesTheIdolsAffection()
+	{
+		Backstage();
+		Assert.Equal(3, Status.giftCharList.Count);
+		Assert.Equal(1, Status.giftCharList[0].characterId);   // the leader waits first
+		Assert.NotEmpty(Status.characterList[0].theatreTalk);
+
+		int from = GameServerProcess.Lines().Length;
+		GiftMainController.SetGiftCharaID(5);   // the backstage's present button for an idol
+		Application.LoadLevel("GiftMain");
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<GiftMain>() != null && TitleTests.Find<GiftMain>().gameObject.activeInHierarchy));
+		GiftMain gift = TitleTests.Find<GiftMain>();
+		gift.OnClickID(Present(2));   // the cake: 150 emotional points, lovely 100, tension 50
+		Frames.Step(5);
+		gift.PressChangeSubMode();
+		Assert.True(Answered("backstage/send_present", from));
+		GiftData.GiftResult result = Status.giftResult;
+		Assert.Equal(100, result.love_up);
+		Assert.Equal(2, result.lovelyLvNum);   // level 1 needs 100
+		Assert.Equal(0, result.lovelyExp);
+		Assert.Equal(200, result.lovelyExpMax);
+		Assert.Equal(100, Idol(5).lovelyExpTotal);
+		Assert.Equal(50, result.tension_after);
+		Assert.Equal(150, State().emotional);
+
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestUpdateBackstageStatus();
+		Assert.True(Answered("backstage/update_backstage_status", from));
+		Assert.Equal(new[] { 1, 5 }, Status.giftCharList.Take(2).Select(c => c.characterId));   // then the idol the player is fondest of
+	}
+
+	// A present the player holds is given first; without one, its price in emotional points is paid; with neither
+	// the server refuses. Tension stops at USER_DATA_SYSTEM's tension_limit.
+	[Fact]
+	public void PresentsAreHeldOrBoughtAndTensionStopsAtItsLimit()
+	{
+		Backstage();
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestGetItemShopList(true);   // the item shop's list, as its screen loads it
+		Assert.True(Answered("item_shop/get_item_list", from));
+		Requests.RequestOrderBuyItemShopItem(3);   // the item shop's set: three bouquets
+		Assert.True(Answered("item_shop/buy_item", from));
+		Assert.Equal(300, State().emotional);
+		Assert.Equal(3, Status.giftItemList[Present(1)].num);
+
+		Give(1, 1);   // a bouquet held: no points
+		Assert.Equal(300, State().emotional);
+		Assert.Equal(2, Status.giftItemList[Present(1)].num);
+		Assert.Equal(10, Give(1, 2).tension_before);   // cakes: 150 points each
+		Assert.Equal(100, Give(1, 2).tension_after);   // 10 + 50 + 50, at most 100
+		Assert.Equal(0, State().emotional);
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderGiftItem(1, 2);
+		Refused("backstage/send_present", from);
+		Assert.Equal(210, Idol(1).lovelyExpTotal);
+		Assert.Equal(2, Status.giftItemList[Present(1)].num);
+	}
+}

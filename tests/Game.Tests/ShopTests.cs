@@ -1,0 +1,219 @@
+// J46 the shop hub (ShopAllTop): jewels enlarge the card box or refill AP, through the controller's confirm and
+// result dialogs; J47 the item shop and J48 the goods shop, reached from the hub, sell for jewels and for tickets
+// within each product's trade limit. The server stand-in keeps the jewel, ticket, AP and limit checks in force.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static CardFlow;
+
+public class ShopTests
+{
+	static PlayerData.State State { get { return Status.playerState; } }
+
+	// The scene's dialog, as the scene holds it under its dialog builder (the scene stand-in leaves it blank).
+	static DialogBuilder DialogParts(SceneCtrlBase scene)
+	{
+		DialogBuilder builder = scene.dialogBuilder;
+		System.Action<string, System.Type> part = (name, type) =>
+		{
+			var go = new GameObject(name, type);
+			go.transform.parent = builder.transform;
+		};
+		part("DialogBaseSpr", typeof(UISprite));
+		part("TitleBaseLabel", typeof(UILabel));
+		part("MessageBaseLabel", typeof(UILabel));
+		foreach (string button in new[] { "DecideBtnBase", "CancelBtnBase", "CloseBtnBase" }) part(button, typeof(UIButtonCustom));
+		builder.SearchBasicComponent(true);
+		builder.AppendComponent<UIButtonCustom>();
+		return builder;
+	}
+
+	static string Dialog(DialogBuilder builder)
+	{
+		return builder.AccessComponent<UILabel>("TitleBaseLabel").text;
+	}
+
+	static void Press(DialogBuilder builder, string button)
+	{
+		builder.AccessComponent<UIButtonCustom>(button).SendMessage("OnClick");
+		Frames.Step(30);
+	}
+
+	// A new player with the starter cast (as after the tutorial) in the shop hub, started as the scene open in the editor.
+	static DialogBuilder ShopAllTop()
+	{
+		GameServerProcess.FirstRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderCreateCardDeck(1);
+		Assert.True(Answered("card_deck/create_starter", from));
+		GameServerProcess.NextRun("ShopAllTop");
+		Assert.True(Answered("purchase/list_android", from));
+		Frames.Step(30);
+		return DialogParts(TitleTests.Find<ShopAllTopController>());
+	}
+
+	// AP spent on a song, with the starter deck.
+	static void PlaySong()
+	{
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestMusicalList(true);
+		Assert.True(Answered("musical/get_musical_list", from));
+		Requests.RequestOrderSpendByMusical(1001, 1);
+		Assert.True(Answered("musical/spend_by_musical", from));
+	}
+
+	[Fact]
+	public void JewelsEnlargeTheCardBoxAndRefillAp()
+	{
+		DialogBuilder dialog = ShopAllTop();
+		int jewels = State.jewel, box = State.CardMax;
+		int from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickAppendCardBox");
+		Assert.Equal("增加演員持有數", Dialog(dialog));
+		Press(dialog, "DecideBtnBase");
+		Assert.True(Answered("item_shop/add_card_having", from));
+		Frames.Step(30);
+		Assert.Contains("演員持有數已增加", dialog.AccessComponent<UILabel>("MessageBaseLabel").text);
+		Assert.Equal(jewels - 10, State.jewel);
+		Assert.Equal(box + 5, State.CardMax);
+		Press(dialog, "DecideBtnBase");
+
+		PlaySong();
+		Assert.True(Frames.StepUntil(() => State.localSp == 10));   // as the header shows it
+		Frames.Tap("OnClickHealAp");
+		Assert.Equal("恢復全部AP", Dialog(dialog));
+		Press(dialog, "DecideBtnBase");
+		Assert.True(Answered("user_data/heal_stamina", from));
+		Frames.Step(30);
+		Assert.Contains("已恢復全部AP", dialog.AccessComponent<UILabel>("MessageBaseLabel").text);
+		Assert.Equal(jewels - 20, State.jewel);
+		Assert.Equal(30, State.Sp);   // the AP maximum added to the AP left
+	}
+
+	[Fact]
+	public void TheServerRefusesWhatTheDialogsRefuse()
+	{
+		DialogBuilder dialog = ShopAllTop();
+		int from = GameServerProcess.Lines().Length;
+		Assert.True(Frames.StepUntil(() => State.localSp == State.SpMax));   // as the header shows it
+		Frames.Tap("OnClickHealAp");
+		Assert.Equal("ＡＰ已達上限", Dialog(dialog));
+		Press(dialog, "DecideBtnBase");
+		Requests.RequestOrderHealStamina();
+		Refused("user_data/heal_stamina", from);
+
+		for (int i = 1; i <= 5; i++)   // 50 jewels buy five
+		{
+			Requests.RequestOrderAddCardHavingShopItem();
+			Assert.True(Answered("item_shop/add_card_having", from, i));
+		}
+		Assert.Equal(0, State.jewel);
+		Frames.Tap("OnClickAppendCardBox");
+		Assert.Equal("夢石不足", Dialog(dialog));
+		Press(dialog, "DecideBtnBase");
+		from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderAddCardHavingShopItem();
+		Refused("item_shop/add_card_having", from);
+		Requests.RequestPlayerState(true);
+		Assert.True(Answered("user_data/get_state", from));
+		Assert.Equal(0, State.jewel);
+		Assert.Equal(25, State.cardAdd);
+	}
+
+	// A shop reached from the hub, with its list panel as the scene holds it under the controller's base (the scene
+	// stand-in leaves it blank), once the shop's data are in.
+	static T Shop<T>(string button, string lastCall) where T : MonoBehaviour
+	{
+		ShopAllTop();
+		int from = GameServerProcess.Lines().Length;
+		Frames.Tap(button);
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls(lastCall, from).Length == 1 && !Requests.GetIsRequesting()));
+		Frames.Step(10);
+		Transform shopBase = TitleTests.Find<ItemShopController>() != null ? TitleTests.Find<ItemShopController>().m_itemBase : TitleTests.Find<GoodsShopController>().m_goodsBase;
+		return shopBase.Find("MainBase").gameObject.AddComponent<T>();
+	}
+
+	// The product's button of row `row` pressed, and the confirm dialog answered with `button`.
+	static GameObject Buy(MonoBehaviour shop, int row, string buttonName = "BuyBtn", string answer = "DecideBtn")
+	{
+		Frames.Tap("OnClickChangeItem", "ListBase/BaseFrame/ClipPanel/" + row + "_ItemFrameBase(Clone)/" + buttonName);
+		Frames.Step(30);
+		GameObject dialog = shop.transform.parent.Find("ChangeCheckDialog").gameObject;
+		Frames.Tap("Close", "DialogPanel/InfoDialogBase/" + answer);
+		Frames.Step(30);
+		return dialog;
+	}
+
+	static int Stock(int item) { return Status.itemStock.Where(i => i.mstId == item).Sum(i => i.num); }
+
+	[Fact]
+	public void ItemShopSellsForJewels()
+	{
+		ItemShopMainBaseMain shop = Shop<ItemShopMainBaseMain>("OnClickItemShop", "card_deck/get_deck_list");
+		Assert.Equal(3, Status.itemShopItemList.Count);
+		int potions = Stock(2001), from = GameServerProcess.Lines().Length;
+		GameObject dialog = Buy(shop, 0);
+		Assert.Equal("[575757]50→[009cff]45[-]", dialog.transform.Find("DialogPanel/InfoDialogBase/ResultLabel").GetComponent<UILabel>().text);
+		Assert.True(Answered("item_shop/buy_item", from));
+		Frames.Step(5);
+		Assert.True(shop.transform.parent.Find("ChangeDecideDialog").gameObject.activeSelf);   // bought
+		Assert.Equal(45, State.jewel);
+		Assert.Equal(potions + 1, Stock(2001));
+	}
+
+	// A premium product is paid with bought jewels only, and a product sells no more than its trade limit:
+	// the shop's dialog says so, and the server refuses (or answers -1, nothing bought) what the shop would not send.
+	[Fact]
+	public void ItemShopKeepsPremiumJewelsAndTradeLimits()
+	{
+		ItemShopMainBaseMain shop = Shop<ItemShopMainBaseMain>("OnClickItemShop", "card_deck/get_deck_list");
+		Frames.Tap("OnClickChangeItem", "ListBase/BaseFrame/ClipPanel/1_ItemFrameBase(Clone)/BuyBtn");   // 30 bought jewels; the player has none
+		Frames.Step(30);
+		Assert.Equal("本道具需用付費夢石購買", shop.transform.parent.Find("JewelBuyCheckDialog/DialogPanel/InfoDialogBase/TitleLabel").GetComponent<UILabel>().text);
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderBuyItemShopItem(2);
+		Refused("item_shop/buy_item", from);
+
+		from = GameServerProcess.Lines().Length;
+		for (int i = 1; i <= 4; i++)   // three a month
+		{
+			Status.itemShopRequest = false;
+			Requests.RequestOrderBuyItemShopItem(1);
+			Assert.True(Answered("item_shop/buy_item", from, i));
+			Assert.Equal(i <= 3, Status.itemShopRequest);   // the fourth answers -1: nothing bought
+		}
+		Requests.RequestPlayerState(true);
+		Requests.RequestGetItemShopList(true);
+		Assert.True(Answered("item_shop/get_item_list", from));
+		Assert.Equal(50 - 3 * 5, State.jewel);
+		Assert.Equal(0, Status.GetItemShopItem(1).tradeNum);
+	}
+
+	[Fact]
+	public void GoodsShopSellsForTicketsWithinTheTradeLimit()
+	{
+		GoodsShopMainBaseMain shop = Shop<GoodsShopMainBaseMain>("OnClickGoodsShop", "card_deck/get_deck_list");
+		Assert.Equal(2, Status.goodsShopItemList.Count);
+		int from = GameServerProcess.Lines().Length;
+		Buy(shop, 1, "ChangeBtn");   // an avatar for 10 tickets, one in its sale window
+		Assert.True(Answered("goods_shop/buy_goods", from));
+		Frames.Step(5);
+		Assert.True(shop.transform.parent.Find("ChangeDecideDialog").gameObject.activeSelf);
+		Assert.Equal(10, State.ticket);
+
+		from = GameServerProcess.Lines().Length;
+		Status.GoodsShopRequest = false;
+		Requests.RequestOrderBuyGoodsShopItem(2);   // sold out: nothing bought
+		Assert.True(Answered("goods_shop/buy_goods", from));
+		Assert.False(Status.GoodsShopRequest);
+		int mark = GameServerProcess.Lines().Length;
+		Requests.RequestOrderBuyGoodsShopItem(1, 4);   // 12 tickets
+		Refused("goods_shop/buy_goods", mark);
+		Requests.RequestPlayerState(true);
+		Requests.RequestGetGoodsShopList(true);
+		Assert.True(Answered("goods_shop/get_goods_list", from));
+		Assert.Equal(10, State.ticket);
+		Assert.Equal(0, Status.GetGoodsShopItem(2).tradeNum);
+	}
+}
