@@ -6,25 +6,6 @@ using UnityEngine;
 /// </summary>
 public class AulaCtrl : MonoBehaviour
 {
-	/// <summary>
-	/// Indexed like VisitorMain.VISITOR_TYPE.
-	/// </summary>
-	private static string[] visitorTypeName = new string[]
-	{
-		"a",
-		"b",
-		"c"
-	};
-
-	/// <summary>
-	/// Indexed like VisitorMain.VISITOR_DIRE.
-	/// </summary>
-	private static string[] visitorDireName = new string[]
-	{
-		"angle",
-		"back"
-	};
-
 	private UITexture m_tex;
 
 	/// <summary>
@@ -38,6 +19,6 @@ public class AulaCtrl : MonoBehaviour
 			this.m_tex = base.transform.GetSafeComponent<UITexture>();
 		}
 		this.m_tex.depth = depth_;
-		new TextureAssetCallBack(ref this.m_tex, "theatre_aula_" + AulaCtrl.visitorTypeName[(int)type_] + "_" + AulaCtrl.visitorDireName[(int)dire_], null);
+		new TextureAssetCallBack(ref this.m_tex, "theatre_aula_" + VisitorMain.visitorTypeName[(int)type_] + "_" + VisitorMain.visitorDireName[(int)dire_], null);
 	}
 }

@@ -2,10 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Friend selection for a new chat group: one row per friend, a tap on a row checks or unchecks it.
+/// Friend selection for a new chat group: one row per friend, a tap on a row checks or unchecks it. It
+/// comes and goes as the group list view does; its rows stay until DeleteFriendList.
 /// </summary>
-public class FriendGroupFriendSelect : MonoBehaviour {
-	public UITweener[] ActiveTweeners;
+public class FriendGroupFriendSelect : FriendGroupSelect {
 	public GameObject m_FriendFramePrefab;
 	public float m_FrameHeight = 120.0f;
 
@@ -70,39 +70,5 @@ public class FriendGroupFriendSelect : MonoBehaviour {
 		m_frameList.Clear();
 		m_friendList.Clear();
 		m_selectList.Clear();
-	}
-
-	/// <summary>
-	/// Plays the close tweens and hides the view when the first one ends; the rows stay until
-	/// DeleteFriendList.
-	/// </summary>
-	public void SetEnd()
-	{
-		if( ActiveTweeners.Length == 0 ) {
-			gameObject.SetActive(false);
-			return;
-		}
-		foreach(var tw in ActiveTweeners) {
-			tw.Play(false);
-			tw.ResetToBeginning();
-			tw.Play(false);
-		}
-		EventDelegate myEv = new EventDelegate();
-		myEv.Set(this, "EventSetActiveFalse");
-		EventDelegate.Add(ActiveTweeners[0].onFinished, myEv, true);
-	}
-
-	public void EventSetActiveFalse()
-	{
-		gameObject.SetActive(false);
-	}
-
-	void OnEnable()
-	{
-		foreach(var tw in ActiveTweeners) {
-			tw.Play(true);
-			tw.ResetToBeginning();
-			tw.Play(true);
-		}
 	}
 }

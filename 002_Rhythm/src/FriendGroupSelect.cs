@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Group list view of the group chat panel; its new-group button goes to the friend selection.
+/// Group list view of the group chat panel; its new-group button goes to the friend selection
+/// (FriendGroupFriendSelect, which comes and goes the same way).
 /// </summary>
 public class FriendGroupSelect : MonoBehaviour {
 	public UITweener[] ActiveTweeners;

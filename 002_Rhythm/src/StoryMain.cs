@@ -6,8 +6,7 @@ using System.Collections.Generic;
 /// of one kind (EpSelectMain). A tap on an episode asks the server to start it and hands it to the
 /// controller for playback.
 /// </summary>
-public class StoryMain : MenuBase {
-	public UITweener[] ActiveTweeners;
+public class StoryMain : MenuPanelBase {
 	public GameObject m_EpFramePrefab;
 	public float m_EpFrameHeight = 140.0f;
 
@@ -43,55 +42,13 @@ public class StoryMain : MenuBase {
 		m_epList = m_epSelectMain.transform.SafeFind("EpList");
 	}
 
-	void OnEnable()
+	protected override void OnEnable()
 	{
-		SetBeginAnim();
+		base.OnEnable();
 		// Back from a story: the list is built again so the read marks are current.
 		if( m_listMode != StoryMainController.MODE.NO ) {
 			SetupEpList(m_listMode);
 		}
-	}
-
-	void Start()
-	{
-		m_isDecide = false;
-		SetBeginAnim();
-	}
-
-	//////////////////////////////////////////////////////////////////////
-	// Animation.
-
-	public void SetEnd()
-	{
-		SetEndAnim();
-	}
-	void SetBeginAnim()
-	{
-		foreach(var tw in ActiveTweeners) {
-			tw.Play(true);
-			tw.ResetToBeginning();
-			tw.Play(true);
-		}
-	}
-	void SetEndAnim()
-	{
-		foreach(var tw in ActiveTweeners) {
-			tw.Play(false);
-			tw.ResetToBeginning();
-			tw.Play(false);
-		}
-
-		EventDelegate myEv = new EventDelegate();
-		myEv.Set(this, "EventSetActiveFalse");
-		// The first tweener's finish hides the list, so ActiveTweeners must not be empty.
-		EventDelegate.Add(ActiveTweeners[0].onFinished, myEv, true);
-	}
-
-	public void EventSetActiveFalse()
-	{
-		m_isDecide = false;
-		SetBeginAnim();
-		gameObject.SetActive(false);
 	}
 
 	//////////////////////////////////////////////////////////////////////

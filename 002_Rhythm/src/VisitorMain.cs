@@ -75,14 +75,14 @@ public class VisitorMain : MonoBehaviour
 		MAX
 	}
 
-	private static string[] visitorTypeName = new string[]
+	internal static string[] visitorTypeName = new string[]
 	{
 		"a",
 		"b",
 		"c"
 	};
 
-	private static string[] visitorDireName = new string[]
+	internal static string[] visitorDireName = new string[]
 	{
 		"angle",
 		"back"

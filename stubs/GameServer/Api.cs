@@ -87,7 +87,7 @@ namespace GameServer
 				["login_bonus/get_list"] = c => LoginBonus(c.player),
 				["news_info/banner_list"] = c => Banners(),
 				["present_box/get_list"] = c => Presents(c, PresentBoxData.STATUS.DEFAULT),
-				["present_box/get_list_num"] = c => c.player.presents.Count(b => b.status == PresentBoxData.STATUS.DEFAULT),
+				["present_box/get_list_num"] = c => Waiting(c.player),
 				["present_box/get_log"] = c => Presents(c, PresentBoxData.STATUS.POP),   // taken: the log, as the present box screen reads it
 				["card_data/get_card_list"] = CardList,
 				["card_data/pictorial_data"] = c => c.player.pictorial,
@@ -500,6 +500,9 @@ namespace GameServer
 			int offset = Int(c.args, "offset"), limit = Int(c.args, "limit");
 			return c.player.presents.Where(b => b.status == status).OrderByDescending(b => b.id).Skip(offset).Take(limit).ToList();
 		}
+
+		// The presents waiting in the player's box.
+		static int Waiting(Player p) { return p.presents.Count(b => b.status == PresentBoxData.STATUS.DEFAULT); }
 
 		List<PlayerData.BannerInfo> Banners()
 		{

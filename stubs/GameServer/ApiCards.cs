@@ -108,7 +108,7 @@ namespace GameServer
 		int PresentRoom(Player p)
 		{
 			MasterData.UserDataSystem system = UserSystem();
-			return (system != null ? system.present_limit : 0) - p.presents.Count(b => b.status == PresentBoxData.STATUS.DEFAULT);
+			return (system != null ? system.present_limit : 0) - Waiting(p);
 		}
 
 		#region gacha

@@ -118,20 +118,8 @@ namespace GameServer
 		// theatre avatars as well as what Give gives.
 		void GiveBought(Player p, AssetData.Asset asset, string message)
 		{
-			switch ((AssetData.TYPE)asset.assetType)
-			{
-			case AssetData.TYPE.BACKSTAGE:
-				GiftData.GiftItem own = p.gifts.FirstOrDefault(g => g.stdId == asset.assetId);
-				if (own == null) p.gifts.Add(own = new GiftData.GiftItem { stdId = asset.assetId });
-				own.num += asset.assetNum;
-				break;
-			case AssetData.TYPE.AVATAR:
-				for (int i = 0; i < Math.Max(asset.assetNum, 1); i++) p.avatars.Add(asset.assetId);
-				break;
-			default:
-				Give(p, asset, message);
-				break;
-			}
+			if (asset.AssetType == AssetData.TYPE.BACKSTAGE || asset.AssetType == AssetData.TYPE.AVATAR) GivePresentAsset(p, asset, message);
+			else Give(p, asset, message);
 		}
 
 		static bool OnSale(string from, string to)
@@ -189,7 +177,7 @@ namespace GameServer
 				return -1;
 			}
 			int cards = item.asset.Count(a => a.assetType == (int)AssetData.TYPE.CARD) * num;
-			int waiting = p.presents.Count(b => b.status == PresentBoxData.STATUS.DEFAULT);
+			int waiting = Waiting(p);
 			if (waiting + cards > ShopSystem().present_limit) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "禮物箱已滿"), "present box " + waiting + " + " + cards + " > " + ShopSystem().present_limit);
 			int cost = item.price * num;
 			if (item.buy_type == (int)ItemShopData.BUY_TYPE.PREMIERE)
@@ -208,7 +196,7 @@ namespace GameServer
 			}
 			Bought(p, "item", id, num);
 			c.note = "item " + id + " x" + num + ", " + cost + " jewels";
-			return p.presents.Count(b => b.status == PresentBoxData.STATUS.DEFAULT);
+			return Waiting(p);
 		}
 
 		List<GoodsShopData> GoodsShop(Player p, int commercial)
