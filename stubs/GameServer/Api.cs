@@ -200,6 +200,16 @@ namespace GameServer
 
 		static DateTimeOffset ServerClock() { return DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromSeconds(ServerTimeDiff)); }
 
+		// The server time as the masters and the store write it.
+		static string ServerNow() { return ServerClock().ToString("yyyy-MM-dd HH:mm:ss"); }
+
+		// Whether the server time is within from..to, both included (a missing date counts as empty text).
+		static bool OnSale(string from, string to)
+		{
+			string now = ServerNow();
+			return string.CompareOrdinal(from ?? string.Empty, now) <= 0 && string.CompareOrdinal(now, to ?? string.Empty) <= 0;
+		}
+
 		// A copy of a stored object, so that an answer can be completed without changing the store.
 		static T Copy<T>(T stored) { return NewJSON.JsonDecode<T>(NewJSON.JsonEncode(stored)); }
 
@@ -304,11 +314,14 @@ namespace GameServer
 			return master.Rows<MasterData.UserDataLv>(MasterManager.MASTER_TYPE.USER_DATA_LV).FirstOrDefault(r => r.lv == lv);
 		}
 
-		MasterData.UserDataSystem UserSystem()
+		// The active row of a system master with the id the player's system master names for it.
+		T SystemRow<T>(MasterManager.MASTER_TYPE type) where T : MasterBase.System
 		{
-			int id = new PlayerData.SystemMst().GetSystemMstId(MasterManager.MASTER_TYPE.USER_DATA_SYSTEM);
-			return master.Rows<MasterData.UserDataSystem>(MasterManager.MASTER_TYPE.USER_DATA_SYSTEM).FirstOrDefault(r => r.id == id && r.active_flg);
+			int id = new PlayerData.SystemMst().GetSystemMstId(type);
+			return master.Rows<T>(type).FirstOrDefault(r => r.id == id && r.active_flg);
 		}
+
+		MasterData.UserDataSystem UserSystem() { return SystemRow<MasterData.UserDataSystem>(MasterManager.MASTER_TYPE.USER_DATA_SYSTEM); }
 
 		MasterData.CardMst CardMaster(int mstId)
 		{
@@ -381,7 +394,7 @@ namespace GameServer
 			state.jewel = state.jewelFree + state.jewelBuy;
 			state.friendNum = 0;
 			state.systemMst = new PlayerData.SystemMst();
-			state.lovelyRanking = Characters(p).OrderByDescending(ch => ch.lovelyExpTotal).ThenBy(ch => ch.characterId).ToList();
+			state.lovelyRanking = LovelyRanking(p);
 			return state;
 		}
 
@@ -483,7 +496,7 @@ namespace GameServer
 
 		void GivePresent(Player p, AssetData.Asset asset, string message)
 		{
-			string now = ServerClock().ToString("yyyy-MM-dd HH:mm:ss");
+			string now = ServerNow();
 			p.presents.Add(new PresentBoxData
 			{
 				id = ++p.lastPresentId,
@@ -541,6 +554,13 @@ namespace GameServer
 				createDateTime = (ulong)Now(),
 			};
 			p.cards.Add(card);
+			AddToBook(p, mstId);
+			return card;
+		}
+
+		// One more card of the master counted in the player's card book (its entry made the first time).
+		static void AddToBook(Player p, int mstId)
+		{
 			CardData.Pictorial seen = p.pictorial.FirstOrDefault(pi => pi.card_mst_id == mstId);
 			if (seen == null)
 			{
@@ -548,7 +568,6 @@ namespace GameServer
 				p.pictorial.Add(seen);
 			}
 			seen.total_num++;
-			return card;
 		}
 
 		// The first cards: deck 1 (the main deck) gets the starter card of every character, the chosen character's
@@ -602,6 +621,9 @@ namespace GameServer
 			}
 			return items;
 		}
+
+		// The characters, the player's affection highest first (then by id).
+		List<CharacterData> LovelyRanking(Player p) { return Characters(p).OrderByDescending(ch => ch.lovelyExpTotal).ThenBy(ch => ch.characterId).ToList(); }
 
 		// The characters, ordered by id (the game indexes the list by id - 1), with the player's affection
 		// counted out in the levels of the CHARACTER_LOVELY master.
@@ -1102,9 +1124,15 @@ namespace GameServer
 				.ToList();
 		}
 
-		PlayerData.Friend Friend(Player o, int gachaPoint)
+		// Another player's leader card as the game shows it; null when the player has none.
+		CardData LeaderCard(Player o)
 		{
 			CardData leader = o.cards.FirstOrDefault(card => card.dataId == o.state.leaderCardDataId);
+			return leader != null ? Card(o, leader) : null;
+		}
+
+		PlayerData.Friend Friend(Player o, int gachaPoint)
+		{
 			return new PlayerData.Friend
 			{
 				id = (ulong)o.basic.id,
@@ -1113,9 +1141,9 @@ namespace GameServer
 				comment = o.basic.comment,
 				thxComment = o.basic.thxComment,
 				stat = PlayerData.FRIEND_STAT.NO,
-				leaderCardData = leader != null ? Card(o, leader) : null,
+				leaderCardData = LeaderCard(o),
 				leaderCharacter = o.state.leaderCharacter,
-				lovelyRanking = Characters(o).OrderByDescending(ch => ch.lovelyExpTotal).ThenBy(ch => ch.characterId).ToList(),
+				lovelyRanking = LovelyRanking(o),
 				gachaPoint = gachaPoint,
 			};
 		}
@@ -1151,7 +1179,7 @@ namespace GameServer
 					Friend = Friend(entries[i].player, 0),
 				});
 			}
-			var data = new MusicalRankingClassData { aggregate_date = ServerClock().ToString("yyyy-MM-dd HH:mm:ss") };
+			var data = new MusicalRankingClassData { aggregate_date = ServerNow() };
 			int own = entries.FindIndex(e => e.player == c.player);
 			if (own >= 0)
 			{
@@ -1180,9 +1208,8 @@ namespace GameServer
 		// The products of the purchase_item table on sale now (server time within effective_from..to).
 		List<PurchaseItemRow> Products()
 		{
-			string now = ServerClock().ToString("yyyy-MM-dd HH:mm:ss");
 			return master.Rows<PurchaseItemRow>("purchase_item")
-				.Where(r => string.CompareOrdinal(r.effective_from ?? string.Empty, now) <= 0 && string.CompareOrdinal(now, r.effective_to ?? string.Empty) <= 0)
+				.Where(r => OnSale(r.effective_from, r.effective_to))
 				.OrderBy(r => r.purchase_item_data_id).ToList();
 		}
 

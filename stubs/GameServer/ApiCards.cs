@@ -115,9 +115,8 @@ namespace GameServer
 		// The gachas on offer now (server time within start_date..end_date).
 		List<GachaRow> Gachas()
 		{
-			string now = ServerClock().ToString("yyyy-MM-dd HH:mm:ss");
 			return master.Rows<GachaRow>("gacha")
-				.Where(g => string.CompareOrdinal(g.start_date, now) <= 0 && string.CompareOrdinal(now, g.end_date) <= 0)
+				.Where(g => OnSale(g.start_date, g.end_date))
 				.OrderBy(g => g.gacha_id).ToList();
 		}
 
@@ -150,8 +149,7 @@ namespace GameServer
 		// present, scaled to a hundred.
 		List<(CardData.RARITY rarity, float rate)> RarityRates(GachaRow g, List<MasterData.CardMst> cards)
 		{
-			int id = new PlayerData.SystemMst().GetSystemMstId(MasterManager.MASTER_TYPE.GACHA_SYSTEM);
-			MasterData.GachaSystem s = master.Rows<MasterData.GachaSystem>(MasterManager.MASTER_TYPE.GACHA_SYSTEM).FirstOrDefault(r => r.id == id && r.active_flg) ?? new MasterData.GachaSystem();
+			MasterData.GachaSystem s = SystemRow<MasterData.GachaSystem>(MasterManager.MASTER_TYPE.GACHA_SYSTEM) ?? new MasterData.GachaSystem();
 			bool free = g.type_v2 == (int)GachaData.V2Type.Friend;
 			var rates = new[]
 			{
@@ -165,10 +163,9 @@ namespace GameServer
 		}
 
 		// The chance of each card of the lineup in percent: its rarity's rate shared among the rarity's cards, or
-		// for a box gacha its share of the cards left.
-		List<(int id, float rate)> CardRates(Player p, GachaRow g)
+		// for a box gacha its share of the cards left (the lineup: Lineup's).
+		List<(int id, float rate)> CardRates(GachaRow g, List<(MasterData.CardMst mst, int max, int now)> lineup)
 		{
-			var lineup = Lineup(p, g);
 			if (g.kind == (int)GachaData.Kind.Box)
 			{
 				int left = lineup.Sum(e => e.now);
@@ -216,7 +213,7 @@ namespace GameServer
 					balloonMessage = string.Empty,
 					warningMessage = string.Empty,
 				}).ToList(),
-				cardLineupList = CardRates(p, g).Select(r => new GachaData.CardLineupData { id = r.id, rate = (int)Math.Round(r.rate * 1000f) }).ToList(),
+				cardLineupList = CardRates(g, lineup).Select(r => new GachaData.CardLineupData { id = r.id, rate = (int)Math.Round(r.rate * 1000f) }).ToList(),
 				defaultRateList = RarityRates(g, lineup.Select(e => e.mst).ToList()).Select(r => new GachaData.RateData { rarity = r.rarity, rate = r.rate }).ToList(),
 				specialRateList = new List<GachaData.RateData>(),
 				bonusRateList = new List<GachaData.RateData>(),
@@ -242,8 +239,9 @@ namespace GameServer
 		{
 			GachaRow g = OfferedGacha(c);
 			bool box = g.kind == (int)GachaData.Kind.Box;
-			var rarities = RarityRates(g, Lineup(c.player, g).Select(e => e.mst).ToList());
-			var cards = CardRates(c.player, g);
+			var lineup = Lineup(c.player, g);
+			var rarities = RarityRates(g, lineup.Select(e => e.mst).ToList());
+			var cards = CardRates(g, lineup);
 			return new GachaRateData
 			{
 				gachaID = g.gacha_id,
@@ -466,8 +464,7 @@ namespace GameServer
 		#region card training and selling
 		MasterData.CardFusionSystem Fusion()
 		{
-			int id = new PlayerData.SystemMst().GetSystemMstId(MasterManager.MASTER_TYPE.CARD_FUTION_SYSTEM);
-			return master.Rows<MasterData.CardFusionSystem>(MasterManager.MASTER_TYPE.CARD_FUTION_SYSTEM).FirstOrDefault(r => r.id == id && r.active_flg) ?? new MasterData.CardFusionSystem();
+			return SystemRow<MasterData.CardFusionSystem>(MasterManager.MASTER_TYPE.CARD_FUTION_SYSTEM) ?? new MasterData.CardFusionSystem();
 		}
 
 		MasterData.CardCommonSystemMst CardSystem()
@@ -601,9 +598,7 @@ namespace GameServer
 			Grown(baseCard, 0);
 			if (mode == OrderData.Awake.AWAKE_MODE.AWAKE)
 			{
-				CardData.Pictorial seen = p.pictorial.FirstOrDefault(pi => pi.card_mst_id == after.card_mst_id);
-				if (seen == null) p.pictorial.Add(seen = new CardData.Pictorial { user_id = (int)p.basic.id, card_mst_id = after.card_mst_id });
-				seen.total_num++;
+				AddToBook(p, after.card_mst_id);
 			}
 			c.note = "card " + baseCard.dataId + " " + mode + " -> " + after.card_mst_id + " limit " + baseCard.limitNum + ", " + money + " money";
 			return new OrderData.Awake { afterCard = Card(p, baseCard), money = money, mode = mode, rewardList = new List<OrderData.ResultRewardData>() };

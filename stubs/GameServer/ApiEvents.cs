@@ -2,7 +2,6 @@
 // box's accepting and the events (event story, event rankings, reward quests, bingo cards), computed from what the
 // Store holds for the player and from the Master file.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -98,8 +97,8 @@ namespace GameServer
 		object AcceptPresents(Call c)
 		{
 			Player p = c.player;
-			var ids = (c.args["ids"] as ArrayList ?? new ArrayList()).OfType<double>().Select(d => (ulong)d).ToList();
-			int room = State(p).CardMax - p.cards.Count;
+			List<ulong> ids = Ids(c.args, "ids");
+			int room = StockRoom(p);
 			var accepted = new List<ulong>();
 			foreach (ulong id in ids)
 			{
@@ -113,7 +112,7 @@ namespace GameServer
 				}
 				if (!GivePresentAsset(p, asset, box.message)) continue;
 				box.status = PresentBoxData.STATUS.POP;
-				box.updateDate = ServerClock().ToString("yyyy-MM-dd HH:mm:ss");
+				box.updateDate = ServerNow();
 				accepted.Add(id);
 			}
 			c.note = accepted.Count + " of " + ids.Count + " accepted";
@@ -236,14 +235,11 @@ namespace GameServer
 		}
 
 		#region events
-		static string ServerNow() { return ServerClock().ToString("yyyy-MM-dd HH:mm:ss"); }
-
 		// The event of the EVENT_MANAGER master on now or in its follow time (server time), the latest begun.
 		MasterData.EventManager CurrentEvent()
 		{
-			string now = ServerNow();
 			return master.Rows<MasterData.EventManager>(MasterManager.MASTER_TYPE.EVENT_MANAGER)
-				.Where(e => e.active_flg && string.CompareOrdinal(e.start_date, now) <= 0 && string.CompareOrdinal(now, e.follow_date) <= 0)
+				.Where(e => e.active_flg && OnSale(e.start_date, e.follow_date))
 				.OrderByDescending(e => e.start_date).FirstOrDefault();
 		}
 
@@ -297,18 +293,14 @@ namespace GameServer
 				.OrderByDescending(x => x.point).ThenBy(x => x.player.basic.id).ToList();
 			int from = top ? Int(c.args, "offset") : Math.Max(0, ranked.FindIndex(x => x.player == c.player) - limit / 2);
 			c.note = "event " + eventId + (character > 0 ? " character " + character : string.Empty) + ", " + ranked.Count + " ranked";
-			return ranked.Skip(from).Take(limit).Select((x, i) =>
+			return ranked.Skip(from).Take(limit).Select((x, i) => new EventAllRankingBase.SCORE_PT_RANKING_DATA
 			{
-				CardData leader = x.player.cards.FirstOrDefault(card => card.dataId == x.player.state.leaderCardDataId);
-				return new EventAllRankingBase.SCORE_PT_RANKING_DATA
-				{
-					name = x.player.basic.name,
-					mstId = x.player.basic.id,
-					rank = from + i + 1,
-					ranking = from + i + 1,
-					evPt = x.point,
-					leaderCard = leader != null ? Card(x.player, leader) : null,
-				};
+				name = x.player.basic.name,
+				mstId = x.player.basic.id,
+				rank = from + i + 1,
+				ranking = from + i + 1,
+				evPt = x.point,
+				leaderCard = LeaderCard(x.player),
 			}).ToList();
 		}
 

@@ -122,12 +122,6 @@ namespace GameServer
 			else Give(p, asset, message);
 		}
 
-		static bool OnSale(string from, string to)
-		{
-			string now = ServerClock().ToString("yyyy-MM-dd HH:mm:ss");
-			return string.CompareOrdinal(from ?? string.Empty, now) <= 0 && string.CompareOrdinal(now, to ?? string.Empty) <= 0;
-		}
-
 		// How many of a product the player may still buy: its trade_num less those bought this calendar month
 		// (limit 1) or in its sale window (limit 2); trade_num itself without a limit.
 		static int TradeLeft(Player p, string shop, int id, int limit, int tradeNum, string from)
@@ -139,7 +133,7 @@ namespace GameServer
 
 		static void Bought(Player p, string shop, int id, int num)
 		{
-			p.shopBuys.Add(new ShopBuy { shop = shop, id = id, num = num, date = ServerClock().ToString("yyyy-MM-dd HH:mm:ss") });
+			p.shopBuys.Add(new ShopBuy { shop = shop, id = id, num = num, date = ServerNow() });
 		}
 
 		List<ItemShopData> ItemShop(Player p, int commercial)
@@ -177,8 +171,9 @@ namespace GameServer
 				return -1;
 			}
 			int cards = item.asset.Count(a => a.assetType == (int)AssetData.TYPE.CARD) * num;
-			int waiting = Waiting(p);
-			if (waiting + cards > ShopSystem().present_limit) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "禮物箱已滿"), "present box " + waiting + " + " + cards + " > " + ShopSystem().present_limit);
+			ShopSystem(); // refused without a USER_DATA_SYSTEM row
+			int room = PresentRoom(p);
+			if (cards > room) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "禮物箱已滿"), "present box room " + room + " < " + cards);
 			int cost = item.price * num;
 			if (item.buy_type == (int)ItemShopData.BUY_TYPE.PREMIERE)
 			{

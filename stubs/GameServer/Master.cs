@@ -86,19 +86,31 @@ namespace GameServer
 
 		public List<T> Rows<T>(string name) { return Rows<T>(tables.FirstOrDefault(t => t.id == 0 && t.name == name)); }
 
-		static List<T> Rows<T>(Table table)
+		// The decoded rows of each table (null: a table the file does not hold) and row class. The tables do not
+		// change after Load, so a table is decoded once for each class; every call gets a list of its own (the
+		// callers sort and filter it) of the same row objects, which the server only reads. The calls come under
+		// Api's lock.
+		readonly Dictionary<(Table, Type), object> decoded = new Dictionary<(Table, Type), object>();
+
+		List<T> Rows<T>(Table table)
 		{
-			var rows = new ArrayList();
-			if (table != null)
+			object cached;
+			if (!decoded.TryGetValue((table, typeof(T)), out cached))
 			{
-				foreach (List<string> row in table.v)
+				var rows = new ArrayList();
+				if (table != null)
 				{
-					var hash = new Hashtable();
-					for (int i = 0; i < table.k.Count && i < row.Count; i++) hash[table.k[i]] = row[i];
-					rows.Add(hash);
+					foreach (List<string> row in table.v)
+					{
+						var hash = new Hashtable();
+						for (int i = 0; i < table.k.Count && i < row.Count; i++) hash[table.k[i]] = row[i];
+						rows.Add(hash);
+					}
 				}
+				cached = NewJSON.JsonDecode<List<T>>(NewJSON.JsonEncode(rows));
+				decoded[(table, typeof(T))] = cached;
 			}
-			return NewJSON.JsonDecode<List<T>>(NewJSON.JsonEncode(rows));
+			return cached == null ? null : new List<T>((List<T>)cached);
 		}
 	}
 

@@ -99,26 +99,33 @@ namespace GameServer
 
 		readonly string path;
 		readonly Content content;
+		string saved; // the JSON the file holds: the one last read or written (null: none yet)
 
-		Store(string path, Content content)
+		Store(string path, Content content, string saved)
 		{
 			this.path = path;
 			this.content = content;
+			this.saved = saved;
 		}
 
 		public static Store Open(string path)
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			Content content = File.Exists(path) ? NewJSON.JsonDecode<Content>(File.ReadAllText(path)) : new Content();
+			string text = File.Exists(path) ? File.ReadAllText(path) : null;
+			Content content = text != null ? NewJSON.JsonDecode<Content>(text) : new Content();
 			if (content == null) throw new InvalidDataException("player store " + path + " is not readable JSON");
-			return new Store(path, content);
+			return new Store(path, content, text);
 		}
 
+		// The file written again, unless it already holds what the store holds.
 		public void Save()
 		{
+			string json = NewJSON.JsonEncode(content);
+			if (json == saved) return;
 			string tmp = path + ".tmp";
-			File.WriteAllText(tmp, NewJSON.JsonEncode(content));
+			File.WriteAllText(tmp, json);
 			File.Move(tmp, path, true);
+			saved = json;
 		}
 
 		public static string NewKey()
