@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class FruitGetAction : MonoBehaviour
 {
-	private const float FPS = 60f;
-
 	/// <summary>
 	/// World position the star flies to.
 	/// </summary>
@@ -44,7 +42,7 @@ public class FruitGetAction : MonoBehaviour
 	private void UpdateCount()
 	{
 		// 60 fps frame units, so the thresholds below mean the same time at any frame rate.
-		this.m_Count += Time.deltaTime * FPS;
+		this.m_Count += Singleton<YmCmnLib>.GetInstance().GetCountValue();
 	}
 
 	private void Update()

@@ -190,10 +190,7 @@ public class LAppModelTheatre : L2DBaseModel
 		string sound;
 		if (m_motionSound.TryGetValue(motion, out sound))
 		{
-			SetVoice(AdxSoundManager.CueSheetName[(int)AdxSoundManager.CueSheetType.VOICE], sound, 1f);
-			setLipSync(true);
-			setLipSyncValue(0f);
-			PlayVoice();
+			PlayLipSyncVoice(AdxSoundManager.CueSheetName[(int)AdxSoundManager.CueSheetType.VOICE], sound, 1f);
 		}
 	}
 
@@ -303,6 +300,17 @@ public class LAppModelTheatre : L2DBaseModel
 	public void PlayVoice()
 	{
 		m_voice.Play();
+	}
+
+	/// <summary>
+	/// Plays a voice with the mouth following it from closed.
+	/// </summary>
+	public void PlayLipSyncVoice(string cueSheet_, string cueName_, float volume_)
+	{
+		SetVoice(cueSheet_, cueName_, volume_);
+		setLipSync(true);
+		setLipSyncValue(0f);
+		PlayVoice();
 	}
 
 	public void StopVoice()

@@ -88,11 +88,8 @@ public class LAppModelTheatreBase : MonoBehaviour
 	/// </summary>
 	public void SetVoice(string cueSheet_, string cueName_, float volume_, float lipsyncBias_)
 	{
-		m_model.SetVoice(cueSheet_, cueName_, volume_);
 		m_model.lipsyncBias = lipsyncBias_;
-		m_model.setLipSync(true);
-		m_model.setLipSyncValue(0f);
-		m_model.PlayVoice();
+		m_model.PlayLipSyncVoice(cueSheet_, cueName_, volume_);
 	}
 
 	private void CreateModel()

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A panel of a menu screen (the friend lists and search, the story list) that comes in with its
+/// A panel of a menu screen (the friend lists, search and group chat views, the story list) that comes in with its
 /// tweens: they play forward from the start when it is shown, backward on SetEnd, and the first
 /// one's finish hides it.
 /// </summary>

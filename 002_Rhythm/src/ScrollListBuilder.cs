@@ -215,22 +215,32 @@ public class ScrollListBuilder : SystemCtrlBase
 	public void ToIndexScroll( int idx_ )
 	{
 		Setting();
+		m_update.SetTweenScrollPos( ScrollPosition( ClampScroll( CellLength * idx_ ) ) );
+	}
 
-		float _cell = ( m_scrollView.movement == UIScrollView.Movement.Horizontal ) ? listCellSize.x : listCellSize.y;
-		float _clip = ( m_scrollView.movement == UIScrollView.Movement.Horizontal ) ? clipSize.x : clipSize.y;
-		float _max = Mathf.Max( 0.0f, _cell * m_cellList.Count - _clip );
-		float _move = Mathf.Clamp( _cell * idx_, 0.0f, _max );
+	//====================================================================================
+	// リストの向きのセルの間隔、スクロール量（リストの端を越えない）、その量のリストの位置
+	//====================================================================================
+	public float CellLength { get { return ( movement == UIScrollView.Movement.Horizontal ) ? listCellSize.x : listCellSize.y; } }
 
+	public float ClampScroll( float move_ )
+	{
+		float _clip = ( movement == UIScrollView.Movement.Horizontal ) ? clipSize.x : clipSize.y;
+		return Mathf.Clamp( move_, 0.0f, Mathf.Max( 0.0f, CellLength * m_cellList.Count - _clip ) );
+	}
+
+	public Vector3 ScrollPosition( float move_ )
+	{
 		Vector3 _to = m_startPosition;
-		if ( m_scrollView.movement == UIScrollView.Movement.Horizontal )
+		if ( movement == UIScrollView.Movement.Horizontal )
 		{
-			_to.x -= _move;
+			_to.x -= move_;
 		}
 		else
 		{
-			_to.y += _move;
+			_to.y += move_;
 		}
-		m_update.SetTweenScrollPos( _to );
+		return _to;
 	}
 
 	//====================================================================================

@@ -19,14 +19,10 @@ public class ScrollListBuilderFitting : SystemCtrlBase
 
 	public void Begin()
 	{
-		bool _isHorizontal = ( m_builder.movement == UIScrollView.Movement.Horizontal );
-		float _cell = _isHorizontal ? m_builder.listCellSize.x : m_builder.listCellSize.y;
-		float _clip = _isHorizontal ? m_builder.clipSize.x : m_builder.clipSize.y;
+		float _cell = m_builder.CellLength;
 		Vector3 _pos = m_update.transform.localPosition;
-		float _move = _isHorizontal ? ( m_builder.StartPosition.x - _pos.x ) : ( _pos.y - m_builder.StartPosition.y );
-
-		float _max = Mathf.Max( 0.0f, _cell * m_builder.CellListFull.Count - _clip );
-		float _fit = Mathf.Clamp( Mathf.Round( _move / _cell ) * _cell, 0.0f, _max );
+		float _move = ( m_builder.movement == UIScrollView.Movement.Horizontal ) ? ( m_builder.StartPosition.x - _pos.x ) : ( _pos.y - m_builder.StartPosition.y );
+		float _fit = m_builder.ClampScroll( Mathf.Round( _move / _cell ) * _cell );
 
 		if ( Mathf.Abs( _fit - _move ) < 0.5f )
 		{
@@ -34,15 +30,6 @@ public class ScrollListBuilderFitting : SystemCtrlBase
 			return;
 		}
 
-		Vector3 _to = m_builder.StartPosition;
-		if ( _isHorizontal )
-		{
-			_to.x -= _fit;
-		}
-		else
-		{
-			_to.y += _fit;
-		}
-		m_update.SetTweenScrollPos( _to );
+		m_update.SetTweenScrollPos( m_builder.ScrollPosition( _fit ) );
 	}
 }

@@ -10,24 +10,21 @@ public class TweenPositionDisp : TweenBase
 	public Vector3 to;
 
 	private bool m_isDisp = true;
-	private EventDelegate.Callback m_callback;
 
 	public bool IsDisp
 	{
 		get { return m_isDisp; }
 	}
 
-	public void Show( EventDelegate.Callback callback_ = null )
+	public void Show()
 	{
 		m_isDisp = true;
-		m_callback = callback_;
 		PlayReverse();
 	}
 
-	public void Hide( EventDelegate.Callback callback_ = null )
+	public void Hide()
 	{
 		m_isDisp = false;
-		m_callback = callback_;
 		PlayForward();
 	}
 
@@ -46,13 +43,5 @@ public class TweenPositionDisp : TweenBase
 	protected override void OnUpdate( float factor_, bool isFinished_ )
 	{
 		transform.localPosition = from * ( 1.0f - factor_ ) + to * factor_;
-
-		// Only the latest Show or Hide calls back, once, when it arrives.
-		if ( isFinished_ && m_callback != null )
-		{
-			EventDelegate.Callback _callback = m_callback;
-			m_callback = null;
-			_callback();
-		}
 	}
 }

@@ -10,13 +10,13 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// The CRI Atom library object of the scene; the sheets and category volumes it holds are the library's.
+// The CRI Atom library object of the scene; the sheets it holds are the library's (category volumes are sound
+// output, a device: nothing keeps them).
 public class CriAtom : MonoBehaviour
 {
 	public string acfFile;
 
 	static readonly Dictionary<string, CriAtomCueSheet> s_cueSheets = new Dictionary<string, CriAtomCueSheet>();
-	static readonly Dictionary<string, float> s_categoryVolumes = new Dictionary<string, float>();
 
 	public static CriAtomCueSheet AddCueSheet(string name, string acbFile, string awbFile, CriFsBinder binder)
 	{
@@ -35,10 +35,7 @@ public class CriAtom : MonoBehaviour
 		s_cueSheets.Remove(name);
 	}
 
-	public static void SetCategoryVolume(string name, float volume)
-	{
-		s_categoryVolumes[name] = volume;
-	}
+	public static void SetCategoryVolume(string name, float volume) { }
 
 	public static void SetBusAnalyzer(bool sw) { }
 }

@@ -11,7 +11,7 @@ public class SpringPanel : MonoBehaviour
 	{
 		UIPanel panel = GetComponent<UIPanel>();
 		Vector3 before = transform.localPosition;
-		Vector3 after = before + (target - before) * NGUIMath.SpringLerp(strength, UITweener.UnscaledDelta());
+		Vector3 after = before + (target - before) * NGUIMath.SpringLerp(strength, Time.unscaledDeltaTime);
 		bool done = (after - target).sqrMagnitude < 0.01f;
 		if (done) after = target;
 		transform.localPosition = after;

@@ -74,7 +74,7 @@ public abstract class UITweener : MonoBehaviour
 	void Update()
 	{
 		if (sGuards > 0) sRunning.Add(this);
-		float delta = ignoreTimeScale ? UnscaledDelta() : Time.deltaTime;
+		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
 		float time = ignoreTimeScale ? Time.unscaledTime : Time.time;
 		if (!mStarted)
 		{
@@ -132,23 +132,6 @@ public abstract class UITweener : MonoBehaviour
 				if (ed != null && !ed.oneShot) EventDelegate.Add(onFinished, ed, false);
 		mFinishing = null;
 		current = before;
-	}
-
-	// Seconds of real time in this frame, whatever Time.timeScale is.
-	static int sFrame = -1;
-	static float sLastUnscaled, sUnscaledDelta;
-
-	internal static float UnscaledDelta()
-	{
-		int f = Time.frameCount;
-		if (f != sFrame)
-		{
-			sUnscaledDelta = (f == sFrame + 1) ? Time.unscaledTime - sLastUnscaled
-				: (Time.timeScale > 0f ? Time.deltaTime / Time.timeScale : 0f);
-			sFrame = f;
-			sLastUnscaled = Time.unscaledTime;
-		}
-		return sUnscaledDelta;
 	}
 
 	// ---- playing ----

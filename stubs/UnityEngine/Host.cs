@@ -38,7 +38,6 @@ namespace UnityEngine
 		static bool s_Loading;   // a scene load is running (a load it asks for waits for the next frame's end)
 		internal static bool s_InEndOfFrame;
 		internal static bool s_QuitRequested;
-		static string s_ResourcesPath;
 
 		// ================= public host API =================
 
@@ -70,11 +69,7 @@ namespace UnityEngine
 			});
 		}
 
-		public static string ResourcesPath
-		{
-			get { return s_ResourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-			set { s_ResourcesPath = value; }
-		}
+		public static string ResourcesPath { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		// As Application.LoadLevel: inside a frame the load happens at its end; outside a frame, at once.
 		public static void LoadScene(string name)
@@ -109,7 +104,7 @@ namespace UnityEngine
 					if (mb.m_EnableCalled && !mb.m_Destroyed && mb.m_Started) CallMessage(mb, "Update");
 				Coroutines.Resume(false);
 				Invocations.Run();
-				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				foreach (MonoBehaviour mb in list)   // one added since has not started
 					if (mb.m_EnableCalled && !mb.m_Destroyed && mb.m_Started) CallMessage(mb, "LateUpdate");
 
 				s_InEndOfFrame = true;
@@ -619,8 +614,11 @@ namespace UnityEngine
 		// Scripts that only a scene file holds: wired to its controller by a serialized field, and held by no field of
 		// the code (so nothing finds them). The scene is loaded with them, on blank children of its root.
 		static HashSet<Type> s_Held;
+		static readonly Dictionary<Type, List<Type>> s_ScriptsOf = new Dictionary<Type, List<Type>>();
 		static List<Type> SceneScripts(Type controller)
 		{
+			List<Type> list;
+			if (s_ScriptsOf.TryGetValue(controller, out list)) return list;
 			if (s_Held == null)
 			{
 				s_Held = new HashSet<Type>();
@@ -629,7 +627,7 @@ namespace UnityEngine
 						foreach (FieldInfo f in t.GetFields(AnyInstance | BindingFlags.Static))
 							s_Held.Add(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType);
 			}
-			List<Type> list = new List<Type>();
+			s_ScriptsOf[controller] = list = new List<Type>();
 			foreach (Type t in controller.Assembly.GetTypes())
 				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !s_Held.Contains(t)
 					&& Array.Exists(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), f => IsSerialized(f) && f.FieldType == controller))
@@ -675,8 +673,9 @@ namespace UnityEngine
 		// that is shown, as in Unity.
 		internal static Component AddBlank(GameObject go, Type type, Action<Component> setup = null, int depth = 1)
 		{
+			if (Object.IsNull(go) || !go.m_Blank || s_SceneFill == null) return null;
 			type = Concrete(type);
-			if (Object.IsNull(go) || !go.m_Blank || s_SceneFill == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
 				|| type == typeof(Transform) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
 				return null;
 			bool outer = s_Deferring;

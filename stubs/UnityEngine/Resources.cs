@@ -37,7 +37,6 @@ namespace UnityEngine
 		{
 			string file = Find(path);
 			if (file == null) return null;
-			byte[] bytes = File.ReadAllBytes(file);
 			Object asset;
 			GameObject prefab;
 			if (Path.GetExtension(file) == ".prefab")
@@ -48,10 +47,10 @@ namespace UnityEngine
 			else if (Array.IndexOf(s_ImageExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0)
 			{
 				Texture2D tex = new Texture2D(2, 2);
-				tex.LoadImage(bytes);
+				tex.LoadImage(File.ReadAllBytes(file));
 				asset = tex;
 			}
-			else asset = new TextAsset(bytes);
+			else asset = new TextAsset(File.ReadAllBytes(file));
 			if (!systemTypeInstance.IsInstanceOfType(asset)) return null;
 			asset.name = Path.GetFileNameWithoutExtension(file);
 			return asset;

@@ -11,6 +11,7 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
 
 		public static float timeScale
@@ -25,6 +26,7 @@ namespace UnityEngine
 		internal static void BeginFrame(float dt)
 		{
 			frameCount++;
+			unscaledDeltaTime = dt;
 			deltaTime = dt * s_TimeScale;
 			unscaledTime += dt;
 			time += deltaTime;
@@ -32,7 +34,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = 0f;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
 			frameCount = 0;
 			s_TimeScale = 1f;
 		}
