@@ -395,7 +395,7 @@ namespace GameServer
 			state.friendNum = 0;
 			state.systemMst = new PlayerData.SystemMst();
 			state.lovelyRanking = LovelyRanking(p);
-			return state;
+			return EventState(p, state);   // every answer that holds the state names the event (the game keeps the last)
 		}
 
 		PlayerData.BadgeInfo Badge(Player p)

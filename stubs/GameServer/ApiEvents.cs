@@ -27,12 +27,6 @@ namespace GameServer
 			playerCalls["event_common/get_char_ranking_top"] = c => EventRanking(c, Int(c.args, "char_id"), true);
 			playerCalls["event_common/get_char_ranking_user"] = c => EventRanking(c, Int(c.args, "char_id"), false);
 			playerCalls["event_common/get_char_ranking_char"] = EventCharacterPoints;
-			// The player's state names the event of the event master (Api.State does not know the events).
-			foreach (string name in new[] { "user_data/get_state", "user_data/get_detail" })
-			{
-				Func<Call, object> state = playerCalls[name];
-				playerCalls[name] = c => EventState(c.player, (PlayerData.State)state(c));
-			}
 		}
 
 		#region take-over
