@@ -12,8 +12,7 @@ public class BootTests
 	{
 		int from = GameServerProcess.Lines().Length;
 		GameServerProcess.DropNext = dropped;
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
+		TitleTests.PlayerAt(PlayerData.TutorialMainID.NONE);
 		string uuid = PlayerPrefs.GetString("GaiaUserUUID");
 		Assert.NotEmpty(uuid);
 		Assert.NotNull(Singleton<UserStatus>.GetInstance().sKey.sid);

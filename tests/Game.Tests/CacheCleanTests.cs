@@ -14,14 +14,12 @@ public class CacheCleanTests
 		Frames.Tap("OnClickCleanCache");
 		SystemDialogBase ask = Find<TitleController>().m_CleanCache;
 		Assert.True(ask.gameObject.activeInHierarchy);
-		Frames.Step(30);
-		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+		Frames.Answer();
 		Assert.True(Frames.StepUntil(() => SystemDialogController.GetInstance().IsActiveDialog()));
 		Assert.Equal("刪除快取", SystemDialogController.GetInstance().m_DialogTitleLabel.text);
 		Assert.Null(Singleton<MasterStatus>.GetInstance().versionMasterList);
 		Assert.Equal("", versions());
-		Frames.Step(30);
-		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+		Frames.Answer();
 		Assert.True(Frames.StepUntil(() => Find<Boot>() != null));
 		Assert.True(GameServerProcess.StepToTitle());   // the reboot comes back to the title, its masters fetched anew
 	}

@@ -65,4 +65,11 @@ static class Frames
 	{
 		for (int i = 0; i < frames; i++) Host.Step(1f / 60f);
 	}
+
+	/// <summary>A dialog's button tapped (its OK by default) once the dialog has had 30 frames to open.</summary>
+	public static void Answer(string button = "DecideBtn")
+	{
+		Step(30);
+		Tap("Close", "DialogPanel/InfoDialogBase/" + button);
+	}
 }

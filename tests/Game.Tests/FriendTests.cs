@@ -28,8 +28,7 @@ public class FriendTests
 
 	static Someone SignUp(string name)
 	{
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
+		TitleTests.PlayerAt(PlayerData.TutorialMainID.NONE);
 		int from = GameServerProcess.Lines().Length;
 		Requests.RequestOrderCreateCardDeck(1);
 		Requests.RequestOrderEntryPlayerName(name);

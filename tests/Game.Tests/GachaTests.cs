@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static CardFlow;
 using static TitleTests;
 
 // The steps the card and gacha tests share.
@@ -33,8 +34,7 @@ static class CardFlow
 	{
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls(call, from).Any(l => l.Contains(" refused"))));
 		Assert.True(Frames.StepUntil(() => SystemDialogController.GetInstance().IsActiveDialog()));
-		Frames.Step(30);
-		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+		Frames.Answer();
 		Assert.True(Frames.StepUntil(() => !Requests.GetIsRequesting()));
 		Assert.Empty(GameServerProcess.Calls(call, from).Where(l => l.Contains(" answered")));
 	}
@@ -60,8 +60,7 @@ static class CardFlow
 	// A new player on Home; with a character, the starter cast the tutorial's cast select makes for it.
 	public static void Home(int character = 0)
 	{
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
+		PlayerAt(PlayerData.TutorialMainID.NONE);
 		int from = GameServerProcess.Lines().Length;
 		GameServerProcess.NextRun("Home");
 		Assert.True(Answered("home_scene/index", from));
@@ -70,6 +69,28 @@ static class CardFlow
 		from = GameServerProcess.Lines().Length;
 		Requests.RequestOrderCreateCardDeck(character, false, true, true);
 		Assert.True(Answered("card_data/get_card_list", from));
+	}
+
+	// A new player with the starter cast (character 1 leads, as after the tutorial), started in the scene (as the scene
+	// open in the editor) until its call is answered.
+	public static void StarterCastIn(string scene, string call)
+	{
+		PlayerAt(PlayerData.TutorialMainID.NONE);
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderCreateCardDeck(1);
+		Assert.True(Answered("card_deck/create_starter", from));
+		GameServerProcess.NextRun(scene);
+		Assert.True(Answered(call, from));
+	}
+
+	// AP spent on a song (10 of a new player's 20), with the starter deck.
+	public static void PlaySong()
+	{
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestMusicalList(true);
+		Assert.True(Answered("musical/get_musical_list", from));
+		Requests.RequestOrderSpendByMusical(1001, 1);
+		Assert.True(Answered("musical/spend_by_musical", from));
 	}
 
 	// The gachas listed, then a press of a button as the gacha screen sends it.
@@ -156,8 +177,6 @@ public class GachaTests
 		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 1, buttonID = 1 }, true, true, true);
 		CardFlow.Refused("gachanew/draw_gacha", from);
 	}
-
-	static RequestManager Requests { get { return CardFlow.Requests; } }
 
 	[Fact]
 	public void TheTicketAndFriendGachasSpendTheirTicketAndGachaPoints()

@@ -14,13 +14,7 @@ public class GiftTests
 	// A new player with the starter cast (character 1 leads), in the backstage.
 	static void Backstage()
 	{
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
-		int from = GameServerProcess.Lines().Length;
-		Requests.RequestOrderCreateCardDeck(1);
-		Assert.True(Answered("card_deck/create_starter", from));
-		GameServerProcess.NextRun("Backstage");
-		Assert.True(Answered("backstage/update_backstage_status", from));
+		StarterCastIn("Backstage", "backstage/update_backstage_status");
 	}
 
 	static CharacterData Idol(int id) { return Status.GetCharaData(id); }

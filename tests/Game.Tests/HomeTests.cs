@@ -16,14 +16,20 @@ public class HomeTests
 		return Frames.StepUntil(() => GameServerProcess.Calls("home_scene/index", from).Length == 1 && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting());
 	}
 
-	[Fact]
-	public void HomeTakesItsDataAndTheDaysLoginBonusOnlyOnce()
+	// A new player on Home, its data taken; the server log's length before Home started.
+	internal static int NewPlayerHome()
 	{
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
+		TitleTests.PlayerAt(PlayerData.TutorialMainID.NONE);
 		int from = GameServerProcess.Lines().Length;
 		GameServerProcess.NextRun("Home");
 		Assert.True(HomeDataTaken(from));
+		return from;
+	}
+
+	[Fact]
+	public void HomeTakesItsDataAndTheDaysLoginBonusOnlyOnce()
+	{
+		int from = NewPlayerHome();
 		UserStatus status = Singleton<UserStatus>.GetInstance();
 		Assert.Single(GameServerProcess.Calls("ralnezo/login", from));
 		Assert.NotEmpty(status.playerState.lovelyRanking);
@@ -43,13 +49,9 @@ public class HomeTests
 	[Fact]
 	public void PresentButtonOpensTheBoxHoldingTheDaysBonus()
 	{
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
-		int from = GameServerProcess.Lines().Length;
-		GameServerProcess.NextRun("Home");
-		Assert.True(HomeDataTaken(from));
+		NewPlayerHome();
 		string bonus = Singleton<UserStatus>.GetInstance().loginBonus.bonusInfoList[0].text;
-		from = GameServerProcess.Lines().Length;
+		int from = GameServerProcess.Lines().Length;
 		Frames.Tap("OnClickPresent");
 		Assert.True(Frames.StepUntil(() => TitleTests.Find<PresentBoxSceneController>() != null));
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("present_box/get_list", from).Length == 1 && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));

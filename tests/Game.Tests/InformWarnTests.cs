@@ -8,13 +8,7 @@ public class InformWarnTests
 	[Fact]
 	public void TheTitleGoesOnOnceTheServerTookTheTickedNotice()
 	{
-		PlayerAt(PlayerData.TutorialMainID.NONE);
-		int from = GameServerProcess.Lines().Length;
-		Singleton<UserStatus>.GetInstance().playerBasic.warnData = new PlayerData.InformWarning { id = 7, titleh = "隱私權政策", message = "更新" };
-		CommonDialogCtrl notice = Find<TitleController>().m_informWarnCommonDialogCtrl;
-		notice.transform.parent = Find<TitleController>().transform;
-		Frames.Tap("SetSkipMain");
-		Assert.True(Frames.StepUntil(() => notice.gameObject.activeSelf));
+		NoticeShown(out int from);
 		Frames.Step(30);
 		Frames.Tap("OnClickInformWarnDialogCheckBoxClick");
 		Frames.Tap("OnClickInformWarnDialogOK");

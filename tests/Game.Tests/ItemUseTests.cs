@@ -4,26 +4,21 @@
 // way in: no scene loads it, and its test login asks the Tellarel plugin before the plugin has started.
 using UnityEngine;
 using Xunit;
+using static CardFlow;
 
 public class ItemUseTests
 {
-	static RequestManager Requests { get { return CardFlow.Requests; } }
-
 	[Fact]
 	public void AnApDrinkRefillsTheApASongTook()
 	{
 		CardFlow.Home(character: 1);
-		int from = GameServerProcess.Lines().Length;
-		Requests.RequestMusicalList(true);
-		Assert.True(CardFlow.Answered("musical/get_musical_list", from));
-		Requests.RequestOrderSpendByMusical(1001, 1);   // 10 of the 20 AP
-		Assert.True(CardFlow.Answered("musical/spend_by_musical", from));
+		CardFlow.PlaySong();   // 10 of the 20 AP
 		Assert.Equal(1, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.HEAL));
 
 		ItemUseDialogCtrl dialog = new GameObject("ItemUseDialog").AddComponent<ItemUseDialogCtrl>();
 		bool closed = false;
 		dialog.Open("ＡＰ恢復", "要使用ＡＰ恢復藥嗎？", "ＡＰ恢復了！", ItemData.TYPE.HEAL, () => closed = true);
-		from = GameServerProcess.Lines().Length;
+		int from = GameServerProcess.Lines().Length;
 		dialog.OnClickUse();
 		Assert.True(Frames.StepUntil(() => dialog.IsUse));
 		Assert.Single(GameServerProcess.Calls("item_data/use_item", from));

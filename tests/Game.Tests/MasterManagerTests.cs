@@ -40,8 +40,7 @@ public class MasterManagerTests
 	public void SecondSyncWithTheSameRevisionsDownloadsOnlyTheVersionMaster()
 	{
 		int from = GameServerProcess.Lines().Length;
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
+		TitleTests.PlayerAt(PlayerData.TutorialMainID.NONE);
 		Assert.True(GameServerProcess.Calls("common/get_master_recode", from).Length > 2);
 		int cards = Singleton<MasterStatus>.GetInstance().GetCardMstList.Count;
 		Assert.NotEqual(0, cards);

@@ -10,11 +10,7 @@ public class MenuNavigationTests
 	[Fact]
 	public void FooterAndBackButtonsFollowTheRememberedLevels()
 	{
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
-		int from = GameServerProcess.Lines().Length;
-		GameServerProcess.NextRun("Home");
-		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("home_scene/index", from).Length == 1 && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		HomeTests.NewPlayerHome();
 		Frames.Step(60);
 
 		Frames.Tap("OnClickStorySel");

@@ -27,8 +27,7 @@ public class NameEntryTests
 		NameEntryBase entry = NameEntry();
 		entry.nameInput.value = "Aoi";
 		Frames.Tap("OnClickNemeEntryDecide");   // the keyboard's submit
-		Frames.Step(30);
-		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+		Frames.Answer();
 		Assert.True(Frames.StepUntil(() => Find<Rhythm.RhythmController>() != null));
 		Assert.Contains("(MAIN 101", Assert.Single(GameServerProcess.Calls("story_data/finish_story", from)));
 		Assert.Single(GameServerProcess.Calls("user_data/entry_player_name_both", from));

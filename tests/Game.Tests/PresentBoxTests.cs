@@ -5,22 +5,16 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static CardFlow;
 using static TitleTests;
 
 public class PresentBoxTests
 {
-	static RequestManager Requests { get { return MonoSingleton<RequestManager>.GetInstance(); } }
-	static UserStatus Status { get { return Singleton<UserStatus>.GetInstance(); } }
-
 	// A new player on Home, then in the present box with the day's login bonus waiting.
 	static PresentBoxSceneController OpenBox()
 	{
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
+		HomeTests.NewPlayerHome();
 		int from = GameServerProcess.Lines().Length;
-		GameServerProcess.NextRun("Home");
-		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("home_scene/index", from).Length == 1 && !Requests.GetIsRequesting()));
-		from = GameServerProcess.Lines().Length;
 		Frames.Tap("OnClickPresent");
 		Assert.True(Frames.StepUntil(() => Find<PresentBoxSceneController>() != null));
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("present_box/get_list", from).Length == 1 && !Requests.GetIsRequesting()));

@@ -42,25 +42,9 @@ public class ShopTests
 	// A new player with the starter cast (as after the tutorial) in the shop hub, started as the scene open in the editor.
 	static DialogBuilder ShopAllTop()
 	{
-		GameServerProcess.FirstRun();
-		Assert.True(GameServerProcess.StepToTitle());
-		int from = GameServerProcess.Lines().Length;
-		Requests.RequestOrderCreateCardDeck(1);
-		Assert.True(Answered("card_deck/create_starter", from));
-		GameServerProcess.NextRun("ShopAllTop");
-		Assert.True(Answered("purchase/list_android", from));
+		StarterCastIn("ShopAllTop", "purchase/list_android");
 		Frames.Step(30);
 		return DialogParts(TitleTests.Find<ShopAllTopController>());
-	}
-
-	// AP spent on a song, with the starter deck.
-	static void PlaySong()
-	{
-		int from = GameServerProcess.Lines().Length;
-		Requests.RequestMusicalList(true);
-		Assert.True(Answered("musical/get_musical_list", from));
-		Requests.RequestOrderSpendByMusical(1001, 1);
-		Assert.True(Answered("musical/spend_by_musical", from));
 	}
 
 	[Fact]
@@ -138,9 +122,8 @@ public class ShopTests
 	static GameObject Buy(MonoBehaviour shop, int row, string buttonName = "BuyBtn", string answer = "DecideBtn")
 	{
 		Frames.Tap("OnClickChangeItem", "ListBase/BaseFrame/ClipPanel/" + row + "_ItemFrameBase(Clone)/" + buttonName);
-		Frames.Step(30);
 		GameObject dialog = shop.transform.parent.Find("ChangeCheckDialog").gameObject;
-		Frames.Tap("Close", "DialogPanel/InfoDialogBase/" + answer);
+		Frames.Answer(answer);
 		Frames.Step(30);
 		return dialog;
 	}

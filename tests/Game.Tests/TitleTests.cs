@@ -119,6 +119,19 @@ public class TitleTests
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/get_basic", from).Length == 1));
 	}
 
+	// J04: a new player on the title with a notice (the privacy policy's, id 7) in their basic data; the title tapped
+	// until the notice shows. from: the server log's length before.
+	internal static CommonDialogCtrl NoticeShown(out int from)
+	{
+		PlayerAt(Step.NONE);
+		from = GameServerProcess.Lines().Length;
+		Singleton<UserStatus>.GetInstance().playerBasic.warnData = new PlayerData.InformWarning { id = 7, titleh = "隱私權政策", message = "更新" };
+		CommonDialogCtrl notice = Find<TitleController>().m_informWarnCommonDialogCtrl;
+		Frames.Tap("SetSkipMain");
+		Assert.True(Frames.StepUntil(() => notice.gameObject.activeSelf));
+		return notice;
+	}
+
 	// J04: a notice in the player's basic data is shown before the download; the server is told it was read only
 	// when its box is ticked, and the game goes on either way.
 	[Theory]
@@ -126,18 +139,13 @@ public class TitleTests
 	[InlineData(true)]
 	public void NoticeIsAcknowledgedOnlyWhenTickedAndNeverHoldsTheGame(bool ticked)
 	{
-		PlayerAt(Step.NONE);
-		int from = GameServerProcess.Lines().Length;
-		Singleton<UserStatus>.GetInstance().playerBasic.warnData = new PlayerData.InformWarning { id = 7, titleh = "隱私權政策", message = "更新" };
-		CommonDialogCtrl notice = Find<TitleController>().m_informWarnCommonDialogCtrl;
-		Frames.Tap("SetSkipMain");
-		Assert.True(Frames.StepUntil(() => notice.gameObject.activeSelf));
+		CommonDialogCtrl notice = NoticeShown(out int from);
 		Assert.Equal("隱私權政策", notice.transform.Find("DialogPanel/InfoDialogBase/TitleLabel").GetComponent<UILabel>().text);
 		Frames.Step(30);
 		if (ticked) Frames.Tap("OnClickInformWarnDialogCheckBoxClick");
 		Frames.Tap("OnClickInformWarnDialogOK");
 		Assert.True(Frames.StepUntil(() => !notice.gameObject.activeSelf));
-		if (ticked)   // the server stand-in does not answer this call yet, so the title waits on it here
+		if (ticked)   // the call is sent (InformWarnTests follows it to its answer and the title going on)
 			Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/set_inform_warn_received", from).Length == 1));
 		else
 		{
