@@ -98,7 +98,7 @@ public static class PlayerHost
 				banner.menuCommonDisp = ((HomeController)c).sceneMain.Find("MenuCommonDispPanel/MenuCommonDisp").GetComponent<MenuCommonDisp>();
 			}),
 			("SelRhythm", typeof(Rhythm.SelMusicalManager), c => Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null)),
-			("Rhythm", typeof(Rhythm.RhythmController), null),
+			("Rhythm", typeof(Rhythm.RhythmController), c => Lanes()),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
 			("StoryMain", typeof(StoryMainController), null),
 			("CardMain", typeof(CardMainController), null),
@@ -146,6 +146,7 @@ public static class PlayerHost
 			bool first = testLogin && name == scene;
 			Host.RegisterScene(name, controller, c =>
 			{
+				Debug.Log("Scene " + name);
 				// A SceneCtrlBase scene holds its guard mask, a texture, under its guard mask layer, and its sceneMain
 				// hidden until the controller starts it (StartSceneMain).
 				if (c is SceneCtrlBase)
@@ -183,6 +184,21 @@ public static class PlayerHost
 			UnityEngine.Object.DontDestroyOnLoad(sound.AddComponent<AdxSoundManager>());
 		}
 		if (SystemDialogController.GetInstance() == null) GameObject.Find("SystemDialog")?.GetComponent<SystemDialogController>();
+	}
+
+	// The rhythm scene's eight lanes (Panels/PEx0..7), four across in two rows, each pressed within its Collision box,
+	// and the whole area's box (AllCollision), seen by its orthographic camera.
+	static void Lanes()
+	{
+		Camera.main.orthographic = true;
+		Transform panels = GameObject.Find("Panels").transform;
+		panels.Find("AllCollision").GetComponent<BoxCollider2D>().size = new Vector2(16f, 8f);
+		for (int i = 0; i < Rhythm.RhythmGameData.PanelNum; i++)
+		{
+			Transform lane = panels.Find("PEx" + i);
+			lane.localPosition = new Vector3(i % 4 * 4f - 6f, i < 4 ? 2f : -2f, 0f);
+			lane.Find("Collision").GetComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
+		}
 	}
 
 	// The scene's own panels, which nothing else makes: at their places under its sceneMain ("" for sceneMain

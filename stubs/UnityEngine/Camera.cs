@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not rebuilt): Camera keeps its settings and maps screen, viewport and world points
-// from its transform and a perspective projection (Unity's default, as nothing here makes a camera orthographic);
-// nothing is drawn. A scene holds a main camera.
+// from its transform and its projection: perspective (Unity's default) or orthographic, as the scene sets it; nothing is
+// drawn. A scene holds a main camera.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,6 +17,7 @@ namespace UnityEngine
 		const float FieldOfView = 60f; // Unity's default vertical field of view
 
 		public float depth { get; set; }
+		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public int cullingMask { get; set; } = -1;
 		public int eventMask { get; set; } = -1;
@@ -52,7 +53,7 @@ namespace UnityEngine
 		}
 
 		// Half the view's height at distance z in front of the camera.
-		static float HalfHeight(float z) => z * (float)System.Math.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
+		float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)System.Math.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
 
 		float Aspect => (float)pixelWidth / pixelHeight;
 

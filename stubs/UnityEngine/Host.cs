@@ -85,6 +85,7 @@ namespace UnityEngine
 			try
 			{
 				Time.BeginFrame(deltaTime);
+				Input.NextFrame();
 				RunPosts();
 				for (int i = s_TimedDestroys.Count - 1; i >= 0; i--)
 				{
@@ -155,6 +156,7 @@ namespace UnityEngine
 			s_Chain.Clear();
 			s_QuitRequested = false;
 			Time.Reset();
+			Input.Reset();
 			PlayerPrefs.Forget();
 		}
 

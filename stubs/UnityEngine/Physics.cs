@@ -17,12 +17,19 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public bool OverlapPoint(Vector2 point) => false;
+		public virtual bool OverlapPoint(Vector2 point) => false;
 	}
 
+	// Its box, centred on its object and scaled with it (rotation aside), holds a point while it is enabled and shown.
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
+
+		public override bool OverlapPoint(Vector2 point)
+		{
+			Vector3 at = transform.position, scale = transform.lossyScale;
+			return isActiveAndEnabled && Mathf.Abs(point.x - at.x) * 2f <= Mathf.Abs(size.x * scale.x) && Mathf.Abs(point.y - at.y) * 2f <= Mathf.Abs(size.y * scale.y);
+		}
 	}
 
 	public struct Ray

@@ -51,14 +51,7 @@ static class Frames
 	/// for a method without a parameter, arg names the button pressed (its press tween is UITweener.current).</summary>
 	public static void Tap(string method, string arg = null)
 	{
-		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(mb => mb.GetType().GetMethods().Any(m => m.Name == method)).Select(mb => mb.gameObject).Distinct().ToArray())
-		{
-			UITweener was = UITweener.current;
-			if (arg != null && go.GetComponents<MonoBehaviour>().All(mb => mb.GetType().GetMethods().All(m => m.Name != method || m.GetParameters().Length == 0)))
-				UITweener.current = go.transform.Find(arg + "/Press")?.GetComponent<TweenScale>() ?? was;
-			go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
-			UITweener.current = was;
-		}
+		Device.Line(method + (arg == null ? "" : " " + arg));
 	}
 
 	public static void Step(int frames)
