@@ -40,7 +40,13 @@ public static class PlayerHost
 				case FriendGoListCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case DetailPanelMain d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedTweenScale); break;
 				case ProfileInputCtrl d: Ends(d.transform.Find("InputDialog").GetComponent<TweenScale>(), d.OnFinishedScale); break;
-				case SortPanelController d: Ends(d.transform.Find("CmnWindowPanel/BaseSprite").GetComponent<TweenScale>(), d.OnFinishedWindowScale); break;
+				case SortPanelController d:   // its window's slots, as many as the longest sort list (the card list's 14)
+					Ends(d.transform.Find("CmnWindowPanel/BaseSprite").GetComponent<TweenScale>(), d.OnFinishedWindowScale);
+					for (int i = 0; i < 14; i++)
+						EventDelegate.Add(d.transform.Find("CmnWindowPanel/BaseSprite/SortContainer/SortButton" + i).GetComponent<UIButtonCustom>().onClick, d.OnClickSortButton);
+					foreach (string button in new[] { "MainButton", "SubButton" })
+						EventDelegate.Add(d.transform.Find("ButtonContainer/" + button).GetComponent<UIButtonCustom>().onClick, d.OnClickMainButton);
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);
@@ -102,7 +108,11 @@ public static class PlayerHost
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
 			("StoryMain", typeof(StoryMainController), null),
 			("CardMain", typeof(CardMainController), null),
-			("EtcMenu", typeof(EtcMenuMainController), null),
+			("EtcMenu", typeof(EtcMenuMainController), c =>   // its option and friend panels beside it, hidden until it shows one
+			{
+				c.transform.parent = GameObject.Find("EtcMenu").transform;
+				foreach (string panel in new[] { "OptionMenuPanel", "FriendMenuPanel" }) c.transform.parent.Find(panel).gameObject.SetActive(false);
+			}),
 			("Album", typeof(AlbumController), null),
 			("AlbumTop", typeof(AlbumTopController), c => Panels(c, ("", typeof(AlbumTopBaseMain)))),
 			("Trophy", typeof(TrophyController), null),
