@@ -35,6 +35,21 @@ public static class PlayerHost
 					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case MenuCommonDisp d:   // its jewel shop, hidden until opened
+					d.transform.Find("ShopDialog").gameObject.SetActive(false);
+					d.transform.Find("ShopDialog").GetComponent<ShopDialogCtrl>();
+					break;
+				case ShopDialogCtrl d:   // its dialogs, hidden until shown; the age dialogs' close goes to the shop
+					foreach (string dialog in new[] { "JewelDialogBase", "AgeCheckDialog2Base", "AgeCheckInfoDialogBase", "ShopInfoPanel" })
+						d.transform.Find(dialog).gameObject.SetActive(false);
+					d.transform.Find("JewelDialogBase").GetComponent<TweenScale>().from = Vector3.zero;
+					Ends(d.transform.Find("AgeCheckDialog2Base").GetComponent<TweenScale>(), d.OnFinishedAgeCheck);
+					Ends(d.transform.Find("AgeCheckInfoDialogBase").GetComponent<TweenScale>(), d.OnFinishedAgeCheckInfo);
+					break;
+				case DialogBuilder d:   // the scenes' dialog: its frame, title, message and decide, cancel and close buttons
+					foreach (string part in new[] { "DialogBaseSpr", "TitleBaseLabel", "MessageBaseLabel", "DecideBtnBase", "CancelBtnBase", "CloseBtnBase" })
+						d.transform.Find(part).gameObject.GetComponent(part.EndsWith("Spr") ? typeof(UISprite) : part.EndsWith("Label") ? typeof(UILabel) : typeof(UIButtonCustom));
+					break;
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MarkListDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case FriendGoListCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;

@@ -1,10 +1,12 @@
 // J45 / issue 7: the first purchase of a session goes through the age dialogs (AgeCheckDialog2Ctrl, then
-// AgeCheckInfoDialogCtrl), whose results reach ShopDialogCtrl through their close tweens, as the prefab wires them.
+// AgeCheckInfoDialogCtrl), whose results reach ShopDialogCtrl through their close tweens, as the prefab wires them
+// (Player/PlayerHost.cs).
 // The store's calls are caught by a connector that records them and never answers.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -26,8 +28,8 @@ public class AgeCheckTests : System.IDisposable
 	GameObject m_infoPanel;
 	UILabel m_infoPanelTitle;
 
-	// The shop as MenuCommonDisp holds it, opened (OnEnable asks the product list and the stored age), and a BUY
-	// pressed in the jewel dialog before the stored age has come back.
+	// The shop as the common menu (MenuCommonDisp) holds it in the Player, opened (OnEnable asks the product list and
+	// the stored age), and a BUY pressed in the jewel dialog before the stored age has come back.
 	void OpenShopAndBuy()
 	{
 		Frames.Reset();
@@ -37,34 +39,21 @@ public class AgeCheckTests : System.IDisposable
 		Singleton<UserStatus>.GetInstance().sKey = new Ralnezo.CmnAccount.SessionKey { sid = "sid" };
 		Wire.Sent.Clear();
 		Dorbetor.Http.Init(() => new Wire());
+		RuntimeHelpers.RunClassConstructor(typeof(PlayerHost).TypeHandle);   // how the Player's prefabs hold their parts
+		Host.RegisterScene("Menu", typeof(UIPanel));   // a scene holding the common menu
+		Host.LoadScene("Menu");
 
-		GameObject shop = new GameObject("ShopDialog");
-		shop.SetActive(false);
-		shop.transform.parent = new GameObject("MenuCommonDisp").transform;
-		Child(shop, "RequestCtrl", false).AddComponent<RequestCtrl>();
-		JewelDialogCtrl jewel = Child(shop, "JewelDialogBase", true).AddComponent<JewelDialogCtrl>();
-		m_shop = shop.AddComponent<ShopDialogCtrl>();
-
-		GameObject age = Dialog(shop, "AgeCheckDialog2Base", m_shop.OnFinishedAgeCheck);
-		Label(age, "YearLabel");
-		Label(age, "MonthLabel");
-		m_age = age.AddComponent<AgeCheckDialog2Ctrl>();
-		GameObject info = Dialog(shop, "AgeCheckInfoDialogBase", m_shop.OnFinishedAgeCheckInfo);
-		Label(info, "MsgLabel");
-		m_info = info.AddComponent<AgeCheckInfoDialogCtrl>();
-		m_infoPanel = Child(shop, "ShopInfoPanel", false);
-		GameObject panelDialog = Dialog(m_infoPanel, "ShopInfoDialogBase", null);
-		panelDialog.SetActive(true);
-		ShopInfoPanelCtrl panel = panelDialog.AddComponent<ShopInfoPanelCtrl>();
-		EventDelegate.Add(panelDialog.GetComponent<TweenScale>().onFinished, panel.OnFinishedScale);
-		m_infoPanelTitle = Label(panelDialog, "TitleLabel");
-		Label(panelDialog, "MsgLabel");
-
-		shop.SetActive(true);
+		m_shop = GameObject.Find("MenuCommonDisp").GetComponent<MenuCommonDisp>().transform.Find("ShopDialog").GetComponent<ShopDialogCtrl>();
+		m_shop.gameObject.SetActive(true);
 		Frames.Step(3);
 		Assert.Contains(Wire.Sent, u => u.StartsWith("purchase/find_age_limit/"));
+		GameObject age = m_shop.transform.Find("AgeCheckDialog2Base").gameObject;
+		m_age = age.GetComponent<AgeCheckDialog2Ctrl>();
+		m_info = m_shop.transform.Find("AgeCheckInfoDialogBase").GetComponent<AgeCheckInfoDialogCtrl>();
+		m_infoPanel = m_shop.transform.Find("ShopInfoPanel").gameObject;
+		m_infoPanelTitle = m_infoPanel.transform.Find("ShopInfoDialogBase/TitleLabel").GetComponent<UILabel>();
 
-		jewel.result = JewelDialogCtrl.RESULT.BUY;
+		m_shop.transform.Find("JewelDialogBase").GetComponent<JewelDialogCtrl>().result = JewelDialogCtrl.RESULT.BUY;
 		m_shop.OnFinishedJewel();
 		Assert.True(age.activeSelf);
 		Assert.True(Frames.StepUntil(() => age.transform.localScale == Vector3.one, 2));
@@ -75,7 +64,7 @@ public class AgeCheckTests : System.IDisposable
 	{
 		OpenShopAndBuy();
 
-		m_age.SendMessage("OnClickClose");
+		Frames.Tap("OnClickClose");
 		Assert.True(Frames.StepUntil(() => m_infoPanel.activeSelf, 2));
 
 		Assert.Equal("取消購買", m_infoPanelTitle.text);
@@ -89,23 +78,23 @@ public class AgeCheckTests : System.IDisposable
 	public void TheDecidedBirthMonthIsConfirmedThenSentAsSetAge()
 	{
 		OpenShopAndBuy();
-		for (int i = 0; i < 5; i++) m_age.SendMessage("OnClickYearDown");   // 1995
-		m_age.SendMessage("OnClickMonthDown");                                // December
+		for (int i = 0; i < 5; i++) Frames.Tap("OnClickYearDown");   // 1995
+		Frames.Tap("OnClickMonthDown");                                // December
 
 		// decide -> the confirmation shows what was entered; its cancel goes back to the age dialog
-		m_age.SendMessage("OnClickDecide");
-		Assert.True(Frames.StepUntil(() => m_info.transform.localScale == Vector3.one, 2));
+		Frames.Tap("OnClickDecide");
+		Assert.True(Frames.StepUntil(() => m_info.gameObject.activeSelf && m_info.transform.localScale == Vector3.one, 2));
 		Assert.False(m_age.gameObject.activeSelf);
 		Assert.StartsWith("出生年月：1995年12月", Utility.FindChild(m_info.transform, "MsgLabel").GetComponent<UILabel>().text);
-		m_info.SendMessage("OnClickCancel");
+		Frames.Tap("OnClickCancel");
 		Assert.True(Frames.StepUntil(() => m_age.gameObject.activeSelf && !m_info.gameObject.activeSelf, 2));
 		Assert.DoesNotContain(Wire.Sent, u => u.StartsWith("purchase/update_age_limit/"));
 
 		// decide again, OK -> the server is given the calendar year and the 1-based month
 		Frames.StepUntil(() => m_age.transform.localScale == Vector3.one, 2);
-		m_age.SendMessage("OnClickDecide");
-		Assert.True(Frames.StepUntil(() => m_info.transform.localScale == Vector3.one, 2));
-		m_info.SendMessage("OnClickOk");
+		Frames.Tap("OnClickDecide");
+		Assert.True(Frames.StepUntil(() => m_info.gameObject.activeSelf && m_info.transform.localScale == Vector3.one, 2));
+		Frames.Tap("OnClickOk");
 		Assert.True(Frames.StepUntil(() => Wire.Sent.Any(u => u.StartsWith("purchase/update_age_limit/")), 2));
 
 		string sent = Wire.Sent.First(u => u.StartsWith("purchase/update_age_limit/")).Substring("purchase/update_age_limit/".Length);
@@ -119,35 +108,6 @@ public class AgeCheckTests : System.IDisposable
 	public void Dispose()
 	{
 		PurchaseService.destroy();
-	}
-
-	// ---- the prefab's parts ----
-
-	static GameObject Child(GameObject parent, string name, bool active)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(active);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	// A hidden dialog that opens and closes with a scale tween, whose end the prefab sends to owner.
-	static GameObject Dialog(GameObject parent, string name, EventDelegate.Callback owner)
-	{
-		GameObject go = Child(parent, name, false);
-		go.transform.localScale = Vector3.zero;
-		TweenScale scale = go.AddComponent<TweenScale>();
-		scale.from = Vector3.zero;
-		scale.to = Vector3.one;
-		scale.duration = 0.1f;
-		scale.enabled = false;
-		if (owner != null) EventDelegate.Add(scale.onFinished, owner);
-		return go;
-	}
-
-	static UILabel Label(GameObject parent, string name)
-	{
-		return Child(parent, name, true).AddComponent<UILabel>();
 	}
 
 	static void SetStatic(System.Type type, string field, object value)
