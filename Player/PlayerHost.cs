@@ -132,8 +132,8 @@ public static class PlayerHost
 			("AlbumTop", typeof(AlbumTopController), c => Panels(c, ("", typeof(AlbumTopBaseMain)))),
 			("Trophy", typeof(TrophyController), null),
 			("GachaMain", typeof(GachaMainController), null),
-			("GoodsShop", typeof(GoodsShopController), null),
-			("ItemShop", typeof(ItemShopController), null),
+			("GoodsShop", typeof(GoodsShopController), c => ShopList(((GoodsShopController)c).m_goodsBase, typeof(GoodsShopMainBaseMain))),
+			("ItemShop", typeof(ItemShopController), c => ShopList(((ItemShopController)c).m_itemBase, typeof(ItemShopMainBaseMain))),
 			("ShopAllTop", typeof(ShopAllTopController), null),
 			("CharaProfile", typeof(CharaProfileController), null),
 			("Backstage", typeof(BackstageController), c => Panels(c, ("", typeof(BackstageBaseMain)))),
@@ -239,6 +239,13 @@ public static class PlayerHost
 			t.gameObject.GetComponent(panel);
 			if (!shown) t.gameObject.SetActive(false);
 		}
+	}
+
+	// A shop's list panel under its base (MainBase), which the controller shows once the shop's data are in.
+	static void ShopList(Transform shop, Type panel)
+	{
+		shop.gameObject.SetActive(false);
+		shop.Find("MainBase").gameObject.GetComponent(panel);
 	}
 
 	// The download window's events, as the scene wires them to its controller's methods (none: left blank).

@@ -1,6 +1,7 @@
-// J46 the shop hub (ShopAllTop): jewels enlarge the card box or refill AP, through the controller's confirm and
-// result dialogs; J47 the item shop and J48 the goods shop, reached from the hub, sell for jewels and for tickets
-// within each product's trade limit. The server stand-in keeps the jewel, ticket, AP and limit checks in force.
+// J46 the shop hub (ShopAllTop), reached from Home's shop button: jewels enlarge the card box or refill AP, through the
+// controller's confirm and result dialogs (the scene's dialog builder, its buttons pressed as NGUI clicks them); J47 the
+// item shop and J48 the goods shop, reached from the hub, sell for jewels and for tickets within each product's trade
+// limit. The server stand-in keeps the jewel, ticket, AP and limit checks in force.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,24 +11,6 @@ public class ShopTests
 {
 	static PlayerData.State State { get { return Status.playerState; } }
 
-	// The scene's dialog, as the scene holds it under its dialog builder (the scene stand-in leaves it blank).
-	static DialogBuilder DialogParts(SceneCtrlBase scene)
-	{
-		DialogBuilder builder = scene.dialogBuilder;
-		System.Action<string, System.Type> part = (name, type) =>
-		{
-			var go = new GameObject(name, type);
-			go.transform.parent = builder.transform;
-		};
-		part("DialogBaseSpr", typeof(UISprite));
-		part("TitleBaseLabel", typeof(UILabel));
-		part("MessageBaseLabel", typeof(UILabel));
-		foreach (string button in new[] { "DecideBtnBase", "CancelBtnBase", "CloseBtnBase" }) part(button, typeof(UIButtonCustom));
-		builder.SearchBasicComponent(true);
-		builder.AppendComponent<UIButtonCustom>();
-		return builder;
-	}
-
 	static string Dialog(DialogBuilder builder)
 	{
 		return builder.AccessComponent<UILabel>("TitleBaseLabel").text;
@@ -35,16 +18,18 @@ public class ShopTests
 
 	static void Press(DialogBuilder builder, string button)
 	{
-		builder.AccessComponent<UIButtonCustom>(button).SendMessage("OnClick");
+		Frames.Tap("@" + button);
 		Frames.Step(30);
 	}
 
-	// A new player with the starter cast (as after the tutorial) in the shop hub, started as the scene open in the editor.
+	// A new player with the starter cast (as after the tutorial) on Home, its shop button pressed: the hub, shown.
 	static DialogBuilder ShopAllTop()
 	{
-		StarterCastIn("ShopAllTop", "purchase/list_android");
+		StarterCastIn("Home", "home_scene/index");
+		Frames.Tap("OnClickShopBtn");
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<ShopAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
 		Frames.Step(30);
-		return DialogParts(TitleTests.Find<ShopAllTopController>());
+		return TitleTests.Find<ShopAllTopController>().dialogBuilder;
 	}
 
 	[Fact]
@@ -105,17 +90,14 @@ public class ShopTests
 		Assert.Equal(25, State.cardAdd);
 	}
 
-	// A shop reached from the hub, with its list panel as the scene holds it under the controller's base (the scene
-	// stand-in leaves it blank), once the shop's data are in.
-	static T Shop<T>(string button, string lastCall) where T : MonoBehaviour
+	// A shop reached from the hub by its button: its list panel, once shown with the shop's data.
+	static T Shop<T>(string button) where T : MonoBehaviour
 	{
 		ShopAllTop();
-		int from = GameServerProcess.Lines().Length;
 		Frames.Tap(button);
-		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls(lastCall, from).Length == 1 && !Requests.GetIsRequesting()));
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<T>() != null && !Requests.GetIsRequesting()));
 		Frames.Step(10);
-		Transform shopBase = TitleTests.Find<ItemShopController>() != null ? TitleTests.Find<ItemShopController>().m_itemBase : TitleTests.Find<GoodsShopController>().m_goodsBase;
-		return shopBase.Find("MainBase").gameObject.AddComponent<T>();
+		return TitleTests.Find<T>();
 	}
 
 	// The product's button of row `row` pressed, and the confirm dialog answered with `button`.
@@ -133,7 +115,7 @@ public class ShopTests
 	[Fact]
 	public void ItemShopSellsForJewels()
 	{
-		ItemShopMainBaseMain shop = Shop<ItemShopMainBaseMain>("OnClickItemShop", "card_deck/get_deck_list");
+		ItemShopMainBaseMain shop = Shop<ItemShopMainBaseMain>("OnClickItemShop");
 		Assert.Equal(3, Status.itemShopItemList.Count);
 		int potions = Stock(2001), from = GameServerProcess.Lines().Length;
 		GameObject dialog = Buy(shop, 0);
@@ -150,7 +132,7 @@ public class ShopTests
 	[Fact]
 	public void ItemShopKeepsPremiumJewelsAndTradeLimits()
 	{
-		ItemShopMainBaseMain shop = Shop<ItemShopMainBaseMain>("OnClickItemShop", "card_deck/get_deck_list");
+		ItemShopMainBaseMain shop = Shop<ItemShopMainBaseMain>("OnClickItemShop");
 		Frames.Tap("OnClickChangeItem", "ListBase/BaseFrame/ClipPanel/1_ItemFrameBase(Clone)/BuyBtn");   // 30 bought jewels; the player has none
 		Frames.Step(30);
 		Assert.Equal("本道具需用付費夢石購買", shop.transform.parent.Find("JewelBuyCheckDialog/DialogPanel/InfoDialogBase/TitleLabel").GetComponent<UILabel>().text);
@@ -176,7 +158,7 @@ public class ShopTests
 	[Fact]
 	public void GoodsShopSellsForTicketsWithinTheTradeLimit()
 	{
-		GoodsShopMainBaseMain shop = Shop<GoodsShopMainBaseMain>("OnClickGoodsShop", "card_deck/get_deck_list");
+		GoodsShopMainBaseMain shop = Shop<GoodsShopMainBaseMain>("OnClickGoodsShop");
 		Assert.Equal(2, Status.goodsShopItemList.Count);
 		int from = GameServerProcess.Lines().Length;
 		Buy(shop, 1, "ChangeBtn");   // an avatar for 10 tickets, one in its sale window
@@ -185,11 +167,16 @@ public class ShopTests
 		Assert.True(shop.transform.parent.Find("ChangeDecideDialog").gameObject.activeSelf);
 		Assert.Equal(10, State.ticket);
 
+		Frames.Answer();
+
+		// sold out: its button off; the same row pressed again (the device still sends it) buys nothing
+		Assert.False(shop.transform.Find("ListBase/BaseFrame/ClipPanel/1_ItemFrameBase(Clone)/ChangeBtn").GetComponent<UIButtonCustom>().isEnabled);
 		from = GameServerProcess.Lines().Length;
-		Status.GoodsShopRequest = false;
-		Requests.RequestOrderBuyGoodsShopItem(2);   // sold out: nothing bought
+		Buy(shop, 1, "ChangeBtn");
 		Assert.True(Answered("goods_shop/buy_goods", from));
-		Assert.False(Status.GoodsShopRequest);
+		Assert.Contains("0 left", GameServerProcess.Calls("goods_shop/buy_goods", from).Single());
+		Frames.Step(5);
+		Assert.False(shop.transform.parent.Find("ChangeDecideDialog").gameObject.activeSelf);
 		int mark = GameServerProcess.Lines().Length;
 		Requests.RequestOrderBuyGoodsShopItem(1, 4);   // 12 tickets
 		Refused("goods_shop/buy_goods", mark);
