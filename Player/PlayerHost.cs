@@ -241,11 +241,13 @@ public static class PlayerHost
 		}
 	}
 
-	// A shop's list panel under its base (MainBase), which the controller shows once the shop's data are in.
+	// A shop's list panel under its base (MainBase), which the controller shows once the shop's data are in; beside the
+	// base, the card detail that the panel copies to show a banner's card, hidden.
 	static void ShopList(Transform shop, Type panel)
 	{
 		shop.gameObject.SetActive(false);
 		shop.Find("MainBase").gameObject.GetComponent(panel);
+		shop.parent.Find("CardDetailDisp").gameObject.SetActive(false);
 	}
 
 	// The download window's events, as the scene wires them to its controller's methods (none: left blank).
