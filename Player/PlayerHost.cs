@@ -39,7 +39,7 @@ public static class PlayerHost
 					d.transform.Find("ShopDialog").gameObject.SetActive(false);
 					d.transform.Find("ShopDialog").GetComponent<ShopDialogCtrl>();
 					break;
-				case ShopDialogCtrl d:   // its dialogs, hidden until shown; the age dialogs' close goes to the shop
+				case ShopDialogCtrl d:   // its dialogs, hidden until shown, opening from nothing; the age dialogs' close goes to the shop
 					foreach (string dialog in new[] { "JewelDialogBase", "AgeCheckDialog2Base", "AgeCheckInfoDialogBase", "ShopInfoPanel" })
 						d.transform.Find(dialog).gameObject.SetActive(false);
 					d.transform.Find("JewelDialogBase").GetComponent<TweenScale>().from = Vector3.zero;
