@@ -35,6 +35,21 @@ public static class PlayerHost
 					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case MenuCommonDisp d:   // its jewel shop, hidden until opened
+					d.transform.Find("ShopDialog").gameObject.SetActive(false);
+					d.transform.Find("ShopDialog").GetComponent<ShopDialogCtrl>();
+					break;
+				case ShopDialogCtrl d:   // its dialogs, hidden until shown, opening from nothing; the age dialogs' close goes to the shop
+					foreach (string dialog in new[] { "JewelDialogBase", "AgeCheckDialog2Base", "AgeCheckInfoDialogBase", "ShopInfoPanel" })
+						d.transform.Find(dialog).gameObject.SetActive(false);
+					d.transform.Find("JewelDialogBase").GetComponent<TweenScale>().from = Vector3.zero;
+					Ends(d.transform.Find("AgeCheckDialog2Base").GetComponent<TweenScale>(), d.OnFinishedAgeCheck);
+					Ends(d.transform.Find("AgeCheckInfoDialogBase").GetComponent<TweenScale>(), d.OnFinishedAgeCheckInfo);
+					break;
+				case DialogBuilder d:   // the scenes' dialog: its frame, title, message and decide, cancel and close buttons
+					foreach (string part in new[] { "DialogBaseSpr", "TitleBaseLabel", "MessageBaseLabel", "DecideBtnBase", "CancelBtnBase", "CloseBtnBase" })
+						d.transform.Find(part).gameObject.GetComponent(part.EndsWith("Spr") ? typeof(UISprite) : part.EndsWith("Label") ? typeof(UILabel) : typeof(UIButtonCustom));
+					break;
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MarkListDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case FriendGoListCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
@@ -117,8 +132,8 @@ public static class PlayerHost
 			("AlbumTop", typeof(AlbumTopController), c => Panels(c, ("", typeof(AlbumTopBaseMain)))),
 			("Trophy", typeof(TrophyController), null),
 			("GachaMain", typeof(GachaMainController), null),
-			("GoodsShop", typeof(GoodsShopController), null),
-			("ItemShop", typeof(ItemShopController), null),
+			("GoodsShop", typeof(GoodsShopController), c => ShopList(((GoodsShopController)c).m_goodsBase, typeof(GoodsShopMainBaseMain))),
+			("ItemShop", typeof(ItemShopController), c => ShopList(((ItemShopController)c).m_itemBase, typeof(ItemShopMainBaseMain))),
 			("ShopAllTop", typeof(ShopAllTopController), null),
 			("CharaProfile", typeof(CharaProfileController), null),
 			("Backstage", typeof(BackstageController), c => Panels(c, ("", typeof(BackstageBaseMain)))),
@@ -224,6 +239,15 @@ public static class PlayerHost
 			t.gameObject.GetComponent(panel);
 			if (!shown) t.gameObject.SetActive(false);
 		}
+	}
+
+	// A shop's list panel under its base (MainBase), which the controller shows once the shop's data are in; beside the
+	// base, the card detail that the panel copies to show a banner's card, hidden.
+	static void ShopList(Transform shop, Type panel)
+	{
+		shop.gameObject.SetActive(false);
+		shop.Find("MainBase").gameObject.GetComponent(panel);
+		shop.parent.Find("CardDetailDisp").gameObject.SetActive(false);
 	}
 
 	// The download window's events, as the scene wires them to its controller's methods (none: left blank).
