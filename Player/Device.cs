@@ -2,7 +2,8 @@
 // on the open scene. PATH names a shown object by the end of its path ("InfoDialogBase/DecideBtn"); "#N" after it
 // picks the Nth (from 0) of several.
 //   Method [ARG]        the button's handler, on every shown object that has it public; ARG, for a handler without a
-//                       parameter, names the button pressed (a path under that object), which a hidden button ignores
+//                       parameter, names the button pressed (a path under that object), which a hidden or switched-off
+//                       button ignores
 //   @PATH [Method [ARG]] NGUI's click on that object (press, release, OnClick), or one handler of it, of any access
 //   type PATH [TEXT]    the text typed into that input, then the keyboard's enter (its onSubmit)
 //   press [PATH]        the finger down on that object (or the screen's centre); release: lifted
@@ -106,6 +107,7 @@ public static class Device
 		UITweener was = UITweener.current;
 		UIButton wasButton = UIButton.current;
 		UIButtonCustom wasCustom = UIButtonCustom.current;
+		if ((button != go || anyAccess) && button.GetComponents<UIButton>().Any(b => !b.isEnabled)) return;   // a button switched off
 		UICamera.hoveredObject = button;
 		if (button != go || anyAccess)
 		{

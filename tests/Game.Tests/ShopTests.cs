@@ -169,13 +169,12 @@ public class ShopTests
 
 		Frames.Answer();
 
-		// sold out: its button off; the same row pressed again (the device still sends it) buys nothing
+		// sold out: its button off, so pressing the same row again buys nothing
 		Assert.False(shop.transform.Find("ListBase/BaseFrame/ClipPanel/1_ItemFrameBase(Clone)/ChangeBtn").GetComponent<UIButtonCustom>().isEnabled);
 		from = GameServerProcess.Lines().Length;
 		Buy(shop, 1, "ChangeBtn");
-		Assert.True(Answered("goods_shop/buy_goods", from));
-		Assert.Contains("0 left", GameServerProcess.Calls("goods_shop/buy_goods", from).Single());
 		Frames.Step(5);
+		Assert.Empty(GameServerProcess.Calls("goods_shop/buy_goods", from));
 		Assert.False(shop.transform.parent.Find("ChangeDecideDialog").gameObject.activeSelf);
 		int mark = GameServerProcess.Lines().Length;
 		Requests.RequestOrderBuyGoodsShopItem(1, 4);   // 12 tickets
