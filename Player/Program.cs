@@ -30,7 +30,11 @@ PlayerHost.Start(scene, args.Contains(scene));
 
 new Thread(() =>
 {
-	for (string line; (line = Console.ReadLine()) != null;) Host.Post(() => Device.Line(line));
+	for (string line; (line = Console.ReadLine()) != null;)
+	{
+		string each = line;   // its own: the next line must not replace it before the frame runs it
+		Host.Post(() => Device.Line(each));
+	}
 }) { IsBackground = true }.Start();
 
 Stopwatch clock = Stopwatch.StartNew();
