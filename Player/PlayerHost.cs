@@ -83,6 +83,12 @@ public static class PlayerHost
 			{
 				// Its download window is hidden until the controller shows it.
 				((TitleController)c).m_downloadDisp.gameObject.SetActive(false);
+				// Its main screen's buttons, tops and sponsor logos are hidden until the controller shows them.
+				foreach (GameObject part in new[] { ((TitleController)c).m_goMainBtns, ((TitleController)c).m_goMainTop, ((TitleController)c).m_goMainNewuserTop, ((TitleController)c).m_goMainLogos })
+					part.SetActive(false);
+				// The take-over input dialog's two inputs, the ID and the password.
+				foreach (string input in new[] { "InfoDialogBase/IDInput", "InfoDialogBase/PassInput" })
+					((TitleController)c).m_TakeoverInput.transform.Find(input).GetComponent<UIInput>();
 				Download(((TitleController)c).m_downloadDisp, c, "EventOnStartDownload", "EventOnFinishDownload", "EventOnRetryDownload", "EventOnCancelDownload");
 			}),
 			("TutorialNameEntry", typeof(TutorialNameEntryController), null),
