@@ -39,6 +39,9 @@ namespace GameServer
 		readonly object gate = new object();
 		readonly Dictionary<string, Func<Call, object>> accountCalls;
 		readonly Dictionary<string, Func<Call, object>> playerCalls;
+		public Version minVersion; // the oldest game version it answers (--min-version; null: any)
+		public TimeSpan? dateChange; // the time of its clock at which the server's day changes (--date-change; null: never)
+		public int assetVersion; // the asset bundles' version (--asset-version)
 		// Calls Purchase reads without the envelope: their answer object is the whole reply.
 		static readonly HashSet<string> bareCalls = new HashSet<string> { "purchase/list_android", "purchase/get_sctl_param" };
 
@@ -137,6 +140,9 @@ namespace GameServer
 				try
 				{
 					Func<Call, object> f;
+					string version = Str(call.args, "version");
+					if (version != null && minVersion != null && Version.Parse(version) < minVersion)
+						throw new Refusal(Error(1004, RequestManager.ErrorResponse.TYPE.NONE, "有新版本，請更新至最新版本。"), "game version " + version + ", older than " + minVersion);
 					if (accountCalls.TryGetValue(name, out f))
 					{
 						object data = f(call);
@@ -147,6 +153,11 @@ namespace GameServer
 					{
 						call.player = store.BySid(Str(call.args, "sid"));
 						if (call.player == null) throw new Refusal(Error(401, RequestManager.ErrorResponse.TYPE.REBOOT, "no session: log in again"), "no such session");
+						if (call.player.loginTime < DayBegan())
+						{
+							call.player.loginTime = Now();   // told once: the session goes on in the new day
+							throw new Refusal(Error(1102, RequestManager.ErrorResponse.TYPE.NONE, "日期更新。"), "the day changed at " + dateChange + " since the session began");
+						}
 						envelope = new Hashtable { ["data"] = f(call) };
 						outcome = "answered";
 					}
@@ -199,6 +210,14 @@ namespace GameServer
 		static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
 		static DateTimeOffset ServerClock() { return DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromSeconds(ServerTimeDiff)); }
+
+		// When the server's current day began, at the --date-change time of its clock (0: its day never changes).
+		long DayBegan()
+		{
+			if (dateChange == null) return 0;
+			DateTimeOffset now = ServerClock(), began = new DateTimeOffset(now.Date + dateChange.Value, now.Offset);
+			return (began > now ? began.AddDays(-1) : began).ToUnixTimeSeconds();
+		}
 
 		// The server time as the masters and the store write it.
 		static string ServerNow() { return ServerClock().ToString("yyyy-MM-dd HH:mm:ss"); }
@@ -255,6 +274,7 @@ namespace GameServer
 			c.player = store.ByUuid(Str(c.args, "uuid"));
 			if (c.player == null) throw new Refusal(1, "no player with this uuid");
 			c.player.sid = Store.NewKey();
+			c.player.loginTime = Now();
 			return Keys(c.player);
 		}
 
@@ -282,6 +302,7 @@ namespace GameServer
 		Player NewPlayer(string uuid)
 		{
 			Player p = store.Add(uuid);
+			p.loginTime = Now();
 			NewPlayerRow start = master.Rows<NewPlayerRow>("new_player").FirstOrDefault() ?? new NewPlayerRow();
 			p.state = new PlayerData.State
 			{
@@ -368,6 +389,9 @@ namespace GameServer
 			basic.serverTimeDiff = ServerTimeDiff;
 			MasterData.UserDataSystem system = UserSystem();
 			basic.cardSlotLimit = system != null ? system.card_limit : 0;
+			basic.assetVersion = assetVersion;
+			// the first notice of the master file the player has not confirmed
+			basic.warnData = master.Rows<PlayerData.InformWarning>("notice").FirstOrDefault(n => !p.informWarnReceived.Contains(n.id));
 			return basic;
 		}
 

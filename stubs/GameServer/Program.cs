@@ -5,10 +5,16 @@
 // default ./data: the player store), --master FILE (or GAMESERVER_MASTER, default master.json beside the
 // program), --contents DIR (or GAMESERVER_CONTENTS, default the contents folder beside the program: the static
 // files under /contents/; a folder named X.cpk there is served as the CPK X.cpk, zipped as the CriWare stand-in
-// reads a CPK).
+// reads a CPK), --maintenance on (or GAMESERVER_MAINTENANCE: every call answered 503, the contents still served),
+// --min-version V (or GAMESERVER_MIN_VERSION: a call of an older game version refused with 1004, version-up),
+// --date-change HH:mm[:ss] (or GAMESERVER_DATE_CHANGE: the server's day changes at that time of its clock; the first
+// call of a session begun before is refused with 1102, date change), --asset-version N (or GAMESERVER_ASSET_VERSION,
+// default 0: the asset bundles' version the player's basic data names). The terms page (/sp/rule/) and Home's news
+// (news_info/index) are plain pages of the contents folder.
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -24,12 +30,21 @@ namespace GameServer
 			string data = Path.GetFullPath(Setting(args, "--data", "GAMESERVER_DATA", "data"));
 			string master = Path.GetFullPath(Setting(args, "--master", "GAMESERVER_MASTER", Path.Combine(AppContext.BaseDirectory, "master.json")));
 			string contents = Path.GetFullPath(Setting(args, "--contents", "GAMESERVER_CONTENTS", Path.Combine(AppContext.BaseDirectory, "contents")));
+			maintenance = Setting(args, "--maintenance", "GAMESERVER_MAINTENANCE", "off") == "on";
+			string minVersion = Setting(args, "--min-version", "GAMESERVER_MIN_VERSION", null);
+			string dateChange = Setting(args, "--date-change", "GAMESERVER_DATE_CHANGE", null);
+			string assetVersion = Setting(args, "--asset-version", "GAMESERVER_ASSET_VERSION", "0");
 
 			var listener = new TcpListener(IPAddress.Loopback, int.Parse(port));
 			listener.Start();
 			int bound = ((IPEndPoint)listener.LocalEndpoint).Port;
-			var api = new Api(Master.Load(master), Store.Open(Path.Combine(data, "players.json")), "127.0.0.1:" + bound);
-			Console.WriteLine($"GameServer listening on http://127.0.0.1:{bound}/ (master {master}, data {data})");
+			var api = new Api(Master.Load(master), Store.Open(Path.Combine(data, "players.json")), "127.0.0.1:" + bound)
+			{
+				minVersion = minVersion != null ? Version.Parse(minVersion) : null,
+				dateChange = dateChange != null ? TimeSpan.Parse(dateChange) : (TimeSpan?)null,
+				assetVersion = int.Parse(assetVersion),
+			};
+			Console.WriteLine($"GameServer listening on http://127.0.0.1:{bound}/ (master {master}, data {data}){(maintenance ? ", in maintenance" : "")}");
 
 			while (true)
 			{
@@ -37,6 +52,12 @@ namespace GameServer
 				Task.Run(() => Serve(client, api, contents));
 			}
 		}
+
+		static bool maintenance;
+
+		// The web pages the game opens in its web view, by the start of their path, and their files in the contents
+		// folder: the terms, and Home's news (its path ends with the session, "news_info/index/a?sid=…").
+		static readonly (string path, string file)[] pages = { ("/sp/rule/", "web/rule.html"), ("/symfony/web/app.php/news_info/index/", "web/news.html") };
 
 		static string Setting(string[] args, string flag, string env, string fallback)
 		{
@@ -82,7 +103,18 @@ namespace GameServer
 
 					const string app = "/symfony/web/app.php/";
 					int at = path.IndexOf(app, StringComparison.Ordinal);
-					if (at >= 0)
+					string page = pages.FirstOrDefault(p => path.StartsWith(p.path, StringComparison.Ordinal)).file;
+					if (at >= 0 && maintenance)
+					{
+						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {string.Join("/", path.Substring(at + app.Length).Split('/').Take(2))} in maintenance (503)");
+						Write(stream, 503, "Service Unavailable", new byte[0]);
+					}
+					else if (page != null)
+					{
+						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} page {page}");
+						Write(stream, 200, "OK", File.ReadAllBytes(Path.Combine(contents, page)));
+					}
+					else if (at >= 0)
 					{
 						string body = api.Handle(parts[0], path.Substring(at + app.Length));
 						Write(stream, 200, "OK", Encoding.ASCII.GetBytes(body));

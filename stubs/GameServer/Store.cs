@@ -16,6 +16,7 @@ namespace GameServer
 	{
 		public string uuid;
 		public string sid;
+		public int loginTime; // when the session began (seconds), which a change of the server's day is compared with
 		public PlayerData.Basic basic;
 		public PlayerData.State state;
 		public int tutorialNewMain;
