@@ -78,26 +78,59 @@ static class GameServerProcess
 	// call that has been answered is in the log.
 	static StreamReader s_reader;
 	static string s_partial = "";
+	static Process s_server;
 
-	static Uri Start()
+	// settings: more of its command line (a restart's), its log going on in the same file.
+	static Uri Start(params string[] settings)
 	{
 		string data = Frames.SaveFolder + "-server", log = data + ".log";
 		var psi = new ProcessStartInfo("/bin/sh") { UseShellExecute = false };
-		foreach (string a in new[] { "-c", "exec dotnet \"$0\" --port 0 --data \"$1\" > \"$2\"", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), data, log }) psi.ArgumentList.Add(a);
-		File.WriteAllText(log, "");
-		Process server = Process.Start(psi);
-		AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+		foreach (string a in new[] { "-c", "d=$1 l=$2; shift 2; exec dotnet \"$0\" --port 0 --data \"$d\" \"$@\" >> \"$l\"", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), data, log }.Concat(settings)) psi.ArgumentList.Add(a);
+		if (s_server == null)
 		{
-			server.Kill();
-			server.WaitForExit();
-			Directory.Delete(data, true);
-			File.Delete(log);
-		};
-		s_reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete));
+			File.WriteAllText(log, "");
+			AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+			{
+				s_server.Kill();
+				s_server.WaitForExit();
+				Directory.Delete(data, true);
+				File.Delete(log);
+			};
+			s_reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete));
+		}
+		int from = Lines().Length;
+		s_server = Process.Start(psi);
 		Stopwatch clock = Stopwatch.StartNew();
-		while (Lines().Length == 0 && clock.Elapsed.TotalSeconds < 30) Thread.Sleep(50);
 		// "GameServer listening on http://127.0.0.1:PORT/ (...)"
-		return new Uri(Lines().FirstOrDefault()?.Split(' ')[3] ?? throw new InvalidOperationException("GameServer did not start"));
+		Func<string> listening = () => Lines().Skip(from).FirstOrDefault(l => l.StartsWith("GameServer listening"));
+		while (listening() == null && clock.Elapsed.TotalSeconds < 30) Thread.Sleep(50);
+		return new Uri(listening()?.Split(' ')[3] ?? throw new InvalidOperationException("GameServer did not start"));
+	}
+
+	/// <summary>The server stopped and started again on its player store with these settings (its command line's
+	/// flags and values), as a user restarts it; until the result is disposed, which starts it again as at first.</summary>
+	public static IDisposable Restarted(params string[] settings)
+	{
+		Swap(settings);
+		return new Restart();
+	}
+
+	sealed class Restart : IDisposable
+	{
+		public void Dispose() { Swap(); }
+	}
+
+	static void Swap(params string[] settings)
+	{
+		lock (s_startLock)
+		{
+			if (s_uri != null)
+			{
+				s_server.Kill();
+				s_server.WaitForExit();
+			}
+			s_uri = Start(settings);
+		}
 	}
 
 	/// <summary>The server's log lines so far, one a call: "HH:mm:ss POST ralnezo/login player=3 answered".</summary>

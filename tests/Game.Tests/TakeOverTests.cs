@@ -23,10 +23,7 @@ public class TakeOverTests
 	{
 		Assert.True(Frames.StepUntil(() => dialog.gameObject.activeSelf));
 		Frames.Step(30);
-		UITweener was = UITweener.current;
-		UITweener.current = dialog.transform.Find("DialogPanel/InfoDialogBase/" + button + "/Press").GetComponent<TweenScale>();
-		dialog.Close();
-		UITweener.current = was;
+		Frames.Tap("Close", "DialogPanel/InfoDialogBase/" + button);
 		Assert.True(Frames.StepUntil(() => !dialog.gameObject.activeSelf));
 	}
 
@@ -52,8 +49,8 @@ public class TakeOverTests
 		Frames.Tap("OnClickTakeoverInput");
 		SystemDialogBase input = Title.m_TakeoverInput;
 		Assert.True(Frames.StepUntil(() => input.gameObject.activeSelf));
-		input.transform.Find("InfoDialogBase/IDInput").GetComponent<UIInput>().value = id;
-		input.transform.Find("InfoDialogBase/PassInput").GetComponent<UIInput>().value = password;
+		Device.Line("type InfoDialogBase/IDInput " + id);
+		Device.Line("type InfoDialogBase/PassInput " + password);
 		int from = GameServerProcess.Lines().Length;
 		Press(input, "DecideBtn");
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/take_over_user", from).Length == 1));

@@ -1,7 +1,12 @@
-// J03 Title, J04 the terms/policy notice, J07 maintenance, through the Player's start, the server stand-in and
-// taps as the Player sends them.
+// J03 Title, J04 the terms/policy notice, J07 maintenance, version-up and date change, through the Player's start,
+// the server stand-in (restarted with its settings where a job needs one) and taps as the Player sends them.
 using System;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using Step = PlayerData.TutorialMainID;
@@ -77,6 +82,7 @@ public class TitleTests
 		Assert.True(Frames.StepUntil(() => Find<TitleController>().IsOpenMentenanceWeb()));
 		Assert.True(Frames.StepUntil(() => Find<TitleController>().m_webview.IsActive()));
 		Frames.Step(60);   // its close button works once it has opened
+		Assert.True(Frames.StepUntil(() => WebGUI.isReady()));   // and the page has loaded
 		Assert.Null(Singleton<UserStatus>.GetInstance().playerBasic);
 		Assert.Equal(call == "ralnezo/connector", Singleton<UserStatus>.GetInstance().sKey == null);
 
@@ -85,22 +91,65 @@ public class TitleTests
 		Assert.True(GameServerProcess.StepToTitle());
 	}
 
-	// J07: a client older than the server allows (1004) cannot start: the title's tap only opens the update window.
+	// J07: a client older than the server allows (1004: its --min-version) cannot start: the title's buttons come up
+	// without the master data, and its tap only opens the update window with the server's message.
 	[Fact]
 	public void OutdatedClientsTapOnlyOpensTheUpdateWindow()
 	{
-		PlayerAt(Step.NONE);
-		int from = GameServerProcess.Lines().Length;
-		string reply = Ralnezo.Security.encrypt(Ralnezo.Security.Mode.X_OR, "{\"data\":null,\"err\":{\"code\":1004,\"type\":0,\"title\":\"E\",\"msg\":\"請更新\"}}");
-		var err = new Ralnezo.Rpc<bool, RequestManager.ErrorResponse>(Ralnezo.Security.Mode.X_OR, System.Text.Encoding.UTF8.GetBytes(reply)).err;
-		MonoSingleton<RequestManager>.GetInstance().GetErrorResponce(err, -1, null, true, "user_data/get_basic");
-		Frames.Step(30);
-		Frames.Tap("SetSkipMain");
-		Frames.Step(120);
-		Assert.True(SystemDialogController.GetInstance().IsActiveDialog());
-		Assert.Equal("請更新", SystemDialogController.GetInstance().m_DialogMsgLabel.text);
-		Assert.NotNull(Find<TitleController>());
-		Assert.Empty(GameServerProcess.Calls("user_data/update_tutorial_main", from));
+		using (GameServerProcess.Restarted("--min-version", "2.3.5"))
+		{
+			GameServerProcess.FirstRun();
+			Assert.True(Frames.StepUntil(() => Find<TitleController>()?.m_goMainBtns.activeSelf == true, 30));
+			int from = GameServerProcess.Lines().Length;
+			Frames.Tap("SetSkipMain");
+			Assert.True(Frames.StepUntil(() => SystemDialogController.GetInstance().IsActiveDialog()));
+			Assert.Equal("有新版本，請更新至最新版本。", SystemDialogController.GetInstance().m_DialogMsgLabel.text);
+			Frames.Step(120);
+			Assert.NotNull(Find<TitleController>());
+			Assert.Empty(GameServerProcess.Calls("user_data/update_tutorial_main", from));
+		}
+	}
+
+	// J07: the server's day changes (its --date-change, now) while the player is at Home: song select's first call is
+	// refused with 1102, and the dialog's button leads Home.
+	[Fact]
+	public void DateChangeInSongSelectLeadsHome()
+	{
+		HomeTests.NewPlayerHome();
+		Assert.True(Frames.StepUntil(() => !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		long loggedIn = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Assert.True(Frames.StepUntil(() => DateTimeOffset.UtcNow.ToUnixTimeSeconds() > loggedIn));   // a second later than the login
+		using (GameServerProcess.Restarted("--date-change", DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromHours(8)).ToString("HH:mm:ss")))
+		{
+			Frames.Tap("OnClickMusicSel");
+			Assert.True(Frames.StepUntil(() => Find<Rhythm.SelMusicalManager>() != null));
+			SystemDialogController dialog = SystemDialogController.GetInstance();
+			Assert.True(Frames.StepUntil(() => dialog.IsActiveDialog()));
+			Assert.Equal("日期更新。\n次到HOME畫面。", dialog.m_DialogMsgLabel.text);   // song select's, not Home's
+			Frames.Answer();
+			Assert.True(Frames.StepUntil(() => Find<HomeController>() != null));
+		}
+	}
+
+	// J03/J57: the title's buttons come up with its sponsor logos (and title voice) once the master data are set up; a
+	// higher asset version from the server (its --asset-version) cleans the asset bundle cache, the version kept; the
+	// terms button opens its page.
+	[Fact]
+	public void TitleButtonsComeUpAndARisenAssetVersionCleansTheCache()
+	{
+		using (GameServerProcess.Restarted("--asset-version", "3"))
+		{
+			GameServerProcess.FirstRun();
+			TitleController title = null;
+			Assert.True(Frames.StepUntil(() => (title = Find<TitleController>()) != null));
+			Assert.False(title.m_goMainBtns.activeSelf || title.m_goMainLogos.activeSelf);
+			Assert.True(Frames.StepUntil(() => title.m_goMainBtns.activeSelf, 30));
+			Assert.True(title.m_uIMasterController.IsSetupComplete && title.m_goMainLogos.activeSelf && title.m_goMainNewuserTop.activeSelf);
+			Assert.Equal(3, PlayerPrefs.GetInt("CleanAssetbundleVersion"));
+			Frames.Tap("OnClickOpenTerms");
+			Frames.Step(60);
+			Assert.True(Frames.StepUntil(() => WebGUI.isReady()));
+		}
 	}
 
 	// J03: Boot does not wait for the login before it opens Title; Title stays still until the key comes.
@@ -119,13 +168,22 @@ public class TitleTests
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/get_basic", from).Length == 1));
 	}
 
-	// J04: a new player on the title with a notice (the privacy policy's, id 7) in their basic data; the title tapped
-	// until the notice shows. from: the server log's length before.
+	// J04: the server with a notice (the privacy policy's, id 7) in its master file's notice table, until disposed.
+	internal static IDisposable NoticeServer()
+	{
+		string file = Frames.SaveFolder + "-master.json";
+		JsonNode master = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "master.json")));
+		master["tables"].AsArray().First(t => (string)t["name"] == "notice")["v"].AsArray().Add(new JsonArray("7", "隱私權政策", "更新"));
+		File.WriteAllText(file, master.ToJsonString(new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
+		return GameServerProcess.Restarted("--master", file);
+	}
+
+	// J04: a new player on the title (of a NoticeServer), tapped until the notice shows. from: the server log's length
+	// before.
 	internal static CommonDialogCtrl NoticeShown(out int from)
 	{
 		PlayerAt(Step.NONE);
 		from = GameServerProcess.Lines().Length;
-		Singleton<UserStatus>.GetInstance().playerBasic.warnData = new PlayerData.InformWarning { id = 7, titleh = "隱私權政策", message = "更新" };
 		CommonDialogCtrl notice = Find<TitleController>().m_informWarnCommonDialogCtrl;
 		Frames.Tap("SetSkipMain");
 		Assert.True(Frames.StepUntil(() => notice.gameObject.activeSelf));
@@ -139,6 +197,7 @@ public class TitleTests
 	[InlineData(true)]
 	public void NoticeIsAcknowledgedOnlyWhenTickedAndNeverHoldsTheGame(bool ticked)
 	{
+		using IDisposable server = NoticeServer();
 		CommonDialogCtrl notice = NoticeShown(out int from);
 		Assert.Equal("隱私權政策", notice.transform.Find("DialogPanel/InfoDialogBase/TitleLabel").GetComponent<UILabel>().text);
 		Frames.Step(30);
