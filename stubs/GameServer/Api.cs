@@ -196,9 +196,14 @@ namespace GameServer
 
 		static bool Bool(Hashtable args, string key) { return args[key] is bool b ? b : Int(args, key) != 0; }
 
-		static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+		public static double DaysAhead; // how far the server's clock runs ahead of the machine's (Program's --days-ahead)
 
-		static DateTimeOffset ServerClock() { return DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromSeconds(ServerTimeDiff)); }
+		static int Now() { return (int)ServerClock().ToUnixTimeSeconds(); }
+
+		static DateTimeOffset ServerClock() { return DateTimeOffset.UtcNow.AddDays(DaysAhead).ToOffset(TimeSpan.FromSeconds(ServerTimeDiff)); }
+
+		// The machine's day, server time, from which the master file's relative dates count (Master.Load).
+		public static DateTime Today() { return DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromSeconds(ServerTimeDiff)).Date; }
 
 		// The server time as the masters and the store write it.
 		static string ServerNow() { return ServerClock().ToString("yyyy-MM-dd HH:mm:ss"); }
@@ -440,6 +445,7 @@ namespace GameServer
 			PlayerData.LoginBonusData bonus = LoginBonus(p);
 			PlayerData.State state = State(p);
 			List<CharacterData.TheatreTalkInfo> talk = state.leaderCharacter > 0 ? Talks(state.leaderCharacter) : null;
+			RewardQuestRow quest = CurrentRewardQuest(p);
 			// One page holds every section, so the game asks no further page.
 			return new Hashtable
 			{
@@ -452,6 +458,7 @@ namespace GameServer
 					commercialStroryData = true,
 					playerAcceptFriends = true,
 					characterTalk = talk != null && talk.Count > 0,
+					rewardQuestData = quest != null,
 					badgeInfo = true,
 					loginBonus = true,
 				},
@@ -462,6 +469,7 @@ namespace GameServer
 				[nameof(UserStatus.commercialStroryData)] = new DramaData.CommercialStory(),
 				[nameof(UserStatus.playerAcceptFriends)] = new List<PlayerData.Friend>(),
 				[nameof(UserStatus.characterTalk)] = talk,
+				[nameof(UserStatus.rewardQuestData)] = quest != null ? RewardQuestData(p, quest) : null,
 				[nameof(UserStatus.badgeInfo)] = Badge(p),
 				[nameof(UserStatus.loginBonus)] = bonus,
 				[nameof(UserStatus.isApiFinish)] = true,
@@ -517,10 +525,12 @@ namespace GameServer
 		// The presents waiting in the player's box.
 		static int Waiting(Player p) { return p.presents.Count(b => b.status == PresentBoxData.STATUS.DEFAULT); }
 
+		// The banner table's banners and the current event's (ApiEvents.cs).
 		List<PlayerData.BannerInfo> Banners()
 		{
 			return master.Rows<BannerRow>("banner")
 				.Select(r => new PlayerData.BannerInfo(r.asset_name, r.scene_id) { info_mst_id = r.info_mst_id, weburl = r.weburl ?? string.Empty })
+				.Concat(new[] { EventBanner() }.Where(b => b != null))
 				.ToList();
 		}
 		#endregion
@@ -1091,6 +1101,7 @@ namespace GameServer
 			MusicalData.TensionBonusResult.Effect bonus = play.md_tensionBonusResult != null ? play.md_tensionBonusResult.currentEffect : null;
 			if (bonus != null && bonus.type == MusicalData.TensionBonusResult.EffectType.EXP_BONUS) given.Add(new AssetData.Asset(0, AssetData.TYPE.EXP, 0, bonus.value, "EXP"));
 			if (bonus != null && bonus.type == MusicalData.TensionBonusResult.EffectType.GACHA_BONUS) given.Add(new AssetData.Asset(0, AssetData.TYPE.GACHA, 0, bonus.value, string.Empty));
+			AddEventPoints(p, row, score, clear, result, play);
 
 			foreach (AssetData.Asset asset in given.Where(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0))
 			{
@@ -1105,7 +1116,7 @@ namespace GameServer
 			rec.maxCombo = Math.Max(rec.maxCombo, combo);
 			rec.comboStatus = (MusicalData.ComboStatus)Math.Max((int)rec.comboStatus, Int(c.args, "combo_status"));
 			if (clear > rec.clearRank) rec.clearRank = clear;
-			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0);
+			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0) + (result.addEventPoint > 0 ? ", event +" + result.addEventPoint + "pt" : string.Empty);
 			return answer;
 		}
 

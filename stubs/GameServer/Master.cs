@@ -3,7 +3,9 @@
 // cells). A table with an "id" is one of the game's masters (MasterManager.MASTER_TYPE) and is served by
 // common/get_master_recode and listed in the version master; a table with only a "name" is the stand-in's
 // own data (characters, items, login bonuses, …) from which it computes its answers. A table's revision is
-// worked out from its content, so the game downloads a table again exactly when it changed.
+// worked out from its content, so the game downloads a table again exactly when it changed. A date written "+Nd" or
+// "-Nd" is that many days from the machine's day the server starts on (00:00:00 server time), so that an event's
+// dates stay around the day it is played.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -45,6 +47,12 @@ namespace GameServer
 		{
 			Content file = NewJSON.JsonDecode<Content>(File.ReadAllText(path));
 			if (file == null || file.tables == null) throw new InvalidDataException("master file " + path + " is not a {\"tables\": […]} JSON object");
+			DateTime today = Api.Today();
+			foreach (List<string> row in file.tables.SelectMany(t => t.v))
+			{
+				for (int i = 0; i < row.Count; i++)
+					if (System.Text.RegularExpressions.Regex.IsMatch(row[i] ?? "", @"^[+-]\d+d$")) row[i] = today.AddDays(int.Parse(row[i].TrimEnd('d'))).ToString("yyyy-MM-dd HH:mm:ss");
+			}
 			return new Master(file.tables);
 		}
 

@@ -5,7 +5,9 @@
 // default ./data: the player store), --master FILE (or GAMESERVER_MASTER, default master.json beside the
 // program), --contents DIR (or GAMESERVER_CONTENTS, default the contents folder beside the program: the static
 // files under /contents/; a folder named X.cpk there is served as the CPK X.cpk, zipped as the CriWare stand-in
-// reads a CPK).
+// reads a CPK), --days-ahead N (or GAMESERVER_DAYS_AHEAD, default 0: how many days, a fraction too, the server's clock
+// runs ahead of the machine's; the master file's dates written as days from the day it starts, "+7d", stay put, so
+// that its events begin and end as the clock passes them).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -24,6 +26,8 @@ namespace GameServer
 			string data = Path.GetFullPath(Setting(args, "--data", "GAMESERVER_DATA", "data"));
 			string master = Path.GetFullPath(Setting(args, "--master", "GAMESERVER_MASTER", Path.Combine(AppContext.BaseDirectory, "master.json")));
 			string contents = Path.GetFullPath(Setting(args, "--contents", "GAMESERVER_CONTENTS", Path.Combine(AppContext.BaseDirectory, "contents")));
+
+			Api.DaysAhead = double.Parse(Setting(args, "--days-ahead", "GAMESERVER_DAYS_AHEAD", "0"), System.Globalization.CultureInfo.InvariantCulture);
 
 			var listener = new TcpListener(IPAddress.Loopback, int.Parse(port));
 			listener.Start();

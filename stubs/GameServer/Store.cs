@@ -46,6 +46,8 @@ namespace GameServer
 		public List<long> informWarnReceived = new List<long>(); // the notices the player has read (user_data/set_inform_warn_received)
 		public List<int> rewardQuestGot = new List<int>(); // the reward quest steps whose reward the player took (ApiEvents.cs)
 		public List<EventRecord> events = new List<EventRecord>(); // the player's points in each event (ApiEvents.cs)
+		public List<int> battleScores = new List<int>(); // the scores of the score battle's other players last matched (ApiEvents.cs)
+		public List<int> bingoGot = new List<int>(); // the bingo rewards taken: card * 100 + line * 10 + column, + 90 + line or 80 + column for a line's, + 0 the card's
 		public List<ShopBuy> shopBuys = new List<ShopBuy>(); // the item and goods shop purchases, which their trade limits count (ApiShops.cs)
 		public List<FriendLink> friends = new List<FriendLink>(); // friends and friend requests, kept on both players (ApiSocial.cs)
 	}
