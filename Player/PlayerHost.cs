@@ -129,8 +129,24 @@ public static class PlayerHost
 			{
 				Panels(c, ("", typeof(EventAllTopBase)));
 				Panels(c, false, ("TypeScoreBase", typeof(TypeScoreBase)), ("TypeDramaBase", typeof(TypeDramaBase)));
+				// the score top's parts: its points, its next point reward with the event's bingo button, its place
+				Transform score = ((SceneCtrlBase)c).sceneMain.Find("TypeScoreBase");
+				Parts(score, "TotalEvPtBase/NumTotalEvPtLabel", "TotalEvPtBase/IconEvItemTex", "TotalEvPtBase/NumTotalEvItemLabel", "RankingBaseSpr", "RankingBaseSpr/NumRankingLabel",
+					"RankingBtn", "TargetEvPtBase", "TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel", "TargetEvPtBase/TargetEvPtBaseSpr/RewardTex", "TargetEvPtBase/TargetEvPtBaseSpr/RewardNameLabel",
+					"TargetEvPtBase/TargetEvPtBaseSpr/RewardNumLabel", "TargetEvPtBase/TargetEvPtBaseSpr/CompleteBaseSpr", "RewardInfoTex", "StartMusicBase", "StartMusicBase/StartMusicBtn", "MenuCheckRewardBtn");
+				score.Find("TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo").GetComponent<BingoButtonCtrl>().type = BingoCardInfo.BINGO_CARD_TYPE.EVENT;
 			}),
-			("EventAllRanking", typeof(EventAllRankingController), null),
+			("EventAllRanking", typeof(EventAllRankingController), c =>
+			{
+				// its panels, one shown for the ranking's mode; the score ranking's sort button and list, whose cell shows a player
+				Panels(c, ("", typeof(EventAllRankingBase)), ("BgPanel", typeof(UIPanel)));
+				Panels(c, false, ("DramaPtRankingPanel", typeof(DramaPtRankingMain)), ("ScorePtRankingPanel", typeof(ScorePtRankingMain)), ("CharaPtRankingPanel", typeof(CharaPtRankingMain)),
+					("FavoritePtRankingPanel", typeof(FavoritePtRankingMain)), ("VotePtRankingPanel", typeof(VotePtRankingMain)));
+				Transform score = ((SceneCtrlBase)c).sceneMain.Find("ScorePtRankingPanel");
+				Parts(score, "InfoLabel", "SortModeBtn", "SortModeBtn/_Label");
+				Parts(score.Find("ScrollListBuilder").GetComponent<ScrollListBuilder>().contents.transform, "BgSpr", "RankingSpr", "RankingLabel", "NameLabel", "RankNumLabel", "EvPtNumLabel",
+					"IconTex", "IconTex/LoadingIcon", "OwnFrameSpr");
+			}),
 			("EventReward", typeof(EventRewardMainController), null),
 			("EventStoryView", typeof(EventStoryViewController), null),
 			("PresentBox", typeof(PresentBoxSceneController), null),
@@ -223,6 +239,18 @@ public static class PlayerHost
 			Transform t = at == "" ? main : main.Find(at);
 			t.gameObject.GetComponent(panel);
 			if (!shown) t.gameObject.SetActive(false);
+		}
+	}
+
+	// Parts of a prefab that its code finds by name (ComponentCtrl), each with the component its name's end tells: a
+	// label, a texture, a sprite, a button, a panel or else a base (SystemSearchObject).
+	static void Parts(Transform at, params string[] paths)
+	{
+		foreach (string path in paths)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			at.Find(path).gameObject.GetComponent(name.EndsWith("Label") ? typeof(UILabel) : name.EndsWith("Tex") ? typeof(UITexture) : name.EndsWith("Spr") ? typeof(UISprite)
+				: name.EndsWith("Btn") ? typeof(UIButtonCustom) : name.EndsWith("Panel") ? typeof(UIPanel) : typeof(SystemSearchObject));
 		}
 	}
 

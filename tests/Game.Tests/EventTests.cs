@@ -1,0 +1,83 @@
+// J44a-e, J24: the running event from Home through the Player's start (Home played as the scene open in the editor)
+// against the server stand-in, whose master holds a score event running now: its top from Home's banner, its
+// ranking, its rewards, the reward quests, the bingo cards and the score battle's players; and the game's own "event
+// over" once its end has passed (the server's clock run ahead).
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static CardFlow;
+using static TitleTests;
+
+public class EventTests
+{
+	const int EventSong = 2001;   // the event's song, EASY
+
+	// A play of the event's song with the score, its result sent as the rhythm screen sends it (setup: the rhythm
+	// screen's own play is the rhythm jobs'); the player's id.
+	static long Played(int score)
+	{
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestMusicalList(true);
+		Assert.True(Answered("musical/get_musical_list", from));
+		Requests.RequestOrderSpendByMusical(EventSong, 1);
+		Assert.True(Answered("musical/spend_by_musical", from));
+		Requests.RequestOrderFinishByMusical(EventSong, Status.GetMusicalGameData(EventSong).md_playingLogId, score, 0, 10, new List<int>(), 0, MusicalData.ComboStatus.NO_ACHIEVED, false, 0, 0, 0, 0);
+		Assert.True(Answered("musical/finish_by_musical", from));
+		return Status.playerBasic.id;
+	}
+
+	// An object shown whose path ends with the path.
+	static bool Shown(string path)
+	{
+		return Frames.StepUntil(() => Object.FindObjectsOfType<Transform>().Any(t => t.gameObject.activeInHierarchy && (t.parent?.name + "/" + t.name).EndsWith(path)));
+	}
+
+	// A new player with the starter cast on Home, its banners shown.
+	static void Home()
+	{
+		StarterCastIn("Home", "home_scene/index");
+		Assert.True(Shown("FixEventBannerBase/BannerFrameBase"));
+	}
+
+	// Home's event banner opens the event's top, its scene started in the mode of the event.
+	static EventAllTopController Top()
+	{
+		Home();
+		Frames.Tap("OnClickFixEventBanner");
+		Assert.True(Frames.StepUntil(() => Find<EventAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
+		return Find<EventAllTopController>();
+	}
+
+	[Fact]
+	public void HomesBannerOpensTheRunningScoreEventsTop()
+	{
+		EventAllTopController top = Top();
+		Assert.Equal(EventAllTopController.EVENT_TOP_MODE.SCORE, EventAllTopController.topMode);
+		Transform score = top.sceneMain.Find("TypeScoreBase");
+		Assert.True(score.gameObject.activeSelf);
+		Assert.Equal("0", score.Find("TotalEvPtBase/NumTotalEvPtLabel").GetComponent<UILabel>().text);
+		Assert.Equal("100", score.Find("TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel").GetComponent<UILabel>().text);   // to the first point reward
+	}
+
+	// Two players who played the event's song: the second, with the higher score (clear rank S), is ranked above the
+	// first (rank C) in the event's ranking, which the event top's ranking button opens.
+	[Fact]
+	public void TheRankingListsThePlayersOfTheEventsSongByTheirPoints()
+	{
+		StarterCastIn("Home", "home_scene/index");
+		long first = Played(10000);
+		Home();
+		long second = Played(60000);
+		Assert.Equal(250, Status.musicalFinishResult.addEventPoint);   // 100, twice for S, 1.5 times for the battle's first place
+		Frames.Tap("OnClickFixEventBanner");
+		Assert.True(Frames.StepUntil(() => Find<EventAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
+		Assert.Equal("250", Find<EventAllTopController>().sceneMain.Find("TypeScoreBase/TotalEvPtBase/NumTotalEvPtLabel").GetComponent<UILabel>().text);
+
+		Frames.Tap("OnClickRanking");
+		Assert.True(Frames.StepUntil(() => Find<ScorePtRankingMain>()?.gameObject.activeInHierarchy == true && !Requests.GetIsRequesting()));
+		List<long> ranked = Find<ScorePtRankingMain>().DataList.Select(d => d.mstId).ToList();
+		Assert.True(ranked.IndexOf(second) >= 0 && ranked.IndexOf(second) < ranked.IndexOf(first));
+		Assert.Equal(new[] { 250, 150 }, Find<ScorePtRankingMain>().DataList.Where(d => d.mstId == first || d.mstId == second).Select(d => d.evPt));
+	}
+}
