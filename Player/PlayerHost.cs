@@ -147,7 +147,8 @@ public static class PlayerHost
 				Parts(score.Find("ScrollListBuilder").GetComponent<ScrollListBuilder>().contents.transform, "BgSpr", "RankingSpr", "RankingLabel", "NameLabel", "RankNumLabel", "EvPtNumLabel",
 					"IconTex", "IconTex/LoadingIcon", "OwnFrameSpr");
 			}),
-			("EventReward", typeof(EventRewardMainController), null),
+			("EventReward", typeof(EventRewardMainController), c =>   // its reward list, in the 2D UI beside the common menu
+				GameObject.Find("UI Root (2D)").transform.Find("PanelEventReward").GetComponent<EventRewardController>()),
 			("EventStoryView", typeof(EventStoryViewController), null),
 			("PresentBox", typeof(PresentBoxSceneController), null),
 			("FriendTheatre", typeof(FriendTheatreController), null),

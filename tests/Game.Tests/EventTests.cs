@@ -80,4 +80,19 @@ public class EventTests
 		Assert.True(ranked.IndexOf(second) >= 0 && ranked.IndexOf(second) < ranked.IndexOf(first));
 		Assert.Equal(new[] { 250, 150 }, Find<ScorePtRankingMain>().DataList.Where(d => d.mstId == first || d.mstId == second).Select(d => d.evPt));
 	}
+
+	// The event top's reward button opens the reward list: a frame for each point reward, by its points, and for each
+	// of the ranking's rewards, by its places.
+	[Fact]
+	public void TheRewardListShowsThePointAndRankingRewards()
+	{
+		Top();
+		Frames.Tap("OnClickReward");
+		Assert.True(Frames.StepUntil(() => Find<EventRewardController>() != null));
+		Transform windows = Find<EventRewardController>().transform.Find("PanelInfoFrame");
+		Assert.True(Frames.StepUntil(() => windows.Find("ContainerWindow01").childCount > 0));
+		string[] Titles(string window) => windows.Find(window).Cast<Transform>().Select(f => f.Find("LabelTitle").GetComponent<UILabel>().text).ToArray();
+		Assert.Equal(new[] { "獲得條件：100pt", "獲得條件：500pt", "獲得條件：1500pt" }, Titles("ContainerWindow00"));
+		Assert.Equal(new[] { "獲得條件：1～1名", "獲得條件：2～10名" }, Titles("ContainerWindow01"));
+	}
 }
