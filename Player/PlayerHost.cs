@@ -124,7 +124,12 @@ public static class PlayerHost
 			("Backstage", typeof(BackstageController), c => Panels(c, ("", typeof(BackstageBaseMain)))),
 			("GiftMain", typeof(GiftMainController), null),
 			("ItemSelect", typeof(ItemSelectController), null),
-			("RewardQuest", typeof(RewardQuestController), null),
+			("RewardQuest", typeof(RewardQuestController), c =>   // its main part, hidden until the controller has the quest
+			{
+				Transform main = ((RewardQuestController)c).m_sceneBase;
+				main.gameObject.SetActive(false);
+				main.GetComponent<RewardQuestBaseMain>();
+			}),
 			("EventAllTop", typeof(EventAllTopController), c =>
 			{
 				Panels(c, ("", typeof(EventAllTopBase)));

@@ -95,4 +95,24 @@ public class EventTests
 		Assert.Equal(new[] { "獲得條件：100pt", "獲得條件：500pt", "獲得條件：1500pt" }, Titles("ContainerWindow00"));
 		Assert.Equal(new[] { "獲得條件：1～1名", "獲得條件：2～10名" }, Titles("ContainerWindow01"));
 	}
+
+	// Home's quest button opens the reward quest: its first step (seven cards held) is clear with the starter cast, and
+	// its button takes the step's reward, five jewels, which the player holds at once.
+	[Fact]
+	public void ARewardQuestsClearStepGivesItsReward()
+	{
+		Home();
+		int jewels = Status.playerState.jewelFree, from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickBeginnerBtn");
+		Assert.True(Answered("quest/get_reward_quest", from));
+		Assert.True(Frames.StepUntil(() => Find<RewardQuestBaseMain>()?.gameObject.activeInHierarchy == true));
+		Frames.Tap("OnClickGetBtn", "RewardQuestMainBase/QuestBase_0/GetBtn");
+		Assert.True(Frames.StepUntil(() => Find<RewardQuestController>().GetRewardDialogCtrl().gameObject.activeSelf));
+		Frames.Step(30);
+		Frames.Tap("OnClickGetReward");
+		Assert.True(Answered("quest/order_reward_quest_get", from));
+		Assert.Contains("(step 101)", GameServerProcess.Calls("quest/order_reward_quest_get", from)[0]);
+		Assert.Equal(jewels + 5, Status.playerState.jewelFree);
+		Assert.Equal(jewels + 5, State().jewelFree);
+	}
 }
