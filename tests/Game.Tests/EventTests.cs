@@ -115,4 +115,22 @@ public class EventTests
 		Assert.Equal(jewels + 5, Status.playerState.jewelFree);
 		Assert.Equal(jewels + 5, State().jewelFree);
 	}
+
+	// The event top's bingo button opens the event's bingo card, which shows its nine tasks, the seven cards of the
+	// starter cast already done.
+	[Fact]
+	public void TheEventsBingoCardShowsItsTasks()
+	{
+		Top();
+		int from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickBingo");
+		Assert.True(Answered("bingocard/get_bingo_card_infomation", from));
+		Assert.True(Frames.StepUntil(() => Find<BingoCardMain>()?.CurrentBingoCard != null));
+		BingoCard card = Find<BingoCardMain>().CurrentBingoCard;
+		Assert.Equal(2, card.ManagerMstId);   // the event's card, as opened from the event top
+		BingoCardButton[] tasks = card.GetComponentsInChildren<BingoCardButton>();
+		Assert.Equal(9, tasks.Length);
+		Assert.Contains(tasks, t => t.bingoCardStatus.term_text == "演出1次樂曲" && t.infoState == BingoCardButton.InfoState.Open);
+		Assert.Contains(tasks, t => t.bingoCardStatus.term_text == "持有7名演員" && t.bingoCardStatus.is_get == 1);
+	}
 }
