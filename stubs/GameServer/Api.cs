@@ -1002,7 +1002,9 @@ namespace GameServer
 			DeckData deck = p.decks.FirstOrDefault(d => d.index == Int(c.args, "deck_index"));
 			if (deck == null || !deck.cardList.Any(d => d.cardDataId > 0)) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no cards in deck " + Int(c.args, "deck_index")), "no deck " + Int(c.args, "deck_index"));
 			int ap = Ap(p, out int max, out int heal);
-			if (ap < row.cost) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "AP不足"), "AP " + ap + " < " + row.cost);
+			EventRecord tickets = TicketSong(p, row);   // an event's song is paid with its tickets (ApiEvents.cs)
+			if (tickets == null && ap < row.cost) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "AP不足"), "AP " + ap + " < " + row.cost);
+			if (tickets != null && tickets.tickets < row.cost) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "票券不足"), "tickets " + tickets.tickets + " < " + row.cost);
 
 			var play = new MusicalGameData { mm_mstID = row.perform_publicly_mst_id, md_playingLogId = Store.NewKey(), mm_comboBorderList = ComboBorders(row) };
 			if (Bool(c.args, "is_use_tension"))
@@ -1023,10 +1025,11 @@ namespace GameServer
 			MusicalRewardRow mc = Draw(rewards.Where(r => r.kind == "mc").ToList());
 			play.mm_mcReward = mc != null ? Reward(mc) : null;
 
-			SetAp(p, ap - row.cost);
+			if (tickets != null) tickets.tickets -= row.cost;
+			else SetAp(p, ap - row.cost);
 			p.playing = play;
 			p.playingDeckIndex = deck.index;
-			c.note = "song " + row.perform_publicly_mst_id + ", AP " + ap + " -> " + (ap - row.cost) + (play.md_tensionBonusResult != null ? ", tension bonus " + play.md_tensionBonusResult.currentEffect.type : string.Empty);
+			c.note = "song " + row.perform_publicly_mst_id + (tickets != null ? ", tickets " + (tickets.tickets + row.cost) + " -> " + tickets.tickets : ", AP " + ap + " -> " + (ap - row.cost)) + (play.md_tensionBonusResult != null ? ", tension bonus " + play.md_tensionBonusResult.currentEffect.type : string.Empty);
 			return new Hashtable
 			{
 				[nameof(UserStatus.playerState)] = State(p),
@@ -1116,7 +1119,7 @@ namespace GameServer
 			rec.maxCombo = Math.Max(rec.maxCombo, combo);
 			rec.comboStatus = (MusicalData.ComboStatus)Math.Max((int)rec.comboStatus, Int(c.args, "combo_status"));
 			if (clear > rec.clearRank) rec.clearRank = clear;
-			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0) + (result.addEventPoint > 0 ? ", event +" + result.addEventPoint + "pt" : string.Empty);
+			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0) + (result.addEventPoint > 0 ? ", event +" + result.addEventPoint + "pt" : string.Empty) + (result.addEventTicket > 0 ? ", event tickets +" + result.addEventTicket : string.Empty);
 			return answer;
 		}
 

@@ -367,6 +367,22 @@ namespace GameServer
 			return p.events.FirstOrDefault(e => e.eventId == eventId) ?? new EventRecord { eventId = eventId };
 		}
 
+		// The player's record of the event, kept from now on.
+		static EventRecord Record(Player p, int eventId)
+		{
+			EventRecord rec = p.events.FirstOrDefault(e => e.eventId == eventId);
+			if (rec == null) p.events.Add(rec = new EventRecord { eventId = eventId });
+			return rec;
+		}
+
+		// The player's record of the running score event when the song is one of its songs, which are paid with the
+		// event's tickets in place of AP; else null.
+		EventRecord TicketSong(Player p, MasterData.PerformMst row)
+		{
+			MasterData.EventManager ev = CurrentEvent();
+			return Running(ev) && ev.config_type == (int)EventDataAccessor.ConfigType.SCORE && row.type == (int)MusicalData.Type.EVENT ? Record(p, ev.id) : null;
+		}
+
 		// The state names the current event, enabled until its end (then its follow time), with the player's points and
 		// place in its ranking (0: no points).
 		PlayerData.State EventState(Player p, PlayerData.State state)
@@ -375,6 +391,7 @@ namespace GameServer
 			state.eventMangerMstId = ev != null ? ev.id : 0;
 			state.eventEnableFlag = Running(ev);
 			state.eventPoint = ev != null ? EventOf(p, ev.id).point : 0;
+			state.eventTicketNum = ev != null ? EventOf(p, ev.id).tickets : 0;
 			state.eventRankingRank = state.eventPoint > 0 ? store.Players.Count(o => EventOf(o, ev.id).point > state.eventPoint) + 1 : 0;
 			return state;
 		}
@@ -390,8 +407,9 @@ namespace GameServer
 
 		// The points a play earns in the running event: its config's point_send_num times the difficulty's and the clear
 		// rank's magni; in a score event only on its songs (type EVENT), with the magni of the player's place among the
-		// battle's players (by score, as the game orders them); in a story event on every song, its songs with the
-		// special magni. A tension bonus of event points adds its value. Each bonus is the part above the base.
+		// battle's players (by score, as the game orders them), its other songs giving its tickets (item_send_num times
+		// the difficulty's item magni); in a story event on every song, its songs with the special magni. A tension bonus
+		// of event points adds its value. Each bonus is the part above the base.
 		void AddEventPoints(Player p, MasterData.PerformMst row, int score, MusicalData.ClearType clear, UserStatus.MusicalFinishResult result, MusicalGameData play)
 		{
 			MasterData.EventManager ev = CurrentEvent();
@@ -399,7 +417,14 @@ namespace GameServer
 			MasterData.EventBattleConfig battle = master.Rows<MasterData.EventBattleConfig>(MasterManager.MASTER_TYPE.EVENT_BATTLE_CONFIG).FirstOrDefault(b => ev.config_type == (int)EventDataAccessor.ConfigType.SCORE && b.id == ev.config_mst_id);
 			MasterData.EventStoryConfig story = master.Rows<MasterData.EventStoryConfig>(MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG).FirstOrDefault(b => ev.config_type == (int)EventDataAccessor.ConfigType.DRAMA && b.id == ev.config_mst_id);
 			bool eventSong = row.type == (int)MusicalData.Type.EVENT;
-			if (battle == null && story == null || battle != null && !eventSong) return;
+			if (battle == null && story == null) return;
+			if (battle != null && !eventSong)
+			{
+				decimal[] item = { battle.item_easy_magni, battle.item_normal_magni, battle.item_hard_magni, battle.item_expert_magni, battle.item_master_magni };
+				result.addEventTicket = (int)(battle.item_send_num * item[Math.Max(row.rank, 1) - 1]);
+				Record(p, ev.id).tickets += result.addEventTicket;
+				return;
+			}
 			decimal[] rank = battle != null
 				? new[] { battle.point_rank_d_magni, battle.point_rank_c_magni, battle.point_rank_b_magni, battle.point_rank_a_magni, battle.point_rank_s_magni }
 				: new[] { story.point_rank_d_magni, story.point_rank_c_magni, story.point_rank_b_magni, story.point_rank_a_magni, story.point_rank_s_magni };
@@ -420,9 +445,7 @@ namespace GameServer
 			MusicalData.TensionBonusResult.Effect bonus = play.md_tensionBonusResult != null ? play.md_tensionBonusResult.currentEffect : null;
 			int tension = bonus != null && bonus.type == MusicalData.TensionBonusResult.EffectType.EVENT_BONUS ? bonus.value : 0;
 			result.addEventPoint = baseline + result.addRankBonusPoint + result.addScoreOrderBonusPoint + result.addDramaMusicalBonusPoint + tension;
-			EventRecord rec = p.events.FirstOrDefault(e => e.eventId == ev.id);
-			if (rec == null) p.events.Add(rec = new EventRecord { eventId = ev.id });
-			rec.point += result.addEventPoint;
+			Record(p, ev.id).point += result.addEventPoint;
 		}
 
 		// The score battle's other players (at most three, those nearest the player's level first) with their best score
@@ -513,11 +536,12 @@ namespace GameServer
 		#endregion
 	}
 
-	// A player's points in an event, in all and for each character (by id - 1).
+	// A player's points in an event, in all and for each character (by id - 1), and tickets (a score event's).
 	class EventRecord
 	{
 		public int eventId;
 		public int point;
+		public int tickets;
 		public List<int> characterPoints = new List<int>();
 	}
 

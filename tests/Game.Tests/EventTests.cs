@@ -13,17 +13,25 @@ public class EventTests
 {
 	const int EventSong = 2001;   // the event's song, EASY
 
-	// A play of the event's song with the score, its result sent as the rhythm screen sends it (setup: the rhythm
-	// screen's own play is the rhythm jobs'); the player's id.
-	static long Played(int score)
+	// A play of a song with the score, its result sent as the rhythm screen sends it (setup: the rhythm screen's own
+	// play is the rhythm jobs').
+	static void Play(int song, int score)
 	{
 		int from = GameServerProcess.Lines().Length;
 		Requests.RequestMusicalList(true);
 		Assert.True(Answered("musical/get_musical_list", from));
-		Requests.RequestOrderSpendByMusical(EventSong, 1);
+		Requests.RequestOrderSpendByMusical(song, 1);
 		Assert.True(Answered("musical/spend_by_musical", from));
-		Requests.RequestOrderFinishByMusical(EventSong, Status.GetMusicalGameData(EventSong).md_playingLogId, score, 0, 10, new List<int>(), 0, MusicalData.ComboStatus.NO_ACHIEVED, false, 0, 0, 0, 0);
-		Assert.True(Answered("musical/finish_by_musical", from));
+		Requests.RequestOrderFinishByMusical(song, Status.GetMusicalGameData(song).md_playingLogId, score, 0, 10, new List<int>(), 0, MusicalData.ComboStatus.NO_ACHIEVED, false, 0, 0, 0, 0);
+		Assert.True(Answered("musical/finish_by_musical", from, 1));
+	}
+
+	// A song played for the event's tickets, then the event's song with the score; the player's id.
+	static long Played(int score)
+	{
+		Play(1001, 10000);
+		Assert.Equal(10, Status.musicalFinishResult.addEventTicket);
+		Play(EventSong, score);
 		return Status.playerBasic.id;
 	}
 
