@@ -141,4 +141,48 @@ public class EventTests
 		Assert.Contains(tasks, t => t.bingoCardStatus.term_text == "演出1次樂曲" && t.infoState == BingoCardButton.InfoState.Open);
 		Assert.Contains(tasks, t => t.bingoCardStatus.term_text == "持有7名演員" && t.bingoCardStatus.is_get == 1);
 	}
+
+	// The song select settled on its list.
+	static bool SongList()
+	{
+		var step = typeof(Rhythm.SelRhythmMusicalController).GetField("m_step", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		return Frames.StepUntil(() => Find<Rhythm.SelRhythmMusicalController>() is var c && c != null && c.gameObject.activeInHierarchy && step.GetValue(c).ToString() == "POLLING" && !Requests.GetIsRequesting());
+	}
+
+	// The event top's start button opens the song select on the event's song; its song data downloaded and the song
+	// chosen with a deck, the score battle's matching finds another player of the event's song as an opponent.
+	[Fact]
+	public void TheScoreBattleFindsAnOpponent()
+	{
+		StarterCastIn("Home", "home_scene/index");
+		Played(30000);
+		Home();
+		Play(1001, 10000);   // a song for the tickets the event's song asks
+		Frames.Tap("OnClickFixEventBanner");
+		Assert.True(Frames.StepUntil(() => Find<EventAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
+		int from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickStartPerform");
+		Assert.True(SongList());
+		Frames.Tap("OnClickDownloadButton");
+		Frames.Step(30);
+		Frames.Tap("OnClickButton", "ContainerBtn/1");
+		int shown = 0;
+		Assert.True(Frames.StepUntil(() =>
+		{
+			CommonDialogCtrl ask = Find<DownloadDispMain>()?.m_loadStartWindow;
+			if (ask != null && ask.gameObject.activeInHierarchy && ++shown == 30) Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+			return GameServerProcess.Lines().Skip(from).Any(l => l.Contains("RhythmDL_1001_000.cpk"));
+		}));
+		Assert.True(SongList());
+		Frames.Tap("ButtonDecideMusical", "ButtonEventPlay/ButtonEventPlay3");
+		Assert.True(Frames.StepUntil(() => Find<Rhythm.SelRhythmCastingController>()?.gameObject.activeInHierarchy == true));
+		Frames.Step(60);
+		Frames.Tap("ButtonDecideCasting");
+		Assert.True(Answered("event_battle/get_battle_user_list", from));
+		Assert.Contains("(song 2001, ", GameServerProcess.Calls("event_battle/get_battle_user_list", from)[0]);
+		Rhythm.RhythmEventMatchingUserInfo opponent = Status.musicalMatchingUserInfoList.First();
+		Transform shown = Find<Rhythm.SelMatchingInfoController>().transform.Find("ContainerMatchingInfo/PanelEventMatchingUserInfo1/ContainerUser");
+		Assert.True(Frames.StepUntil(() => shown.Find("SpriteRank/LabelRankNum").GetComponent<UILabel>().text == opponent.level.ToString() && shown.gameObject.activeInHierarchy));
+		Assert.True(shown.Find("SpriteIcon").gameObject.activeSelf);   // another player's, not the player's own
+	}
 }
