@@ -166,11 +166,11 @@ public class EventTests
 		Frames.Tap("OnClickDownloadButton");
 		Frames.Step(30);
 		Frames.Tap("OnClickButton", "ContainerBtn/1");
-		int shown = 0;
+		int asked = 0;
 		Assert.True(Frames.StepUntil(() =>
 		{
 			CommonDialogCtrl ask = Find<DownloadDispMain>()?.m_loadStartWindow;
-			if (ask != null && ask.gameObject.activeInHierarchy && ++shown == 30) Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+			if (ask != null && ask.gameObject.activeInHierarchy && ++asked == 30) Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
 			return GameServerProcess.Lines().Skip(from).Any(l => l.Contains("RhythmDL_1001_000.cpk"));
 		}));
 		Assert.True(SongList());
@@ -178,11 +178,35 @@ public class EventTests
 		Assert.True(Frames.StepUntil(() => Find<Rhythm.SelRhythmCastingController>()?.gameObject.activeInHierarchy == true));
 		Frames.Step(60);
 		Frames.Tap("ButtonDecideCasting");
-		Assert.True(Answered("event_battle/get_battle_user_list", from));
+		Transform user = null;
+		Assert.True(Frames.StepUntil(() => (user = Find<Rhythm.SelMatchingInfoController>()?.transform.Find("ContainerMatchingInfo/PanelEventMatchingUserInfo1/ContainerUser")) != null
+			&& Status.musicalMatchingUserInfoList?.Count > 0 && user.Find("SpriteRank/LabelRankNum").GetComponent<UILabel>().text == Status.musicalMatchingUserInfoList[0].level.ToString()));
+		Assert.True(user.Find("SpriteIcon").gameObject.activeSelf);   // another player's, not the player's own
 		Assert.Contains("(song 2001, ", GameServerProcess.Calls("event_battle/get_battle_user_list", from)[0]);
-		Rhythm.RhythmEventMatchingUserInfo opponent = Status.musicalMatchingUserInfoList.First();
-		Transform shown = Find<Rhythm.SelMatchingInfoController>().transform.Find("ContainerMatchingInfo/PanelEventMatchingUserInfo1/ContainerUser");
-		Assert.True(Frames.StepUntil(() => shown.Find("SpriteRank/LabelRankNum").GetComponent<UILabel>().text == opponent.level.ToString() && shown.gameObject.activeInHierarchy));
-		Assert.True(shown.Find("SpriteIcon").gameObject.activeSelf);   // another player's, not the player's own
+	}
+
+	// Once the event's end and its follow time have passed (the server stand-in started again with its clock nine days
+	// ahead), Home's banner of the event opens the game's own "event over" dialog, whose OK goes back to the title.
+	[Fact]
+	public void PastTheEventsEndItsBannerTellsItIsOver()
+	{
+		StarterCastIn("Home", "home_scene/index");
+		try
+		{
+			GameServerProcess.Restart("--days-ahead", "9");
+			GameServerProcess.NextRun("Home");
+			Assert.True(Shown("FixEventBannerBase/BannerFrameBase"));
+			Assert.Equal(1, Status.playerState.eventMangerMstId);
+			Assert.False(Status.playerState.eventEnableFlag);
+			Frames.Tap("OnClickFixEventBanner");
+			Assert.True(Shown("BannerErrorDialog"));
+			Assert.Null(Find<EventAllTopController>());
+			Frames.Answer();
+			Assert.True(Frames.StepUntil(() => Find<TitleController>() != null));
+		}
+		finally
+		{
+			GameServerProcess.Restart();
+		}
 	}
 }

@@ -79,25 +79,47 @@ static class GameServerProcess
 	static StreamReader s_reader;
 	static string s_partial = "";
 
-	static Uri Start()
+	static Process s_server;
+
+	// Its settings after the port and store (Restart's).
+	static Uri Start(params string[] settings)
 	{
 		string data = Frames.SaveFolder + "-server", log = data + ".log";
 		var psi = new ProcessStartInfo("/bin/sh") { UseShellExecute = false };
-		foreach (string a in new[] { "-c", "exec dotnet \"$0\" --port 0 --data \"$1\" > \"$2\"", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), data, log }) psi.ArgumentList.Add(a);
-		File.WriteAllText(log, "");
-		Process server = Process.Start(psi);
-		AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+		foreach (string a in new[] { "-c", "d=$1; l=$2; shift 2; exec dotnet \"$0\" --port 0 --data \"$d\" \"$@\" >> \"$l\"", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), data, log }.Concat(settings)) psi.ArgumentList.Add(a);
+		if (s_reader == null)
 		{
-			server.Kill();
-			server.WaitForExit();
-			Directory.Delete(data, true);
-			File.Delete(log);
-		};
-		s_reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete));
+			File.WriteAllText(log, "");
+			AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+			{
+				s_server.Kill();
+				s_server.WaitForExit();
+				Directory.Delete(data, true);
+				File.Delete(log);
+			};
+			s_reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete));
+		}
+		int from = Lines().Length;
+		s_server = Process.Start(psi);
 		Stopwatch clock = Stopwatch.StartNew();
-		while (Lines().Length == 0 && clock.Elapsed.TotalSeconds < 30) Thread.Sleep(50);
+		while (Lines().Length == from && clock.Elapsed.TotalSeconds < 30) Thread.Sleep(50);
 		// "GameServer listening on http://127.0.0.1:PORT/ (...)"
-		return new Uri(Lines().FirstOrDefault()?.Split(' ')[3] ?? throw new InvalidOperationException("GameServer did not start"));
+		return new Uri(Lines().Skip(from).FirstOrDefault()?.Split(' ')[3] ?? throw new InvalidOperationException("GameServer did not start"));
+	}
+
+	/// <summary>The server stand-in started again on the same store with these settings (none: as usual), as its user
+	/// restarts it, e.g. with its clock run ahead ("--days-ahead", "9").</summary>
+	public static void Restart(params string[] settings)
+	{
+		lock (s_startLock)
+		{
+			if (s_server != null)
+			{
+				s_server.Kill();
+				s_server.WaitForExit();
+			}
+			s_uri = Start(settings);
+		}
 	}
 
 	/// <summary>The server's log lines so far, one a call: "HH:mm:ss POST ralnezo/login player=3 answered".</summary>
