@@ -209,4 +209,30 @@ public class EventTests
 			GameServerProcess.Restart();
 		}
 	}
+
+	// The story event runs from day 10 of the stand-in's calendar: Home's banner then opens its top in the story mode,
+	// whose chapters list the first one open and the next one's points.
+	[Fact]
+	public void TheStoryEventsBannerOpensItsTop()
+	{
+		StarterCastIn("Home", "home_scene/index");
+		try
+		{
+			GameServerProcess.Restart("--days-ahead", "11");
+			GameServerProcess.NextRun("Home");
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode(MasterManager.MASTER_TYPE.STORY_EVENT);   // as the title's master sync has it
+			Assert.True(Shown("FixEventBannerBase/BannerFrameBase"));
+			Frames.Tap("OnClickFixEventBanner");
+			Assert.True(Frames.StepUntil(() => Find<EventAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
+			Assert.Equal(EventAllTopController.EVENT_TOP_MODE.DRAMA, EventAllTopController.topMode);
+			Transform drama = Find<EventAllTopController>().sceneMain.Find("TypeDramaBase");
+			Assert.True(drama.gameObject.activeSelf);
+			Assert.Equal("活動劇情 第2話", drama.Find("TopPanel/NextDramaBase/NameNextDramaLabel").GetComponent<UILabel>().text);
+			Assert.Equal("300", drama.Find("TopPanel/NextDramaBase/NumNextDramaEvPtLabel").GetComponent<UILabel>().text);
+		}
+		finally
+		{
+			GameServerProcess.Restart();
+		}
+	}
 }
