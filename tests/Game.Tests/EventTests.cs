@@ -49,12 +49,17 @@ public class EventTests
 	}
 
 	// Home's event banner opens the event's top, its scene started in the mode of the event.
-	static EventAllTopController Top()
+	static EventAllTopController OpenTop()
 	{
-		Home();
 		Frames.Tap("OnClickFixEventBanner");
 		Assert.True(Frames.StepUntil(() => Find<EventAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
 		return Find<EventAllTopController>();
+	}
+
+	static EventAllTopController Top()
+	{
+		Home();
+		return OpenTop();
 	}
 
 	[Fact]
@@ -78,9 +83,7 @@ public class EventTests
 		Home();
 		long second = Played(60000);
 		Assert.Equal(250, Status.musicalFinishResult.addEventPoint);   // 100, twice for S, 1.5 times for the battle's first place
-		Frames.Tap("OnClickFixEventBanner");
-		Assert.True(Frames.StepUntil(() => Find<EventAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
-		Assert.Equal("250", Find<EventAllTopController>().sceneMain.Find("TypeScoreBase/TotalEvPtBase/NumTotalEvPtLabel").GetComponent<UILabel>().text);
+		Assert.Equal("250", OpenTop().sceneMain.Find("TypeScoreBase/TotalEvPtBase/NumTotalEvPtLabel").GetComponent<UILabel>().text);
 
 		Frames.Tap("OnClickRanking");
 		Assert.True(Frames.StepUntil(() => Find<ScorePtRankingMain>()?.gameObject.activeInHierarchy == true && !Requests.GetIsRequesting()));
@@ -158,8 +161,7 @@ public class EventTests
 		Played(30000);
 		Home();
 		Play(1001, 10000);   // a song for the tickets the event's song asks
-		Frames.Tap("OnClickFixEventBanner");
-		Assert.True(Frames.StepUntil(() => Find<EventAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
+		OpenTop();
 		int from = GameServerProcess.Lines().Length;
 		Frames.Tap("OnClickStartPerform");
 		Assert.True(SongList());
@@ -222,10 +224,8 @@ public class EventTests
 			GameServerProcess.NextRun("Home");
 			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode(MasterManager.MASTER_TYPE.STORY_EVENT);   // as the title's master sync has it
 			Assert.True(Shown("FixEventBannerBase/BannerFrameBase"));
-			Frames.Tap("OnClickFixEventBanner");
-			Assert.True(Frames.StepUntil(() => Find<EventAllTopController>()?.sceneMain.gameObject.activeSelf == true && !Requests.GetIsRequesting()));
+			Transform drama = OpenTop().sceneMain.Find("TypeDramaBase");
 			Assert.Equal(EventAllTopController.EVENT_TOP_MODE.DRAMA, EventAllTopController.topMode);
-			Transform drama = Find<EventAllTopController>().sceneMain.Find("TypeDramaBase");
 			Assert.True(drama.gameObject.activeSelf);
 			Assert.Equal("活動劇情 第2話", drama.Find("TopPanel/NextDramaBase/NameNextDramaLabel").GetComponent<UILabel>().text);
 			Assert.Equal("300", drama.Find("TopPanel/NextDramaBase/NumNextDramaEvPtLabel").GetComponent<UILabel>().text);
