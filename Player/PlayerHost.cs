@@ -138,7 +138,7 @@ public static class PlayerHost
 				Transform score = ((SceneCtrlBase)c).sceneMain.Find("TypeScoreBase");
 				Parts(score, "TotalEvPtBase/NumTotalEvPtLabel", "TotalEvPtBase/IconEvItemTex", "TotalEvPtBase/NumTotalEvItemLabel", "RankingBaseSpr", "RankingBaseSpr/NumRankingLabel",
 					"RankingBtn", "TargetEvPtBase", "TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel", "TargetEvPtBase/TargetEvPtBaseSpr/RewardTex", "TargetEvPtBase/TargetEvPtBaseSpr/RewardNameLabel",
-					"TargetEvPtBase/TargetEvPtBaseSpr/RewardNumLabel", "TargetEvPtBase/TargetEvPtBaseSpr/CompleteBaseSpr", "RewardInfoTex", "StartMusicBase", "StartMusicBase/StartMusicBtn", "MenuCheckRewardBtn");
+					"TargetEvPtBase/TargetEvPtBaseSpr/RewardNumLabel", "TargetEvPtBase/TargetEvPtBaseSpr/CompleteBaseSpr", "RewardInfoTex", "StartMusicBase", "MenuCheckRewardBtn");
 				score.Find("TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo").GetComponent<BingoButtonCtrl>().type = BingoCardInfo.BINGO_CARD_TYPE.EVENT;
 				// the story top's parts: the same on its top panel, and its select panel's scrolling list of the story's chapters
 				Transform drama = ((SceneCtrlBase)c).sceneMain.Find("TypeDramaBase");
@@ -146,7 +146,7 @@ public static class PlayerHost
 					"TopPanel/TargetEvPtBase", "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel", "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardTex",
 					"TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardNameLabel", "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardNumLabel", "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/CompleteBaseSpr",
 					"TopPanel/RewardInfoTex", "TopPanel/NextDramaBase/NameNextDramaLabel", "TopPanel/NextDramaBase/NumNextDramaEvPtLabel", "TopPanel/ClearBaseSpr", "TopPanel/StartDramaBase",
-					"TopPanel/StartDramaBase/StartDramaBtn", "TopPanel/MenuCheckRewardBtn", "SelectPanel", "SelectPanel/NumAllClearLabel", "SelectPanel/ScrollPanel", "SelectPanel/AllowBtnL", "SelectPanel/AllowBtnR");
+					"TopPanel/MenuCheckRewardBtn", "SelectPanel", "SelectPanel/NumAllClearLabel", "SelectPanel/ScrollPanel", "SelectPanel/AllowBtnL", "SelectPanel/AllowBtnR");
 				drama.Find("SelectPanel/ScrollPanel").GetComponent<UIScrollView>();
 				drama.Find("TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo").GetComponent<BingoButtonCtrl>().type = BingoCardInfo.BINGO_CARD_TYPE.EVENT;
 				Parts(drama.Find("SelectPanel/ScrollPanel/CellBase"), "LineSpr", "UnknownBaseSpr", "UnknownBaseSpr/UnknownInfoLabel", "UnknownBaseSpr/UnknownTitleLabel",

@@ -237,7 +237,7 @@ namespace GameServer
 		List<BingoCardInfo> BingoCards(Player p)
 		{
 			MasterData.EventManager ev = CurrentEvent();
-			bool running = ev != null && string.CompareOrdinal(ServerNow(), ev.end_date) <= 0;
+			bool running = Running(ev);
 			DateTimeOffset dayEnd = new DateTimeOffset(ServerClock().Date.AddDays(1), ServerClock().Offset);
 			return master.Rows<BingoCardRow>("bingo_card").Where(b => b.type != (int)BingoCardInfo.BINGO_CARD_TYPE.EVENT || running).Select(b => new BingoCardInfo
 			{
@@ -247,7 +247,7 @@ namespace GameServer
 				line_max = b.line_max,
 				column_max = b.column_max,
 				terms_start = (ulong)Now(),
-				terms_end = (ulong)(b.type == (int)BingoCardInfo.BINGO_CARD_TYPE.EVENT ? new DateTimeOffset(DateTime.Parse(ev.end_date), ServerClock().Offset) : dayEnd).ToUnixTimeSeconds(),
+				terms_end = (ulong)(b.type == (int)BingoCardInfo.BINGO_CARD_TYPE.EVENT ? new DateTimeOffset(DateTime.Parse(ev.end_date, System.Globalization.CultureInfo.InvariantCulture), ServerClock().Offset) : dayEnd).ToUnixTimeSeconds(),
 			}).ToList();
 		}
 
