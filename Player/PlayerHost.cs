@@ -145,14 +145,48 @@ public static class PlayerHost
 			("Backstage", typeof(BackstageController), c => Panels(c, ("", typeof(BackstageBaseMain)))),
 			("GiftMain", typeof(GiftMainController), null),
 			("ItemSelect", typeof(ItemSelectController), null),
-			("RewardQuest", typeof(RewardQuestController), null),
+			("RewardQuest", typeof(RewardQuestController), c =>   // its main part, hidden until the controller has the quest
+			{
+				Transform main = ((RewardQuestController)c).m_sceneBase;
+				main.gameObject.SetActive(false);
+				main.GetComponent<RewardQuestBaseMain>();
+			}),
 			("EventAllTop", typeof(EventAllTopController), c =>
 			{
 				Panels(c, ("", typeof(EventAllTopBase)));
 				Panels(c, false, ("TypeScoreBase", typeof(TypeScoreBase)), ("TypeDramaBase", typeof(TypeDramaBase)));
+				// the score top's parts: its points, its next point reward with the event's bingo button, its place
+				Transform score = ((SceneCtrlBase)c).sceneMain.Find("TypeScoreBase");
+				Parts(score, "TotalEvPtBase/NumTotalEvPtLabel", "TotalEvPtBase/IconEvItemTex", "TotalEvPtBase/NumTotalEvItemLabel", "RankingBaseSpr", "RankingBaseSpr/NumRankingLabel",
+					"RankingBtn", "TargetEvPtBase", "TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel", "TargetEvPtBase/TargetEvPtBaseSpr/RewardTex", "TargetEvPtBase/TargetEvPtBaseSpr/RewardNameLabel",
+					"TargetEvPtBase/TargetEvPtBaseSpr/RewardNumLabel", "TargetEvPtBase/TargetEvPtBaseSpr/CompleteBaseSpr", "RewardInfoTex", "StartMusicBase", "MenuCheckRewardBtn");
+				score.Find("TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo").GetComponent<BingoButtonCtrl>().type = BingoCardInfo.BINGO_CARD_TYPE.EVENT;
+				// the story top's parts: the same on its top panel, and its select panel's scrolling list of the story's chapters
+				Transform drama = ((SceneCtrlBase)c).sceneMain.Find("TypeDramaBase");
+				Parts(drama, "TopPanel", "TopPanel/TotalEvPtBase/NumTotalEvPtLabel", "TopPanel/RankingBaseSpr", "TopPanel/RankingBaseSpr/NumRankingLabel", "TopPanel/RankingBtn",
+					"TopPanel/TargetEvPtBase", "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel", "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardTex",
+					"TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardNameLabel", "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardNumLabel", "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/CompleteBaseSpr",
+					"TopPanel/RewardInfoTex", "TopPanel/NextDramaBase/NameNextDramaLabel", "TopPanel/NextDramaBase/NumNextDramaEvPtLabel", "TopPanel/ClearBaseSpr", "TopPanel/StartDramaBase",
+					"TopPanel/MenuCheckRewardBtn", "SelectPanel", "SelectPanel/NumAllClearLabel", "SelectPanel/ScrollPanel", "SelectPanel/AllowBtnL", "SelectPanel/AllowBtnR");
+				drama.Find("SelectPanel/ScrollPanel").GetComponent<UIScrollView>();
+				drama.Find("TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo").GetComponent<BingoButtonCtrl>().type = BingoCardInfo.BINGO_CARD_TYPE.EVENT;
+				Parts(drama.Find("SelectPanel/ScrollPanel/CellBase"), "LineSpr", "UnknownBaseSpr", "UnknownBaseSpr/UnknownInfoLabel", "UnknownBaseSpr/UnknownTitleLabel",
+					"UnknownBaseSpr/TitleDramaNameLabel", "UnknownBaseSpr/LockIconSpr", "DramaNameBase/DramaNameLabel", "OpenDramaBtn/OpenDramaBtnSpr", "OpenDramaBtn/OpenDramaBtnLabel",
+					"OpenDramaBtn/OpenDramaBtnTitleLabel", "OpenDramaBtn/OpenDramaBtnSepalatorSpr", "OpenDramaBtn/NewIconSpr");
 			}),
-			("EventAllRanking", typeof(EventAllRankingController), null),
-			("EventReward", typeof(EventRewardMainController), null),
+			("EventAllRanking", typeof(EventAllRankingController), c =>
+			{
+				// its panels, one shown for the ranking's mode; the score ranking's sort button and list, whose cell shows a player
+				Panels(c, ("", typeof(EventAllRankingBase)), ("BgPanel", typeof(UIPanel)));
+				Panels(c, false, ("DramaPtRankingPanel", typeof(DramaPtRankingMain)), ("ScorePtRankingPanel", typeof(ScorePtRankingMain)), ("CharaPtRankingPanel", typeof(CharaPtRankingMain)),
+					("FavoritePtRankingPanel", typeof(FavoritePtRankingMain)), ("VotePtRankingPanel", typeof(VotePtRankingMain)));
+				Transform score = ((SceneCtrlBase)c).sceneMain.Find("ScorePtRankingPanel");
+				Parts(score, "InfoLabel", "SortModeBtn", "SortModeBtn/_Label");
+				Parts(score.Find("ScrollListBuilder").GetComponent<ScrollListBuilder>().contents.transform, "BgSpr", "RankingSpr", "RankingLabel", "NameLabel", "RankNumLabel", "EvPtNumLabel",
+					"IconTex", "IconTex/LoadingIcon", "OwnFrameSpr");
+			}),
+			("EventReward", typeof(EventRewardMainController), c =>   // its reward list, in the 2D UI beside the common menu
+				GameObject.Find("UI Root (2D)").transform.Find("PanelEventReward").GetComponent<EventRewardController>()),
 			("EventStoryView", typeof(EventStoryViewController), null),
 			("PresentBox", typeof(PresentBoxSceneController), null),
 			("FriendTheatre", typeof(FriendTheatreController), null),
@@ -254,6 +288,18 @@ public static class PlayerHost
 		shop.gameObject.SetActive(false);
 		shop.Find("MainBase").gameObject.GetComponent(panel);
 		shop.parent.Find("CardDetailDisp").gameObject.SetActive(false);
+	}
+
+	// Parts of a prefab that its code finds by name (ComponentCtrl), each with the component its name's end tells: a
+	// label, a texture, a sprite, a button, a panel or else a base (SystemSearchObject).
+	static void Parts(Transform at, params string[] paths)
+	{
+		foreach (string path in paths)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			at.Find(path).gameObject.GetComponent(name.EndsWith("Label") ? typeof(UILabel) : name.EndsWith("Tex") ? typeof(UITexture) : name.EndsWith("Spr") ? typeof(UISprite)
+				: name.EndsWith("Btn") ? typeof(UIButtonCustom) : name.EndsWith("Panel") ? typeof(UIPanel) : typeof(SystemSearchObject));
+		}
 	}
 
 	// The download window's events, as the scene wires them to its controller's methods (none: left blank).

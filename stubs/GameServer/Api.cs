@@ -207,9 +207,14 @@ namespace GameServer
 
 		static bool Bool(Hashtable args, string key) { return args[key] is bool b ? b : Int(args, key) != 0; }
 
-		static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+		public static double DaysAhead; // how far the server's clock runs ahead of the machine's (Program's --days-ahead)
 
-		static DateTimeOffset ServerClock() { return DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromSeconds(ServerTimeDiff)); }
+		static int Now() { return (int)ServerClock().ToUnixTimeSeconds(); }
+
+		static DateTimeOffset ServerClock() { return DateTimeOffset.UtcNow.AddDays(DaysAhead).ToOffset(TimeSpan.FromSeconds(ServerTimeDiff)); }
+
+		// The machine's day, server time, from which the master file's relative dates count (Master.Load).
+		public static DateTime Today() { return DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromSeconds(ServerTimeDiff)).Date; }
 
 		// When the server's current day began, at the --date-change time of its clock (0: its day never changes).
 		long DayBegan()
@@ -464,6 +469,7 @@ namespace GameServer
 			PlayerData.LoginBonusData bonus = LoginBonus(p);
 			PlayerData.State state = State(p);
 			List<CharacterData.TheatreTalkInfo> talk = state.leaderCharacter > 0 ? Talks(state.leaderCharacter) : null;
+			RewardQuestRow quest = CurrentRewardQuest(p);
 			// One page holds every section, so the game asks no further page.
 			return new Hashtable
 			{
@@ -476,6 +482,7 @@ namespace GameServer
 					commercialStroryData = true,
 					playerAcceptFriends = true,
 					characterTalk = talk != null && talk.Count > 0,
+					rewardQuestData = quest != null,
 					badgeInfo = true,
 					loginBonus = true,
 				},
@@ -486,6 +493,7 @@ namespace GameServer
 				[nameof(UserStatus.commercialStroryData)] = new DramaData.CommercialStory(),
 				[nameof(UserStatus.playerAcceptFriends)] = new List<PlayerData.Friend>(),
 				[nameof(UserStatus.characterTalk)] = talk,
+				[nameof(UserStatus.rewardQuestData)] = quest != null ? RewardQuestData(p, quest) : null,
 				[nameof(UserStatus.badgeInfo)] = Badge(p),
 				[nameof(UserStatus.loginBonus)] = bonus,
 				[nameof(UserStatus.isApiFinish)] = true,
@@ -541,10 +549,12 @@ namespace GameServer
 		// The presents waiting in the player's box.
 		static int Waiting(Player p) { return p.presents.Count(b => b.status == PresentBoxData.STATUS.DEFAULT); }
 
+		// The banner table's banners and the current event's (ApiEvents.cs).
 		List<PlayerData.BannerInfo> Banners()
 		{
 			return master.Rows<BannerRow>("banner")
 				.Select(r => new PlayerData.BannerInfo(r.asset_name, r.scene_id) { info_mst_id = r.info_mst_id, weburl = r.weburl ?? string.Empty })
+				.Concat(new[] { EventBanner() }.Where(b => b != null))
 				.ToList();
 		}
 		#endregion
@@ -1016,7 +1026,9 @@ namespace GameServer
 			DeckData deck = p.decks.FirstOrDefault(d => d.index == Int(c.args, "deck_index"));
 			if (deck == null || !deck.cardList.Any(d => d.cardDataId > 0)) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no cards in deck " + Int(c.args, "deck_index")), "no deck " + Int(c.args, "deck_index"));
 			int ap = Ap(p, out int max, out int heal);
-			if (ap < row.cost) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "AP不足"), "AP " + ap + " < " + row.cost);
+			EventRecord tickets = TicketSong(p, row);   // an event's song is paid with its tickets (ApiEvents.cs)
+			if (tickets == null && ap < row.cost) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "AP不足"), "AP " + ap + " < " + row.cost);
+			if (tickets != null && tickets.tickets < row.cost) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "票券不足"), "tickets " + tickets.tickets + " < " + row.cost);
 
 			var play = new MusicalGameData { mm_mstID = row.perform_publicly_mst_id, md_playingLogId = Store.NewKey(), mm_comboBorderList = ComboBorders(row) };
 			if (Bool(c.args, "is_use_tension"))
@@ -1037,10 +1049,11 @@ namespace GameServer
 			MusicalRewardRow mc = Draw(rewards.Where(r => r.kind == "mc").ToList());
 			play.mm_mcReward = mc != null ? Reward(mc) : null;
 
-			SetAp(p, ap - row.cost);
+			if (tickets != null) tickets.tickets -= row.cost;
+			else SetAp(p, ap - row.cost);
 			p.playing = play;
 			p.playingDeckIndex = deck.index;
-			c.note = "song " + row.perform_publicly_mst_id + ", AP " + ap + " -> " + (ap - row.cost) + (play.md_tensionBonusResult != null ? ", tension bonus " + play.md_tensionBonusResult.currentEffect.type : string.Empty);
+			c.note = "song " + row.perform_publicly_mst_id + (tickets != null ? ", tickets " + (tickets.tickets + row.cost) + " -> " + tickets.tickets : ", AP " + ap + " -> " + (ap - row.cost)) + (play.md_tensionBonusResult != null ? ", tension bonus " + play.md_tensionBonusResult.currentEffect.type : string.Empty);
 			return new Hashtable
 			{
 				[nameof(UserStatus.playerState)] = State(p),
@@ -1115,6 +1128,7 @@ namespace GameServer
 			MusicalData.TensionBonusResult.Effect bonus = play.md_tensionBonusResult != null ? play.md_tensionBonusResult.currentEffect : null;
 			if (bonus != null && bonus.type == MusicalData.TensionBonusResult.EffectType.EXP_BONUS) given.Add(new AssetData.Asset(0, AssetData.TYPE.EXP, 0, bonus.value, "EXP"));
 			if (bonus != null && bonus.type == MusicalData.TensionBonusResult.EffectType.GACHA_BONUS) given.Add(new AssetData.Asset(0, AssetData.TYPE.GACHA, 0, bonus.value, string.Empty));
+			AddEventPoints(p, row, score, clear, result, play);
 
 			foreach (AssetData.Asset asset in given.Where(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0))
 			{
@@ -1129,7 +1143,7 @@ namespace GameServer
 			rec.maxCombo = Math.Max(rec.maxCombo, combo);
 			rec.comboStatus = (MusicalData.ComboStatus)Math.Max((int)rec.comboStatus, Int(c.args, "combo_status"));
 			if (clear > rec.clearRank) rec.clearRank = clear;
-			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0);
+			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0) + (result.addEventPoint > 0 ? ", event +" + result.addEventPoint + "pt" : string.Empty) + (result.addEventTicket > 0 ? ", event tickets +" + result.addEventTicket : string.Empty);
 			return answer;
 		}
 

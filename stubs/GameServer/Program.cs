@@ -9,8 +9,10 @@
 // --min-version V (or GAMESERVER_MIN_VERSION: a call of an older game version refused with 1004, version-up),
 // --date-change HH:mm[:ss] (or GAMESERVER_DATE_CHANGE: the server's day changes at that time of its clock; the first
 // call of a session begun before is refused with 1102, date change), --asset-version N (or GAMESERVER_ASSET_VERSION,
-// default 0: the asset bundles' version the player's basic data names). The terms page (/sp/rule/) and Home's news
-// (news_info/index) are plain pages of the contents folder.
+// default 0: the asset bundles' version the player's basic data names), --days-ahead N (or GAMESERVER_DAYS_AHEAD,
+// default 0: how many days, a fraction too, the server's clock runs ahead of the machine's; the master file's dates
+// written as days from the day it starts, "+7d", stay put, so that its events begin and end as the clock passes
+// them). The terms page (/sp/rule/) and Home's news (news_info/index) are plain pages of the contents folder.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -34,6 +36,8 @@ namespace GameServer
 			string minVersion = Setting(args, "--min-version", "GAMESERVER_MIN_VERSION", null);
 			string dateChange = Setting(args, "--date-change", "GAMESERVER_DATE_CHANGE", null);
 			string assetVersion = Setting(args, "--asset-version", "GAMESERVER_ASSET_VERSION", "0");
+
+			Api.DaysAhead = double.Parse(Setting(args, "--days-ahead", "GAMESERVER_DAYS_AHEAD", "0"), System.Globalization.CultureInfo.InvariantCulture);
 
 			var listener = new TcpListener(IPAddress.Loopback, int.Parse(port));
 			listener.Start();
