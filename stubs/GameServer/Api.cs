@@ -7,7 +7,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using Dorbetor;
 using Ralnezo;
 
@@ -173,15 +176,40 @@ namespace GameServer
 			}
 		}
 
+		// The connector's payload is RSA (Security.Mode.RSA): blocks encrypted with the game's public key
+		// (Resources/Ralnezo/public), read here with the private half of that key pair, private.pem beside the program.
+		static readonly Lazy<RSA> s_key = new Lazy<RSA>(() =>
+		{
+			RSA key = RSA.Create();
+			key.ImportFromPem(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "private.pem")));
+			return key;
+		});
+
 		static Hashtable Decode(string payload)
 		{
 			try
 			{
-				return NewJSON.JsonDecode(Security.decrypt(Security.Mode.X_OR, payload)) as Hashtable;
+				return NewJSON.JsonDecode(Security.decrypt(Security.Mode.X_OR, payload)) as Hashtable ?? DecodeRsa(payload);
 			}
 			catch (Exception)
 			{
-				return null; // not X_OR JSON (the connector's payload is RSA: it is not read)
+				return DecodeRsa(payload);
+			}
+		}
+
+		static Hashtable DecodeRsa(string payload)
+		{
+			try
+			{
+				byte[] blocks = Convert.FromBase64String(payload.Replace("_", "/"));
+				var text = new StringBuilder();
+				for (int at = 0, size = s_key.Value.KeySize / 8; at < blocks.Length; at += size)
+					text.Append(Encoding.UTF8.GetString(s_key.Value.Decrypt(blocks.AsSpan(at, size).ToArray(), RSAEncryptionPadding.Pkcs1)));
+				return NewJSON.JsonDecode(text.ToString()) as Hashtable;
+			}
+			catch (Exception)
+			{
+				return null;
 			}
 		}
 
@@ -216,6 +244,7 @@ namespace GameServer
 		#region account
 		object Connector(Call c)
 		{
+			c.note = "game " + Str(c.args, "game_version") + ", platform " + Int(c.args, "platform");
 			return new Hashtable
 			{
 				["url"] = "http://" + host + "/symfony/web/app.php/",

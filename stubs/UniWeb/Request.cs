@@ -1,7 +1,9 @@
 // Stand-in for UniWeb (the HTTP client asset for Unity, namespace HTTP; not rebuilt): HTTP.Request and its
 // response, as Dorbetor.UniWebConnector uses them. The request is sent for real with .NET's HttpClient (which
 // honours the http_proxy setting); its outcome becomes visible on the engine's main loop, as UniWeb reports on
-// Unity's main thread.
+// Unity's main thread. Its response stands from the sending, status 200 while the answer is on its way, and a time-out
+// (its own, or the caller's giving up) leaves it so, as Dorbetor's RequestManager reads a time-out; a connection that
+// fails has none.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,7 +49,7 @@ namespace HTTP
 		public void Send()
 		{
 			isDone = false;
-			response = null;
+			response = new Response(200, new byte[0]);
 			exception = null;
 			Task.Run(Run);
 		}
@@ -56,6 +58,7 @@ namespace HTTP
 		{
 			Response res = null;
 			Exception err = null;
+			bool timedOut = false;
 			using (var cancel = timeout > 0f ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource())
 			{
 				try
@@ -87,6 +90,7 @@ namespace HTTP
 				catch (OperationCanceledException) when (cancel.IsCancellationRequested)
 				{
 					err = new TimeoutException("Request timed out: " + uri);
+					timedOut = true;
 				}
 				catch (Exception e)
 				{
@@ -95,7 +99,7 @@ namespace HTTP
 			}
 			Host.Post(() =>
 			{
-				response = res;
+				if (!timedOut) response = res;
 				exception = err;
 				isDone = true;
 			});

@@ -92,8 +92,6 @@ namespace Dorbetor
 		}
 		#endregion
 
-        private float timeOutSec = 15.0f;
-
 		private List<ConnectSet>		mWorker = new List<ConnectSet>();
 		
 		private class ConnectSet
@@ -103,6 +101,7 @@ namespace Dorbetor
 			public bool						send;
 			public long						request_time;
 			public long						send_time;
+			public float					timeOutSec = 15.0f;
 
 			public ConnectSet(HttpHandler h,HttpConnector c)
 			{
@@ -168,7 +167,6 @@ namespace Dorbetor
 				HttpConnector.Status stat = cset.con.status();
                 if (stat == HttpConnector.Status.LOADED)
                 {
-                    timeOutSec = 15.0f;//デフォルト値に戻す
                     Log.d("HttpConnector.Status.LOADED URL:" + cset.handle.url);
                     cset.handle.loaded(cset.con.data());
                     mWorker.Remove(cset);
@@ -179,18 +177,16 @@ namespace Dorbetor
                     Log.d("HttpConnector.Status.ERROR");
                     handle.error(cset.con.error(), handle);
                     mWorker.Remove(cset);
-                    timeOutSec = 15.0f;//デフォルト値に戻す
                 }
                 else if (stat == HttpConnector.Status.WORKING)
                 {
-                    timeOutSec = timeOutSec - Time.deltaTime;
-                    if (timeOutSec < 0.0f)
+                    cset.timeOutSec = cset.timeOutSec - Time.deltaTime;
+                    if (cset.timeOutSec < 0.0f)
                     { // time out
                         HttpHandler handle = cset.handle;
                         Log.d("HttpConnector.Status.ERROR TimeOut");
                         handle.error(cset.con.error(), handle);
                         mWorker.Remove(cset);
-                        timeOutSec = 15.0f;//デフォルト値に戻す
                         return;
                     }
 
