@@ -44,4 +44,20 @@ public class BootTests
 		Assert.NotNull(Singleton<UserStatus>.GetInstance().tellarelAccount.account);
 		Assert.Null(TellarelPluginManager.CallBack);
 	}
+
+	// J54: calls held under the 15 s limit are each answered, however many wait at once; one held past it is sent again
+	// without a dialog, and the title goes on.
+	[Fact]
+	public void SlowCallsKeepTheirOwnTimeOutAndOnePastItIsSentAgainSilently()
+	{
+		TitleTests.PlayerAt(PlayerData.TutorialMainID.NONE);
+		int from = GameServerProcess.Lines().Length;
+		foreach (string call in new[] { "story_data/get_story_data_list", "theatre_avatar/get_avatar_list", "backstage/get_present_list" })
+			GameServerProcess.SlowNext[call] = 9;
+		GameServerProcess.SlowNext["user_data/get_state"] = 16;
+		Assert.True(TitleTests.TapToStart(typeof(TutorialNameEntryController)));
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/get_state", from).Length == 2));   // held, then again
+		foreach (string call in new[] { "story_data/get_story_data_list", "theatre_avatar/get_avatar_list", "backstage/get_present_list" })
+			Assert.Single(GameServerProcess.Calls(call, from));
+	}
 }

@@ -26,6 +26,9 @@ static class GameServerProcess
 	/// <summary>The next call whose path holds this text is answered 503, as a server under maintenance answers.</summary>
 	public static volatile string MaintenanceNext;
 
+	/// <summary>The next call whose path holds a key is answered that many seconds late, as over a slow network.</summary>
+	public static readonly System.Collections.Concurrent.ConcurrentDictionary<string, double> SlowNext = new System.Collections.Concurrent.ConcurrentDictionary<string, double>();
+
 	[ModuleInitializer]
 	internal static void PointHttp()
 	{
@@ -37,6 +40,8 @@ static class GameServerProcess
 		public ICredentials Credentials { get; set; }
 		public Uri GetProxy(Uri destination)
 		{
+			foreach (string slow in SlowNext.Keys)
+				if (destination.AbsolutePath.Contains(slow) && SlowNext.TryRemove(slow, out double seconds)) return Late(seconds);
 			string drop = DropNext, busy = MaintenanceNext;
 			if (busy != null && destination.AbsolutePath.Contains(busy))
 			{
@@ -68,6 +73,31 @@ static class GameServerProcess
 		}) { IsBackground = true }.Start();
 		return new Uri("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
 	});
+
+	// A listener that takes one request, holds it, then passes it to the server and its answer back (while the caller
+	// still waits).
+	static Uri Late(double seconds)
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		new Thread(() =>
+		{
+			using (TcpClient client = listener.AcceptTcpClient())
+			using (var server = new TcpClient(Uri.Host, Uri.Port))
+			{
+				listener.Stop();
+				var request = new MemoryStream();
+				var buffer = new byte[65536];
+				do request.Write(buffer, 0, client.GetStream().Read(buffer, 0, buffer.Length));
+				while (client.GetStream().DataAvailable || !System.Text.Encoding.ASCII.GetString(request.ToArray()).Contains("\r\n\r\n"));
+				Thread.Sleep(TimeSpan.FromSeconds(seconds));
+				server.GetStream().Write(request.ToArray());
+				try { server.GetStream().CopyTo(client.GetStream()); }
+				catch (IOException) { }   // the caller has given up waiting
+			}
+		}) { IsBackground = true }.Start();
+		return new Uri("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
+	}
 
 	static Uri Uri
 	{
