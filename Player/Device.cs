@@ -7,6 +7,8 @@
 //   type PATH [TEXT]    the text typed into that input, then the keyboard's enter (its onSubmit)
 //   press [PATH]        the finger down on that object (or the screen's centre); release: lifted
 //   slide PATH VALUE    a slider moved to VALUE (0..1); toggle PATH [on|off]: a switch set (flipped)
+//   gui TEXT            the immediate-mode GUI button showing TEXT clicked (a developer scene's OnGUI buttons)
+//   guitype LABEL TEXT  TEXT typed into the immediate-mode text field shown after the label LABEL
 // ARG is taken as the handler's parameter is: text, a number, true/false, an enum's name, or a PATH for an object.
 // While a handler runs, UICamera.hoveredObject and UIButton.current are the button pressed, as NGUI sets them.
 using System;
@@ -50,6 +52,12 @@ public static class Device
 				if (at == null) return;
 				UIToggle toggle = at.GetComponent<UIToggle>();
 				toggle.value = word.Length > 2 ? word[2] == "on" : !toggle.value;
+				return;
+			case "gui":
+				Host.ClickGui(rest);
+				return;
+			case "guitype":
+				Host.TypeGui(word[1], word.Length > 2 ? word[2] : "");
 				return;
 		}
 		if (word[0].StartsWith("@"))

@@ -34,6 +34,7 @@ namespace UnityEngine
 			{
 				List<Camera> list = new List<Camera>();
 				foreach (Camera c in FindObjectsOfType<Camera>()) if (c.isActiveAndEnabled) list.Add(c);
+				if (list.Count == 0 && Host.SceneOpen) list.Add(NewMain());   // a scene has its main camera
 				return list.ToArray();
 			}
 		}
@@ -45,11 +46,15 @@ namespace UnityEngine
 			get
 			{
 				foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
-				if (!Host.SceneOpen) return null;
-				GameObject g = Host.NewBlank("Main Camera", null);
-				g.tag = "MainCamera";
-				return g.GetComponent<Camera>();
+				return Host.SceneOpen ? NewMain() : null;
 			}
+		}
+
+		static Camera NewMain()
+		{
+			GameObject g = Host.NewBlank("Main Camera", null);
+			g.tag = "MainCamera";
+			return g.GetComponent<Camera>();
 		}
 
 		// Half the view's height at distance z in front of the camera.

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not rebuilt): the host that Unity is. It keeps the objects, runs the frame loop
-// (Start, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy, scene load), loads scenes from a table of
+// (Start, Update, coroutines, Invoke, LateUpdate, OnGUI, end of frame, Destroy, scene load), loads scenes from a table of
 // scene names to controller classes, and bridges Java calls. Player, tests and plugin stand-ins drive it.
 // Scene files are not written: a scene is its controller on a root object named after the controller's class,
 // with blank objects for its serialized fields (an array of objects that the code did not size holds one) and the
@@ -78,7 +78,18 @@ namespace UnityEngine
 			else DoLoadScene(name);
 		}
 
-		// One frame: posts, Start, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines, Destroy, scene load.
+		// As the device's click on an immediate-mode GUI button (its text), or its typing into the text field drawn after a
+		// label: done on the next OnGUI pass.
+		public static void ClickGui(string text) { GUI.s_Click = text; }
+
+		public static void TypeGui(string label, string text)
+		{
+			GUI.s_TypeAfter = label;
+			GUI.s_Typed = text;
+		}
+
+		// One frame: posts, Start, Update, coroutines, Invoke, LateUpdate, OnGUI, end-of-frame coroutines, Destroy, scene
+		// load.
 		public static void Step(float deltaTime = 1f / 60f)
 		{
 			s_InFrame = true;
@@ -107,6 +118,9 @@ namespace UnityEngine
 				Invocations.Run();
 				foreach (MonoBehaviour mb in list)   // one added since has not started
 					if (mb.m_EnableCalled && !mb.m_Destroyed && mb.m_Started) CallMessage(mb, "LateUpdate");
+				foreach (MonoBehaviour mb in list)
+					if (mb.m_EnableCalled && !mb.m_Destroyed && mb.m_Started) CallMessage(mb, "OnGUI");
+				GUI.EndPass();
 
 				s_InEndOfFrame = true;
 				Coroutines.Resume(true);
@@ -157,6 +171,7 @@ namespace UnityEngine
 			s_QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
+			GUI.EndPass();
 			PlayerPrefs.Forget();
 		}
 
