@@ -4,7 +4,8 @@
 // stands still while it is held (prepared) or paused, and it is Removed when stopped or when its
 // length has run out. A cue plays for DefaultCueLengthMs unless its source loops; a file played by
 // CriAtomExPlayer lasts as long as its HCA header says (DefaultFileLengthMs if the header cannot be read) and is an
-// error when the file is not found. Cue sheets are registered by name.
+// error when the file is not found. Cue sheets are registered by name; one read through a binder only when the binder
+// holds its ACB file (its cues are not read).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,11 @@ public class CriAtom : MonoBehaviour
 
 	public static CriAtomCueSheet AddCueSheet(string name, string acbFile, string awbFile, CriFsBinder binder)
 	{
+		if (binder != null && binder.GetFileSize(acbFile) < 0)   // read through a binder: one of its bindings holds the ACB
+		{
+			CriWareErrorHandler.Report(1, "Failed to load ACB: " + acbFile);
+			return null;
+		}
 		var sheet = new CriAtomCueSheet { acb = new CriAtomExAcb() };
 		s_cueSheets[name] = sheet;
 		return sheet;

@@ -4,6 +4,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Dorbetor;
 using Ralnezo;
@@ -43,6 +44,23 @@ public class HomeTests
 		Assert.True(HomeDataTaken(from));
 		Assert.Null(Singleton<UserStatus>.GetInstance().loginBonus);
 		Assert.Empty(GameServerProcess.Calls("present_box/get_list", from));
+	}
+
+	// J56: the voice CPK comes with the title's download and is bound on Home, whose login bonus, once the news is
+	// closed, says its stamp's line from that sheet.
+	[Fact]
+	public void LoginBonusSaysItsLineFromTheVoiceCpk()
+	{
+		TitleTests.PlayerAt(PlayerData.TutorialMainID.NONE);
+		Assert.True(TitleTests.TapToStart(typeof(TutorialNameEntryController)));
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		FieldInfo opened = typeof(WebViewWindow).GetField("isOpenWindow", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.True(Frames.StepUntil(() => UnityEngine.Object.FindObjectsOfType<WebViewWindow>().Any(w => (bool)opened.GetValue(w))));   // the day's news first
+		Frames.Tap("Close");
+		var voice = (CriAtomSource)typeof(AdxSoundManager).GetField("m_criAtomSourceVoice", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdxSoundManager.GetInstance());
+		Assert.True(Frames.StepUntil(() => voice.status == CriAtomSource.Status.Playing));
+		Assert.Equal("SystemVoice000", voice.cueSheet);
 	}
 
 	// J21: Home's present button opens the present box, which lists the day's login bonus waiting there.
