@@ -67,6 +67,7 @@ namespace GameServer
 				["purchase/update_age_limit"] = UpdateAgeLimit,
 				["purchase/could_buy_payment"] = CouldBuyPayment,
 				["purchase/get_sctl_param"] = SctlParam,
+				["arpg/MasterData/load"] = LegacyLoad,
 			};
 
 			// Calls of a player, found by the session id ("sid") of the payload.
@@ -336,6 +337,35 @@ namespace GameServer
 			MasterManager.MasterDataArray rows = master.Download(id, out bool known);
 			c.note = "master " + id + (known ? ", " + rows.v.Count + " rows" : ": not in the master file, no rows");
 			return rows;
+		}
+
+		// The legacy loader (Server.MasterData.load): a table by its name ("t"), its rows whose "k" column holds one of
+		// the ids ("i", in their order; all rows without), as {k, v}; a table the file does not hold is refused with 1
+		// (no table).
+		object LegacyLoad(Call c)
+		{
+			Master.Table table = master.Named(Str(c.args, "t"));
+			if (table == null) throw new Refusal(1, "no table " + Str(c.args, "t"));
+			int key = table.k.IndexOf(Str(c.args, "k") ?? "id");
+			ArrayList ids = c.args["i"] as ArrayList;
+			List<List<string>> rows = ids == null ? table.v
+				: ids.Cast<object>().Select(id => table.v.FirstOrDefault(r => key >= 0 && r[key] == Convert.ToString(id))).Where(r => r != null).ToList();
+			c.note = table.name + ", " + rows.Count + " rows";
+			return new Hashtable { ["k"] = table.k, ["v"] = rows };
+		}
+
+		// The legacy direct table (DataBase.DirectTableConnector, POST GUI/rpc/DirectTable.jsp, form "tbl"), plain JSON
+		// as WebDB.LocalDB reads it: [name, {column: index}, rows], a cell that is a number given as one; a table the file
+		// does not hold has no columns and no rows.
+		public string DirectTable(string form)
+		{
+			string name = form.Split('&').Where(f => f.StartsWith("tbl=")).Select(f => Uri.UnescapeDataString(f.Substring(4).Replace('+', ' '))).FirstOrDefault();
+			Master.Table table = master.Named(name) ?? new Master.Table { name = name };
+			Console.WriteLine($"{DateTime.Now:HH:mm:ss} POST GUI/rpc/DirectTable.jsp {name}, {table.v.Count} rows");
+			var columns = new Hashtable();
+			for (int i = 0; i < table.k.Count; i++) columns[table.k[i]] = i;
+			return NewJSON.JsonEncode(new ArrayList { name, columns,
+				table.v.Select(r => new ArrayList(r.Select(cell => double.TryParse(cell, out double n) ? (object)n : cell).ToList())).ToList() });
 		}
 
 		MasterData.UserDataLv Level(int lv)

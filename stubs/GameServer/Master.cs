@@ -80,6 +80,9 @@ namespace GameServer
 			return array;
 		}
 
+		// A table by its name, as the legacy loaders ask for one (null: not in the file).
+		public Table Named(string name) { return tables.FirstOrDefault(t => t.name == name); }
+
 		// The rows of a table as objects of a class whose fields are named by the columns, the way the game
 		// decodes them (MasterManager.ConvertArrayToHash).
 		public List<T> Rows<T>(MasterManager.MASTER_TYPE type) { return Rows<T>(tables.FirstOrDefault(t => t.id == (int)type)); }

@@ -5,7 +5,8 @@
 // default ./data: the player store), --master FILE (or GAMESERVER_MASTER, default master.json beside the
 // program), --contents DIR (or GAMESERVER_CONTENTS, default the contents folder beside the program: the static
 // files under /contents/; a folder named X.cpk there is served as the CPK X.cpk, zipped as the CriWare stand-in
-// reads a CPK).
+// reads a CPK). The development front controller (app_dev.php) is the same as app.php; the legacy loaders' page
+// /index.html (their connection check) and POST /GUI/rpc/DirectTable.jsp (a master table by its name) are answered too.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -61,10 +62,12 @@ namespace GameServer
 					{
 						if (h.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(h.Substring(15).Trim());
 					}
+					var form = new MemoryStream();
 					for (var skip = new byte[4096]; length > 0;)
 					{
 						int n = stream.Read(skip, 0, Math.Min(skip.Length, length));
 						if (n <= 0) break;
+						form.Write(skip, 0, n);
 						length -= n;
 					}
 
@@ -80,7 +83,7 @@ namespace GameServer
 					if (query >= 0) path = path.Substring(0, query);
 					path = Uri.UnescapeDataString(path);
 
-					const string app = "/symfony/web/app.php/";
+					string app = path.Contains("/symfony/web/app_dev.php/") ? "/symfony/web/app_dev.php/" : "/symfony/web/app.php/";   // the development front controller serves the same
 					int at = path.IndexOf(app, StringComparison.Ordinal);
 					if (at >= 0)
 					{
@@ -99,6 +102,13 @@ namespace GameServer
 						if (found || blank) Write(stream, 200, "OK", !found ? new byte[0] : File.Exists(file) ? File.ReadAllBytes(file) : Zip(file));
 						else Write(stream, 404, "Not Found", new byte[0]);
 					}
+					else if (path.TrimStart('/') == "index.html")   // the legacy loaders' connection check (DataBase.Base)
+					{
+						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} page");
+						Write(stream, 200, "OK", Encoding.UTF8.GetBytes("<html><body>GameServer stand-in</body></html>"));
+					}
+					else if (path.TrimStart('/') == "GUI/rpc/DirectTable.jsp")
+						Write(stream, 200, "OK", Encoding.UTF8.GetBytes(api.DirectTable(Encoding.UTF8.GetString(form.ToArray()))));
 					else
 					{
 						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} unknown route (404)");
