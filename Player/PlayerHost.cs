@@ -104,8 +104,24 @@ public static class PlayerHost
 				banner.menuCommonDisp = ((HomeController)c).sceneMain.Find("MenuCommonDispPanel/MenuCommonDisp").GetComponent<MenuCommonDisp>();
 			}),
 			("SelRhythm", typeof(Rhythm.SelMusicalManager), c => Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null)),
-			("Rhythm", typeof(Rhythm.RhythmController), c => Lanes()),
-			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
+			("Rhythm", typeof(Rhythm.RhythmController), c =>
+			{
+				Lanes();
+				// the tension bonus roulette's icon, turned by its tween (at rest)
+				GameObject.Find("rhythm_tensionbonus_anim").transform.Find("main/base1/icon").gameObject.AddComponent<TweenScale>().enabled = false;
+			}),
+			("RhythmTest", typeof(Rhythm.RhythmTestController), c =>
+			{
+				// Its popups' items (rank, part, CPK count; the skill effect's in the option dialog), each at its first,
+				// the song group's input shown on its label, the combo borders' labels.
+				Popup(c.transform, "PanelPopup0/PopupMenu", "EASY", "NORMAL", "HARD", "EXPERT", "MASTER");
+				Popup(c.transform, "PanelPopup1/PopupMenu", "A", "B", "C");
+				Popup(c.transform, "PanelPopup2/PopupMenu", "1", "2", "3");
+				Popup(c.transform, "DialogPanelSimple2/Dialog/ContainerOption/PopupMenuSkill", "SET_01", "SET_03", "SET_02", "SET_06", "SET_08", "SET_09");
+				c.transform.Find("MusicalIdInfo").GetComponent<UIInput>().label = c.transform.Find("MusicalIdInfo/Label").GetComponent<UILabel>();
+				for (int i = 1; i <= 4; i++)
+					c.transform.Find("ComboList/Combo" + i + "/EditBase/Label").GetComponent<UILabel>().text = Rhythm.RhythmTestData.GetInstance().comboBorder[i - 1].ToString();
+			}),
 			("StoryMain", typeof(StoryMainController), null),
 			("CardMain", typeof(CardMainController), null),
 			("EtcMenu", typeof(EtcMenuMainController), c =>   // its option and friend panels beside it, hidden until it shows one
@@ -150,6 +166,34 @@ public static class PlayerHost
 			("SoundTest", typeof(SoundTestController), null),
 			("WebCamTest", typeof(WebCamTestController), c => Panels(c, ("", typeof(WebCamTestBaseMain)))),
 			("SocketTest", typeof(SocketTestController), c => Panels(c, ("", typeof(SocketTestBaseMain)))),
+			("NetworkTest", typeof(NetworkTest), null),
+			("PurchaseTest", typeof(PurchaseTest), null),
+			("CaptureTex", typeof(CaptureTexController), c => Panels(c, ("", typeof(CaptureTexBaseMain)))),
+			("EncryptionTest", typeof(EncryptionTestController), c => Panels(c, ("", typeof(EncryptionTestBaseMain)))),
+			("TexEffectTest", typeof(TexEffectTestSceneController), c =>
+			{
+				Panels(c, ("", typeof(TexEffectTestBaseMain)));
+				foreach (string texture in new[] { "BgTex", "NoiseTex" }) ((SceneCtrlBase)c).sceneMain.Find(texture).GetComponent<UITexture>();   // the picture and the noise over it
+			}),
+			("TexDrawTest", typeof(TexDrawTestController), null),
+			("MiniDramaTest", typeof(MiniDramaTestController), c =>   // its drama's script runner, which the drama player looks for
+				Panels(c, ("", typeof(MiniDramaTestBaseMain)), ("MiniDramaBase", typeof(MiniDramaBaseMain)), ("MiniDramaBase/ScriptWork", typeof(MiniDramaScriptWork)))),
+			("CardDetailDispTest", typeof(CardDetailDispTestController), c => Panels(c, ("", typeof(CardDetailDispTestBaseMain)))),
+			("MenuCommonDispTest", typeof(MenuCommonDispTestController), c => Panels(c, ("", typeof(MenuCommonDispTestBaseMain)))),
+			("ScrollListBuilder", typeof(ScrollListBuilderController), c => Panels(c, ("", typeof(ScrollListBuilderMain)))),
+			("GachaTest", typeof(GachaTestController), c =>
+			{
+				// Its six popups (rarity, board, reveal type, spot, card count, paid or free), each at its first item.
+				GachaTestController gacha = (GachaTestController)c;
+				gacha.m_popupList = new UIPopupList[6];
+				string[][] items = { new[] { "UR", "SR", "R", "N&R", "N", "Random" }, new[] { "Board-ON", "Board-OFF" }, new[] { "0", "1", "2" },
+					new[] { "Spot-ON", "Spot-OFF" }, new[] { "1", "10" }, new[] { "Free", "Jewel" } };
+				for (int i = 0; i < items.Length; i++)
+					gacha.m_popupList[i] = Popup(c.transform, "Popups/Popup" + i, items[i]);
+			}),
+			("StorySceneTest", typeof(StorySceneTest), c => ((StorySceneTest)c).LoadAsset = (TextAsset)Resources.Load("Live2D/script_notfound")),   // its test script: the missing drama's
+			("AssetbundleTest", typeof(AssetbundleTest), null),
+			("Adv", typeof(AdvController), null),
 		};
 		foreach (var (name, controller, setup) in scenes)
 		{
@@ -224,6 +268,15 @@ public static class PlayerHost
 			t.gameObject.GetComponent(panel);
 			if (!shown) t.gameObject.SetActive(false);
 		}
+	}
+
+	// A popup list at its place under t, with its items, at its first.
+	static UIPopupList Popup(Transform t, string at, params string[] items)
+	{
+		UIPopupList popup = t.Find(at).GetComponent<UIPopupList>();
+		popup.items.AddRange(items);
+		popup.value = items[0];
+		return popup;
 	}
 
 	// The download window's events, as the scene wires them to its controller's methods (none: left blank).

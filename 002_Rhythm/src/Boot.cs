@@ -109,6 +109,7 @@ public class Boot : MonoBehaviour
 
 	public static void DebugInit(bool isLocalHost = false)
 	{
+		Boot.DebugServerConnection(isLocalHost ? Boot.IPADDR.Local : Boot.IPADDR.Intra);
 	}
 
 	public static void InitByIP(string url)
@@ -551,6 +552,8 @@ public class Boot : MonoBehaviour
 
 	public static void DebugServerConnection(Boot.IPADDR _ip_type)
 	{
+		Boot.enableHost(true);
+		Boot.InitByIP(Boot.ip_addr_tbl[(int)_ip_type]);
 	}
 
 	private void ServerConnection()
