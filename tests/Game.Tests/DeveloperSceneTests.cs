@@ -52,7 +52,11 @@ public class DeveloperSceneTests
 	[Fact]
 	public void RhythmTestPlaysTheChartItsPopupsName()
 	{
+		// a fresh program: no song or tutorial chosen before, and the offline test cards numbered from 1 again, as the
+		// offline decks name them
 		Frames.Reset();
+		Singleton<Rhythm.RhythmRamData>.Destroy();
+		typeof(CardData).GetField("incId", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
 		GameServerProcess.NextRun("RhythmTest");
 		try
 		{
