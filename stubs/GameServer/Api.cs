@@ -7,7 +7,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using Dorbetor;
 using Ralnezo;
 
@@ -67,6 +70,7 @@ namespace GameServer
 				["purchase/update_age_limit"] = UpdateAgeLimit,
 				["purchase/could_buy_payment"] = CouldBuyPayment,
 				["purchase/get_sctl_param"] = SctlParam,
+				["arpg/MasterData/load"] = LegacyLoad,
 			};
 
 			// Calls of a player, found by the session id ("sid") of the payload.
@@ -184,15 +188,40 @@ namespace GameServer
 			}
 		}
 
+		// The connector's payload is RSA (Security.Mode.RSA): blocks encrypted with the game's public key
+		// (Resources/Ralnezo/public), read here with the private half of that key pair, private.pem beside the program.
+		static readonly Lazy<RSA> s_key = new Lazy<RSA>(() =>
+		{
+			RSA key = RSA.Create();
+			key.ImportFromPem(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "private.pem")));
+			return key;
+		});
+
 		static Hashtable Decode(string payload)
 		{
 			try
 			{
-				return NewJSON.JsonDecode(Security.decrypt(Security.Mode.X_OR, payload)) as Hashtable;
+				return NewJSON.JsonDecode(Security.decrypt(Security.Mode.X_OR, payload)) as Hashtable ?? DecodeRsa(payload);
 			}
 			catch (Exception)
 			{
-				return null; // not X_OR JSON (the connector's payload is RSA: it is not read)
+				return DecodeRsa(payload);
+			}
+		}
+
+		static Hashtable DecodeRsa(string payload)
+		{
+			try
+			{
+				byte[] blocks = Convert.FromBase64String(payload.Replace("_", "/"));
+				var text = new StringBuilder();
+				for (int at = 0, size = s_key.Value.KeySize / 8; at < blocks.Length; at += size)
+					text.Append(Encoding.UTF8.GetString(s_key.Value.Decrypt(blocks.AsSpan(at, size).ToArray(), RSAEncryptionPadding.Pkcs1)));
+				return NewJSON.JsonDecode(text.ToString()) as Hashtable;
+			}
+			catch (Exception)
+			{
+				return null;
 			}
 		}
 
@@ -240,6 +269,9 @@ namespace GameServer
 		#region account
 		object Connector(Call c)
 		{
+			// An older game is still pointed here: the connector's answer has no version-up, its calls after are refused so.
+			string version = Str(c.args, "game_version");
+			c.note = "game " + version + ", platform " + Int(c.args, "platform") + (minVersion != null && version != null && Version.Parse(version) < minVersion ? ", older than " + minVersion + ": version-up" : "");
 			return new Hashtable
 			{
 				["url"] = "http://" + host + "/symfony/web/app.php/",
@@ -333,6 +365,35 @@ namespace GameServer
 			MasterManager.MasterDataArray rows = master.Download(id, out bool known);
 			c.note = "master " + id + (known ? ", " + rows.v.Count + " rows" : ": not in the master file, no rows");
 			return rows;
+		}
+
+		// The legacy loader (Server.MasterData.load): a table by its name ("t"), its rows whose "k" column holds one of
+		// the ids ("i", in their order; all rows without), as {k, v}; a table the file does not hold is refused with 1
+		// (no table).
+		object LegacyLoad(Call c)
+		{
+			Master.Table table = master.Named(Str(c.args, "t"));
+			if (table == null) throw new Refusal(1, "no table " + Str(c.args, "t"));
+			int key = table.k.IndexOf(Str(c.args, "k") ?? "id");
+			ArrayList ids = c.args["i"] as ArrayList;
+			List<List<string>> rows = ids == null ? table.v
+				: ids.Cast<object>().Select(id => table.v.FirstOrDefault(r => key >= 0 && r[key] == Convert.ToString(id))).Where(r => r != null).ToList();
+			c.note = table.name + ", " + rows.Count + " rows";
+			return new Hashtable { ["k"] = table.k, ["v"] = rows };
+		}
+
+		// The legacy direct table (DataBase.DirectTableConnector, POST GUI/rpc/DirectTable.jsp, form "tbl"), plain JSON
+		// as WebDB.LocalDB reads it: [name, {column: index}, rows], a cell that is a number given as one; a table the file
+		// does not hold has no columns and no rows.
+		public string DirectTable(string form)
+		{
+			string name = form.Split('&').Where(f => f.StartsWith("tbl=")).Select(f => Uri.UnescapeDataString(f.Substring(4).Replace('+', ' '))).FirstOrDefault();
+			Master.Table table = master.Named(name) ?? new Master.Table { name = name };
+			Console.WriteLine($"{DateTime.Now:HH:mm:ss} POST GUI/rpc/DirectTable.jsp {name}, {table.v.Count} rows");
+			var columns = new Hashtable();
+			for (int i = 0; i < table.k.Count; i++) columns[table.k[i]] = i;
+			return NewJSON.JsonEncode(new ArrayList { name, columns,
+				table.v.Select(r => new ArrayList(r.Select(cell => double.TryParse(cell, out double n) ? (object)n : cell).ToList())).ToList() });
 		}
 
 		MasterData.UserDataLv Level(int lv)

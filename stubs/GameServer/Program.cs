@@ -12,7 +12,9 @@
 // default 0: the asset bundles' version the player's basic data names), --days-ahead N (or GAMESERVER_DAYS_AHEAD,
 // default 0: how many days, a fraction too, the server's clock runs ahead of the machine's; the master file's dates
 // written as days from the day it starts, "+7d", stay put, so that its events begin and end as the clock passes
-// them). The terms page (/sp/rule/) and Home's news (news_info/index) are plain pages of the contents folder.
+// them). The terms page (/sp/rule/) and Home's news (news_info/index) are plain pages of the contents folder. The
+// development front controller (app_dev.php) is the same as app.php; the legacy loaders' page /index.html (their
+// connection check) and POST /GUI/rpc/DirectTable.jsp (a master table by its name) are answered too.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -86,10 +88,12 @@ namespace GameServer
 					{
 						if (h.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(h.Substring(15).Trim());
 					}
+					var form = new MemoryStream();
 					for (var skip = new byte[4096]; length > 0;)
 					{
 						int n = stream.Read(skip, 0, Math.Min(skip.Length, length));
 						if (n <= 0) break;
+						form.Write(skip, 0, n);
 						length -= n;
 					}
 
@@ -105,7 +109,7 @@ namespace GameServer
 					if (query >= 0) path = path.Substring(0, query);
 					path = Uri.UnescapeDataString(path);
 
-					const string app = "/symfony/web/app.php/";
+					string app = path.Contains("/symfony/web/app_dev.php/") ? "/symfony/web/app_dev.php/" : "/symfony/web/app.php/";   // the development front controller serves the same
 					int at = path.IndexOf(app, StringComparison.Ordinal);
 					string page = pages.FirstOrDefault(p => path.StartsWith(p.path, StringComparison.Ordinal)).file;
 					if (at >= 0 && maintenance)
@@ -135,6 +139,13 @@ namespace GameServer
 						if (found || blank) Write(stream, 200, "OK", !found ? new byte[0] : File.Exists(file) ? File.ReadAllBytes(file) : Zip(file));
 						else Write(stream, 404, "Not Found", new byte[0]);
 					}
+					else if (path.TrimStart('/') == "index.html")   // the legacy loaders' connection check (DataBase.Base)
+					{
+						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} page");
+						Write(stream, 200, "OK", Encoding.UTF8.GetBytes("<html><body>GameServer stand-in</body></html>"));
+					}
+					else if (path.TrimStart('/') == "GUI/rpc/DirectTable.jsp")
+						Write(stream, 200, "OK", Encoding.UTF8.GetBytes(api.DirectTable(Encoding.UTF8.GetString(form.ToArray()))));
 					else
 					{
 						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} unknown route (404)");

@@ -98,8 +98,10 @@ public class TitleTests
 	{
 		using (GameServerProcess.Restarted("--min-version", "2.3.5"))
 		{
+			int boot = GameServerProcess.Lines().Length;
 			GameServerProcess.FirstRun();
 			Assert.True(Frames.StepUntil(() => Find<TitleController>()?.m_goMainBtns.activeSelf == true, 30));
+			Assert.Contains("game 2.3.4, platform 0, older than 2.3.5: version-up", Assert.Single(GameServerProcess.Calls("ralnezo/connector", boot)));
 			int from = GameServerProcess.Lines().Length;
 			Frames.Tap("SetSkipMain");
 			Assert.True(Frames.StepUntil(() => SystemDialogController.GetInstance().IsActiveDialog()));
