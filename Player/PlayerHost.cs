@@ -25,10 +25,11 @@ public static class PlayerHost
 					foreach (string button in new[] { "BtnHome", "BtnTheatre", "BtnDeck", "BtnMusic", "BtnStory", "BtnGacha", "BtnMenu" })
 						d.transform.Find(button).GetComponent<UISprite>().spriteName = "menu_footer_" + button.Substring(3).ToLower() + "_off";
 					break;
-				case DispTweenCtrl d:   // its show (group 0) and hide (group 1) slides, at rest
+				case DispTweenCtrl _:   // its show (group 0) and hide (group 1) slides, at rest
+				case TabSwitchActionCmn _:   // a tab's on (group 0) and off (group 1) slides, at rest
 					for (int group = 0; group < 2; group++)
 					{
-						TweenPosition slide = d.gameObject.AddComponent<TweenPosition>();
+						TweenPosition slide = c.gameObject.AddComponent<TweenPosition>();
 						slide.tweenGroup = group;
 						slide.enabled = false;
 					}
