@@ -1126,6 +1126,14 @@ public class YmGameLib : Singleton<YmGameLib> {
 
             yield return new WaitForEndOfFrame();
 
+            //ファイルがあるかどうかだけチェックしてる (before the read: the reading thread throws on a missing file)
+            bool isFileComplete = System.IO.File.Exists(filePath);
+
+            if (!isFileComplete) 
+            {
+                Debug.Log("cant find [" + this.Name + "] file");
+                yield break;
+            }
 
             // スレッド開始
             m_FileInfo       = new SnapFileInfo();
@@ -1147,15 +1155,6 @@ public class YmGameLib : Singleton<YmGameLib> {
 
 
             yield return new WaitForEndOfFrame ();
-
-            //ファイルがあるかどうかだけチェックしてる
-            bool isFileComplete = System.IO.File.Exists(filePath);
-
-            if (!isFileComplete) 
-            {
-                Debug.Log("cant find [" + this.Name + "] file");
-                yield break;
-            }
 
 
             // テクスチャを生成

@@ -132,10 +132,10 @@ namespace UnityEngine
 		public bool isFrontFacing { get; }
 	}
 
-	// This host has no camera device, so no WebCamTexture ever delivers a frame.
+	// This host has one blank camera device, which never delivers a frame.
 	public class WebCamTexture : Texture
 	{
-		public static WebCamDevice[] devices => new WebCamDevice[0];
+		public static WebCamDevice[] devices => new WebCamDevice[1];
 
 		public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
 		{
