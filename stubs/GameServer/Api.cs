@@ -114,13 +114,15 @@ namespace GameServer
 			AddCardCalls();
 			AddShopCalls();
 			AddSocialCalls();
+			AddHomeCalls();
 		}
 
-		// The calls of each area, in a file of its own (ApiEvents.cs, ApiCards.cs, ApiShops.cs, ApiSocial.cs).
+		// The calls of each area, in a file of its own (ApiEvents.cs, ApiCards.cs, ApiShops.cs, ApiSocial.cs, ApiHome.cs).
 		partial void AddEventCalls();
 		partial void AddCardCalls();
 		partial void AddShopCalls();
 		partial void AddSocialCalls();
+		partial void AddHomeCalls();
 
 		// route: the path after ".../app.php/", e.g. "user_data/get_basic/<payload>" or "/touring/list/<payload>/".
 		public string Handle(string method, string route)
@@ -458,7 +460,7 @@ namespace GameServer
 				[nameof(UserStatus.playerBasic)] = Basic(p),
 				[nameof(UserStatus.playerState)] = state,
 				[nameof(UserStatus.characterList)] = state.lovelyRanking,
-				[nameof(UserStatus.sdCommercialDataList)] = new List<SdCommercialData>(),
+				[nameof(UserStatus.sdCommercialDataList)] = SdCommercials(p),
 				[nameof(UserStatus.commercialStroryData)] = new DramaData.CommercialStory(),
 				[nameof(UserStatus.playerAcceptFriends)] = new List<PlayerData.Friend>(),
 				[nameof(UserStatus.characterTalk)] = talk,

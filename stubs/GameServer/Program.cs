@@ -84,8 +84,9 @@ namespace GameServer
 					int at = path.IndexOf(app, StringComparison.Ordinal);
 					if (at >= 0)
 					{
-						string body = api.Handle(parts[0], path.Substring(at + app.Length));
-						Write(stream, 200, "OK", Encoding.ASCII.GetBytes(body));
+						string page = api.Page(path.Substring(at + app.Length));
+						if (page != null) Write(stream, 200, "OK", Encoding.UTF8.GetBytes(page));
+						else Write(stream, 200, "OK", Encoding.ASCII.GetBytes(api.Handle(parts[0], path.Substring(at + app.Length))));
 					}
 					else if (path.StartsWith("/contents/", StringComparison.Ordinal))
 					{

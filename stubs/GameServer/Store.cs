@@ -48,6 +48,7 @@ namespace GameServer
 		public List<EventRecord> events = new List<EventRecord>(); // the player's points in each event (ApiEvents.cs)
 		public List<ShopBuy> shopBuys = new List<ShopBuy>(); // the item and goods shop purchases, which their trade limits count (ApiShops.cs)
 		public List<FriendLink> friends = new List<FriendLink>(); // friends and friend requests, kept on both players (ApiSocial.cs)
+		public List<long> sdCommercialsEnded = new List<long>(); // the mini-dramas seen to the end (ApiHome.cs)
 	}
 
 	// How often the player has read a story.
