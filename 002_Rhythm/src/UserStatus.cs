@@ -75,8 +75,8 @@ public class UserStatus : Singleton<UserStatus>
     public List<CheerStampData> cheerStampList;
     public List<CheerStampAssetData> cheerStampAssetList;
 
-    // schedule list
-    public List<ScheduleData> scheduleList;
+    // schedule list (the official notices; none until the server sends some)
+    public List<ScheduleData> scheduleList = new List<ScheduleData>();
 
     // saved card, which has been summoned
     public List<CardData> cardStock;
