@@ -48,9 +48,40 @@ public static class PlayerHost
 					foreach (string button in new[] { "MainButton", "SubButton" })
 						EventDelegate.Add(d.transform.Find("ButtonContainer/" + button).GetComponent<UIButtonCustom>().onClick, d.OnClickMainButton);
 					break;
+				case OptionMenuController d:   // its two windows by its two tabs: notices and volumes (reset 1), effects (reset 2)
+					TabButtonManager tabs = d.transform.Find("PanelTab/ContainerTabs").GetComponent<TabButtonManager>();
+					d.m_optionWindow = new GameObject[2];
+					for (int w = 0; w < 2; w++)
+					{
+						d.m_optionWindow[w] = d.transform.Find("PanelWindow/Window" + w).gameObject;
+						tabs.m_tabSwitchActionList.Add(tabs.transform.Find("Tab" + w).GetComponent<TabSwitchAction>());
+						EventDelegate.Add(d.m_optionWindow[w].transform.Find("Dialog" + (w + 1) + "/ResetBtn").GetComponent<UIButtonCustom>().onClick, d.OnClickReset);
+					}
+					// its switches (push notice, AP notice, three effects), each flipped by a press on its background (mBG)
+					d.m_switchCtr = new ContainerSwitchCtrl[5];
+					for (int i = 0; i < d.m_switchCtr.Length; i++)
+						d.m_switchCtr[i] = d.m_optionWindow[i < 2 ? 0 : 1].transform.Find("SpriteSwitchBase" + i + "/Switch").GetComponent<ContainerSwitchCtrl>();
+					break;
+				case MenuCommonDisp d:   // its help layer, hidden until the menu's help button opens it
+					HelpLayerCtrl help = d.transform.Find("HelpLayer").GetComponent<HelpLayerCtrl>();
+					help.gameObject.SetActive(false);
+					EventDelegate.Add(d.transform.Find("MenuDialog/MenuDialogBase/HelpBtn").GetComponent<UIButton>().onClick, help.Open);
+					break;
+				case SimpleDialogCtrl d:   // its buttons' clicks go to it; its panel is its parent's
+					for (int i = 0; i < 3; i++) EventDelegate.Add(d.transform.Find("ContainerBtn/BtnOrg" + i).GetComponent<UIButtonCustom>().onClick, d.OnClickButton);
+					d.m_parentPanel = d.transform.parent.GetComponent<UIPanel>();
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);
+					// its frames' prefabs, a topic (its frame opens it, its button a page) and a heading
+					Transform prefabs = d.transform.Find("Prefabs");
+					prefabs.gameObject.SetActive(false);
+					d.FrameObjectS = prefabs.Find("FrameS").gameObject;
+					d.FrameObjectL = prefabs.Find("FrameL").gameObject;
+					EventDelegate.Add(prefabs.Find("FrameS/InfoFrame").GetComponent<UIButton>().onClick, d.OnClickHelpButton);
+					EventDelegate.Add(prefabs.Find("FrameS/InfoFrame/InfoBtn").GetComponent<UIButtonCustom>().onClick, d.OnClickInternalButton);
+					prefabs.Find("FrameS/InfoFrame/InfoBtn").gameObject.SetActive(false);
 					break;
 				case LoginBonusBase2Main d:   // its stamp is hidden until the panel has faded in
 					Ends(d.GetComponent<TweenAlpha>(), d.OnFinishedTween);
@@ -98,7 +129,11 @@ public static class PlayerHost
 			{
 				Panels(c, ("", typeof(HomeBaseMain)), ("UIPanel/BannerBase", typeof(HomeBannerBaseMain)), ("UIPanel/HomeCommentBase", typeof(HomeCommentBaseMain)),
 					("UIPanel/HomeScheduleBase", typeof(HomeScheduleCtrl)), ("ColliderPlane", typeof(HomeCheckColliderDrag)));
-				Panels(c, false, ("FirstDispPanel/LoginBonusBase2", typeof(LoginBonusBase2Main)));
+				Panels(c, false, ("FirstDispPanel/LoginBonusBase2", typeof(LoginBonusBase2Main)), ("FooterTutorialPanel", typeof(FooterTutorialMain)),
+					("MiniDramaBase", typeof(MiniDramaBaseMain)), ("MiniDramaBase/MiniDramaScriptWork", typeof(MiniDramaScriptWork)));
+				// the footer tutorial's end goes to Home, which then shows its UI
+				Transform main = ((HomeController)c).sceneMain;
+				main.Find("FooterTutorialPanel").GetComponent<FooterTutorialMain>().onFinished = new EventDelegate(main.GetComponent<HomeBaseMain>(), "OnFinishedFooterTutorial");
 				// the banners' menu is the scene's
 				HomeBannerBaseMain banner = ((HomeController)c).sceneMain.Find("UIPanel/BannerBase").GetComponent<HomeBannerBaseMain>();
 				UnityEngine.Object.Destroy(banner.menuCommonDisp.gameObject);
@@ -134,7 +169,7 @@ public static class PlayerHost
 			("EventAllRanking", typeof(EventAllRankingController), null),
 			("EventReward", typeof(EventRewardMainController), null),
 			("EventStoryView", typeof(EventStoryViewController), null),
-			("PresentBox", typeof(PresentBoxSceneController), null),
+			("PresentBox", typeof(PresentBoxSceneController), c => PresentBox((PresentBoxSceneController)c)),
 			("FriendTheatre", typeof(FriendTheatreController), null),
 			("BingoCardMain", typeof(BingoCardMainController), null),
 			("CastTree", typeof(CastTreeController), c => Panels(c, ("", typeof(CastTreeBaseMain)))),
@@ -210,6 +245,48 @@ public static class PlayerHost
 			lane.localPosition = new Vector3(i % 4 * 4f - 6f, i < 4 ? 2f : -2f, 0f);
 			lane.Find("Collision").GetComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
 		}
+	}
+
+	// The present box's panels under its sceneMain (PresentBoxMain shows the list panel): the list panel with its tabs,
+	// labels and scroll list, whose cell holds a present's icon, labels, take button and tick; the parts of the scene's
+	// dialog (the summary of what was taken).
+	static void PresentBox(PresentBoxSceneController c)
+	{
+		foreach (string part in new[] { "DialogBaseSpr", "TitleBaseLabel", "MessageBaseLabel", "BtnBase", "CloseBtnBase" })
+			Part(c.dialogBuilder.transform, part, part.EndsWith("Spr") ? typeof(UISprite) : part.EndsWith("Label") ? typeof(UILabel) : typeof(UIButtonCustom));
+		foreach (string node in new[] { "BgPanel", "MenuCommonDispPanel", "CardNewbiePanel", "CardListPanel" }) c.sceneMain.Find(node);
+		Transform panel = c.sceneMain.Find("PresentBoxListPanel");
+		foreach (string tab in new[] { "PresentTab", "HistoryTab" })
+		{
+			Part(panel, tab + "/Background", typeof(UISprite));
+			Part(panel, tab + "/Label", typeof(UILabel));
+			Part(panel, tab, typeof(UIButton), typeof(TabSwitchAction));
+		}
+		foreach (string label in new[] { "ReceiveAreaLabel", "HelpLabel", "PresentBadgeLabel", "NoItemInfoLabel" }) Part(panel, label, typeof(UILabel));
+		Part(panel, "PresentBadgeSpr", typeof(UISprite));
+		Part(panel, "ReceiveAreaBtn", typeof(UIPanel));
+		Transform list = Part(panel, "ScrollListBuilderBase", typeof(UIPanel), typeof(UIScrollView));
+		list.GetComponent<UIPanel>().baseClipRegion = new Vector4(0f, 0f, 600f, 800f);
+		list.GetComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
+		ScrollListBuilder builder = list.GetComponent<ScrollListBuilder>();
+		builder.listCellSize = new Vector2(600f, 150f);
+		Transform cell = builder.contents.transform;
+		Part(cell, "IconTex/LoadingIcon");
+		Part(cell, "IconTex", typeof(UITexture));
+		foreach (string label in new[] { "TitleLabel", "DetailLabel", "ReceiveLabel" }) Part(cell, label, typeof(UILabel));
+		Part(cell, "ReceiveBtn", typeof(UIButtonCustom));
+		Part(cell, "CheckBoxBtn", typeof(UIButton));
+		Part(cell, "CheckSpr", typeof(UISprite));
+		panel.GetComponent<PresentBoxListMain>();
+		c.sceneMain.GetComponent<PresentBoxMain>();
+	}
+
+	// A part of a scene at its path under parent, with its components.
+	static Transform Part(Transform parent, string path, params Type[] components)
+	{
+		Transform t = parent.Find(path);
+		foreach (Type type in components) t.GetComponent(type);
+		return t;
 	}
 
 	// The scene's own panels, which nothing else makes: at their places under its sceneMain ("" for sceneMain
