@@ -128,12 +128,13 @@ public static class PlayerHost
 			("Home", typeof(HomeController), c =>
 			{
 				Panels(c, ("", typeof(HomeBaseMain)), ("UIPanel/BannerBase", typeof(HomeBannerBaseMain)), ("UIPanel/HomeCommentBase", typeof(HomeCommentBaseMain)),
-					("UIPanel/HomeScheduleBase", typeof(HomeScheduleCtrl)), ("ColliderPlane", typeof(HomeCheckColliderDrag)));
+					("ColliderPlane", typeof(HomeCheckColliderDrag)));
 				Panels(c, false, ("FirstDispPanel/LoginBonusBase2", typeof(LoginBonusBase2Main)), ("FooterTutorialPanel", typeof(FooterTutorialMain)),
-					("MiniDramaBase", typeof(MiniDramaBaseMain)), ("MiniDramaBase/MiniDramaScriptWork", typeof(MiniDramaScriptWork)));
-				// the footer tutorial's end goes to Home, which then shows its UI
+					("MiniDramaBase", typeof(MiniDramaBaseMain)), ("MiniDramaBase/MiniDramaScriptWork", typeof(MiniDramaScriptWork)), ("UIPanel/HomeScheduleBase", typeof(HomeScheduleCtrl)));
+				// the footer tutorial's end goes to Home, which then shows its UI; the schedule button opens the schedule
 				Transform main = ((HomeController)c).sceneMain;
 				main.Find("FooterTutorialPanel").GetComponent<FooterTutorialMain>().onFinished = new EventDelegate(main.GetComponent<HomeBaseMain>(), "OnFinishedFooterTutorial");
+				EventDelegate.Add(main.Find("UIPanel/RightAnchor/BoxBtnBase/ScheduleBtn").GetComponent<UIButton>().onClick, main.Find("UIPanel/HomeScheduleBase").GetComponent<HomeScheduleCtrl>().Open);
 				// the banners' menu is the scene's
 				HomeBannerBaseMain banner = ((HomeController)c).sceneMain.Find("UIPanel/BannerBase").GetComponent<HomeBannerBaseMain>();
 				UnityEngine.Object.Destroy(banner.menuCommonDisp.gameObject);
