@@ -4,9 +4,11 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Dorbetor;
 using Ralnezo;
+using UnityEngine;
 using Xunit;
 
 public class HomeTests
@@ -56,6 +58,95 @@ public class HomeTests
 		Assert.True(Frames.StepUntil(() => TitleTests.Find<PresentBoxSceneController>() != null));
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("present_box/get_list", from).Length == 1 && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.Equal(bonus, Assert.Single(Singleton<UserStatus>.GetInstance().presentBoxList).message);
+	}
+
+	static HomeBaseMain Main() { return TitleTests.Find<HomeBaseMain>(); }
+
+	// The open scene's common menu is up (its requests done): its buttons can be tapped.
+	internal static void MenuUp()
+	{
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<MenuCommonDisp>() != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		Frames.Step(30);
+	}
+
+	static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
+
+	// A tap on the screen, as the Player sends its lines: each at the start of a frame.
+	internal static void Tap()
+	{
+		Host.Post(() => Device.Line("press"));
+		Frames.Step(1);
+		Host.Post(() => Device.Line("release"));
+		Frames.Step(1);
+	}
+
+	// A player past the tutorial on their first Home, past the day's news and login bonus as a user closes them.
+	static void FirstHome()
+	{
+		CardFlow.StarterCastIn("Home", "home_scene/index");
+		WebViewWindow web = TitleTests.Find<HomeController>().MenuCommonDisp.WebView;
+		Assert.True(Frames.StepUntil(() => web.IsActive() && WebGUI.isReady()));
+		Frames.Step(30);
+		Frames.Tap("Close");
+		LoginBonusBase2Main bonus = Main().transform.Find("FirstDispPanel/LoginBonusBase2").GetComponent<LoginBonusBase2Main>();
+		GameObject got = bonus.transform.Find("CommonDialogBase").GetComponent<CommonDialogCtrl>().gameObject;
+		Assert.True(Frames.StepUntil(() => bonus.gameObject.activeSelf && got.activeSelf));
+		Frames.Answer();
+		Assert.True(Frames.StepUntil(() => { Frames.Tap("OnClickText"); return !bonus.gameObject.activeSelf; }));
+	}
+
+	// J16: on the first visit the footer tutorial's tap ends it into Home's UI: the banners come in and the deck's
+	// cards turn (the next one after cardChangeTime).
+	[Fact]
+	public void FirstVisitShowsTheBannersAndTurnsTheCardsAfterTheFooterTutorial()
+	{
+		FirstHome();
+		GameObject footer = Main().transform.Find("FooterTutorialPanel").gameObject;
+		Assert.True(Frames.StepUntil(() => { Tap(); return footer.activeSelf; }));   // past the day's mini-drama
+		Frames.Step(90);
+		int from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnTap");
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/update_tutorial_mini", from).Length == 1 && !footer.activeSelf));
+		Assert.True(Field<HomeLoopBannerCtrl>(Main(), "m_bannerCtrl").isButtonEnable);
+		HomeCardBaseMain cards = Field<HomeCardBaseMain>(Main(), "m_homeCardBaseMain");
+		Assert.True(Frames.StepUntil(() => Field<int>(cards, "m_deckCardIdx") == 1, 15));
+	}
+
+	// A player past the tutorial on their second Home of the day (no news or bonus first); the server log's length before it.
+	static int SecondHome()
+	{
+		CardFlow.StarterCastIn("Home", "home_scene/index");
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		Assert.True(HomeDataTaken(from));
+		return from;
+	}
+
+	// J18: Home's news button opens the news page in the web view; the schedule button opens this month's calendar.
+	[Fact]
+	public void TheNewsAndTheScheduleOpenFromHome()
+	{
+		int from = SecondHome();
+		Frames.Tap("OnClickInformation");
+		Assert.True(Frames.StepUntil(() => WebGUI.isReady() && GameServerProcess.Calls("news_info/index", from).Length == 1));
+		Frames.Tap("@BoxBtnBase/ScheduleBtn");
+		Transform days = Main().transform.Find("UIPanel/HomeScheduleBase/BasePanel/ScheduleBase/DaysBase");
+		int today = Singleton<UserStatus>.GetInstance().playerBasic.Now.Day;
+		Assert.True(Frames.StepUntil(() => days.gameObject.activeInHierarchy && days.childCount > 28));
+		Assert.Equal(Color.white, days.Find(today.ToString() + "/BackSpr").GetComponent<UISprite>().color);
+	}
+
+	// J19: the day's mini-drama plays on Home, a tap takes it to its end, which is sent once: the next Home has none.
+	[Fact]
+	public void TheMiniDramaPlaysOnHomeAndItsEndIsSent()
+	{
+		int from = SecondHome();
+		Assert.True(Frames.StepUntil(() => { Tap(); return GameServerProcess.Calls("common/sdcommercial/end", from).Length == 1; }));
+		Assert.True(Frames.StepUntil(() => !Main().transform.Find("MiniDramaBase").gameObject.activeSelf));
+		from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		Assert.True(HomeDataTaken(from));
+		Assert.Empty(Singleton<UserStatus>.GetInstance().GetSdCommercialDataList());
 	}
 
 	// Answers home_scene/index with the pages in turn; other calls get no answer.

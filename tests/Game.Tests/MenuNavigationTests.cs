@@ -23,4 +23,19 @@ public class MenuNavigationTests
 		Assert.True(Frames.StepUntil(() => Find<StoryMainController>() != null));
 		Assert.Equal(MenuCommonDisp.LEVEL_ID.STORY_MAIN, MenuCommonDisp.GetLastSeqLevel());
 	}
+
+	// The menu dialog's entries (each takes an optional isMuteSE) reach their scenes: friends (EtcMenu), the event
+	// rewards, the backstage and a friend's theatre.
+	[Fact]
+	public void MenuEntriesReachTheirScenes()
+	{
+		CardFlow.StarterCastIn("Home", "home_scene/index");
+		foreach (var (entry, scene) in new[] { ("SetChangeFriend", typeof(EtcMenuMainController)), ("SetChangeEventReward", typeof(EventRewardMainController)),
+			("SetChangeBackstage", typeof(BackstageController)), ("SetChangeHomeFriend", typeof(FriendTheatreController)) })
+		{
+			HomeTests.MenuUp();
+			Frames.Tap(entry);
+			Assert.True(Frames.StepUntil(() => Object.FindObjectOfType(scene) != null), entry);
+		}
+	}
 }
