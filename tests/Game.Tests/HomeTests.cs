@@ -83,9 +83,9 @@ public class HomeTests
 	// A player past the tutorial on their first Home, past the day's news and login bonus as a user closes them.
 	static void FirstHome()
 	{
+		int from = GameServerProcess.Lines().Length;
 		CardFlow.StarterCastIn("Home", "home_scene/index");
-		WebViewWindow web = TitleTests.Find<HomeController>().MenuCommonDisp.WebView;
-		Assert.True(Frames.StepUntil(() => web.IsActive() && WebGUI.isReady()));
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("news_info/index", from).Length == 1 && WebGUI.isReady()));
 		Frames.Step(30);
 		Frames.Tap("Close");
 		LoginBonusBase2Main bonus = Main().transform.Find("FirstDispPanel/LoginBonusBase2").GetComponent<LoginBonusBase2Main>();
