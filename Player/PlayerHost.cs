@@ -186,7 +186,14 @@ public static class PlayerHost
 			("Sample", typeof(SampleController), null),
 			("SoundTest", typeof(SoundTestController), null),
 			("WebCamTest", typeof(WebCamTestController), c => Panels(c, ("", typeof(WebCamTestBaseMain)))),
-			("SocketTest", typeof(SocketTestController), c => Panels(c, ("", typeof(SocketTestBaseMain)))),
+			("SocketTest", typeof(SocketTestController), c =>   // its dialog's parts; its receiver and sender off until one is picked
+			{
+				Panels(c, ("", typeof(SocketTestBaseMain)));
+				foreach (string part in new[] { "DialogBaseSpr", "MessageLabel", "InputLabel", "ReceiveBtn", "SendBtn", "DecideBtn", "CancelBtn", "DecorateBtn" })
+					Part(((SceneCtrlBase)c).dialogBuilder.transform, part, part.EndsWith("Spr") ? typeof(UISprite) : part.EndsWith("Label") ? (part == "InputLabel" ? typeof(UIInput) : typeof(UILabel)) : typeof(UIButtonCustom));
+				((SceneCtrlBase)c).sceneMain.GetComponent<SocketServerMain>().enabled = false;
+				((SceneCtrlBase)c).sceneMain.GetComponent<SocketClientMain>().enabled = false;
+			}),
 		};
 		foreach (var (name, controller, setup) in scenes)
 		{
