@@ -68,7 +68,7 @@ namespace GameServer
 		// A web page under app.php (null: not a page): the credits, a plain page.
 		public string Page(string route)
 		{
-			if (!route.TrimEnd('/').EndsWith("simple_web/credit")) return null;
+			if (!route.StartsWith("simple_web/credit/")) return null;
 			System.Console.WriteLine($"{System.DateTime.Now:HH:mm:ss} GET simple_web/credit player=- page");
 			return "<html><head><meta charset=\"utf-8\"><title>Credit</title></head><body><h1>Credit</h1><p>Server: the game server stand-in</p></body></html>";
 		}

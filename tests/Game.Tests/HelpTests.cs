@@ -25,5 +25,6 @@ public class HelpTests
 		int from = GameServerProcess.Lines().Length;
 		Frames.Tap("@FrameS(Clone)/InfoFrame/InfoBtn#2");   // the third topic with a page: the credits
 		Assert.True(Frames.StepUntil(() => WebGUI.isReady() && GameServerProcess.Calls("simple_web/credit", from).Length == 1));
+		Assert.EndsWith(" page", GameServerProcess.Calls("simple_web/credit", from)[0]);
 	}
 }
