@@ -62,7 +62,8 @@ public static class PlayerHost
 					for (int i = 0; i < d.m_switchCtr.Length; i++)
 						d.m_switchCtr[i] = d.m_optionWindow[i < 2 ? 0 : 1].transform.Find("SpriteSwitchBase" + i + "/Switch").GetComponent<ContainerSwitchCtrl>();
 					break;
-				case MenuCommonDisp d:   // its help layer, hidden until the menu's help button opens it
+				case MenuCommonDisp d:   // its profile layer hidden until opened; its help layer, hidden until the menu's help button opens it
+					d.transform.Find("ProfileLayer").gameObject.SetActive(false);
 					HelpLayerCtrl help = d.transform.Find("HelpLayer").GetComponent<HelpLayerCtrl>();
 					help.gameObject.SetActive(false);
 					EventDelegate.Add(d.transform.Find("MenuDialog/MenuDialogBase/HelpBtn").GetComponent<UIButton>().onClick, help.Open);
