@@ -63,11 +63,12 @@ public class SocketServerMain : SystemCtrlBase
         return true;
     }
     /// <summary>
-    /// Waits until the state reaches DataReceive, meaning the sender's data has started to arrive.
+    /// Waits until the state reaches DataReceive, meaning the sender's data has started to arrive (or
+    /// DataFinish, when all of it came between two frames).
     /// </summary>
     bool UpdateStartServer( System.Object value_ ) {
         //  待機中
-        if( m_tcpMngr.GetState() != TCPMngr.STATE.DataReceive ) {
+        if( m_tcpMngr.GetState() != TCPMngr.STATE.DataReceive && m_tcpMngr.GetState() != TCPMngr.STATE.DataFinish ) {
             return false;
         }
         return true;
