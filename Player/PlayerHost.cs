@@ -192,8 +192,12 @@ public static class PlayerHost
 				Panels(c, ("", typeof(SocketTestBaseMain)));
 				foreach (string part in new[] { "DialogBaseSpr", "MessageLabel", "InputLabel", "ReceiveBtn", "SendBtn", "DecideBtn", "CancelBtn", "DecorateBtn" })
 					Part(((SceneCtrlBase)c).dialogBuilder.transform, part, part.EndsWith("Spr") ? typeof(UISprite) : part.EndsWith("Label") ? (part == "InputLabel" ? typeof(UIInput) : typeof(UILabel)) : typeof(UIButtonCustom));
-				((SceneCtrlBase)c).sceneMain.GetComponent<SocketServerMain>().enabled = false;
+				SocketServerMain server = ((SceneCtrlBase)c).sceneMain.GetComponent<SocketServerMain>();
+				server.enabled = false;
 				((SceneCtrlBase)c).sceneMain.GetComponent<SocketClientMain>().enabled = false;
+				// the picture received is tapped to save it
+				EventDelegate.Add(server.m_tapCollider.AddComponent<UIButton>().onClick, server.OnTapCollider);
+				server.m_tapCollider.SetActive(false);
 			}),
 		};
 		foreach (var (name, controller, setup) in scenes)
