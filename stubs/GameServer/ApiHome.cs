@@ -1,7 +1,7 @@
 // Stand-in for the game's server (not rebuilt): Home's own calls. The SD mini-dramas ("commercials") of the file's
 // sd_commercial table come with home_scene/index until the player has seen them to the end (common/sdcommercial/end).
 // The profile: the comments the player writes, and the titles (称号) held, which are the title presents the player
-// took from the present box, one of which is shown (set_agree, 0 for none). The credit page of the help's legal pages.
+// took from the present box, one of which is shown (set_agree, 0 for none).
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,14 +63,6 @@ namespace GameServer
 			if (id != 0 && !Titles(c.player).Contains(id)) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "title not held"), "title " + id + " not held");
 			c.player.state.agreeId = id;
 			return State(c.player);
-		}
-
-		// A web page under app.php (null: not a page): the credits, a plain page.
-		public string Page(string route)
-		{
-			if (!route.StartsWith("simple_web/credit/")) return null;
-			System.Console.WriteLine($"{System.DateTime.Now:HH:mm:ss} GET simple_web/credit player=- page");
-			return "<html><head><meta charset=\"utf-8\"><title>Credit</title></head><body><h1>Credit</h1><p>Server: the game server stand-in</p></body></html>";
 		}
 	}
 }

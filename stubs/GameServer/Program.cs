@@ -5,10 +5,11 @@
 // default ./data: the player store), --master FILE (or GAMESERVER_MASTER, default master.json beside the
 // program), --contents DIR (or GAMESERVER_CONTENTS, default the contents folder beside the program: the static
 // files under /contents/; a folder named X.cpk there is served as the CPK X.cpk, zipped as the CriWare stand-in
-// reads a CPK).
+// reads a CPK). The help's credit page (simple_web/credit) is a plain page of the contents folder.
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -37,6 +38,10 @@ namespace GameServer
 				Task.Run(() => Serve(client, api, contents));
 			}
 		}
+
+		// The web pages the game opens in its web view, by the start of their path, and their files in the contents
+		// folder: the help's credits (its path ends with the session, "simple_web/credit/a?sid=…").
+		static readonly (string path, string file)[] pages = { ("/symfony/web/app.php/simple_web/credit/", "web/credit.html") };
 
 		static string Setting(string[] args, string flag, string env, string fallback)
 		{
@@ -82,11 +87,16 @@ namespace GameServer
 
 					const string app = "/symfony/web/app.php/";
 					int at = path.IndexOf(app, StringComparison.Ordinal);
-					if (at >= 0)
+					string page = pages.FirstOrDefault(p => path.StartsWith(p.path, StringComparison.Ordinal)).file;
+					if (page != null)
 					{
-						string page = api.Page(path.Substring(at + app.Length));
-						if (page != null) Write(stream, 200, "OK", Encoding.UTF8.GetBytes(page));
-						else Write(stream, 200, "OK", Encoding.ASCII.GetBytes(api.Handle(parts[0], path.Substring(at + app.Length))));
+						Console.WriteLine($"{DateTime.Now:HH:mm:ss} {parts[0]} {path} page {page}");
+						Write(stream, 200, "OK", File.ReadAllBytes(Path.Combine(contents, page)));
+					}
+					else if (at >= 0)
+					{
+						string body = api.Handle(parts[0], path.Substring(at + app.Length));
+						Write(stream, 200, "OK", Encoding.ASCII.GetBytes(body));
 					}
 					else if (path.StartsWith("/contents/", StringComparison.Ordinal))
 					{

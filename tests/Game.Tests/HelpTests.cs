@@ -24,7 +24,6 @@ public class HelpTests
 		Assert.True(Frames.StepUntil(() => Find<HelpMainController>().GetComponent<TweenParam>().enabled == false && Find<HelpMainController>().transform.Find("Dialog").localScale == Vector3.one));
 		int from = GameServerProcess.Lines().Length;
 		Frames.Tap("@FrameS(Clone)/InfoFrame/InfoBtn#2");   // the third topic with a page: the credits
-		Assert.True(Frames.StepUntil(() => WebGUI.isReady() && GameServerProcess.Calls("simple_web/credit", from).Length == 1));
-		Assert.EndsWith(" page", GameServerProcess.Calls("simple_web/credit", from)[0]);
+		Assert.True(Frames.StepUntil(() => WebGUI.isReady() && GameServerProcess.Lines().Skip(from).Any(l => l.Contains("simple_web/credit/") && l.EndsWith(" page web/credit.html"))));
 	}
 }
