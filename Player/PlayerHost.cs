@@ -62,11 +62,11 @@ public static class PlayerHost
 					for (int i = 0; i < d.m_switchCtr.Length; i++)
 						d.m_switchCtr[i] = d.m_optionWindow[i < 2 ? 0 : 1].transform.Find("SpriteSwitchBase" + i + "/Switch").GetComponent<ContainerSwitchCtrl>();
 					break;
-				case MenuCommonDisp d:   // its profile layer hidden until opened; its help layer, hidden until the menu's help button opens it
-					d.transform.Find("ProfileLayer").gameObject.SetActive(false);
-					HelpLayerCtrl help = d.transform.Find("HelpLayer").GetComponent<HelpLayerCtrl>();
+				case ProfileCtrl d: d.gameObject.SetActive(false); break;   // the common menu's profile layer, hidden until opened
+				case MenuDialogCtrl d:   // the common menu's dialog: its help button opens the menu's help layer, hidden until then
+					HelpLayerCtrl help = d.transform.parent.Find("HelpLayer").GetComponent<HelpLayerCtrl>();
 					help.gameObject.SetActive(false);
-					EventDelegate.Add(d.transform.Find("MenuDialog/MenuDialogBase/HelpBtn").GetComponent<UIButton>().onClick, help.Open);
+					EventDelegate.Add(d.transform.Find("MenuDialogBase/HelpBtn").GetComponent<UIButton>().onClick, help.Open);
 					break;
 				case SimpleDialogCtrl d:   // its buttons' clicks go to it; its panel is its parent's
 					for (int i = 0; i < 3; i++) EventDelegate.Add(d.transform.Find("ContainerBtn/BtnOrg" + i).GetComponent<UIButtonCustom>().onClick, d.OnClickButton);
