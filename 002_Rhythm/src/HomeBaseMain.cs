@@ -301,6 +301,8 @@ public class HomeBaseMain : SystemCtrlBase
     {
         m_wallpaperTex.mainTexture = m_captureCtrl.Tex2d;
         m_wallpaperTex.gameObject.SetActive(true);
+        // The cards are set up under the wallpaper, as after the wallpaper button, since DispUIAll starts them turning.
+        m_homeCardBaseMain.Setting();
         DispGuardMaskLayer(false);
 
         BeginGuardFadeIn(0.5f, Color.white, OnFinishedFadeIn);
