@@ -12,9 +12,10 @@
 // default 0: the asset bundles' version the player's basic data names), --days-ahead N (or GAMESERVER_DAYS_AHEAD,
 // default 0: how many days, a fraction too, the server's clock runs ahead of the machine's; the master file's dates
 // written as days from the day it starts, "+7d", stay put, so that its events begin and end as the clock passes
-// them). The terms page (/sp/rule/) and Home's news (news_info/index) are plain pages of the contents folder. The
-// development front controller (app_dev.php) is the same as app.php; the legacy loaders' page /index.html (their
-// connection check) and POST /GUI/rpc/DirectTable.jsp (a master table by its name) are answered too.
+// them). The terms page (/sp/rule/), Home's news (news_info/index) and the help's credit page (simple_web/credit) are
+// plain pages of the contents folder. The development front controller (app_dev.php) is the same as app.php; the
+// legacy loaders' page /index.html (their connection check) and POST /GUI/rpc/DirectTable.jsp (a master table by its
+// name) are answered too.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -62,8 +63,9 @@ namespace GameServer
 		static bool maintenance;
 
 		// The web pages the game opens in its web view, by the start of their path, and their files in the contents
-		// folder: the terms, and Home's news (its path ends with the session, "news_info/index/a?sid=…").
-		static readonly (string path, string file)[] pages = { ("/sp/rule/", "web/rule.html"), ("/symfony/web/app.php/news_info/index/", "web/news.html") };
+		// folder: the terms, Home's news and the help's credits (a path ends with the session, "news_info/index/a?sid=…").
+		static readonly (string path, string file)[] pages = { ("/sp/rule/", "web/rule.html"), ("/symfony/web/app.php/news_info/index/", "web/news.html"),
+			("/symfony/web/app.php/simple_web/credit/", "web/credit.html") };
 
 		static string Setting(string[] args, string flag, string env, string fallback)
 		{

@@ -51,6 +51,7 @@ namespace GameServer
 		public List<int> bingoGot = new List<int>(); // the bingo rewards taken: card * 100 + line * 10 + column, + 90 + line or 80 + column for a line's, + 0 the card's
 		public List<ShopBuy> shopBuys = new List<ShopBuy>(); // the item and goods shop purchases, which their trade limits count (ApiShops.cs)
 		public List<FriendLink> friends = new List<FriendLink>(); // friends and friend requests, kept on both players (ApiSocial.cs)
+		public List<long> sdCommercialsEnded = new List<long>(); // the mini-dramas seen to the end (ApiHome.cs)
 	}
 
 	// How often the player has read a story.
