@@ -21,6 +21,10 @@ public static class PlayerHost
 					d.gameObject.SetActive(false);
 					break;
 				case CommonDialogCtrl d: d.gameObject.SetActive(false); break;
+				case SimpleDialogCtrl d:   // its three buttons and its close button, wired to its handlers
+					for (int i = 0; i < 3; i++) EventDelegate.Add(d.transform.Find("ContainerBtn/BtnOrg" + i).GetComponent<UIButtonCustom>().onClick, d.OnClickButton);
+					EventDelegate.Add(d.transform.Find("CloseBtn").GetComponent<UIButtonCustom>().onClick, d.OnClickCloseButton);
+					break;
 				case MenuFunctionBtnCtrl d:   // its buttons' sprites, named "<part>_<part>_<part>_on|off" as the footer's art is
 					foreach (string button in new[] { "BtnHome", "BtnTheatre", "BtnDeck", "BtnMusic", "BtnStory", "BtnGacha", "BtnMenu" })
 						d.transform.Find(button).GetComponent<UISprite>().spriteName = "menu_footer_" + button.Substring(3).ToLower() + "_off";
