@@ -117,7 +117,14 @@ public static class PlayerHost
 				UnityEngine.Object.Destroy(banner.menuCommonDisp.gameObject);
 				banner.menuCommonDisp = ((HomeController)c).sceneMain.Find("MenuCommonDispPanel/MenuCommonDisp").GetComponent<MenuCommonDisp>();
 			}),
-			("SelRhythm", typeof(Rhythm.SelMusicalManager), c => Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null)),
+			("SelRhythm", typeof(Rhythm.SelMusicalManager), c =>
+			{
+				Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null);
+				// its hint, hidden until the controller sets one up, kept for the next
+				MiniTutorialCtrl hint = ((Rhythm.SelMusicalManager)c).m_miniTutorialCtrl;
+				hint.isOnEnableSetting = hint.isAutoDestruct = false;
+				hint.gameObject.SetActive(false);
+			}),
 			("Rhythm", typeof(Rhythm.RhythmController), c => Lanes()),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
 			("StoryMain", typeof(StoryMainController), null),
