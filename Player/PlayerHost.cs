@@ -61,6 +61,14 @@ public static class PlayerHost
 				case MiniTutorialCtrl d:   // each page (a copy of DialogBase) scales from nothing; its close ends at OnFinishedClose
 					Ends(d.transform.Find("DialogScrollPanel/DialogBase").GetComponent<TweenScale>(), d.OnFinishedClose);
 					break;
+				case Rhythm.RhythmReferenceData d:   // a note's material and picture for each kind (normal, connected, hold, slide) and the break's
+					Array.Resize(ref d.m_spriteNoteMaterial, 5);
+					d.m_spriteNoteMaterial[4] = new Material(d.m_spriteNoteMaterial[0]);
+					Array.Resize(ref d.m_spriteNote, 5);
+					d.m_spriteNote[4] = Sprite.Create(null, new Rect(), Vector2.zero);
+					Array.Resize(ref d.m_spriteResultEffect, 6);   // and the judgements' pictures, with a broken break's (5)
+					d.m_spriteResultEffect[5] = Sprite.Create(null, new Rect(), Vector2.zero);
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);
@@ -125,7 +133,16 @@ public static class PlayerHost
 				hint.isOnEnableSetting = hint.isAutoDestruct = false;
 				hint.gameObject.SetActive(false);
 			}),
-			("Rhythm", typeof(Rhythm.RhythmController), c => Lanes()),
+			("Rhythm", typeof(Rhythm.RhythmController), c =>
+			{
+				Lanes();
+				// the start effect's voices: the leader's on its picture, the friend's two on the picture's effect
+				Transform picture = GameObject.Find("UI Root/GameGui").transform.Find("rhythm_start_skill/rhythm_start_skill_l/base/cala");
+				picture.gameObject.AddComponent<AdxSoundPlay>();
+				for (int i = 0; i < 2; i++) picture.Find("cala_eff").gameObject.AddComponent<AdxSoundPlay>();
+				GameObject.Find("UI Root/TapFallThrough").GetComponent<TapFallThrough>();   // a press on no button: the result's "tap" waits for it
+				GameObject.Find("TipsGui").transform.Find("PanelTips").gameObject.SetActive(false);   // the tip after the song, hidden until then
+			}),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
 			("StoryMain", typeof(StoryMainController), null),
 			("CardMain", typeof(CardMainController), null),
@@ -229,6 +246,7 @@ public static class PlayerHost
 			Transform lane = panels.Find("PEx" + i);
 			lane.localPosition = new Vector3(i % 4 * 4f - 6f, i < 4 ? 2f : -2f, 0f);
 			lane.Find("Collision").GetComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
+			lane.GetComponent<Rhythm.RhythmPanelController>().PanelIndex = i;   // which lane its touches count for
 		}
 	}
 
