@@ -47,6 +47,15 @@ namespace GameServer
 			this.master = master;
 			this.store = store;
 			this.host = host;
+			// A card's skills and leader skills, which the game's CardData takes from these masters.
+			MasterStatus skills = Singleton<MasterStatus>.GetInstance();
+			master.Rows<MasterData.CardSkillMst>(MasterManager.MASTER_TYPE.CARD_SKILL_MST).ForEach(skills.SetCardSkillMst);
+			master.Rows<MasterData.CardSkillDetail>(MasterManager.MASTER_TYPE.CARD_SKILL_DETAIL).ForEach(skills.SetCardSkillDetail);
+			master.Rows<MasterData.CardLeaderSkillMst>(MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_MST).ForEach(skills.SetCardLeaderSkillMst);
+			master.Rows<MasterData.CardLeaderSkillDetail>(MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_DETAIL).ForEach(skills.SetCardLeaderSkillDetail);
+			master.Rows<MasterData.SkillContinueTerms>(MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE).ForEach(skills.SetSkillContinueTerms);
+			master.Rows<MasterData.SkillProcTerms>(MasterManager.MASTER_TYPE.SKILL_TERMS_PROC).ForEach(skills.SetSkillProcTerms);
+			master.Rows<MasterData.SkillTargetTerms>(MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET).ForEach(skills.SetSkillTargetTerms);
 
 			// Calls made before there is a session, or answered with a number as "err" (the purchase/* calls of
 			// Purchase and PaymentVerify, which find their player themselves).
@@ -553,6 +562,7 @@ namespace GameServer
 				dataId = ++p.lastCardDataId,
 				createDateTime = (ulong)Now(),
 			};
+			card.skill?.ForEach(s => s.level = 1);   // a new card's skill is at its first level
 			p.cards.Add(card);
 			AddToBook(p, mstId);
 			return card;
