@@ -772,7 +772,7 @@ namespace GameServer
 				mm_level = row.level,
 				mm_segment = (MusicalData.Segment)row.segment,
 				mm_needAP = row.cost,
-				mm_damageList = new[] { row.boo_damage_value, row.bad_damage_value, 0, 0, 0 },
+				mm_damageList = new[] { 0, row.boo_damage_value, row.bad_damage_value, 0, 0, 0 },   // by judgement (NoteResult): a miss (BOO) and BAD cost life
 				mm_rankBorderList = RankBorders(row),
 				mm_rankRewardList = Enumerable.Range(0, RankCount).Select(i => Reward(rewards.FirstOrDefault(r => r.kind == "rank" && r.index == i))).ToArray(),
 				mm_comboBorderList = ComboBorders(row),
@@ -1115,7 +1115,7 @@ namespace GameServer
 			rec.maxCombo = Math.Max(rec.maxCombo, combo);
 			rec.comboStatus = (MusicalData.ComboStatus)Math.Max((int)rec.comboStatus, Int(c.args, "combo_status"));
 			if (clear > rec.clearRank) rec.clearRank = clear;
-			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0);
+			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0) + (helper != null ? ", guest " + helper.basic.id : string.Empty);
 			return answer;
 		}
 
