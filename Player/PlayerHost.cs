@@ -21,6 +21,11 @@ public static class PlayerHost
 					d.gameObject.SetActive(false);
 					break;
 				case CommonDialogCtrl d: d.gameObject.SetActive(false); break;
+				case SimpleDialogCtrl d:   // its three buttons and its close button, wired to its handlers; its panel is its parent's
+					for (int i = 0; i < 3; i++) EventDelegate.Add(d.transform.Find("ContainerBtn/BtnOrg" + i).GetComponent<UIButtonCustom>().onClick, d.OnClickButton);
+					EventDelegate.Add(d.transform.Find("CloseBtn").GetComponent<UIButtonCustom>().onClick, d.OnClickCloseButton);
+					d.m_parentPanel = d.transform.parent.GetComponent<UIPanel>();
+					break;
 				case MenuFunctionBtnCtrl d:   // its buttons' sprites, named "<part>_<part>_<part>_on|off" as the footer's art is
 					foreach (string button in new[] { "BtnHome", "BtnTheatre", "BtnDeck", "BtnMusic", "BtnStory", "BtnGacha", "BtnMenu" })
 						d.transform.Find(button).GetComponent<UISprite>().spriteName = "menu_footer_" + button.Substring(3).ToLower() + "_off";
@@ -83,9 +88,23 @@ public static class PlayerHost
 					help.gameObject.SetActive(false);
 					EventDelegate.Add(d.transform.Find("MenuDialogBase/HelpBtn").GetComponent<UIButton>().onClick, help.Open);
 					break;
-				case SimpleDialogCtrl d:   // its buttons' clicks go to it; its panel is its parent's
-					for (int i = 0; i < 3; i++) EventDelegate.Add(d.transform.Find("ContainerBtn/BtnOrg" + i).GetComponent<UIButtonCustom>().onClick, d.OnClickButton);
-					d.m_parentPanel = d.transform.parent.GetComponent<UIPanel>();
+				case DeckMainListBase d:   // its leader skill's name and text, and a page mark for each of its 7 decks
+					d.LeaderSkillLabel = new[] { d.LeaderSkillLabel[0], d.transform.Find("LeaderSkillLabel1").GetComponent<UILabel>() };
+					for (int i = 0; i < 7; i++) d.PagePositionParent.Find("Page" + i).GetComponent<UISprite>();
+					break;
+				case CardDeckFrame d:   // its cast frames: the others' (0) and the leader's (1)
+					d.CastFramePrefab = new[] { d.CastFramePrefab[0], d.transform.Find("CastFramePrefab1").gameObject };
+					break;
+				case MiniTutorialCtrl d:   // each page (a copy of DialogBase) scales from nothing; its close ends at OnFinishedClose
+					Ends(d.transform.Find("DialogScrollPanel/DialogBase").GetComponent<TweenScale>(), d.OnFinishedClose);
+					break;
+				case Rhythm.RhythmReferenceData d:   // a note's material and picture for each kind (normal, connected, hold, slide) and the break's
+					Array.Resize(ref d.m_spriteNoteMaterial, 5);
+					d.m_spriteNoteMaterial[4] = new Material(d.m_spriteNoteMaterial[0]);
+					Array.Resize(ref d.m_spriteNote, 5);
+					d.m_spriteNote[4] = Sprite.Create(null, new Rect(), Vector2.zero);
+					Array.Resize(ref d.m_spriteResultEffect, 6);   // and the judgements' pictures, with a broken break's (5)
+					d.m_spriteResultEffect[5] = Sprite.Create(null, new Rect(), Vector2.zero);
 					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
@@ -162,12 +181,25 @@ public static class PlayerHost
 				UnityEngine.Object.Destroy(banner.menuCommonDisp.gameObject);
 				banner.menuCommonDisp = ((HomeController)c).sceneMain.Find("MenuCommonDispPanel/MenuCommonDisp").GetComponent<MenuCommonDisp>();
 			}),
-			("SelRhythm", typeof(Rhythm.SelMusicalManager), c => Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null)),
+			("SelRhythm", typeof(Rhythm.SelMusicalManager), c =>
+			{
+				Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null);
+				// its hint, hidden until the controller sets one up, kept for the next
+				MiniTutorialCtrl hint = ((Rhythm.SelMusicalManager)c).m_miniTutorialCtrl;
+				hint.isOnEnableSetting = hint.isAutoDestruct = false;
+				hint.gameObject.SetActive(false);
+			}),
 			("Rhythm", typeof(Rhythm.RhythmController), c =>
 			{
 				Lanes();
 				// the tension bonus roulette's icon, turned by its tween (at rest)
 				GameObject.Find("rhythm_tensionbonus_anim").transform.Find("main/base1/icon").gameObject.AddComponent<TweenScale>().enabled = false;
+				// the start effect's voices: the leader's on its picture, the friend's two on the picture's effect
+				Transform picture = GameObject.Find("UI Root/GameGui").transform.Find("rhythm_start_skill/rhythm_start_skill_l/base/cala");
+				picture.gameObject.AddComponent<AdxSoundPlay>();
+				for (int i = 0; i < 2; i++) picture.Find("cala_eff").gameObject.AddComponent<AdxSoundPlay>();
+				GameObject.Find("UI Root/TapFallThrough").GetComponent<TapFallThrough>();   // a press on no button: the result's "tap" waits for it
+				GameObject.Find("TipsGui").transform.Find("PanelTips").gameObject.SetActive(false);   // the tip after the song, hidden until then
 			}),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), c =>
 			{
@@ -356,6 +388,7 @@ public static class PlayerHost
 			Transform lane = panels.Find("PEx" + i);
 			lane.localPosition = new Vector3(i % 4 * 4f - 6f, i < 4 ? 2f : -2f, 0f);
 			lane.Find("Collision").GetComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
+			lane.GetComponent<Rhythm.RhythmPanelController>().PanelIndex = i;   // which lane its touches count for
 		}
 	}
 

@@ -19,7 +19,7 @@ namespace GameServer
 	sealed partial class Api
 	{
 		const int ServerTimeDiff = 28800; // the server's clock is UTC+8, as the game assumes (MasterBase.ActiveTime)
-		const int DeckCount = 5;
+		const int DeckCount = 7;   // the deck screens page through seven (DeckMainListBase.DECK_HAVING_LENGTH)
 		const int DeckSize = 7;
 
 		// A call's refusal: the "err" of the envelope, a number or a RequestManager.ErrorResponse as the caller reads it.
@@ -53,6 +53,15 @@ namespace GameServer
 			this.master = master;
 			this.store = store;
 			this.host = host;
+			// A card's skills and leader skills, which the game's CardData takes from these masters.
+			MasterStatus skills = Singleton<MasterStatus>.GetInstance();
+			master.Rows<MasterData.CardSkillMst>(MasterManager.MASTER_TYPE.CARD_SKILL_MST).ForEach(skills.SetCardSkillMst);
+			master.Rows<MasterData.CardSkillDetail>(MasterManager.MASTER_TYPE.CARD_SKILL_DETAIL).ForEach(skills.SetCardSkillDetail);
+			master.Rows<MasterData.CardLeaderSkillMst>(MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_MST).ForEach(skills.SetCardLeaderSkillMst);
+			master.Rows<MasterData.CardLeaderSkillDetail>(MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_DETAIL).ForEach(skills.SetCardLeaderSkillDetail);
+			master.Rows<MasterData.SkillContinueTerms>(MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE).ForEach(skills.SetSkillContinueTerms);
+			master.Rows<MasterData.SkillProcTerms>(MasterManager.MASTER_TYPE.SKILL_TERMS_PROC).ForEach(skills.SetSkillProcTerms);
+			master.Rows<MasterData.SkillTargetTerms>(MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET).ForEach(skills.SetSkillTargetTerms);
 
 			// Calls made before there is a session, or answered with a number as "err" (the purchase/* calls of
 			// Purchase and PaymentVerify, which find their player themselves).
@@ -650,6 +659,7 @@ namespace GameServer
 				dataId = ++p.lastCardDataId,
 				createDateTime = (ulong)Now(),
 			};
+			card.skill?.ForEach(s => s.level = 1);   // a new card's skill is at its first level
 			p.cards.Add(card);
 			AddToBook(p, mstId);
 			return card;
@@ -859,7 +869,7 @@ namespace GameServer
 				mm_level = row.level,
 				mm_segment = (MusicalData.Segment)row.segment,
 				mm_needAP = row.cost,
-				mm_damageList = new[] { row.boo_damage_value, row.bad_damage_value, 0, 0, 0 },
+				mm_damageList = new[] { 0, row.boo_damage_value, row.bad_damage_value, 0, 0, 0 },   // by judgement (NoteResult): a miss (BOO) and BAD cost life
 				mm_rankBorderList = RankBorders(row),
 				mm_rankRewardList = Enumerable.Range(0, RankCount).Select(i => Reward(rewards.FirstOrDefault(r => r.kind == "rank" && r.index == i))).ToArray(),
 				mm_comboBorderList = ComboBorders(row),
@@ -1206,7 +1216,7 @@ namespace GameServer
 			rec.maxCombo = Math.Max(rec.maxCombo, combo);
 			rec.comboStatus = (MusicalData.ComboStatus)Math.Max((int)rec.comboStatus, Int(c.args, "combo_status"));
 			if (clear > rec.clearRank) rec.clearRank = clear;
-			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0) + (result.addEventPoint > 0 ? ", event +" + result.addEventPoint + "pt" : string.Empty) + (result.addEventTicket > 0 ? ", event tickets +" + result.addEventTicket : string.Empty);
+			c.note = "song " + id + ", score " + score + " (" + clear + "), combo " + combo + ", gave " + given.Count(a => a.AssetType != AssetData.TYPE.NONE && a.assetNum > 0) + (result.addEventPoint > 0 ? ", event +" + result.addEventPoint + "pt" : string.Empty) + (result.addEventTicket > 0 ? ", event tickets +" + result.addEventTicket : string.Empty) + (helper != null ? ", guest " + helper.basic.id : string.Empty);
 			return answer;
 		}
 
