@@ -25,6 +25,11 @@ public static class PlayerHost
 					foreach (string button in new[] { "BtnHome", "BtnTheatre", "BtnDeck", "BtnMusic", "BtnStory", "BtnGacha", "BtnMenu" })
 						d.transform.Find(button).GetComponent<UISprite>().spriteName = "menu_footer_" + button.Substring(3).ToLower() + "_off";
 					break;
+				case MenuCommonDisp d:   // its back button's press animation (tween group 1), at rest
+					TweenPosition press = d.transform.Find("LeftAnchor/BtnReturnBase/ButtonReturn").gameObject.AddComponent<TweenPosition>();
+					press.tweenGroup = 1;
+					press.enabled = false;
+					break;
 				case DispTweenCtrl d:   // its show (group 0) and hide (group 1) slides, at rest
 					for (int group = 0; group < 2; group++)
 					{

@@ -177,7 +177,7 @@ public class StoryMain : MenuPanelBase {
 		if( _chara == null ) {
 			return;
 		}
-		AddEpisodes(_chara.MainEpisode, DramaData.STORY_TYPE.MEMBER);
+		AddEpisodes(_chara.MainEpisode, DramaData.STORY_TYPE.LOVELY);
 		AddEpisodes(_chara.SubEpisode, DramaData.STORY_TYPE.MEMBER);
 		AddEpisodes(_chara.ExtEpisode, DramaData.STORY_TYPE.MEMBER);
 	}

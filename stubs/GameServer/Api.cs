@@ -708,7 +708,9 @@ namespace GameServer
 		}
 
 		// The main story by chapters, from the STORY_MAIN master, with how often the player read each; each
-		// character's list (one per character) is empty: no character story is unlocked (CHARACTER_LOVELY names none).
+		// character's list (one per character): the stories that the CHARACTER_LOVELY levels the character has
+		// passed open, and the member stories of the card groups the player holds a card of; the event stories by
+		// event; the collection's stories.
 		DramaData Stories(Player p)
 		{
 			var drama = new DramaData
@@ -717,10 +719,8 @@ namespace GameServer
 				EventDrama = new List<DramaData.ChapterData>(),
 				MainCharaDrama = new List<DramaData.CharaList>(),
 				OtherCharaDrama = new DramaData.CharaList { MainEpisode = new List<DramaData.EpisodeData>(), SubEpisode = new List<DramaData.EpisodeData>(), ExtEpisode = new List<DramaData.EpisodeData>() },
-				CollectionDrama = new List<DramaData.EpisodeData>(),
+				CollectionDrama = Episodes(p, DramaData.STORY_TYPE.COLLECTION, master.Rows<MasterBase.DramaMst>(MasterManager.MASTER_TYPE.STORY_COLLECTION)),
 			};
-			foreach (CharacterRow row in master.Rows<CharacterRow>("character").OrderBy(r => r.character_mst_id))
-				drama.MainCharaDrama.Add(new DramaData.CharaList { MainEpisode = new List<DramaData.EpisodeData>(), SubEpisode = new List<DramaData.EpisodeData>(), ExtEpisode = new List<DramaData.EpisodeData>() });
 			foreach (var chapter in master.Rows<MasterData.StoryMain>(MasterManager.MASTER_TYPE.STORY_MAIN).Where(r => r.active_flg).GroupBy(r => r.chapter_mst_id).OrderBy(g => g.Key))
 			{
 				drama.MainDrama.Add(new DramaData.ChapterData
@@ -731,7 +731,26 @@ namespace GameServer
 					Episode = chapter.OrderBy(r => r.index).Select(r => new DramaData.EpisodeData { id = r.story_mst_id, title = r.title, subtitle = r.flavor_text, image = r.thumbnail, readCount = ReadNum(p, DramaData.STORY_TYPE.MAIN, r.story_mst_id) }).ToList(),
 				});
 			}
+			List<int> groups = p.cards.Select(card => CardMaster(card.mstId)).Where(mst => mst != null).Select(mst => mst.card_group_mst_id).ToList();
+			foreach (CharacterData ch in Characters(p))
+			{
+				List<int> opened = master.Rows<MasterData.CharacterLovely>(MasterManager.MASTER_TYPE.CHARACTER_LOVELY).Where(l => l.character_mst_id == ch.characterId && l.level < ch.lovelyLvNum).Select(l => l.story_mst_id).ToList();
+				drama.MainCharaDrama.Add(new DramaData.CharaList
+				{
+					MainEpisode = Episodes(p, DramaData.STORY_TYPE.LOVELY, master.Rows<MasterData.StoryLovely>(MasterManager.MASTER_TYPE.STORY_LOVELY).Where(r => opened.Contains(r.story_mst_id))),
+					SubEpisode = Episodes(p, DramaData.STORY_TYPE.MEMBER, master.Rows<MasterData.StoryMember>(MasterManager.MASTER_TYPE.STORY_MEMBER).Where(r => r.character_mst_id == ch.characterId && groups.Contains(r.card_group_mst_id))),
+					ExtEpisode = new List<DramaData.EpisodeData>(),
+				});
+			}
+			foreach (var ev in master.Rows<MasterData.StoryEvent>(MasterManager.MASTER_TYPE.STORY_EVENT).GroupBy(r => r.event_mst_id).OrderBy(g => g.Key))
+				drama.EventDrama.Add(new DramaData.ChapterData { number = ev.Key, text = string.Empty, image = string.Empty, Episode = Episodes(p, DramaData.STORY_TYPE.EVENT, ev) });
 			return drama;
+		}
+
+		// The active stories of a master in their order, with how often the player read each.
+		List<DramaData.EpisodeData> Episodes(Player p, DramaData.STORY_TYPE type, IEnumerable<MasterBase.DramaMst> rows)
+		{
+			return rows.Where(r => r.active_flg).OrderBy(r => r.index).Select(r => new DramaData.EpisodeData { id = r.story_mst_id, title = r.title, subtitle = r.flavor_text, image = r.thumbnail, readCount = ReadNum(p, type, r.story_mst_id) }).ToList();
 		}
 
 		// The songs of the PERFORM_MST master with the player's results on each; the rewards are the same
@@ -802,6 +821,8 @@ namespace GameServer
 			[DramaData.STORY_TYPE.LOVELY] = MasterManager.MASTER_TYPE.STORY_LOVELY,
 			[DramaData.STORY_TYPE.NEWBIE] = MasterManager.MASTER_TYPE.STORY_NEWBIE,
 			[DramaData.STORY_TYPE.BACKSTAGE] = MasterManager.MASTER_TYPE.STORY_BACKSTAGE,
+			[DramaData.STORY_TYPE.EVENT] = MasterManager.MASTER_TYPE.STORY_EVENT,
+			[DramaData.STORY_TYPE.COLLECTION] = MasterManager.MASTER_TYPE.STORY_COLLECTION,
 		};
 
 		static int ReadNum(Player p, DramaData.STORY_TYPE type, int id)
@@ -849,7 +870,6 @@ namespace GameServer
 			return new Hashtable
 			{
 				[nameof(UserStatus.orderDramaFinish)] = new OrderData.DramaFinishData { readNum = read.readNum },
-				[nameof(UserStatus.mainQuestClearInfoList)] = new List<PlayerData.MainQuestInfo>(),
 			};
 		}
 

@@ -2,9 +2,12 @@
 // list) and tells the controller; a tapped episode hands the controller its kind, id and script file and starts
 // playback (a collection entry plays as the kind it overrides to); back from a story the list is built again with
 // current read marks; the back button returns from an episode list to the top, and does nothing at the top.
+// Then, from Home by the Player's taps, the stories play the scripts the server serves and give their rewards once.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using static CardFlow;
 
 public class StoryMainTests
 {
@@ -105,5 +108,54 @@ public class StoryMainTests
 		frame(0).SendMessage("OnClick");
 		Assert.Equal(DramaData.STORY_TYPE.MEMBER, controller.StoryType);
 		Assert.Equal("sd_000007", controller.StoryFileName);
+	}
+
+	// A player past the tutorial whose first cast is the character's, on Home through the title (which downloads
+	// the stages' CPKs), its data taken; the server log's length before.
+	internal static int Home(int character = 1)
+	{
+		TitleTests.PlayerAt(PlayerData.TutorialMainID.MAIN007);
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderCreateCardDeck(character);
+		Assert.True(Answered("card_deck/create_starter", from));
+		Assert.True(TitleTests.TapToStart(typeof(HomeController)));
+		Assert.True(Answered("home_scene/index", from));
+		Frames.Step(60);
+		return from;
+	}
+
+	// An episode of the open list tapped and read to its end (its reward window closed), as the Player taps the text
+	// area; the server's line for its finish.
+	static string Read(string episode)
+	{
+		int from = GameServerProcess.Lines().Length;
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<StoryMainController>().Mode == StoryMainController.MODE.story_MAIN && TitleTests.Find<StoryMain>() != null && !Requests.GetIsRequesting()));   // the list shown
+		Device.Line("@" + episode);
+		Assert.True(Frames.StepUntil(() => Object.FindObjectsOfType<LAppModelTheatreBase>().Any(m => m.name == "L2DCanvas_kyo")));   // the script shows its character
+		StorySceneMain scene = TitleTests.Find<StorySceneMain>();
+		Assert.True(Frames.StepUntil(() =>
+		{
+			Frames.Tap(scene.RewardFrame.activeSelf ? "CloseRewardWindow" : "TapTextArea");
+			return GameServerProcess.Calls("story_data/finish_story", from).Length == 1 && !Requests.GetIsRequesting();
+		}, 30));
+		return GameServerProcess.Calls("story_data/finish_story", from)[0];
+	}
+
+	// J37: the story button on Home, the main story, back to the top, then the member story of the first cast; each
+	// plays its script and gives its reward the first time only.
+	[Fact]
+	public void StoriesFromHomePlayTheirScriptsAndRewardOnce()
+	{
+		Home();
+		Frames.Tap("OnClickStorySel");
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<StoryMain>()?.gameObject.activeInHierarchy == true && !Requests.GetIsRequesting()));
+		Frames.Tap("OnClickMainStory");
+		Assert.EndsWith("(MAIN 101, read 1, gave ITEM 1002 x5)", Read("EpFrame0"));
+		Assert.EndsWith("(MAIN 101, read 2)", Read("EpFrame0"));
+		Device.Line("@ButtonReturn");
+		Frames.Step(30);
+		Frames.Tap("OnClickCharaStory");
+		Assert.EndsWith("(MEMBER 10001, read 1, gave MONEY 0 x1000)", Read("EpFrame0"));
+		Assert.EndsWith("(MEMBER 10001, read 2)", Read("EpFrame0"));
 	}
 }
