@@ -43,6 +43,22 @@ public static class PlayerHost
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MarkListDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case FriendGoListCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case FriendMainController d:   // its tabs, each with its two slides (tween groups 0 and 1); its window's scale; its list's row
+					foreach (string tab in new[] { "TabHave", "TabPending", "TabSearch" })
+						for (int group = 0; group < 2; group++) d.transform.Find(tab).gameObject.AddComponent<TweenPosition>().tweenGroup = group;
+					Ends(d.transform.Find("CmnWindowPanel/BaseSprite").GetComponent<TweenScale>(), d.OnFinishedWindowScale);
+					Transform row = d.transform.Find("InfoPanel/ScrollListBuilder/ScrollListBuilderBase").GetComponent<ScrollListBuilder>().contents.transform;
+					Parts<UISprite>(row, "InfoFrameMain", "InfoFrameSub", "SpriteNew", "SpriteMainCharaPanel", "SubPanel", "LimitBreak/Step0");
+					Parts<UILabel>(row, "TitleLabel", "RankLabel", "DetailLabel", "RimitLabel", "LabelMainCharaLevel");
+					Parts<UITexture>(row, "SpriteMainCharaIcon");
+					row.Find("SpriteMainCharaIcon/LoadingIcon");
+					foreach (string button in new[] { "Left", "Right", "Sub" })
+					{
+						Parts<UIButtonCustom>(row, button == "Sub" ? "SubButton" : button + "Btn");
+						Parts<UISprite>(row.Find(button == "Sub" ? "SubButton" : button + "Btn"), button + "ButtonImage");
+						Parts<UILabel>(row.Find(button == "Sub" ? "SubButton" : button + "Btn"), button + "ButtonLabel");
+					}
+					break;
 				case DetailPanelMain d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedTweenScale); break;
 				case ProfileInputCtrl d: Ends(d.transform.Find("InputDialog").GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case SortPanelController d:   // its window's slots, as many as the longest sort list (the card list's 14)
@@ -68,6 +84,12 @@ public static class PlayerHost
 					break;
 			}
 		};
+	}
+
+	// A prefab's named parts under it, each with its component.
+	static void Parts<T>(Transform at, params string[] paths) where T : Component
+	{
+		foreach (string path in paths) at.Find(path).GetComponent<T>();
 	}
 
 	static void Ends(UITweener tween, EventDelegate.Callback handler)

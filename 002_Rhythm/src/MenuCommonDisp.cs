@@ -1468,6 +1468,7 @@ public class MenuCommonDisp : MenuBase
 		}
 	}
 	public void ChangeLevelFriend(){
+		Singleton<EtcMenuData>.GetInstance().currentModeType = EtcMenuMainController.MODE_TYPE.FRIEND;
 		Application.LoadLevel("EtcMenu");
 	}
 
@@ -1492,6 +1493,7 @@ public class MenuCommonDisp : MenuBase
 		}
 	}
 	public void ChangeLevelOptionMenu(){
+		Singleton<EtcMenuData>.GetInstance().currentModeType = EtcMenuMainController.MODE_TYPE.OPTION;
 		Application.LoadLevel("EtcMenu");
 	}
 

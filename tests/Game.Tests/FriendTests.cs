@@ -2,6 +2,7 @@
 // RequestManager's friend calls and the friend screen (FriendMainController) against the server stand-in, which
 // keeps a request waiting with the other player and holds each player to the friend_max of their level.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -217,5 +218,103 @@ public class FriendTests
 		Assert.Equal(OrderData.FRIEND_RESULT.OVER_BY_FRIEND, Ask(alice));
 		alice.Act();
 		Assert.Equal(OrderData.FRIEND_RESULT.OVER_BY_SELF, Ask(last));
+	}
+
+	// The device's saved data (its player) kept aside, and put back: the Player started again on Home as that player.
+	static void Keep(string who) { CopyFolder(Frames.SaveFolder, Frames.SaveFolder + "-" + who); }
+
+	static void Use(string who)
+	{
+		Host.Reset();
+		Directory.Delete(Frames.SaveFolder, true);
+		CopyFolder(Frames.SaveFolder + "-" + who, Frames.SaveFolder);
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.NextRun("Home");
+		Assert.True(Answered("home_scene/index", from));
+		Frames.Step(60);
+	}
+
+	static void CopyFolder(string from, string to)
+	{
+		if (Directory.Exists(to)) Directory.Delete(to, true);
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(to, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+	}
+
+	// The friend screen from Home's menu, settled on its first tab.
+	static void OpenFriends()
+	{
+		Frames.Tap("SetChangeFriend");
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<FriendMainController>() != null && Field<object>(TitleTests.Find<FriendMainController>(), "m_connectStatus").ToString() == "NONE" && !Requests.GetIsRequesting()));
+		Frames.Step(30);
+	}
+
+	// Text typed into the search and searched; the answer of the search by public id, then that by name.
+	static string[] Search(string text)
+	{
+		int from = GameServerProcess.Lines().Length;
+		Device.Line("type SearchInputPanel/TextInput/Input " + text);
+		Frames.Tap("OnClickSearchButton", "SearchPanel/InputSearchButton");
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<FriendMainController>().transform.Find("InfoPanel").gameObject.activeSelf && !Requests.GetIsRequesting()));
+		Frames.Step(30);
+		return GameServerProcess.Lines().Skip(from).Where(l => l.Contains(" friend_data/find_")).ToArray();
+	}
+
+	// A row's button pressed, the confirm window's right button, then its result closed; the server's line.
+	static string Confirm(int cell, string button, string call)
+	{
+		int from = GameServerProcess.Lines().Length;
+		Device.Line("@Cell_" + cell + "/contents/" + button);
+		Frames.Step(30);
+		Frames.Tap("OnClickWindowButton", "CmnWindowPanel/BaseSprite/RightBtn");
+		Assert.True(Answered(call, from));
+		Frames.Step(30);
+		Frames.Tap("OnClickWindowButton", "CmnWindowPanel/BaseSprite/CenterBtn");
+		Frames.Step(30);
+		return GameServerProcess.Calls(call, from)[0];
+	}
+
+	// J43 by the Player's taps: from Home's menu, Bob finds Alice by her typed name and by her typed public id and
+	// asks her, as Carol does; Alice accepts Bob, rejects Carol, then removes Bob.
+	[Fact]
+	public void FriendsFoundByTypingAreAskedAcceptedRejectedAndRemoved()
+	{
+		string tag = System.Guid.NewGuid().ToString("N").Substring(0, 6);   // the server keeps the players of other tests
+		StoryMainTests.Home(1, "Alice" + tag);
+		string alice = Status.playerBasic.publicId;
+		Keep("alice");
+		foreach (string name in new[] { "Carol", "Bob" })
+		{
+			StoryMainTests.Home(1, name + tag);
+			OpenFriends();
+			Frames.Tap("OnClickTab", "TabSearch");
+			Frames.Step(30);
+			if (name == "Bob")
+			{
+				Assert.EndsWith("(\"Alice" + tag + "\": 1 found)", Search("Alice" + tag).Last());
+				Device.Line("@Cell_1/contents/SubButton");   // the row after the found: search again
+				Frames.Step(30);
+			}
+			Assert.EndsWith("(" + alice + ": 1 found)", Assert.Single(Search(alice)));
+			Assert.EndsWith("(1 SUCCESS)", Confirm(0, "RightBtn", "friend_data/request_friend"));
+		}
+		Use("alice");
+		OpenFriends();
+		Frames.Tap("OnClickTab", "TabPending");
+		Frames.Step(30);
+		System.Func<string, int> row = name => Status.playerAcceptFriends.FindIndex(f => f.name == name + tag) + 1;   // the first row rejects all
+		Assert.Equal(2, Status.playerAcceptFriends.Count);
+		Assert.EndsWith("SUCCESS)", Confirm(row("Bob"), "RightBtn", "friend_data/accept_friend"));
+		Assert.EndsWith("SUCCESS)", Confirm(row("Carol"), "LeftBtn", "friend_data/reject_friend"));
+		Assert.Empty(Status.playerAcceptFriends);
+		Frames.Tap("OnClickTab", "TabHave");
+		Frames.Step(30);
+		Assert.Equal("Bob" + tag, Assert.Single(Status.playerFriends).name);
+		Assert.EndsWith("SUCCESS)", Confirm(0, "RightBtn", "friend_data/remove_friend"));
+		Assert.Empty(Status.playerFriends);
 	}
 }

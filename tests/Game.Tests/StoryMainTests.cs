@@ -110,14 +110,15 @@ public class StoryMainTests
 		Assert.Equal("sd_000007", controller.StoryFileName);
 	}
 
-	// A player past the tutorial whose first cast is the character's, on Home through the title (which downloads
-	// the stages' CPKs), its data taken; the server log's length before.
-	internal static int Home(int character = 1)
+	// A player past the tutorial (named, if a name is given) whose first cast is the character's, on Home through the
+	// title (which downloads the stages' CPKs), its data taken; the server log's length before.
+	internal static int Home(int character = 1, string name = null)
 	{
 		TitleTests.PlayerAt(PlayerData.TutorialMainID.MAIN007);
 		int from = GameServerProcess.Lines().Length;
 		Requests.RequestOrderCreateCardDeck(character);
-		Assert.True(Answered("card_deck/create_starter", from));
+		if (name != null) Requests.RequestOrderEntryPlayerName(name);
+		Assert.True(Answered(name != null ? "user_data/entry_player_name" : "card_deck/create_starter", from));
 		Assert.True(TitleTests.TapToStart(typeof(HomeController)));
 		Assert.True(Answered("home_scene/index", from));
 		Frames.Step(60);
