@@ -43,9 +43,8 @@ public static class PlayerHost
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MarkListDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case FriendGoListCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
-				case FriendMainController d:   // its tabs, each with its two slides (tween groups 0 and 1); its window's scale; its list's row
-					foreach (string tab in new[] { "TabHave", "TabPending", "TabSearch" })
-						for (int group = 0; group < 2; group++) d.transform.Find(tab).gameObject.AddComponent<TweenPosition>().tweenGroup = group;
+				case FriendMainController d:   // its tabs; its window's scale; its list's row
+					Tabs(d.transform, "TabHave", "TabPending", "TabSearch");
 					Ends(d.transform.Find("CmnWindowPanel/BaseSprite").GetComponent<TweenScale>(), d.OnFinishedWindowScale);
 					Transform row = d.transform.Find("InfoPanel/ScrollListBuilder/ScrollListBuilderBase").GetComponent<ScrollListBuilder>().contents.transform;
 					Parts<UISprite>(row, "InfoFrameMain", "InfoFrameSub", "SpriteNew", "SpriteMainCharaPanel", "SubPanel", "LimitBreak/Step0");
@@ -90,6 +89,13 @@ public static class PlayerHost
 	static void Parts<T>(Transform at, params string[] paths) where T : Component
 	{
 		foreach (string path in paths) at.Find(path).GetComponent<T>();
+	}
+
+	// A panel's tabs, each with its two slides (tween groups 0 and 1).
+	static void Tabs(Transform at, params string[] tabs)
+	{
+		foreach (string tab in tabs)
+			for (int group = 0; group < 2; group++) at.Find(tab).gameObject.AddComponent<TweenPosition>().tweenGroup = group;
 	}
 
 	static void Ends(UITweener tween, EventDelegate.Callback handler)
@@ -172,7 +178,27 @@ public static class PlayerHost
 					("RewardLittleStoryBasePanel", typeof(RewardLittleStoryBasePanelMain)), ("RewardJacketBasePanel", typeof(RewardJacketBasePanelMain)),
 					("RewardMiniDramaBasePanel", typeof(RewardMiniDramaBasePanelMain)));
 			}),
-			("Theatre", typeof(TheatreController), null),
+			("Theatre", typeof(TheatreController), c =>
+			{
+				// Under its UI camera (TheaterMain finds it three up); its layout and backstage panels hidden until it
+				// shows them; its floor's three visitor lines of ten chairs, each chair with its visitor; the twelve
+				// interiors' textures; the layout's tabs.
+				TheatreController t = (TheatreController)c;
+				c.transform.parent = GameObject.Find("Camera").transform;
+				t.m_menuPanel.Find("TheaterLayoutMain").gameObject.SetActive(false);
+				t.m_menuPanel.Find("TheaterBackstageMain").gameObject.SetActive(false);
+				t.m_menuPanel.Find("TheaterBackstageMain").GetComponent<BackstageMain>();
+				TheaterMain floor = t.m_menuPanel.Find("TheaterMain").GetComponent<TheaterMain>();
+				for (int place = 0; place < 12; place++) Parts<UITexture>(floor.transform, "Avator/Interior_" + place);
+				Tabs(t.m_menuPanel.Find("TheaterLayoutMain/AvatorSelect"), "TabStage_0", "TabWall_1", "TabFloor_2", "TabChair_3", "TabInterior_4");
+				floor.visitorLines = new GameObject[3];
+				for (int line = 0; line < 3; line++)
+				{
+					floor.visitorLines[line] = floor.transform.Find("FloorObjects/VisitorLine" + line).gameObject;
+					for (int chair = line * 10; chair < line * 10 + 10; chair++)
+						Parts<VisitorMain>(floor.visitorLines[line].transform, "chair_" + chair + "/Visitor_" + chair);
+				}
+			}),
 			("Sample", typeof(SampleController), null),
 			("SoundTest", typeof(SoundTestController), null),
 			("WebCamTest", typeof(WebCamTestController), c => Panels(c, ("", typeof(WebCamTestBaseMain)))),

@@ -114,13 +114,15 @@ namespace GameServer
 			AddCardCalls();
 			AddShopCalls();
 			AddSocialCalls();
+			AddTheatreCalls();
 		}
 
-		// The calls of each area, in a file of its own (ApiEvents.cs, ApiCards.cs, ApiShops.cs, ApiSocial.cs).
+		// The calls of each area, in a file of its own (ApiEvents.cs, ApiCards.cs, ApiShops.cs, ApiSocial.cs, ApiTheatre.cs).
 		partial void AddEventCalls();
 		partial void AddCardCalls();
 		partial void AddShopCalls();
 		partial void AddSocialCalls();
+		partial void AddTheatreCalls();
 
 		// route: the path after ".../app.php/", e.g. "user_data/get_basic/<payload>" or "/touring/list/<payload>/".
 		public string Handle(string method, string route)

@@ -48,6 +48,9 @@ namespace GameServer
 		public List<EventRecord> events = new List<EventRecord>(); // the player's points in each event (ApiEvents.cs)
 		public List<ShopBuy> shopBuys = new List<ShopBuy>(); // the item and goods shop purchases, which their trade limits count (ApiShops.cs)
 		public List<FriendLink> friends = new List<FriendLink>(); // friends and friend requests, kept on both players (ApiSocial.cs)
+		public TheatreDeckData theatreDeck; // the theatre's layout, once changed (ApiTheatre.cs)
+		public List<int> harvestTimes = new List<int>(); // when each seat of the theatre was last harvested (ApiTheatre.cs)
+		public List<TheatreVisit> theatreVisits = new List<TheatreVisit>(); // the friends who visited this player's theatre (ApiTheatre.cs)
 	}
 
 	// How often the player has read a story.
