@@ -42,7 +42,15 @@ public static class PlayerHost
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MarkListDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
-				case FriendGoListCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case FriendGoListCtrl d:   // its scale; its list's row
+					Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale);
+					Transform friend = d.transform.Find("ListFriend/ScrollListBuilderBase").GetComponent<ScrollListBuilder>().contents.transform;
+					Parts<UITexture>(friend, "IconTex");
+					friend.Find("IconTex/LoadingIcon");
+					Parts<UISprite>(friend, "IconIsCheer");
+					Parts<UILabel>(friend, "LabelMsg", "LabelName", "LabelRank");
+					Parts<UIButtonCustom>(friend, "VisitBtn");
+					break;
 				case FriendMainController d:   // its tabs; its window's scale; its list's row
 					Tabs(d.transform, "TabHave", "TabPending", "TabSearch");
 					Ends(d.transform.Find("CmnWindowPanel/BaseSprite").GetComponent<TweenScale>(), d.OnFinishedWindowScale);
@@ -57,6 +65,10 @@ public static class PlayerHost
 						Parts<UISprite>(row.Find(button == "Sub" ? "SubButton" : button + "Btn"), button + "ButtonImage");
 						Parts<UILabel>(row.Find(button == "Sub" ? "SubButton" : button + "Btn"), button + "ButtonLabel");
 					}
+					break;
+				case FriendTheatreStampSelectMain d:   // its menu is the friend theatre's menu it sits in
+					UnityEngine.Object.Destroy(d.menuMain.gameObject);
+					d.menuMain = d.transform.parent.GetComponent<FriendTheatreMenuMain>();
 					break;
 				case DetailPanelMain d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedTweenScale); break;
 				case ProfileInputCtrl d: Ends(d.transform.Find("InputDialog").GetComponent<TweenScale>(), d.OnFinishedScale); break;
@@ -89,6 +101,18 @@ public static class PlayerHost
 	static void Parts<T>(Transform at, params string[] paths) where T : Component
 	{
 		foreach (string path in paths) at.Find(path).GetComponent<T>();
+	}
+
+	// A theatre floor's three visitor lines of ten chairs, each chair with its visitor (chair_0 to chair_29).
+	static GameObject[] VisitorLines(Transform floor)
+	{
+		var lines = new GameObject[3];
+		for (int line = 0; line < lines.Length; line++)
+		{
+			lines[line] = floor.Find("VisitorLine" + line).gameObject;
+			for (int chair = line * 10; chair < line * 10 + 10; chair++) Parts<VisitorMain>(lines[line].transform, "chair_" + chair + "/Visitor_" + chair);
+		}
+		return lines;
 	}
 
 	// A panel's tabs, each with its two slides (tween groups 0 and 1).
@@ -167,7 +191,12 @@ public static class PlayerHost
 			("EventReward", typeof(EventRewardMainController), null),
 			("EventStoryView", typeof(EventStoryViewController), null),
 			("PresentBox", typeof(PresentBoxSceneController), null),
-			("FriendTheatre", typeof(FriendTheatreController), null),
+			("FriendTheatre", typeof(FriendTheatreController), c =>   // its floor's visitor lines, as the theatre's
+			{
+				Panels(c, ("", typeof(FriendTheatreBaseMain)));
+				FriendTheatreBaseMain main = ((SceneCtrlBase)c).sceneMain.GetComponent<FriendTheatreBaseMain>();
+				main.visitorLines = VisitorLines(main.transform.Find("MenuPanel/TheaterMain/FloorObjects"));
+			}),
 			("BingoCardMain", typeof(BingoCardMainController), null),
 			("CastTree", typeof(CastTreeController), c => Panels(c, ("", typeof(CastTreeBaseMain)))),
 			("CastTreeMenu", typeof(CastTreeMenuController), c => Panels(c, ("", typeof(CastTreeMenuBaseMain)))),
@@ -191,13 +220,7 @@ public static class PlayerHost
 				TheaterMain floor = t.m_menuPanel.Find("TheaterMain").GetComponent<TheaterMain>();
 				for (int place = 0; place < 12; place++) Parts<UITexture>(floor.transform, "Avator/Interior_" + place);
 				Tabs(t.m_menuPanel.Find("TheaterLayoutMain/AvatorSelect"), "TabStage_0", "TabWall_1", "TabFloor_2", "TabChair_3", "TabInterior_4");
-				floor.visitorLines = new GameObject[3];
-				for (int line = 0; line < 3; line++)
-				{
-					floor.visitorLines[line] = floor.transform.Find("FloorObjects/VisitorLine" + line).gameObject;
-					for (int chair = line * 10; chair < line * 10 + 10; chair++)
-						Parts<VisitorMain>(floor.visitorLines[line].transform, "chair_" + chair + "/Visitor_" + chair);
-				}
+				floor.visitorLines = VisitorLines(floor.transform.Find("FloorObjects"));
 			}),
 			("Sample", typeof(SampleController), null),
 			("SoundTest", typeof(SoundTestController), null),
