@@ -178,7 +178,20 @@ public static class PlayerHost
 			("ItemShop", typeof(ItemShopController), null),
 			("ShopAllTop", typeof(ShopAllTopController), null),
 			("CharaProfile", typeof(CharaProfileController), null),
-			("Backstage", typeof(BackstageController), c => Panels(c, ("", typeof(BackstageBaseMain)))),
+			("Backstage", typeof(BackstageController), c =>
+			{
+				// Its three doors, each with its room number, light, animation and effect, their clicks going to the
+				// panel's door handler.
+				Panels(c, ("", typeof(BackstageBaseMain)));
+				BackstageBaseMain main = ((SceneCtrlBase)c).sceneMain.GetComponent<BackstageBaseMain>();
+				for (int door = 0; door < 3; door++)
+				{
+					Transform button = main.transform.Find("MainPanel/BackstageMain/Door_" + door);
+					Parts<BoxCollider>(button, "");
+					Parts<UISprite>(button, "LightOff_" + door, "Num_" + door);
+					EventDelegate.Add(button.GetComponent<UIButton>().onClick, main.OnClickDoor);
+				}
+			}),
 			("GiftMain", typeof(GiftMainController), null),
 			("ItemSelect", typeof(ItemSelectController), null),
 			("RewardQuest", typeof(RewardQuestController), null),

@@ -294,6 +294,7 @@ namespace GameServer
 				emotional = start.emotional,
 				tension = start.tension,
 				ticket = start.ticket,
+				giftSendNum = start.gift_send_num,
 				SpTime = Now(),
 			};
 			MasterData.UserDataLv lv = Level(1);

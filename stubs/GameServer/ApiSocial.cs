@@ -1,9 +1,9 @@
 // Stand-in for the game's server (not rebuilt): the social calls. Friends (friend_data/*): a request waits with
 // the other player until accepted or rejected, and two players are friends only while both are within the
 // friend_max of their level (USER_DATA_LV, at most USER_DATA_SYSTEM's friend_limit). The backstage: the idols
-// waiting there, their talk, and presents given to them (BACKSTAGE_PRESENT_MST: one owned, or its price in
-// emotional points; its lovely raises the idol's affection, counted out in CHARACTER_LOVELY levels, and its
-// tension the player's, up to USER_DATA_SYSTEM's tension_limit).
+// waiting there, their talk, and presents given to them, one a visit (a new player has five; BACKSTAGE_PRESENT_MST:
+// one owned, or its price in emotional points; its lovely raises the idol's affection, counted out in
+// CHARACTER_LOVELY levels, and its tension the player's, up to USER_DATA_SYSTEM's tension_limit).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -196,10 +196,12 @@ namespace GameServer
 			MasterData.BackstagePresentMst row = master.Rows<MasterData.BackstagePresentMst>(MasterManager.MASTER_TYPE.BACKSTAGE_PRESENT_MST).FirstOrDefault(r => r.backstage_present_mst_id == presentId && r.active_flg);
 			CharacterData before = Characters(p).FirstOrDefault(ch => ch.characterId == charId);
 			if (row == null || before == null) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no present " + presentId + " for character " + charId), "no present " + presentId + " or character " + charId);
+			if (p.state.giftSendNum <= 0) throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "no visits left"), "no backstage visits left");
 			GiftData.GiftItem own = p.gifts.FirstOrDefault(g => g.stdId == presentId && g.num > 0);
 			if (own != null) own.num--;
 			else if (row.sale_flg && p.state.emotional >= row.price) p.state.emotional -= row.price;
 			else throw new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, "EP不足"), "no present " + presentId + " held, EP " + p.state.emotional + " < " + row.price);
+			p.state.giftSendNum--;
 
 			CharacterData mine = p.characters.FirstOrDefault(ch => ch.characterId == charId);
 			if (mine == null) p.characters.Add(mine = new CharacterData { characterId = charId });

@@ -232,5 +232,6 @@ namespace GameServer
 		public int emotional;
 		public int tension;
 		public int ticket;
+		public int gift_send_num; // the backstage visits a new player has
 	}
 }

@@ -96,4 +96,48 @@ public class GiftTests
 		Assert.Equal(210, Idol(1).lovelyExpTotal);
 		Assert.Equal(2, Status.giftItemList[Present(1)].num);
 	}
+
+	// In the backstage, a door tapped twice (opened, then entered), a present tapped in the present list (none: the
+	// one chosen at first) and given; the server's line for it. Its idol's reaction is read, or the refusal answered,
+	// back to the backstage.
+	static string Visit(string present)
+	{
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<BackstageBaseMain>() != null && !Requests.GetIsRequesting()));
+		Frames.Step(60);   // the backstage fades in
+		Device.Line("@Door_1");
+		Frames.Step(60);
+		Assert.Contains(Object.FindObjectsOfType<UILabel>(), l => l.text == Status.giftCharList[1].message);   // the idol talks
+		int from = GameServerProcess.Lines().Length;
+		Device.Line("@Door_1");
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<GiftMain>() != null && !Requests.GetIsRequesting(), 30));
+		Frames.Step(30);
+		if (present != null) Device.Line("@" + present);
+		Frames.Tap("PressChangeSubMode");
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("backstage/send_present", from).Length == 1));
+		Assert.True(Frames.StepUntil(() =>
+		{
+			if (SystemDialogController.GetInstance().IsActiveDialog()) Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+			else Frames.Tap("TapTextArea");
+			return TitleTests.Find<BackstageBaseMain>() != null;
+		}, 30));
+		return GameServerProcess.Calls("backstage/send_present", from)[0];
+	}
+
+	// J41 and J42 by the Player's taps: the backstage from the theatre; a door opened shows its idol talking, the same
+	// door again leads to the presents; a cake raises the idol's affection; once the emotional points are too few
+	// for any present the server refuses it.
+	[Fact]
+	public void BackstageDoorsLeadToPresentsThatRaiseAffectionUntilThePointsRunOut()
+	{
+		StoryMainTests.Home();
+		Sent(() => Requests.RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN008, true), "user_data/update_tutorial_main", true);   // the backstage's own tutorial done
+		TheatreTests.Theatre();
+		Frames.Tap("OnClickBackstage");
+		int idol = Status.giftCharList[1].characterId;
+		Assert.Contains("(present 2 to " + idol + ", affection 0 -> 100 (level 2), tension 0 -> 50)", Visit("GiftItem1"));   // a cake: 150 EP of 300
+		Assert.Equal(100, Idol(idol).lovelyExpTotal);
+		Assert.Contains("(present 1 to " + idol + ", affection 100 -> 110", Visit("GiftItem0"));   // a bouquet: 100 EP
+		Assert.Contains("refused (no present 1 held, EP 50 < 100)", Visit(null));
+		Assert.Equal(110, Idol(idol).lovelyExpTotal);
+	}
 }
