@@ -202,7 +202,14 @@ public static class PlayerHost
 			}),
 			("EventAllRanking", typeof(EventAllRankingController), null),
 			("EventReward", typeof(EventRewardMainController), null),
-			("EventStoryView", typeof(EventStoryViewController), null),
+			("EventStoryView", typeof(EventStoryViewController), c =>   // its story view, hidden until the controller shows it, playing for it
+			{
+				EventStoryViewController v = (EventStoryViewController)c;
+				v.m_sceneBase.gameObject.SetActive(false);
+				EventStoryView view = v.m_sceneBase.GetComponent<EventStoryView>();
+				UnityEngine.Object.Destroy(view.m_controller.gameObject);
+				view.m_controller = v;
+			}),
 			("PresentBox", typeof(PresentBoxSceneController), null),
 			("FriendTheatre", typeof(FriendTheatreController), c =>   // its floor's visitor lines, as the theatre's
 			{
