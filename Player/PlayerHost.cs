@@ -66,6 +66,7 @@ public static class PlayerHost
 						Parts<UILabel>(row.Find(button == "Sub" ? "SubButton" : button + "Btn"), button + "ButtonLabel");
 					}
 					break;
+				case EventStoryView d: d.transform.parent = d.m_controller.m_sceneBase; break;   // in its controller's scene base
 				case FriendTheatreStampSelectMain d:   // its menu is the friend theatre's menu it sits in
 					UnityEngine.Object.Destroy(d.menuMain.gameObject);
 					d.menuMain = d.transform.parent.GetComponent<FriendTheatreMenuMain>();
@@ -202,14 +203,7 @@ public static class PlayerHost
 			}),
 			("EventAllRanking", typeof(EventAllRankingController), null),
 			("EventReward", typeof(EventRewardMainController), null),
-			("EventStoryView", typeof(EventStoryViewController), c =>   // its story view, hidden until the controller shows it, playing for it
-			{
-				EventStoryViewController v = (EventStoryViewController)c;
-				v.m_sceneBase.gameObject.SetActive(false);
-				EventStoryView view = v.m_sceneBase.GetComponent<EventStoryView>();
-				UnityEngine.Object.Destroy(view.m_controller.gameObject);
-				view.m_controller = v;
-			}),
+			("EventStoryView", typeof(EventStoryViewController), c => ((EventStoryViewController)c).m_sceneBase.gameObject.SetActive(false)),   // hidden until the controller shows it
 			("PresentBox", typeof(PresentBoxSceneController), null),
 			("FriendTheatre", typeof(FriendTheatreController), c =>   // its floor's visitor lines, as the theatre's
 			{
