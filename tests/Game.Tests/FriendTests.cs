@@ -286,6 +286,7 @@ public class FriendTests
 		string tag = System.Guid.NewGuid().ToString("N").Substring(0, 6);   // the server keeps the players of other tests
 		StoryMainTests.Home(1, "Alice" + tag);
 		string alice = Status.playerBasic.publicId;
+		long aliceId = Status.playerBasic.id;
 		Keep("alice");
 		foreach (string name in new[] { "Carol", "Bob" })
 		{
@@ -300,7 +301,7 @@ public class FriendTests
 				Frames.Step(30);
 			}
 			Assert.EndsWith("(" + alice + ": 1 found)", Assert.Single(Search(alice)));
-			Assert.EndsWith("(1 SUCCESS)", Confirm(0, "RightBtn", "friend_data/request_friend"));
+			Assert.EndsWith("(" + aliceId + " SUCCESS)", Confirm(0, "RightBtn", "friend_data/request_friend"));
 		}
 		Use("alice");
 		OpenFriends();
