@@ -59,11 +59,11 @@ public static class PlayerHost
 					Parts<UILabel>(row, "TitleLabel", "RankLabel", "DetailLabel", "RimitLabel", "LabelMainCharaLevel");
 					Parts<UITexture>(row, "SpriteMainCharaIcon");
 					row.Find("SpriteMainCharaIcon/LoadingIcon");
-					foreach (string button in new[] { "Left", "Right", "Sub" })
+					foreach (var (button, part) in new[] { ("LeftBtn", "Left"), ("RightBtn", "Right"), ("SubButton", "Sub") })
 					{
-						Parts<UIButtonCustom>(row, button == "Sub" ? "SubButton" : button + "Btn");
-						Parts<UISprite>(row.Find(button == "Sub" ? "SubButton" : button + "Btn"), button + "ButtonImage");
-						Parts<UILabel>(row.Find(button == "Sub" ? "SubButton" : button + "Btn"), button + "ButtonLabel");
+						Parts<UIButtonCustom>(row, button);
+						Parts<UISprite>(row, button + "/" + part + "ButtonImage");
+						Parts<UILabel>(row, button + "/" + part + "ButtonLabel");
 					}
 					break;
 				case EventStoryView d: d.transform.parent = d.m_controller.m_sceneBase; break;   // in its controller's scene base
@@ -188,7 +188,7 @@ public static class PlayerHost
 				for (int door = 0; door < 3; door++)
 				{
 					Transform button = main.transform.Find("MainPanel/BackstageMain/Door_" + door);
-					Parts<BoxCollider>(button, "");
+					button.GetComponent<BoxCollider>();
 					Parts<UISprite>(button, "LightOff_" + door, "Num_" + door);
 					EventDelegate.Add(button.GetComponent<UIButton>().onClick, main.OnClickDoor);
 				}

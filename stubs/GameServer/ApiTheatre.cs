@@ -33,7 +33,7 @@ namespace GameServer
 			playerCalls["theatre_avatar/change_avatar_deck"] = ChangeAvatarDeck;
 			playerCalls["theatre_avatar/is_new_avatar"] = c => false;
 			playerCalls["theatre_avatar/close_new_avatar"] = c => true;
-			playerCalls["theatre_avatar/get_series_list"] = c => new Hashtable { [nameof(UserStatus.seriesDataList)] = new List<AvatarSeriesData>() };
+			playerCalls["theatre_avatar/get_series_list"] = c => new Hashtable { [nameof(UserStatus.seriesDataList)] = Series(c.player) };
 			playerCalls["theatre_visitor/get_spectator_list"] = c => new Hashtable { [nameof(UserStatus.visitorList)] = Spectators(c.player) };
 			playerCalls["theatre_visitor/update_spectator_list"] = c => new Hashtable { [nameof(UserStatus.visitorList)] = Spectators(c.player) };
 			playerCalls["theatre_visitor/harvest_spectator_list"] = Harvest;
@@ -112,6 +112,14 @@ namespace GameServer
 			Hashtable answer = Avatars(p);
 			answer[nameof(UserStatus.playerState)] = State(p);
 			return answer;
+		}
+
+		// The series of the SERIES_MST master, each with the number of its avatars the player owns.
+		List<AvatarSeriesData> Series(Player p)
+		{
+			List<MasterData.TheatreAvatarMst> avatars = master.Rows<MasterData.TheatreAvatarMst>(MasterManager.MASTER_TYPE.THEATRE_AVATAR_MST);
+			return master.Rows<MasterData.SeriesMst>(MasterManager.MASTER_TYPE.SERIES_MST)
+				.Select(r => new AvatarSeriesData(r.name, default(AvatarData.EFFECT_ID), 0f, avatars.Count(a => a.series_mst_id == r.series_mst_id && p.avatars.Contains(a.theatre_avatar_mst_id)))).ToList();
 		}
 
 		// The seats: the player's friends, then the other players, then spectators with no player; each bears its
