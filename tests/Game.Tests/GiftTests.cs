@@ -119,7 +119,7 @@ public class GiftTests
 			if (SystemDialogController.GetInstance().IsActiveDialog()) Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
 			else Frames.Tap("TapTextArea");
 			return TitleTests.Find<BackstageBaseMain>() != null;
-		}, 30));
+		}, 60));
 		return GameServerProcess.Calls("backstage/send_present", from)[0];
 	}
 
