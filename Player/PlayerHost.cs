@@ -41,9 +41,12 @@ public static class PlayerHost
 					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
-				case MenuCommonDisp d:   // its jewel shop, hidden until opened
+				case MenuCommonDisp d:   // its jewel shop, hidden until opened; its back button's press animation (tween group 1), at rest
 					d.transform.Find("ShopDialog").gameObject.SetActive(false);
 					d.transform.Find("ShopDialog").GetComponent<ShopDialogCtrl>();
+					TweenPosition press = d.transform.Find("LeftAnchor/BtnReturnBase/ButtonReturn").gameObject.AddComponent<TweenPosition>();
+					press.tweenGroup = 1;
+					press.enabled = false;
 					break;
 				case ShopDialogCtrl d:   // its dialogs, hidden until shown, opening from nothing; the age dialogs' close goes to the shop
 					foreach (string dialog in new[] { "JewelDialogBase", "AgeCheckDialog2Base", "AgeCheckInfoDialogBase", "ShopInfoPanel" })
@@ -58,7 +61,34 @@ public static class PlayerHost
 					break;
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MarkListDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
-				case FriendGoListCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
+				case FriendGoListCtrl d:   // its scale; its list's row
+					Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale);
+					Transform friend = d.transform.Find("ListFriend/ScrollListBuilderBase").GetComponent<ScrollListBuilder>().contents.transform;
+					Parts<UITexture>(friend, "IconTex");
+					friend.Find("IconTex/LoadingIcon");
+					Parts<UISprite>(friend, "IconIsCheer");
+					Parts<UILabel>(friend, "LabelMsg", "LabelName", "LabelRank");
+					Parts<UIButtonCustom>(friend, "VisitBtn");
+					break;
+				case FriendMainController d:   // its window's scale; its list's row
+					Ends(d.transform.Find("CmnWindowPanel/BaseSprite").GetComponent<TweenScale>(), d.OnFinishedWindowScale);
+					Transform row = d.transform.Find("InfoPanel/ScrollListBuilder/ScrollListBuilderBase").GetComponent<ScrollListBuilder>().contents.transform;
+					Parts<UISprite>(row, "InfoFrameMain", "InfoFrameSub", "SpriteNew", "SpriteMainCharaPanel", "SubPanel", "LimitBreak/Step0");
+					Parts<UILabel>(row, "TitleLabel", "RankLabel", "DetailLabel", "RimitLabel", "LabelMainCharaLevel");
+					Parts<UITexture>(row, "SpriteMainCharaIcon");
+					row.Find("SpriteMainCharaIcon/LoadingIcon");
+					foreach (var (button, part) in new[] { ("LeftBtn", "Left"), ("RightBtn", "Right"), ("SubButton", "Sub") })
+					{
+						Parts<UIButtonCustom>(row, button);
+						Parts<UISprite>(row, button + "/" + part + "ButtonImage");
+						Parts<UILabel>(row, button + "/" + part + "ButtonLabel");
+					}
+					break;
+				case EventStoryView d: d.transform.parent = d.m_controller.m_sceneBase; break;   // in its controller's scene base
+				case FriendTheatreStampSelectMain d:   // its menu is the friend theatre's menu it sits in
+					UnityEngine.Object.Destroy(d.menuMain.gameObject);
+					d.menuMain = d.transform.parent.GetComponent<FriendTheatreMenuMain>();
+					break;
 				case DetailPanelMain d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedTweenScale); break;
 				case ProfileInputCtrl d: Ends(d.transform.Find("InputDialog").GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case SortPanelController d:   // its window's slots, as many as the longest sort list (the card list's 14)
@@ -130,6 +160,24 @@ public static class PlayerHost
 					break;
 			}
 		};
+	}
+
+	// A prefab's named parts under it, each with its component.
+	static void Parts<T>(Transform at, params string[] paths) where T : Component
+	{
+		foreach (string path in paths) at.Find(path).GetComponent<T>();
+	}
+
+	// A theatre floor's three visitor lines of ten chairs, each chair with its visitor (chair_0 to chair_29).
+	static GameObject[] VisitorLines(Transform floor)
+	{
+		var lines = new GameObject[3];
+		for (int line = 0; line < lines.Length; line++)
+		{
+			lines[line] = floor.Find("VisitorLine" + line).gameObject;
+			for (int chair = line * 10; chair < line * 10 + 10; chair++) Parts<VisitorMain>(lines[line].transform, "chair_" + chair + "/Visitor_" + chair);
+		}
+		return lines;
 	}
 
 	static void Ends(UITweener tween, EventDelegate.Callback handler)
@@ -228,7 +276,20 @@ public static class PlayerHost
 			("ItemShop", typeof(ItemShopController), c => ShopList(((ItemShopController)c).m_itemBase, typeof(ItemShopMainBaseMain))),
 			("ShopAllTop", typeof(ShopAllTopController), null),
 			("CharaProfile", typeof(CharaProfileController), null),
-			("Backstage", typeof(BackstageController), c => Panels(c, ("", typeof(BackstageBaseMain)))),
+			("Backstage", typeof(BackstageController), c =>
+			{
+				// Its three doors, each with its room number, light, animation and effect, their clicks going to the
+				// panel's door handler.
+				Panels(c, ("", typeof(BackstageBaseMain)));
+				BackstageBaseMain main = ((SceneCtrlBase)c).sceneMain.GetComponent<BackstageBaseMain>();
+				for (int door = 0; door < 3; door++)
+				{
+					Transform button = main.transform.Find("MainPanel/BackstageMain/Door_" + door);
+					button.GetComponent<BoxCollider>();
+					Parts<UISprite>(button, "LightOff_" + door, "Num_" + door);
+					EventDelegate.Add(button.GetComponent<UIButton>().onClick, main.OnClickDoor);
+				}
+			}),
 			("GiftMain", typeof(GiftMainController), null),
 			("ItemSelect", typeof(ItemSelectController), null),
 			("RewardQuest", typeof(RewardQuestController), c =>   // its main part, hidden until the controller has the quest
@@ -273,9 +334,14 @@ public static class PlayerHost
 			}),
 			("EventReward", typeof(EventRewardMainController), c =>   // its reward list, in the 2D UI beside the common menu
 				GameObject.Find("UI Root (2D)").transform.Find("PanelEventReward").GetComponent<EventRewardController>()),
-			("EventStoryView", typeof(EventStoryViewController), null),
+			("EventStoryView", typeof(EventStoryViewController), c => ((EventStoryViewController)c).m_sceneBase.gameObject.SetActive(false)),   // hidden until the controller shows it
 			("PresentBox", typeof(PresentBoxSceneController), c => PresentBox((PresentBoxSceneController)c)),
-			("FriendTheatre", typeof(FriendTheatreController), null),
+			("FriendTheatre", typeof(FriendTheatreController), c =>   // its floor's visitor lines, as the theatre's
+			{
+				Panels(c, ("", typeof(FriendTheatreBaseMain)));
+				FriendTheatreBaseMain main = ((SceneCtrlBase)c).sceneMain.GetComponent<FriendTheatreBaseMain>();
+				main.visitorLines = VisitorLines(main.transform.Find("MenuPanel/TheaterMain/FloorObjects"));
+			}),
 			("BingoCardMain", typeof(BingoCardMainController), null),
 			("CastTree", typeof(CastTreeController), c => Panels(c, ("", typeof(CastTreeBaseMain)))),
 			("CastTreeMenu", typeof(CastTreeMenuController), c => Panels(c, ("", typeof(CastTreeMenuBaseMain)))),
@@ -286,7 +352,20 @@ public static class PlayerHost
 					("RewardLittleStoryBasePanel", typeof(RewardLittleStoryBasePanelMain)), ("RewardJacketBasePanel", typeof(RewardJacketBasePanelMain)),
 					("RewardMiniDramaBasePanel", typeof(RewardMiniDramaBasePanelMain)));
 			}),
-			("Theatre", typeof(TheatreController), null),
+			("Theatre", typeof(TheatreController), c =>
+			{
+				// Under its UI camera (TheaterMain finds it three up); its layout and backstage panels hidden until it
+				// shows them; its floor's three visitor lines of ten chairs, each chair with its visitor; the twelve
+				// interiors' textures; the layout's tabs.
+				TheatreController t = (TheatreController)c;
+				c.transform.parent = GameObject.Find("Camera").transform;
+				t.m_menuPanel.Find("TheaterLayoutMain").gameObject.SetActive(false);
+				t.m_menuPanel.Find("TheaterBackstageMain").gameObject.SetActive(false);
+				t.m_menuPanel.Find("TheaterBackstageMain").GetComponent<BackstageMain>();
+				TheaterMain floor = t.m_menuPanel.Find("TheaterMain").GetComponent<TheaterMain>();
+				for (int place = 0; place < 12; place++) Parts<UITexture>(floor.transform, "Avator/Interior_" + place);
+				floor.visitorLines = VisitorLines(floor.transform.Find("FloorObjects"));
+			}),
 			("Sample", typeof(SampleController), null),
 			("SoundTest", typeof(SoundTestController), null),
 			("WebCamTest", typeof(WebCamTestController), c => Panels(c, ("", typeof(WebCamTestBaseMain)))),

@@ -225,4 +225,25 @@ public class EventTests
 			Assert.Equal("300", drama.Find("TopPanel/NextDramaBase/NumNextDramaEvPtLabel").GetComponent<UILabel>().text);
 		}
 	}
+
+	// J38: the story event's first story, opened from its top's story list, plays its script and is read.
+	[Fact]
+	public void TheStoryEventsStoryPlaysFromItsTop()
+	{
+		StoryMainTests.Home();
+		using (GameServerProcess.Restarted("--days-ahead", "11"))
+		{
+			int from = GameServerProcess.Lines().Length;
+			GameServerProcess.NextRun("Home");
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode(MasterManager.MASTER_TYPE.STORY_EVENT);   // as the title's master sync has it
+			Assert.True(Shown("FixEventBannerBase/BannerFrameBase"));
+			OpenTop();
+			Frames.Tap("OnClickStartDrama");
+			Frames.Step(60);
+			Frames.Tap("OnClickOpenDrama", "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn");
+			Assert.True(Frames.StepUntil(() => Object.FindObjectsOfType<LAppModelTheatreBase>().Any(m => m.name == "L2DCanvas_kyo"), 30));
+			Assert.True(Frames.StepUntil(() => { Frames.Tap("TapTextArea"); return GameServerProcess.Calls("story_data/finish_story", from).Length == 1; }, 30));
+			Assert.EndsWith("(EVENT 20001, read 1)", GameServerProcess.Calls("story_data/finish_story", from)[0]);
+		}
+	}
 }
