@@ -33,6 +33,20 @@ public static class PlayerHost
 						slide.enabled = false;
 					}
 					break;
+				case FadeCtrl2 d:   // its fade in (group 0, to clear) and out (group 1, to black), at rest
+					for (int group = 0; group < 2; group++)
+					{
+						TweenAlpha fade = d.gameObject.AddComponent<TweenAlpha>();
+						fade.tweenGroup = group;
+						fade.from = 1 - group;
+						fade.to = group;
+						fade.enabled = false;
+					}
+					break;
+				case GachaAnimeBase d when d.controller.transform.parent == d.transform:   // the tutorial's draw: no gacha scene's controller, hidden until drawn
+					UnityEngine.Object.DestroyImmediate(d.controller.gameObject);
+					d.gameObject.SetActive(false);
+					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
@@ -86,9 +100,10 @@ public static class PlayerHost
 				Download(((TitleController)c).m_downloadDisp, c, "EventOnStartDownload", "EventOnFinishDownload", "EventOnRetryDownload", "EventOnCancelDownload");
 			}),
 			("TutorialNameEntry", typeof(TutorialNameEntryController), null),
-			("TutorialCastSelectOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.SELECT),
-			("TutorialCastGachaOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.GACHA),
-			("TutorialCastDeckOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.DECK),
+			("TutorialStory2", typeof(TutorialStory2Controller), null),
+			("TutorialCastSelectOnly", typeof(TutorialCastSelectController), c => CastSelect(c, TutorialCastSelectController.CAST_SELECT_MODE.SELECT)),
+			("TutorialCastGachaOnly", typeof(TutorialCastSelectController), c => CastSelect(c, TutorialCastSelectController.CAST_SELECT_MODE.GACHA)),
+			("TutorialCastDeckOnly", typeof(TutorialCastSelectController), c => CastSelect(c, TutorialCastSelectController.CAST_SELECT_MODE.DECK)),
 			("TutorialHome", typeof(TutorialHomeController), c => Panels(c, ("", typeof(TutorialHomeBaseMain)), ("HomeBgPanel/HomeCardBase", typeof(TutorialHomeCardBaseMain)),
 				("HomeUIPanel/BannerBase/LoopBannerPosBase/LoopBannerBase", typeof(TutorialBannerBaseMain)))),
 			("TutorialTheatre", typeof(TutorialTheatreController), c => Panels(c, ("", typeof(TutorialMenuBaseMain)))),
@@ -176,6 +191,16 @@ public static class PlayerHost
 		// would otherwise be the one).
 		if (scene != "Boot") BootObjects();
 		Host.LoadScene(scene);
+	}
+
+	// A TutorialCast* scene: its start mode, and its base (TutorialCastSelectBaseMain) under its scene base, hidden
+	// until the controller shows it, told its controller.
+	static void CastSelect(MonoBehaviour c, TutorialCastSelectController.CAST_SELECT_MODE mode)
+	{
+		TutorialCastSelectController controller = (TutorialCastSelectController)c;
+		controller.startMode = mode;
+		controller.m_sceneBase.gameObject.SetActive(false);
+		controller.m_sceneBase.gameObject.GetComponent<TutorialCastSelectBaseMain>().m_controller = controller;
 	}
 
 	// The objects of scene Boot that the code finds there and keeps across scenes, made with it where missing (a

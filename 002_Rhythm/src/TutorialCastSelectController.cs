@@ -275,12 +275,7 @@ public class TutorialCastSelectController : MonoBehaviour
 					{
 						case SCENE_MODE.MAIN:
 							{
-								// In SELECT mode no fade-in happens here, and the fade filter is
-								// left as it was.
-								if( startMode != CAST_SELECT_MODE.SELECT )
-								{
-									m_fadeFillter.In(null,0.0f);
-								}
+								m_fadeFillter.In(null,0.0f);
 							}
 							break;
 						default:
