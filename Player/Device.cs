@@ -5,7 +5,8 @@
 //                       parameter, names the button pressed (a path under that object), which a hidden button ignores
 //   @PATH [Method [ARG]] NGUI's click on that object (press, release, OnClick), or one handler of it, of any access
 //   type PATH [TEXT]    the text typed into that input, then the keyboard's enter (its onSubmit)
-//   press [PATH]        the finger down on that object (or the screen's centre); release: lifted
+//   press [PATH]        the finger down on that object (or the screen's centre); drag DX DY: moved by so many
+//                       screen pixels (right, up); release: lifted
 //   slide PATH VALUE    a slider moved to VALUE (0..1); toggle PATH [on|off]: a switch set (flipped)
 // ARG is taken as the handler's parameter is: text, a number, true/false, an enum's name, or a PATH for an object.
 // While a handler runs, UICamera.hoveredObject and UIButton.current are the button pressed, as NGUI sets them.
@@ -33,10 +34,16 @@ public static class Device
 				input.value = word.Length > 2 ? word[2] : "";
 				EventDelegate.Execute(input.onSubmit);
 				return;
-			case "press":
-				Input.Press(at == null ? new Vector2(Screen.width / 2, Screen.height / 2) : (Vector2)Camera.main.WorldToScreenPoint(at.transform.position));
+			case "press":   // on the object's screen point; the centre where the camera cannot map it (at its own place)
+				Vector2 point = at == null ? new Vector2(float.NaN, 0f) : (Vector2)Camera.main.WorldToScreenPoint(at.transform.position);
+				Input.Press(float.IsNaN(point.x) ? new Vector2(Screen.width / 2, Screen.height / 2) : point);
 				s_pressed = at ?? UICamera.fallThrough;
 				if (s_pressed != null) s_pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				return;
+			case "drag":   // the finger, down, moved by DX DY screen pixels; NGUI's OnDrag to the object pressed
+				Vector2 from = Input.mousePosition;
+				Input.Move(from + new Vector2(float.Parse(word[1], CultureInfo.InvariantCulture), float.Parse(word[2], CultureInfo.InvariantCulture)));
+				if (s_pressed != null) s_pressed.SendMessage("OnDrag", (Vector2)Input.mousePosition - from, SendMessageOptions.DontRequireReceiver);
 				return;
 			case "release":
 				Input.Release();

@@ -30,12 +30,24 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) => false;
 		public static bool GetKeyDown(KeyCode key) => false;
 
-		// The device: the finger goes down at a screen point, or is lifted.
+		// The device: the finger goes down at a screen point, moves, or is lifted.
 		public static void Press(Vector2 screen)
 		{
 			s_Position = screen;
 			s_Touch = new Touch { position = screen, tapCount = 1, phase = TouchPhase.Began };
 			s_LiftNext = false;
+		}
+
+		// The finger, down, moved to a screen point (a drag): Moved on this frame.
+		public static void Move(Vector2 screen)
+		{
+			s_Position = screen;
+			if (s_Touch == null) return;
+			Touch t = s_Touch.Value;
+			t.deltaPosition = screen - t.position;
+			t.position = screen;
+			if (t.phase != TouchPhase.Began) t.phase = TouchPhase.Moved;
+			s_Touch = t;
 		}
 
 		public static void Release()
