@@ -61,6 +61,17 @@ public static class PlayerHost
 					foreach (string button in new[] { "MainButton", "SubButton" })
 						EventDelegate.Add(d.transform.Find("ButtonContainer/" + button).GetComponent<UIButtonCustom>().onClick, d.OnClickMainButton);
 					break;
+				case DeckMainListBase d:   // its leader skill's name and text, and a page mark for each of its 7 decks
+					d.LeaderSkillLabel = new[] { d.LeaderSkillLabel[0], d.transform.Find("LeaderSkillLabel1").GetComponent<UILabel>() };
+					for (int i = 0; i < 7; i++) d.PagePositionParent.Find("Page" + i).GetComponent<UISprite>();
+					// in the song select, on the panel of its own controller (not the card scene's)
+					if (d.mController.transform.parent != d.transform) break;
+					UnityEngine.Object.DestroyImmediate(d.mController.gameObject);
+					d.mController = d.transform.parent.GetComponent<CardMainPanelByRhythm>();
+					break;
+				case CardDeckFrame d:   // its cast frames: the others' (0) and the leader's (1)
+					d.CastFramePrefab = new[] { d.CastFramePrefab[0], d.transform.Find("CastFramePrefab1").gameObject };
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);
