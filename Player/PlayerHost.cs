@@ -21,6 +21,12 @@ public static class PlayerHost
 					d.gameObject.SetActive(false);
 					break;
 				case CommonDialogCtrl d: d.gameObject.SetActive(false); break;
+				case SimpleDialogCtrl d:   // under its panel, which stays shown while it hides; its buttons wired to it
+					d.m_parentPanel.transform.parent = d.transform.parent;
+					d.transform.parent = d.m_parentPanel.transform;
+					for (int i = 0; i < 3; i++) EventDelegate.Add(d.transform.Find("ContainerBtn/BtnOrg" + i).GetComponent<UIButtonCustom>().onClick, d.OnClickButton);
+					EventDelegate.Add(d.transform.Find("CloseBtn").GetComponent<UIButtonCustom>().onClick, d.OnClickCloseButton);
+					break;
 				case MenuFunctionBtnCtrl d:   // its buttons' sprites, named "<part>_<part>_<part>_on|off" as the footer's art is
 					foreach (string button in new[] { "BtnHome", "BtnTheatre", "BtnDeck", "BtnMusic", "BtnStory", "BtnGacha", "BtnMenu" })
 						d.transform.Find(button).GetComponent<UISprite>().spriteName = "menu_footer_" + button.Substring(3).ToLower() + "_off";
@@ -129,7 +135,14 @@ public static class PlayerHost
 				UnityEngine.Object.Destroy(banner.menuCommonDisp.gameObject);
 				banner.menuCommonDisp = ((HomeController)c).sceneMain.Find("MenuCommonDispPanel/MenuCommonDisp").GetComponent<MenuCommonDisp>();
 			}),
-			("SelRhythm", typeof(Rhythm.SelMusicalManager), c => Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null)),
+			("SelRhythm", typeof(Rhythm.SelMusicalManager), c =>
+			{
+				Download(GameObject.Find("DownloadDisp").GetComponent<DownloadDispMain>(), c, "StartDownload", "FinishDownload", null, null);
+				// its hint, hidden until the controller sets one up, kept for the next
+				MiniTutorialCtrl hint = ((Rhythm.SelMusicalManager)c).m_miniTutorialCtrl;
+				hint.isOnEnableSetting = hint.isAutoDestruct = false;
+				hint.gameObject.SetActive(false);
+			}),
 			("Rhythm", typeof(Rhythm.RhythmController), c => Lanes()),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
 			("StoryMain", typeof(StoryMainController), null),
