@@ -143,7 +143,11 @@ public static class PlayerHost
 				hint.isOnEnableSetting = hint.isAutoDestruct = false;
 				hint.gameObject.SetActive(false);
 			}),
-			("Rhythm", typeof(Rhythm.RhythmController), c => Lanes()),
+			("Rhythm", typeof(Rhythm.RhythmController), c =>
+			{
+				Lanes();
+				GameObject.Find("UI Root/TapFallThrough").GetComponent<TapFallThrough>();   // a press on no button: the result's "tap" waits for it
+			}),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
 			("StoryMain", typeof(StoryMainController), null),
 			("CardMain", typeof(CardMainController), null),
