@@ -78,6 +78,10 @@ public static class PlayerHost
 				case CardDeckFrame d:   // its cast frames: the others' (0) and the leader's (1)
 					d.CastFramePrefab = new[] { d.CastFramePrefab[0], d.transform.Find("CastFramePrefab1").gameObject };
 					break;
+				case MiniTutorialCtrl d:   // each page (a copy of DialogBase) scales from nothing; its close ends at OnFinishedClose
+					Ends(d.transform.Find("DialogScrollPanel/DialogBase").GetComponent<TweenScale>(), d.OnFinishedClose);
+					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);   // and its page turn at OnFinishedTween
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);
@@ -130,6 +134,10 @@ public static class PlayerHost
 				Panels(c, ("", typeof(HomeBaseMain)), ("UIPanel/BannerBase", typeof(HomeBannerBaseMain)), ("UIPanel/HomeCommentBase", typeof(HomeCommentBaseMain)),
 					("UIPanel/HomeScheduleBase", typeof(HomeScheduleCtrl)), ("ColliderPlane", typeof(HomeCheckColliderDrag)));
 				Panels(c, false, ("FirstDispPanel/LoginBonusBase2", typeof(LoginBonusBase2Main)));
+				// its hint, on Home's own page, hidden until Home shows it
+				MiniTutorialCtrl hint = ((HomeController)c).sceneMain.Find("MiniTutorial").GetComponent<MiniTutorialCtrl>();
+				hint.startType = MiniTutorialCtrl.TYPE.HOME;
+				hint.gameObject.SetActive(false);
 				// the banners' menu is the scene's
 				HomeBannerBaseMain banner = ((HomeController)c).sceneMain.Find("UIPanel/BannerBase").GetComponent<HomeBannerBaseMain>();
 				UnityEngine.Object.Destroy(banner.menuCommonDisp.gameObject);
