@@ -53,6 +53,12 @@ public static class PlayerHost
 					UnityEngine.Object.DestroyImmediate(d.controller.gameObject);
 					d.gameObject.SetActive(false);
 					break;
+				case MaskLayerCtrl d:   // its hole and the four panels around it, in that order
+					foreach (string part in new[] { "Mask", "Up", "Down", "Left", "Right" }) d.transform.Find(part).GetComponent<UITexture>();
+					break;
+				case TheaterMain d:   // its fruits' and its visitors' pulse (TweenParam 0 and 1), at rest
+					for (int i = 0; i < 2; i++) d.gameObject.AddComponent<TweenParam>().enabled = false;
+					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
@@ -100,6 +106,24 @@ public static class PlayerHost
 		};
 	}
 
+	// A prefab's named parts under it, each with its component.
+	static void Parts<T>(Transform at, params string[] paths) where T : Component
+	{
+		foreach (string path in paths) at.Find(path).GetComponent<T>();
+	}
+
+	// A theatre floor's three visitor lines of ten chairs, each chair with its visitor (chair_0 to chair_29).
+	static GameObject[] VisitorLines(Transform floor)
+	{
+		var lines = new GameObject[3];
+		for (int line = 0; line < lines.Length; line++)
+		{
+			lines[line] = floor.Find("VisitorLine" + line).gameObject;
+			for (int chair = line * 10; chair < line * 10 + 10; chair++) Parts<VisitorMain>(lines[line].transform, "chair_" + chair + "/Visitor_" + chair);
+		}
+		return lines;
+	}
+
 	static void Ends(UITweener tween, EventDelegate.Callback handler)
 	{
 		if (tween is TweenScale scale) scale.from = Vector3.zero;
@@ -127,8 +151,17 @@ public static class PlayerHost
 			("TutorialCastDeckOnly", typeof(TutorialCastSelectController), c => CastSelect(c, TutorialCastSelectController.CAST_SELECT_MODE.DECK)),
 			("TutorialHome", typeof(TutorialHomeController), c => Panels(c, ("", typeof(TutorialHomeBaseMain)), ("HomeBgPanel/HomeCardBase", typeof(TutorialHomeCardBaseMain)),
 				("HomeUIPanel/BannerBase/LoopBannerPosBase/LoopBannerBase", typeof(TutorialBannerBaseMain)))),
-			("TutorialTheatre", typeof(TutorialTheatreController), c => Panels(c, ("", typeof(TutorialMenuBaseMain)))),
-			("TutorialSkip", typeof(TutorialSkip), null),
+			("TutorialTheatre", typeof(TutorialTheatreController), c =>   // its floor's visitor lines, as the theatre's
+			{
+				Panels(c, ("", typeof(TutorialMenuBaseMain)));
+				TheaterMain floor = ((SceneCtrlBase)c).sceneMain.Find("MenuPanel/TheaterMain").GetComponent<TheaterMain>();
+				floor.visitorLines = VisitorLines(floor.transform.Find("FloorObjects"));
+			}),
+			("TutorialSkip", typeof(TutorialSkip), c =>   // its download window, hidden until the controller shows it
+			{
+				((TutorialSkip)c).m_downLoadMain.gameObject.SetActive(false);
+				Download(((TutorialSkip)c).m_downLoadMain, c, "EventOnStartDownload", "EventOnFinishDownload", "EventOnRetryDownload", "EventOnCancelDownload");
+			}),
 			("Home", typeof(HomeController), c =>
 			{
 				Panels(c, ("", typeof(HomeBaseMain)), ("UIPanel/BannerBase", typeof(HomeBannerBaseMain)), ("UIPanel/HomeCommentBase", typeof(HomeCommentBaseMain)),
@@ -217,6 +250,7 @@ public static class PlayerHost
 				}
 				setup?.Invoke(c);
 				if (!first) return;
+				first = false;
 				BootObjects();
 				c.GetType().GetField("isTestLogin")?.SetValue(c, true);
 				if (c is SceneCtrlBase) ((SceneCtrlBase)c).LoginServer = SceneCtrlBase.SERVER_IP.LOCAL;
@@ -224,8 +258,12 @@ public static class PlayerHost
 		}
 		TellarelUnityGameActivity.Register();
 		// Played first, another scene (the test login) finds Boot's objects, made before it (its own sound manager
-		// would otherwise be the one).
-		if (scene != "Boot") BootObjects();
+		// would otherwise be the one) and started in a frame of their own (its test login calls the SDK's object).
+		if (scene != "Boot")
+		{
+			BootObjects();
+			Host.Step(0f);
+		}
 		Host.LoadScene(scene);
 	}
 
