@@ -36,8 +36,8 @@ public class NameEntryTests
 	}
 
 	// The name as the confirmation shows it (and its decide button sends it): blank takes the default name, a long one
-	// is cut to eight characters, one holding NGUI markup is refused after the confirmation, in the error dialog, with
-	// nothing sent.
+	// is cut to eight characters, one holding NGUI markup or an NG word of the master (1000) is refused after the
+	// confirmation, in the error dialog (the word marked red), with nothing sent.
 	[Fact]
 	public void BlankNameTakesTheDefaultLongNameIsCutAndMarkupIsRefused()
 	{
@@ -63,6 +63,14 @@ public class NameEntryTests
 		Assert.False(controller.GetDialogCtrl().gameObject.activeSelf);
 		Assert.Empty(GameServerProcess.Calls("user_data/entry_player_name_both", from));
 		Assert.Null(Find<Rhythm.RhythmController>());
+
+		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");   // the error's OK
+		Assert.True(Frames.StepUntil(() => !controller.GetErrorCtrl().gameObject.activeSelf));
+		confirm("我是管理員");
+		Frames.Tap("Close", "DialogPanel/InfoDialogBase/DecideBtn");
+		Assert.True(Frames.StepUntil(() => controller.GetErrorCtrl().gameObject.activeSelf));
+		Assert.Contains("[ff0000]管理員[-]", controller.GetErrorCtrl().transform.Find("DialogPanel/InfoDialogBase/MsgLabel").GetComponent<UILabel>().text);
+		Assert.Empty(GameServerProcess.Calls("user_data/entry_player_name_both", from));
 
 		Assert.Equal("確認使用\nABCDEFGH 嗎？", confirm("ABCDEFGHIJ"));
 	}
