@@ -6,7 +6,8 @@
 //                       button ignores
 //   @PATH [Method [ARG]] NGUI's click on that object (press, release, OnClick), or one handler of it, of any access
 //   type PATH [TEXT]    the text typed into that input, then the keyboard's enter (its onSubmit)
-//   press [PATH]        the finger down on that object (or the screen's centre); release: lifted
+//   press [PATH]        the finger down on that object (or the screen's centre); drag DX DY: moved by so many
+//                       screen pixels (right, up); release: lifted
 //   slide PATH VALUE    a slider moved to VALUE (0..1); toggle PATH [on|off]: a switch set (flipped)
 //   gui TEXT            the immediate-mode GUI button showing TEXT clicked (a developer scene's OnGUI buttons)
 //   guitype LABEL TEXT  TEXT typed into the immediate-mode text field shown after the label LABEL
@@ -36,10 +37,16 @@ public static class Device
 				input.value = word.Length > 2 ? word[2] : "";
 				EventDelegate.Execute(input.onSubmit);
 				return;
-			case "press":
-				Input.Press(at == null ? new Vector2(Screen.width / 2, Screen.height / 2) : (Vector2)Camera.main.WorldToScreenPoint(at.transform.position));
+			case "press":   // on the object's screen point; the centre where the camera cannot map it (at its own place)
+				Vector2 point = at == null ? new Vector2(float.NaN, 0f) : (Vector2)Camera.main.WorldToScreenPoint(at.transform.position);
+				Input.Press(float.IsNaN(point.x) ? new Vector2(Screen.width / 2, Screen.height / 2) : point);
 				s_pressed = at ?? UICamera.fallThrough;
 				if (s_pressed != null) s_pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				return;
+			case "drag":   // the finger, down, moved by DX DY screen pixels; NGUI's OnDrag to the object pressed
+				Vector2 from = Input.mousePosition;
+				Input.Move(from + new Vector2(float.Parse(word[1], CultureInfo.InvariantCulture), float.Parse(word[2], CultureInfo.InvariantCulture)));
+				if (s_pressed != null) s_pressed.SendMessage("OnDrag", (Vector2)Input.mousePosition - from, SendMessageOptions.DontRequireReceiver);
 				return;
 			case "release":
 				Input.Release();

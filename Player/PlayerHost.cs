@@ -39,6 +39,26 @@ public static class PlayerHost
 						slide.enabled = false;
 					}
 					break;
+				case FadeCtrl2 d:   // its fade in (group 0, to clear) and out (group 1, to black), at rest
+					for (int group = 0; group < 2; group++)
+					{
+						TweenAlpha fade = d.gameObject.AddComponent<TweenAlpha>();
+						fade.tweenGroup = group;
+						fade.from = 1 - group;
+						fade.to = group;
+						fade.enabled = false;
+					}
+					break;
+				case GachaAnimeBase d when d.controller.transform.parent == d.transform:   // the tutorial's draw: no gacha scene's controller, hidden until drawn
+					UnityEngine.Object.DestroyImmediate(d.controller.gameObject);
+					d.gameObject.SetActive(false);
+					break;
+				case MaskLayerCtrl d:   // its hole and the four panels around it, in that order
+					foreach (string part in new[] { "Mask", "Up", "Down", "Left", "Right" }) d.transform.Find(part).GetComponent<UITexture>();
+					break;
+				case TheaterMain d:   // its fruits' and its visitors' pulse (TweenParam 0 and 1), at rest
+					for (int i = 0; i < 2; i++) d.gameObject.AddComponent<TweenParam>().enabled = false;
+					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MenuCommonDisp d:   // its jewel shop, hidden until opened; its back button's press animation (tween group 1), at rest
@@ -121,12 +141,17 @@ public static class PlayerHost
 				case DeckMainListBase d:   // its leader skill's name and text, and a page mark for each of its 7 decks
 					d.LeaderSkillLabel = new[] { d.LeaderSkillLabel[0], d.transform.Find("LeaderSkillLabel1").GetComponent<UILabel>() };
 					for (int i = 0; i < 7; i++) d.PagePositionParent.Find("Page" + i).GetComponent<UISprite>();
+					// in the song select, on the panel of its own controller (not the card scene's)
+					if (d.mController.transform.parent != d.transform) break;
+					UnityEngine.Object.DestroyImmediate(d.mController.gameObject);
+					d.mController = d.transform.parent.GetComponent<CardMainPanelByRhythm>();
 					break;
 				case CardDeckFrame d:   // its cast frames: the others' (0) and the leader's (1)
 					d.CastFramePrefab = new[] { d.CastFramePrefab[0], d.transform.Find("CastFramePrefab1").gameObject };
 					break;
 				case MiniTutorialCtrl d:   // each page (a copy of DialogBase) scales from nothing; its close ends at OnFinishedClose
 					Ends(d.transform.Find("DialogScrollPanel/DialogBase").GetComponent<TweenScale>(), d.OnFinishedClose);
+					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);   // and its page turn at OnFinishedTween
 					break;
 				case Rhythm.RhythmReferenceData d:   // a note's material and picture for each kind (normal, connected, hold, slide) and the break's
 					Array.Resize(ref d.m_spriteNoteMaterial, 5);
@@ -207,13 +232,23 @@ public static class PlayerHost
 				Download(((TitleController)c).m_downloadDisp, c, "EventOnStartDownload", "EventOnFinishDownload", "EventOnRetryDownload", "EventOnCancelDownload");
 			}),
 			("TutorialNameEntry", typeof(TutorialNameEntryController), null),
-			("TutorialCastSelectOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.SELECT),
-			("TutorialCastGachaOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.GACHA),
-			("TutorialCastDeckOnly", typeof(TutorialCastSelectController), c => ((TutorialCastSelectController)c).startMode = TutorialCastSelectController.CAST_SELECT_MODE.DECK),
+			("TutorialStory2", typeof(TutorialStory2Controller), null),
+			("TutorialCastSelectOnly", typeof(TutorialCastSelectController), c => CastSelect(c, TutorialCastSelectController.CAST_SELECT_MODE.SELECT)),
+			("TutorialCastGachaOnly", typeof(TutorialCastSelectController), c => CastSelect(c, TutorialCastSelectController.CAST_SELECT_MODE.GACHA)),
+			("TutorialCastDeckOnly", typeof(TutorialCastSelectController), c => CastSelect(c, TutorialCastSelectController.CAST_SELECT_MODE.DECK)),
 			("TutorialHome", typeof(TutorialHomeController), c => Panels(c, ("", typeof(TutorialHomeBaseMain)), ("HomeBgPanel/HomeCardBase", typeof(TutorialHomeCardBaseMain)),
 				("HomeUIPanel/BannerBase/LoopBannerPosBase/LoopBannerBase", typeof(TutorialBannerBaseMain)))),
-			("TutorialTheatre", typeof(TutorialTheatreController), c => Panels(c, ("", typeof(TutorialMenuBaseMain)))),
-			("TutorialSkip", typeof(TutorialSkip), null),
+			("TutorialTheatre", typeof(TutorialTheatreController), c =>   // its floor's visitor lines, as the theatre's
+			{
+				Panels(c, ("", typeof(TutorialMenuBaseMain)));
+				TheaterMain floor = ((SceneCtrlBase)c).sceneMain.Find("MenuPanel/TheaterMain").GetComponent<TheaterMain>();
+				floor.visitorLines = VisitorLines(floor.transform.Find("FloorObjects"));
+			}),
+			("TutorialSkip", typeof(TutorialSkip), c =>   // its download window, hidden until the controller shows it
+			{
+				((TutorialSkip)c).m_downLoadMain.gameObject.SetActive(false);
+				Download(((TutorialSkip)c).m_downLoadMain, c, "EventOnStartDownload", "EventOnFinishDownload", "EventOnRetryDownload", "EventOnCancelDownload");
+			}),
 			("Home", typeof(HomeController), c =>
 			{
 				Panels(c, ("", typeof(HomeBaseMain)), ("UIPanel/BannerBase", typeof(HomeBannerBaseMain)), ("UIPanel/HomeCommentBase", typeof(HomeCommentBaseMain)),
@@ -224,6 +259,10 @@ public static class PlayerHost
 				Transform main = ((HomeController)c).sceneMain;
 				main.Find("FooterTutorialPanel").GetComponent<FooterTutorialMain>().onFinished = new EventDelegate(main.GetComponent<HomeBaseMain>(), "OnFinishedFooterTutorial");
 				EventDelegate.Add(main.Find("UIPanel/RightAnchor/BoxBtnBase/ScheduleBtn").GetComponent<UIButton>().onClick, main.Find("UIPanel/HomeScheduleBase").GetComponent<HomeScheduleCtrl>().Open);
+				// its hint, on Home's own page, hidden until Home shows it
+				MiniTutorialCtrl hint = main.Find("MiniTutorial").GetComponent<MiniTutorialCtrl>();
+				hint.startType = MiniTutorialCtrl.TYPE.HOME;
+				hint.gameObject.SetActive(false);
 				// the banners' menu is the scene's
 				HomeBannerBaseMain banner = ((HomeController)c).sceneMain.Find("UIPanel/BannerBase").GetComponent<HomeBannerBaseMain>();
 				UnityEngine.Object.Destroy(banner.menuCommonDisp.gameObject);
@@ -425,6 +464,7 @@ public static class PlayerHost
 				}
 				setup?.Invoke(c);
 				if (!first) return;
+				first = false;
 				BootObjects();
 				c.GetType().GetField("isTestLogin")?.SetValue(c, true);
 				if (c is SceneCtrlBase) ((SceneCtrlBase)c).LoginServer = SceneCtrlBase.SERVER_IP.LOCAL;
@@ -432,9 +472,23 @@ public static class PlayerHost
 		}
 		TellarelUnityGameActivity.Register();
 		// Played first, another scene (the test login) finds Boot's objects, made before it (its own sound manager
-		// would otherwise be the one).
-		if (scene != "Boot") BootObjects();
+		// would otherwise be the one) and started in a frame of their own (its test login calls the SDK's object).
+		if (scene != "Boot")
+		{
+			BootObjects();
+			Host.Step(0f);
+		}
 		Host.LoadScene(scene);
+	}
+
+	// A TutorialCast* scene: its start mode, and its base (TutorialCastSelectBaseMain) under its scene base, hidden
+	// until the controller shows it, told its controller.
+	static void CastSelect(MonoBehaviour c, TutorialCastSelectController.CAST_SELECT_MODE mode)
+	{
+		TutorialCastSelectController controller = (TutorialCastSelectController)c;
+		controller.startMode = mode;
+		controller.m_sceneBase.gameObject.SetActive(false);
+		controller.m_sceneBase.gameObject.GetComponent<TutorialCastSelectBaseMain>().m_controller = controller;
 	}
 
 	// The objects of scene Boot that the code finds there and keeps across scenes, made with it where missing (a
