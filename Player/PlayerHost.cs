@@ -47,6 +47,13 @@ public static class PlayerHost
 					foreach (string button in new[] { "MainButton", "SubButton" })
 						EventDelegate.Add(d.transform.Find("ButtonContainer/" + button).GetComponent<UIButtonCustom>().onClick, d.OnClickMainButton);
 					break;
+				case DeckMainListBase d:   // its leader skill's name and text, and a page dot for each of the seven decks
+					d.LeaderSkillLabel = Parts<UILabel>(d.transform, "LeaderSkillLabel", 2);
+					Parts<UISprite>(d.PagePositionParent, "Page", 7);
+					break;
+				case CardDeckFrame d:   // its cast frames: the others' and the leader's
+					d.CastFramePrefab = new[] { d.CastFramePrefab[0], d.transform.Find("LeaderCastFrame").gameObject };
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);
@@ -63,6 +70,14 @@ public static class PlayerHost
 					break;
 			}
 		};
+	}
+
+	// The prefab's n parts of a kind under at, named name0, name1…
+	static T[] Parts<T>(Transform at, string name, int n) where T : Component
+	{
+		T[] parts = new T[n];
+		for (int i = 0; i < n; i++) parts[i] = at.Find(name + i).GetComponent<T>();
+		return parts;
 	}
 
 	static void Ends(UITweener tween, EventDelegate.Callback handler)
