@@ -5,7 +5,8 @@
 //                       parameter, names the button pressed (a path under that object), which a hidden button ignores
 //   @PATH [Method [ARG]] NGUI's click on that object (press, release, OnClick), or one handler of it, of any access
 //   type PATH [TEXT]    the text typed into that input, then the keyboard's enter (its onSubmit)
-//   press [PATH]        the finger down on that object (or the screen's centre); release: lifted
+//   press [PATH]        the finger down on that object (or the screen's centre); move DX DY: moved that far (pixels,
+//                       up and right); release: lifted
 //   slide PATH VALUE    a slider moved to VALUE (0..1); toggle PATH [on|off]: a switch set (flipped)
 // ARG is taken as the handler's parameter is: text, a number, true/false, an enum's name, or a PATH for an object.
 // While a handler runs, UICamera.hoveredObject and UIButton.current are the button pressed, as NGUI sets them.
@@ -37,6 +38,9 @@ public static class Device
 				Input.Press(at == null ? new Vector2(Screen.width / 2, Screen.height / 2) : (Vector2)Camera.main.WorldToScreenPoint(at.transform.position));
 				s_pressed = at ?? UICamera.fallThrough;
 				if (s_pressed != null) s_pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				return;
+			case "move":
+				Input.Move(new Vector2(float.Parse(word[1], CultureInfo.InvariantCulture), float.Parse(word[2], CultureInfo.InvariantCulture)));
 				return;
 			case "release":
 				Input.Release();

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not rebuilt): Input with a touch screen of one finger and no keys. The device (the
-// Player's standard input) presses the finger at a screen point and lifts it; Input reports it as Unity does: Began
-// on the frame it went down, Stationary while held, Ended on a later frame, then no touch; the mouse button follows it.
+// Player's standard input) presses the finger at a screen point, moves it and lifts it; Input reports it as Unity
+// does: Began on the frame it went down, Moved on the frame it moved, Stationary while held, Ended on a later frame,
+// then no touch; the mouse button follows it.
 using System;
 
 namespace UnityEngine
@@ -36,6 +37,14 @@ namespace UnityEngine
 			s_Position = screen;
 			s_Touch = new Touch { position = screen, tapCount = 1, phase = TouchPhase.Began };
 			s_LiftNext = false;
+		}
+
+		// The finger, held, moves by a distance on the screen.
+		public static void Move(Vector2 by)
+		{
+			if (s_Touch == null) return;
+			s_Position += by;
+			s_Touch = new Touch { position = s_Position, deltaPosition = by, tapCount = 1, phase = TouchPhase.Moved };
 		}
 
 		public static void Release()
