@@ -47,12 +47,74 @@ public static class PlayerHost
 					foreach (string button in new[] { "MainButton", "SubButton" })
 						EventDelegate.Add(d.transform.Find("ButtonContainer/" + button).GetComponent<UIButtonCustom>().onClick, d.OnClickMainButton);
 					break;
+				case CardMain d:   // its deck panel, the one made before it (which sets itself up before CardMain hides it)
+					UnityEngine.Object.Destroy(d.DeckMainListBase);
+					d.DeckMainListBase = d.transform.Find("DeckMainListBase").gameObject;
+					break;
 				case DeckMainListBase d:   // its leader skill's name and text, and a page dot for each of the seven decks
 					d.LeaderSkillLabel = Parts<UILabel>(d.transform, "LeaderSkillLabel", 2);
 					Parts<UISprite>(d.PagePositionParent, "Page", 7);
 					break;
+				case DeckExchangeBase d:   // its leader skill's name and text; the dragged card's frames (the others' and the leader's)
+					d.LeaderSkillLabel = Parts<UILabel>(d.transform, "LeaderSkillLabel", 2);
+					d.CardThumbnailPrefab = new[] { d.CardThumbnailPrefab[0], d.transform.Find("LeaderCardThumbnail").gameObject };
+					break;
 				case CardDeckFrame d:   // its cast frames: the others' and the leader's
 					d.CastFramePrefab = new[] { d.CastFramePrefab[0], d.transform.Find("LeaderCastFrame").gameObject };
+					break;
+				case ResultBase d:   // its gauges (now, and what is added); its reward dialog's decide button
+					d.GaugeExpList = Parts<Transform>(d.transform, "GaugeExp", 2);
+					d.m_dialogBuilder.transform.Find("DecideBtnBase").GetComponent<UIButtonCustom>();
+					break;
+				case MergMainTopBase d:   // its labels (one at each LABEL_LIST_ID), ten material frames, gauges (now, added), level-up digits, skill labels
+					d.LabelList = Parts<UILabel>(d.transform, "Label", 8);
+					d.ThumbList = Parts<CardThumbnail>(d.ThumbnailListBase, "Thumb_", 10);
+					d.GaugeExpList = Parts<Transform>(d.transform, "GaugeExp", 2);
+					d.LvUpNumber = Parts<UISprite>(d.LvUpFrame.transform, "LvUpNumber", 3);
+					foreach (string label in new[] { "LabelSklPercent", "LabelSklLv" }) d.SkillLvUpFrame.transform.Find(label).GetComponent<UILabel>();
+					break;
+				case CardListCtrl d:   // its footers' labels (one at each LABEL_LIST_ID), gauges (now, and what is added), level-up digits
+					d.DeckChgLabelList = Parts<UILabel>(d.FooterFrame.transform, "DeckChgLabel", 15);
+					d.AwakeChgBaseLabelList = Parts<UILabel>(d.FooterFrame.transform, "AwakeChgBaseLabel", 15);
+					d.MergChgBaseLabelList = Parts<UILabel>(d.FooterFrame.transform, "MergChgBaseLabel", 15);
+					d.MergChgTgtLabelList = Parts<UILabel>(d.FooterFrame.transform, "MergChgTgtLabel", 15);
+					d.TableShowLabelList = Parts<UILabel>(d.FooterFrame.transform, "TableShowLabel", 15);
+					d.BuyMultipleLabelList = Parts<UILabel>(d.FooterFrame.transform, "BuyMultipleLabel", 15);
+					d.GaugeExpList = Parts<Transform>(d.FooterFrame.transform, "GaugeExp", 2);
+					d.LvUpNumber = Parts<UISprite>(d.LvUpFrame.transform, "LvUpNumber", 3);
+					// the list's ten columns of two cards, wrapped in its table's scroll view
+					d.BasePanel = d.CardListTable.GetComponent<UIPanel>();
+					d.BaseScrollView = d.CardListTable.GetComponent<UIScrollView>();
+					d.BaseWrapContent = new GameObject("Container", typeof(UIWrapContent)).GetComponent<UIWrapContent>();
+					d.BaseWrapContent.transform.parent = d.CardListTable.transform;
+					d.BaseWrapContent.itemSize = 137;
+					for (int i = 0; i < 10; i++)
+					{
+						Transform column = new GameObject(i.ToString(), typeof(ThumbnailContainer)).transform;
+						column.parent = d.BaseWrapContent.transform;
+						column.localPosition = new Vector3(i * 137, 0f, 0f);
+					}
+					break;
+				case GachaMainTopBaseV2 d:   // its banners' scroll bar and slide, wired to it
+					EventDelegate.Add(d.ScrollBar.onChange, d.OnValueChangeScrollBar);
+					Ends(d.GetComponent<TweenParam>(), d.OnFinishedScrollTween);
+					break;
+				case GachaThumbnailV2 d: EventDelegate.Add(d.boxResetButton.onClick, d.PressBoxReset); break;   // its box's reset button
+				case GachaTabRoot d:   // each tab's information, named for its tab
+					for (int i = 0; i < d.tabInfoArray.Length; i++) d.tabInfoArray[i].name = new[] { "Recommended", "Selection", "Ticket", "Friend" }[i];
+					break;
+				case GachaTabInfo d:   // its draw buttons, named for their kind; its rate button, wired to it
+					for (int i = 0; i < d.gachaButtonArray.Length; i++) d.gachaButtonArray[i].name = ((GachaTabInfo.ButtonKind)i).ToString();
+					EventDelegate.Add(d.rateButtonObject.GetComponent<UIButtonCustom>().onClick, d.OnPressRateButton);
+					break;
+				case GachaButton d: EventDelegate.Add(d.buttonCustom.onClick, d.OnPressButton); break;
+				case GachaAnimeController d:   // its scenes: a card opening, a card shown, all the cards drawn
+					d.m_animePrefab = Array.ConvertAll(Parts<Transform>(d.transform, "AnimePrefab", 3), t => t.gameObject);
+					break;
+				case VariableBalloon d:   // its label, sprite and slide, which the fill leaves out that deep in the gacha screen
+					d.m_label = d.m_label ?? d.transform.Find("m_label").GetComponent<UILabel>();
+					d.m_sprite = d.m_sprite ?? d.transform.Find("m_sprite").GetComponent<UISprite>();
+					d.m_tweenPosition = d.m_tweenPosition ?? d.transform.Find("m_tweenPosition").GetComponent<TweenPosition>();
 					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
@@ -122,7 +184,8 @@ public static class PlayerHost
 			("Rhythm", typeof(Rhythm.RhythmController), c => Lanes()),
 			("RhythmTest", typeof(Rhythm.RhythmTestController), null),
 			("StoryMain", typeof(StoryMainController), null),
-			("CardMain", typeof(CardMainController), null),
+			// CardMain's deck panel starts first, as the scene's Start order has it
+			("CardMain", typeof(CardMainController), c => GameObject.Find("CardMainPanel").transform.Find("CardMain/DeckMainListBase").GetComponent<DeckMainListBase>()),
 			("EtcMenu", typeof(EtcMenuMainController), c =>   // its option and friend panels beside it, hidden until it shows one
 			{
 				c.transform.parent = GameObject.Find("EtcMenu").transform;
@@ -131,7 +194,7 @@ public static class PlayerHost
 			("Album", typeof(AlbumController), null),
 			("AlbumTop", typeof(AlbumTopController), c => Panels(c, ("", typeof(AlbumTopBaseMain)))),
 			("Trophy", typeof(TrophyController), null),
-			("GachaMain", typeof(GachaMainController), null),
+			("GachaMain", typeof(GachaMainController), c => GameObject.Find("UI Root (2D)").transform.Find("Camera").GetComponent<Camera>()),   // its UI camera
 			("GoodsShop", typeof(GoodsShopController), null),
 			("ItemShop", typeof(ItemShopController), null),
 			("ShopAllTop", typeof(ShopAllTopController), null),

@@ -16,7 +16,7 @@ namespace GameServer
 	sealed partial class Api
 	{
 		const int ServerTimeDiff = 28800; // the server's clock is UTC+8, as the game assumes (MasterBase.ActiveTime)
-		const int DeckCount = 5;
+		const int DeckCount = 7;   // the card screen pages through seven (DeckMainListBase.DECK_HAVING_LENGTH)
 		const int DeckSize = 7;
 
 		// A call's refusal: the "err" of the envelope, a number or a RequestManager.ErrorResponse as the caller reads it.
