@@ -73,6 +73,16 @@ public static class PlayerHost
 					d.LvUpNumber = Parts<UISprite>(d.LvUpFrame.transform, "LvUpNumber", 3);
 					foreach (string label in new[] { "LabelSklPercent", "LabelSklLv" }) d.SkillLvUpFrame.transform.Find(label).GetComponent<UILabel>();
 					break;
+				case AwakeMainTopBase d:   // the result's, base's and other card's labels (one at each LABEL_LIST_ID)
+					d.ResultLabelList = Parts<UILabel>(d.transform, "ResultLabel", 7);
+					d.BaseLabelList = Parts<UILabel>(d.transform, "BaseLabel", 7);
+					d.OtherLabelList = Parts<UILabel>(d.transform, "OtherLabel", 7);
+					break;
+				case CardDetailDisp d: d.LabelList = Parts<UILabel>(d.transform, "Label", 27); break;   // its labels, one at each LABEL_LIST_ID
+				case CardDispMulti d:   // the card detail it is part of
+					UnityEngine.Object.Destroy(d.m_cardDetailDisp.gameObject);
+					d.m_cardDetailDisp = d.transform.parent.GetComponent<CardDetailDisp>();
+					break;
 				case CardListCtrl d:   // its footers' labels (one at each LABEL_LIST_ID), gauges (now, and what is added), level-up digits
 					d.DeckChgLabelList = Parts<UILabel>(d.FooterFrame.transform, "DeckChgLabel", 15);
 					d.AwakeChgBaseLabelList = Parts<UILabel>(d.FooterFrame.transform, "AwakeChgBaseLabel", 15);
