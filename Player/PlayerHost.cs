@@ -121,6 +121,10 @@ public static class PlayerHost
 				case GachaAnimeController d:   // its scenes: a card opening, a card shown, all the cards drawn
 					d.m_animePrefab = Array.ConvertAll(Parts<Transform>(d.transform, "AnimePrefab", 3), t => t.gameObject);
 					break;
+				case GachaGrindAnimeController d:   // its cover takes no touch, its swipe hint hidden, until a draw's show starts
+					d.m_colider.enabled = false;
+					d.m_infoAttention.SetActive(false);
+					break;
 				case VariableBalloon d:   // its label, sprite and slide, which the fill leaves out that deep in the gacha screen
 					d.m_label = d.m_label ?? d.transform.Find("m_label").GetComponent<UILabel>();
 					d.m_sprite = d.m_sprite ?? d.transform.Find("m_sprite").GetComponent<UISprite>();
