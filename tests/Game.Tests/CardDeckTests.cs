@@ -14,19 +14,49 @@ public class CardDeckTests
 
 	static List<int> Cast(int deck) { return Decks[deck - 1].cardList.OrderBy(s => s.index).Select(s => s.cardData != null ? s.cardData.mstId : 0).ToList(); }
 
-	// The card screen opens on the player's cast; its deck panel (DeckMainListBase) is not in the scene stand-in, so the
-	// auto casting its dialog's music button asks for (DECK_AUTO_SELECT) is sent as the controller sends it.
+	// J30 through the card screen's taps: the second deck cast from the card list, its leader swapped in on the exchange
+	// panel, its name typed; then the first deck auto-cast from its dialog's music button.
 	[Fact]
-	public void TheCardScreenOpensOnTheCastAndAutoCastingRecastsTheDeck()
+	public void ADeckIsCastLedNamedAndAutoCastByTheScreensTaps()
 	{
-		CardFlow.Home(character: 2);
+		CardFlow.PastTutorial();
 		Frames.Tap("OnClickDeckMenu");
-		Assert.True(CardFlow.At<CardMainController>(CardMainController.MODE.MAIN));
-		Assert.Equal(7, CardFlow.Status.cardStock.Count);
-		Assert.Equal(new[] { 10002, 10001, 10003, 10004, 10005, 10006, 10007 }, Cast(1));   // the chosen character leads
-		Assert.Equal(new int[7], Cast(2));
+		Tap<CardMainController>(CardMainController.MODE.MAIN, "PressOpenDeckMain");
+		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "PressOpenDeckChange BtnArrowRight");
+		Assert.True(Frames.StepUntil(() => Find<DeckMainListBase>().DeckSelectIndex == 1 && !Find<DeckMainListBase>().isMovingScrollView));
+		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "@DeckMainList/1/CastFrame/0 PressSelectThumbnail");
+		Settled<CardMainController>(CardMainController.MODE.DECK_CASTING_MULTIPLE);
+		var picked = new List<int>();
+		for (int i = 6; i >= 0; i--)   // the list's last card first: it leads
+		{
+			picked.Add(Shown("Container/" + i / 2 + "/" + i).mstId);
+			Device.Line("@Container/" + i / 2 + "/" + i + " PressSelectThumbnail");
+		}
 		int from = GameServerProcess.Lines().Length;
-		Requests.RequestOrderAutoDeck(1, DeckData.AUTO.MUSIC, false, true, true);
+		Frames.Tap("PressCardDecide");
+		Assert.True(CardFlow.Answered("card_deck/change_deck_card", from));
+		Assert.Equal(picked, Cast(2));
+
+		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "onPressPositionChange");
+		Tap<CardMainController>(CardMainController.MODE.DECK_POSITION_CHENGE, "@DeckExchangeBase/cardDeckFrame/CastFrame/3 PressSelectThumbnail");
+		Device.Line("@DeckExchangeBase/cardDeckFrame/CastFrame/0 PressSelectThumbnail");
+		Frames.Step(60);   // the two cards slide into each other's place
+		Frames.Tap("OnPressDecide");
+		Assert.True(CardFlow.Answered("card_deck/change_deck_card", from, 2));
+		Assert.Equal(new[] { picked[3], picked[1], picked[2], picked[0] }.Concat(picked.Skip(4)), Cast(2));
+
+		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "@DeckMainList/1 PressOpenDeckRename");
+		Frames.Step(20);
+		Device.Line("type CardDialog/Input 第二隊");
+		Frames.Tap("OnClickPositive");
+		Assert.True(CardFlow.Answered("card_deck/change_deck_name", from));
+		Assert.Equal("第二隊", Decks[1].name);
+
+		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "PressOpenDeckChange BtnArrowLeft");
+		Assert.True(Frames.StepUntil(() => Find<DeckMainListBase>().DeckSelectIndex == 0 && !Find<DeckMainListBase>().isMovingScrollView));
+		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "onPressAutoCasting");
+		Frames.Step(20);
+		Frames.Tap("OnClickMusic");
 		Assert.True(CardFlow.Answered("card_deck/auto_deck", from));
 		// the music (or all-round) cards first, the strongest first
 		Assert.Equal(new[] { 10001, 10004, 10007, 10002, 10003, 10005, 10006 }, Cast(1));

@@ -20,17 +20,25 @@ public class CardTrainingTests
 
 	static List<ulong> Of(int mstId) { return CardFlow.Status.cardStock.Where(c => c.mstId == mstId).Select(c => c.dataId).ToList(); }
 
-	// The card screen opens on the player's cards; its merge panels are not in the scene stand-in, so the merge its
-	// decide button asks for (MERG_ANIM) is sent as the controller sends it.
+	// J30 through the card screen's taps: a base picked from the list, two materials for its frame, the decide button
+	// and the rare-material warning's OK.
 	[Fact]
 	public void MergingLevelsTheBaseWithItsMaterialsExperience()
 	{
-		Cards();
-		Frames.Tap("OnClickDeckMenu");
-		Assert.True(CardFlow.At<CardMainController>(CardMainController.MODE.MAIN));
+		CardFlow.PastTutorial(box: true);
 		ulong baseId = Of(10001).Single();
+		Frames.Tap("OnClickDeckMenu");
+		Tap<CardMainController>(CardMainController.MODE.MAIN, "PressOpenMergShow");
+		Settled<CardMainController>(CardMainController.MODE.MERG_BASE_TOP);
+		Device.Line("@" + Listed(10001) + " PressSelectThumbnail");
+		Frames.Tap("PressCardDecide");
+		Tap<CardMainController>(CardMainController.MODE.MERG_MAIN, "OnClickTgtListThumnail ThumbnailListBase/Thumb_0");
+		Settled<CardMainController>(CardMainController.MODE.MERG_MATERIAL_SELECT);
+		foreach (string card in new[] { Listed(10102, 0), Listed(10102, 1) }) Device.Line("@" + card + " PressSelectThumbnail");
+		Frames.Tap("PressCardDecide");
 		int from = GameServerProcess.Lines().Length;
-		Requests.RequestOrderCardMerg(baseId, Of(10102).Take(2).ToList(), false, true, false);
+		Tap<CardMainController>(CardMainController.MODE.MERG_MAIN, "OnClickDecide");
+		CardFlow.Answer(1);
 		Assert.True(CardFlow.Answered("card_data/merg_card_list", from));
 
 		// two R materials of another attribute: 2 x 300 experience, levels 2-4 (100 + 150 + 200), 150 towards 5
@@ -39,11 +47,66 @@ public class CardTrainingTests
 		Assert.Equal(300 + (1500 - 300) * 9 / 100, after.performance);   // 9% of the way at level 4
 		Assert.Equal(20, CardFlow.Status.orderMerg.money);   // 10 a material for the base's level 1
 		Assert.Equal(10000 - 20, CardFlow.State().money);
-		from = GameServerProcess.Lines().Length;
-		Requests.RequestCardList(true, true, true);
-		Assert.True(CardFlow.Answered("card_data/get_card_list", from));
-		Assert.Equal(11, CardFlow.Status.cardStock.Count);
-		Assert.Equal(4, CardFlow.Status.GetCardData(baseId).levelNum);
+		Assert.Equal(baseId, after.dataId);
+	}
+
+	// J30 through the card screen's taps: an SR picked as the base, its twin as the other card, the decide button.
+	[Fact]
+	public void AnSrIsAwakenedWithItsTwinByTheScreensTaps()
+	{
+		CardFlow.PastTutorial(box: true);
+		List<ulong> sr = Of(10104);
+		Frames.Tap("OnClickDeckMenu");
+		Tap<CardMainController>(CardMainController.MODE.MAIN, "PressOpenAwakeShow");
+		Settled<CardMainController>(CardMainController.MODE.AWAKE_BASE_TOP);
+		string twin = Listed(10104, 1);
+		Device.Line("@" + Listed(10104) + " PressSelectThumbnail");
+		Frames.Tap("PressCardDecide");
+		Tap<CardMainController>(CardMainController.MODE.AWAKE_MAIN, "OnClickOtherChange");
+		Settled<CardMainController>(CardMainController.MODE.AWAKE_MATERIAL_SELECT);
+		Device.Line("@" + twin + " PressSelectThumbnail");
+		Frames.Tap("PressCardDecide");
+		int from = GameServerProcess.Lines().Length;
+		Tap<CardMainController>(CardMainController.MODE.AWAKE_MAIN, "OnClickDecide");
+		Assert.True(CardFlow.Answered("card_data/awake_card_list", from));
+		OrderData.Awake awake = CardFlow.Status.orderAwake;
+		Assert.Equal(OrderData.Awake.AWAKE_MODE.AWAKE, awake.mode);
+		Assert.Equal(10114, awake.afterCard.mstId);
+		Assert.Contains(awake.afterCard.dataId, sr);
+	}
+
+	// J30 through the card screen's taps: a card's detail from the list, locked with its lock button and so refused
+	// when its let-go button is pressed; another let go, confirmed twice (once for its rarity).
+	[Fact]
+	public void ALockedCardIsRefusedAndAnotherLetGoByTheScreensTaps()
+	{
+		CardFlow.PastTutorial(box: true);
+		List<ulong> r = Of(10102);
+		int gacha = CardFlow.Status.playerState.gacha, from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickDeckMenu");
+		Tap<CardMainController>(CardMainController.MODE.MAIN, "PressOpenTableShow");
+		Settled<CardMainController>(CardMainController.MODE.TABLE_SHOW);
+		string other = Listed(10102, 1);
+		ulong locked = Shown(Listed(10102)).dataId, sold = Shown(other).dataId;
+		Device.Line("@" + Listed(10102) + " PressSelectThumbnail");
+		Frames.Step(30);
+		Frames.Tap("OnPressLock");
+		Assert.True(CardFlow.Answered("card_data/change_protected", from));
+		Assert.Equal(1, CardFlow.Status.GetCardData(locked).isLock);
+		Tap<CardMainController>(CardMainController.MODE.TABLE_SHOW, "OnPressBuy");
+		CardFlow.Answer(0);   // 設為喜愛的演員無法退團
+		Frames.Tap("OnPressDecide");
+		Frames.Step(60);
+		Device.Line("@" + other + " PressSelectThumbnail");
+		Frames.Step(30);
+		Frames.Tap("OnPressBuy");
+		CardFlow.Answer(1);
+		CardFlow.Answer(1);
+		Assert.True(CardFlow.Answered("card_data/buy_card_list", from));
+		Assert.Empty(GameServerProcess.Calls("card_data/buy_card_list", from).Where(l => !l.Contains("(1 cards)")));
+		Assert.Null(CardFlow.Status.GetCardData(sold));
+		Assert.NotNull(CardFlow.Status.GetCardData(locked));
+		Assert.Equal(gacha + 300, CardFlow.State().gacha);
 	}
 
 	[Fact]

@@ -71,6 +71,54 @@ static class CardFlow
 		Assert.True(Answered("card_data/get_card_list", from));
 	}
 
+	// A player past the tutorial (the starter cast of character 1, and with box the whole box of gacha 4 drawn) on Home,
+	// reached through the title as a user reaches it.
+	public static void PastTutorial(bool box = false)
+	{
+		PlayerAt(PlayerData.TutorialMainID.MAIN007);
+		int from = GameServerProcess.Lines().Length;
+		Requests.RequestOrderCreateCardDeck(1);
+		Assert.True(Answered("card_deck/create_starter", from));
+		Assert.True(TapToStart(typeof(HomeController)));
+		Assert.True(Answered("home_scene/index", from));
+		Frames.Step(60);
+		for (int i = 0; box && i < 6; i++) Draw(4, 1);
+	}
+
+	// A line of the Player's standard input, once the screen has settled in the step its controller is led to (and its
+	// panels have faded in).
+	public static void Tap<T>(object step, string line) where T : UnityEngine.MonoBehaviour
+	{
+		Settled<T>(step);
+		Device.Line(line);
+	}
+
+	public static void Settled<T>(object step) where T : UnityEngine.MonoBehaviour
+	{
+		Assert.True(At<T>(step));
+		Frames.Step(30);
+	}
+
+	// The card shown by a thumbnail (PATH as the Player's input names it).
+	public static CardData Shown(string path) { return Device.Find(path).GetComponent<CardThumbnail>().ThumbnailCardData; }
+
+	// The path of the card list's nth thumbnail that shows a card of the master row (PATH as the Player's input names it).
+	public static string Listed(int mstId, int nth = 0)
+	{
+		return UnityEngine.Object.FindObjectsOfType<CardThumbnail>()
+			.Where(t => t.transform.parent.GetComponent<ThumbnailContainer>() != null && t.ThumbnailCardData?.mstId == mstId)
+			.OrderBy(t => int.Parse(t.name)).Select(t => "Container/" + t.transform.parent.name + "/" + t.name).ElementAt(nth);
+	}
+
+	// The open simple dialog's button (by its index), once the dialog has opened.
+	public static void Answer(int button)
+	{
+		Assert.True(Frames.StepUntil(() => Find<SimpleDialogCtrl>() != null));
+		Frames.Step(20);
+		Device.Line("OnClickButton ContainerBtn/" + button);
+		Frames.Step(30);   // closed, its callback run (which may open the next)
+	}
+
 	// A new player with the starter cast (character 1 leads, as after the tutorial), started in the scene (as the scene
 	// open in the editor) until its call is answered.
 	public static void StarterCastIn(string scene, string call)
@@ -110,59 +158,80 @@ static class CardFlow
 
 public class GachaTests
 {
-	static GachaMain Screen()
+	static GachaMain Screen(bool box = false)
 	{
-		CardFlow.Home();
+		CardFlow.PastTutorial(box);
 		int from = GameServerProcess.Lines().Length;
 		Frames.Tap("OnClickGacha");
 		Assert.True(CardFlow.Answered("gachanew/get_gacha_list", from));
-		Assert.True(CardFlow.At<GachaMainController>(GachaMainController.MODE.MAIN));
+		CardFlow.Settled<GachaMainController>(GachaMainController.MODE.MAIN);
 		return Find<GachaMain>();
 	}
 
 	static GachaData Gacha(int id) { return CardFlow.Status.gachaDataList.Single(g => g.gachaID == id); }
 
-	// A draw button pressed on the screen and, when the screen asks, its OK (the dialog calls back index 1).
-	static void Press(GachaMain screen, int gacha, int button, bool ok = true)
+	// A draw button pressed (PATH: its tab, its kind) and the draw confirmed; the draw's cover then peeled off with a
+	// swipe (the finger down on it, moved up and right, lifted) and the cards' show skipped to the result.
+	static OrderData.GachaResultData Draw(string button)
 	{
-		screen.OnPressGachaSelect(Gacha(gacha), Gacha(gacha).GetButtonData(button));
-		if (ok) screen.PressGachaPlay(1);
+		int from = GameServerProcess.Lines().Length;
+		Device.Line("@" + button + "/buttonCustom");
+		CardFlow.Answer(1);
+		Assert.True(CardFlow.Answered("gachanew/draw_gacha", from));
+		GachaGrindAnimeController sheet = null;
+		Assert.True(Frames.StepUntil(() => (sheet = Find<GachaGrindAnimeController>()) != null && sheet.m_infoAttention.activeSelf));
+		foreach (string line in new[] { "press", "@m_animeCtrl/m_gachaAnimeCtrl OnPress true", "move 200 150", "release" })
+		{
+			Device.Line(line);
+			Frames.Step(2);
+		}
+		Assert.True(Frames.StepUntil(() => { Frames.Tap("RequestSkip"); return Find<GachaResultBaseV2>() != null; }));
+		CardFlow.Settled<GachaMainController>(GachaMainController.MODE.RESULT);
+		return CardFlow.Status.orderGachaResult;
 	}
 
+	// J31 through the gacha screen's taps: a single draw with the player's ticket, then, with the gacha points of an
+	// UR let go, the friend gacha's ten-draw, each shown on the result screen.
 	[Fact]
-	public void ADrawOnTheGachaScreenSpendsItsJewelsAndBringsTheCard()
+	public void ASingleAndATenDrawArePeeledOpenOnTheResultScreen()
 	{
-		GachaMain screen = Screen();
-		Assert.Equal(new[] { 1, 2, 3, 4 }, CardFlow.Status.gachaDataList.Select(g => g.gachaID));
-		Assert.Equal(50, CardFlow.Status.playerState.jewel);
+		CardFlow.PastTutorial(box: true);
 		int from = GameServerProcess.Lines().Length;
-		Press(screen, 1, 1);
-		Assert.True(CardFlow.Answered("gachanew/draw_gacha", from));
-		CardData card = Assert.Single(CardFlow.Status.orderGachaResult.getBox).card;
+		Requests.RequestOrderCardSell(CardFlow.Status.cardStock.Where(c => c.mstId == 10103).Select(c => c.dataId).ToList(), true);
+		Assert.True(CardFlow.Answered("card_data/buy_card_list", from));
+		Frames.Tap("OnClickGacha");
+		CardFlow.Settled<GachaMainController>(GachaMainController.MODE.MAIN);
+
+		CardData card = Assert.Single(Draw("Ticket/Once").getBox).card;
 		Assert.Contains(card.mstId, new[] { 10101, 10102, 10103, 10104 });
-		Assert.Equal(card.mstId, CardFlow.Status.GetCardData(card.dataId).mstId);
-		Assert.True(CardFlow.Status.IsAlreadyObtainedCard(card.mstId));
-		Assert.True(CardFlow.At<GachaMainController>(GachaMainController.MODE.ANIME));   // the draw's animation plays
-		Assert.Equal(0, CardFlow.State().jewel);
+		Assert.Equal(card.mstId, Shown("TransResultSingle/1").mstId);
+		Assert.Equal(0, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.GACHA_TICKET));
+
+		Frames.Tap("PressToGachaTop");
+		CardFlow.Settled<GachaMainController>(GachaMainController.MODE.MAIN);
+		OrderData.GachaResultData ten = Draw("Friend/Times");
+		Assert.Equal(10, ten.getBox.Count);
+		Assert.Equal(1000, ten.usedGachaPt);
+		Assert.Equal(ten.getBox.Select(b => b.card.mstId), Enumerable.Range(1, 10).Select(i => Shown("TransResultList/" + i).mstId));
 	}
 
 	[Fact]
 	public void JewelButtonsSpendWhatTheScreenCountsAndStopAtTheirPresses()
 	{
 		GachaMain screen = Screen();
-		// the ten-draw takes paid jewels only: the screen stops it, and so does the server
+		// the ten-draw takes paid jewels only: the screen stops it (offering the jewel shop), and so does the server
 		int from = GameServerProcess.Lines().Length;
-		Press(screen, 1, 2, ok: false);
+		Device.Line("@Recommended/Times/buttonCustom");
 		Frames.Step(30);
+		Assert.Equal("購買夢石", Find<SimpleDialogCtrl>().transform.Find("ContainerBtn/0/ButtonImage/ButtonLabel").GetComponent<UILabel>().text);
 		Assert.Empty(GameServerProcess.Calls("gachanew/draw_gacha", from));
+		Frames.Tap("OnClickCloseButton");
 		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 1, buttonID = 2 }, true, true, true);
 		CardFlow.Refused("gachanew/draw_gacha", from);
 
 		// the first draw at a sale price, once
 		Assert.Equal(1, Gacha(1).GetButtonData(3).canPlayCounts);
-		from = GameServerProcess.Lines().Length;
-		Press(screen, 1, 3);
-		Assert.True(CardFlow.Answered("gachanew/draw_gacha", from));
+		Draw("Recommended/Special");
 		Assert.Equal(0, Gacha(1).GetButtonData(3).canPlayCounts);
 		var check = new GachaData.CheckResultData();
 		Assert.False(Gacha(1).GetButtonData(3).CheckGachaExec(GachaData.CONDITIONTYPE.SALE, ref check));
@@ -206,9 +275,9 @@ public class GachaTests
 	[Fact]
 	public void TheRateScreenSharesEachRaritysMasterRateAmongItsCards()
 	{
-		GachaMain screen = Screen();
+		Screen();
 		int from = GameServerProcess.Lines().Length;
-		screen.OnPressGachaRateButton(Gacha(1));
+		Device.Line("@Recommended/rateButtonObject");
 		Assert.True(CardFlow.Answered("gachanew/get_gacha_rate", from));
 		Assert.True(CardFlow.At<GachaMainController>(GachaMainController.MODE.LINEUP_RATE_INFO));
 		GachaRateData.RateDataAll rates = CardFlow.Status.gachaRateData.tabInfoDataList[0].rateDataAllList[0];
@@ -223,7 +292,7 @@ public class GachaTests
 	[Fact]
 	public void ABoxEmptiesAsItIsDrawnAndIsResetOnlyOnceItsTopCardIsOut()
 	{
-		GachaMain screen = Screen();
+		Screen();
 		GachaData box = Gacha(4);
 		Assert.Equal("6", box.GetRemainText(CardData.RARITY.NO));
 		Assert.False(box.IsBoxResetOK());
@@ -231,8 +300,12 @@ public class GachaTests
 		Requests.RequestBoxGachaReset(4, box.BoxID, true, true, true);
 		CardFlow.Refused("gachanew/box_reset", from);
 
-		var drawn = new List<int>();
-		for (int i = 0; i < 6; i++) drawn.Add(CardFlow.Draw(4, 1).getBox.Single().card.mstId);
+		// the box's banner (the recommended tab's second), drawn from, then again from the result screen's button
+		Device.Line("PressArrowRight");
+		var banner = typeof(GachaMainTopBaseV2).GetField("kIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		Assert.True(Frames.StepUntil(() => (int)banner.GetValue(Find<GachaMainTopBaseV2>()) == 1));
+		var drawn = new List<int> { Draw("Recommended/Once").getBox.Single().card.mstId };
+		for (int i = 1; i < 6; i++) drawn.Add(Draw("gachaNextInfo/gachaButton").getBox.Single().card.mstId);
 		Assert.Equal(new[] { 10102, 10102, 10102, 10103, 10104, 10104 }, drawn.OrderBy(id => id));
 		box = CardFlow.Status.orderGachaResult.afterData;   // the cached list keeps the buttons of the answer only
 		Assert.Equal(0, Gacha(4).GetButtonData(1).remainBox);
@@ -242,15 +315,17 @@ public class GachaTests
 		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 4, buttonID = 1 }, true, true, true);
 		CardFlow.Refused("gachanew/draw_gacha", from);
 
-		// the thumbnail's reset, confirmed: the next box, full
+		// the banner's reset button, confirmed: the next box, full
+		Frames.Tap("PressToGachaTop");
+		CardFlow.Settled<GachaMainController>(GachaMainController.MODE.MAIN);
 		from = GameServerProcess.Lines().Length;
-		Find<GachaMainTopBaseV2>().OnPressGachaThumbnailBoxReset(1);   // the recommended tab: gachas 1 and 4
-		screen.PressBoxGachaReset(1);
+		Device.Line("@BannerListFrame/02/boxResetButton");
+		CardFlow.Answer(1);
 		Assert.True(CardFlow.Answered("gachanew/box_reset", from));
 		GachaData next = CardFlow.Status.orderBoxGachaReset.afterData;
 		Assert.Equal(2, next.BoxID);
 		Assert.Equal("6", next.GetRemainText(CardData.RARITY.NO));
 		Assert.Equal(6, Gacha(4).GetButtonData(1).remainBox);
-		Assert.Equal(6, CardFlow.Status.cardStock.Count);
+		Assert.Equal(7 + 6, CardFlow.Status.cardStock.Count);
 	}
 }
