@@ -22,7 +22,6 @@ public class CardDetailDisp : MonoBehaviour {
 	private Transform CastOptionFrame = null;	//演員オプションフレーム
 	private Transform AlbumOptionFrame = null;	//アルバムオプションフレーム
 	private Transform GachaOptionFrame = null;	//ガチャ出演選択オプションフレーム
-	[System.NonSerialized]
 	public UILabel[] LabelList = null;
 
 	public enum DetailType
