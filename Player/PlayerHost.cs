@@ -33,6 +33,14 @@ public static class PlayerHost
 						slide.enabled = false;
 					}
 					break;
+				case TabSwitchActionCmn d:   // a tab's on (group 0) and off (group 1) slides, at rest
+					for (int group = d.GetComponents<TweenPosition>().Length; group < 2; group++)
+					{
+						TweenPosition slide = d.gameObject.AddComponent<TweenPosition>();
+						slide.tweenGroup = group;
+						slide.enabled = false;
+					}
+					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
@@ -78,10 +86,16 @@ public static class PlayerHost
 					d.BaseLabelList = Parts<UILabel>(d.transform, "BaseLabel", 7);
 					d.OtherLabelList = Parts<UILabel>(d.transform, "OtherLabel", 7);
 					break;
-				case CardDetailDisp d: d.LabelList = Parts<UILabel>(d.transform, "Label", 27); break;   // its labels, one at each LABEL_LIST_ID
+				case CardDetailDisp d:   // its labels, one at each LABEL_LIST_ID; its tabs (status, voice, drama), which it selects itself
+					d.LabelList = Parts<UILabel>(d.transform, "Label", 27);
+					d.TabButtonMng.m_tabSwitchActionList.AddRange(Parts<TabSwitchAction>(d.TabButtonMng.transform, "Tab", 3));
+					d.TabButtonMng.m_firstSelectIndex = -1;
+					break;
 				case CardDispMulti d:   // the card detail it is part of
+					CardDetailDisp[] detail = d.transform.parent.GetComponents<CardDetailDisp>();
+					if (detail.Length == 0 || d.m_cardDetailDisp == detail[0]) break;
 					UnityEngine.Object.Destroy(d.m_cardDetailDisp.gameObject);
-					d.m_cardDetailDisp = d.transform.parent.GetComponent<CardDetailDisp>();
+					d.m_cardDetailDisp = detail[0];
 					break;
 				case CardListCtrl d:   // its footers' labels (one at each LABEL_LIST_ID), gauges (now, and what is added), level-up digits
 					d.DeckChgLabelList = Parts<UILabel>(d.FooterFrame.transform, "DeckChgLabel", 15);
@@ -205,7 +219,14 @@ public static class PlayerHost
 				c.transform.parent = GameObject.Find("EtcMenu").transform;
 				foreach (string panel in new[] { "OptionMenuPanel", "FriendMenuPanel" }) c.transform.parent.Find(panel).gameObject.SetActive(false);
 			}),
-			("Album", typeof(AlbumController), null),
+			("Album", typeof(AlbumController), c =>   // its card list in its base; its story player hidden until a card's story plays
+			{
+				AlbumController album = (AlbumController)c;
+				album.m_albumBase.GetComponent<AlbumBaseMain>();
+				album.m_albumBase.Find("ThumbnailBase").GetComponent<ThumbnailBaseMain>();
+				album.m_albumBase.gameObject.SetActive(false);
+				album.m_storySceneMain.gameObject.SetActive(false);
+			}),
 			("AlbumTop", typeof(AlbumTopController), c => Panels(c, ("", typeof(AlbumTopBaseMain)))),
 			("Trophy", typeof(TrophyController), null),
 			("GachaMain", typeof(GachaMainController), c => GameObject.Find("UI Root (2D)").transform.Find("Camera").GetComponent<Camera>()),   // its UI camera
