@@ -144,6 +144,13 @@ public static class PlayerHost
 					d.m_sprite = d.m_sprite ?? d.transform.Find("m_sprite").GetComponent<UISprite>();
 					d.m_tweenPosition = d.m_tweenPosition ?? d.transform.Find("m_tweenPosition").GetComponent<TweenPosition>();
 					break;
+				case CastTreeMenuBaseMain d:   // its story frames (the casts' 1 to 7, the main tree's 8), each opening its tree list
+					for (int i = 1; i <= 8; i++)
+					{
+						int list = i;
+						EventDelegate.Add(d.transform.Find("StoryMainPanel/StoryMain/StoryListBase/StoryList/StoryFrame" + (i == 8 ? "Main" : i.ToString())).GetComponent<UIButtonCustom>().onClick, () => d.SendMessage("PressOpenTreeList", list, SendMessageOptions.RequireReceiver));
+					}
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);

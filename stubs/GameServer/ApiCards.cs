@@ -75,6 +75,7 @@ namespace GameServer
 			playerCalls["card_data/change_showtype"] = ChangeShowType;
 			playerCalls["item_data/use_item"] = UseItem;
 			playerCalls["character_data/watch_character_profile"] = c => true;
+			playerCalls["collectiontree/unlock"] = UnlockTreeCell;
 		}
 
 		static Refusal No(string why) { return new Refusal(Error(1, RequestManager.ErrorResponse.TYPE.NONE, why), why); }
@@ -642,6 +643,35 @@ namespace GameServer
 			card.showType = Int(c.args, "type") != 0 ? 1 : 0;
 			c.note = "card " + card.dataId + " show " + card.showType;
 			return true;
+		}
+		#endregion
+
+		#region cast tree
+		// A cell of a cast tree (COLLECTION_TREE_MST: group_id the character, group_id_index its tree) unlocked, as the
+		// tree screen allows it (CastTreeUserData.IsGet): its level or affection reached, a cell above it (if any) already
+		// unlocked, and its keys held, which it takes; its reward (COLLECTION_TREE_ASSET_MST) is then the player's.
+		object UnlockTreeCell(Call c)
+		{
+			Player p = c.player;
+			List<MasterData.CollectionTreeMst> tree = master.Rows<MasterData.CollectionTreeMst>(MasterManager.MASTER_TYPE.COLLECTION_TREE_MST)
+				.Where(r => r.group_id == Int(c.args, "group_id") && r.group_id_index == Int(c.args, "group_id_index")).ToList();
+			MasterData.CollectionTreeMst cell = tree.FirstOrDefault(r => r.tree_index == Int(c.args, "index"));
+			if (cell == null || cell.collection_asset_mst_id == 0) throw No("no cell " + Int(c.args, "index") + " with a reward in tree " + cell?.group_id);
+			if (p.collectionAssets.Contains(cell.collection_asset_mst_id)) throw No("cell " + cell.tree_index + " is unlocked");
+			List<int> above = new[] { cell.parent_up, cell.parent_left, cell.parent_down }.Where(i => i != 0).ToList();
+			if (above.Count > 0 && !tree.Any(r => above.Contains(r.tree_index) && p.collectionAssets.Contains(r.collection_asset_mst_id)))
+				throw No("no cell above " + cell.tree_index + " is unlocked");
+			CharacterData chara = p.characters.FirstOrDefault(o => o.characterId == cell.group_id);
+			if (cell.main_lock_type == (int)FolderTreeCellState.MAIN_LOCK_TYPE.LEVEL && p.state.level < cell.main_lock_value
+				|| cell.main_lock_type == (int)FolderTreeCellState.MAIN_LOCK_TYPE.LOVELY_LEVEL && (chara == null || chara.lovelyLvNum < cell.main_lock_value))
+				throw No("cell " + cell.tree_index + " needs level " + cell.main_lock_value);
+			var keys = new[] { (cell.key_lock_id_1, cell.key_lock_num_1), (cell.key_lock_id_2, cell.key_lock_num_2), (cell.key_lock_id_3, cell.key_lock_num_3) }.Where(k => k.Item1 != 0).ToList();
+			foreach (var (id, num) in keys)
+				if ((p.items.FirstOrDefault(i => i.mstId == id)?.num ?? 0) < num) throw No("key " + id + ": fewer than " + num + " held");
+			foreach (var (id, num) in keys) p.items.First(i => i.mstId == id).num -= num;
+			p.collectionAssets.Add(cell.collection_asset_mst_id);
+			c.note = "tree " + cell.group_id + "/" + cell.group_id_index + " cell " + cell.tree_index + ": reward " + cell.collection_asset_mst_id;
+			return new List<int>();
 		}
 		#endregion
 
