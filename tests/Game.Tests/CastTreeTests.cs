@@ -1,0 +1,34 @@
+// J33 the cast tree: reached from Home's theatre button through the menu's story frame and its decide button, as a user
+// taps, the character's tree laid out from the collection tree masters; then the server stand-in's unlock rules (the
+// tree screen's unlock dialog is a DialogBuilder dialog, whose parts the scene stand-in does not hold yet): a cell
+// needs a cell above it unlocked and its keys, which it takes.
+using Xunit;
+using static TitleTests;
+
+public class CastTreeTests
+{
+	[Fact]
+	public void TheMenusStoryFrameOpensTheCastsTreeAndItsCellsUnlockInOrderForTheirKeys()
+	{
+		CardFlow.PastTutorial();
+		Frames.Tap("OnClickDCT");
+		Assert.True(Frames.StepUntil(() => Find<CastTreeMenuBaseMain>() != null));
+		Frames.Step(60);
+		Device.Line("@StoryFrame1");   // 朝日奈響也
+		Frames.Step(60);
+		Frames.Tap("OnClickDecide");
+		Assert.True(Frames.StepUntil(() => Find<FolderTreeCellBaseMain>() != null && Device.Find("BackLayer/0_No.1") != null));   // its first cell
+		Assert.Equal(3, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.TREE_KEY));
+
+		RequestManager requests = CardFlow.Requests;
+		CardFlow.Sent(() => requests.RequestCollectionTreeUnlock(1, 1, 2), "collectiontree/unlock", false);   // the cell above it is locked
+		CardFlow.Sent(() => requests.RequestCollectionTreeUnlock(1, 1, 1), "collectiontree/unlock", true);
+		CardFlow.Sent(() => requests.RequestCollectionTreeUnlock(1, 1, 1), "collectiontree/unlock", false);   // unlocked before
+		CardFlow.Sent(() => requests.RequestCollectionTreeUnlock(1, 1, 2), "collectiontree/unlock", true);
+		Assert.Equal(1, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.TREE_KEY));
+		int from = GameServerProcess.Lines().Length;
+		requests.RequestCollectionTreeUnlockList(true, true, true);
+		Assert.True(CardFlow.Answered("collectiontree/user", from));
+		Assert.Equal(2, CardFlow.Status.GetCollectionTreeAssetUserDataList().Count);
+	}
+}
