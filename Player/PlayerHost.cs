@@ -151,6 +151,10 @@ public static class PlayerHost
 						EventDelegate.Add(d.transform.Find("StoryMainPanel/StoryMain/StoryListBase/StoryList/StoryFrame" + (i == 8 ? "Main" : i.ToString())).GetComponent<UIButtonCustom>().onClick, () => d.SendMessage("PressOpenTreeList", list, SendMessageOptions.RequireReceiver));
 					}
 					break;
+				case RewardVoiceBasePanelMain d:   // its list's row, hidden, whose cover shows only on a locked voice
+					d.transform.Find("ListBase/ListPanel/FrameBase/HideSpr").gameObject.SetActive(false);
+					d.transform.Find("ListBase/ListPanel/FrameBase").gameObject.SetActive(false);
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);
