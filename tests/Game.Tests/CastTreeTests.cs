@@ -1,7 +1,7 @@
 // J33 the cast tree: reached from Home's theatre button through the menu's story frame and its decide button, as a user
 // taps, the character's tree laid out from the collection tree masters; then the server stand-in's unlock rules (the
 // tree screen's unlock dialog is a DialogBuilder dialog, whose parts the scene stand-in does not hold yet): a cell
-// needs a cell above it unlocked and its keys, which it takes.
+// needs a cell above it unlocked and its keys, which it takes; the unlocked rewards shown by the album top's voice list.
 using Xunit;
 using static TitleTests;
 
@@ -30,5 +30,18 @@ public class CastTreeTests
 		requests.RequestCollectionTreeUnlockList(true, true, true);
 		Assert.True(CardFlow.Answered("collectiontree/user", from));
 		Assert.Equal(2, CardFlow.Status.GetCollectionTreeAssetUserDataList().Count);
+
+		// the rewards, from the album top's voice button: the unlocked voices shown, not covered
+		Frames.Tap("OnClickReturn");
+		Assert.True(Frames.StepUntil(() => Find<CastTreeMenuBaseMain>() != null));
+		Frames.Step(60);
+		Frames.Tap("LoadLevelAlbum");
+		Assert.True(Frames.StepUntil(() => Find<AlbumTopController>() != null));
+		Frames.Step(60);
+		Frames.Tap("OnClickVoice");
+		Assert.True(Frames.StepUntil(() => Find<RewardVoiceBasePanelMain>() != null && Device.Find("ListPanel/1/TitleLabel") != null));
+		Assert.Equal("[000000]語音 No.2", Device.Find("ListPanel/1/TitleLabel").GetComponent<UILabel>().text);
+		Assert.False(Device.Find("ListPanel/0/TitleLabel").transform.parent.Find("HideSpr").gameObject.activeSelf);
+		Frames.Tap("OnClickCell", "ListBase/ListPanel/0");
 	}
 }
