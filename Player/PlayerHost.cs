@@ -155,6 +155,10 @@ public static class PlayerHost
 					d.transform.Find("ListBase/ListPanel/FrameBase/HideSpr").gameObject.SetActive(false);
 					d.transform.Find("ListBase/ListPanel/FrameBase").gameObject.SetActive(false);
 					break;
+				case MenuCommonDisp d:   // its menu dialog's entries for the profile, the trophies and the items, each leading to its scene
+					foreach (var (button, level) in new[] { ("BtnCharaProfile", MenuCommonDisp.LEVEL_ID.CHARA_PROFILE), ("BtnTrophy", MenuCommonDisp.LEVEL_ID.TROPHY), ("BtnItemSelect", MenuCommonDisp.LEVEL_ID.ITEM_SELECT) })
+						EventDelegate.Add(d.transform.Find("MenuDialog/MenuDialogBase/" + button).GetComponent<UIButtonCustom>().onClick, () => d.FadeToLoadLevel(level));
+					break;
 				case HelpMainController d:
 					Ends(d.transform.Find("Dialog").GetComponent<TweenScale>(), d.OnFinishedScale);
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedTween);

@@ -602,7 +602,9 @@ namespace GameServer
 		{
 			List<ItemRow> rows = master.Rows<ItemRow>("item");
 			var items = new List<ItemData>();
-			foreach (ItemData owned in p.items.Where(i => i.num > 0))
+			// the jewels (the paid and the free), as items, always listed, as the item screen reads them
+			var jewels = new[] { new ItemData { mstId = JewelBuyItem, num = p.state.jewelBuy }, new ItemData { mstId = JewelFreeItem, num = p.state.jewelFree } };
+			foreach (ItemData owned in jewels.Concat(p.items.Where(i => i.num > 0)))
 			{
 				ItemRow row = rows.FirstOrDefault(r => r.item_mst_id == owned.mstId);
 				if (row == null) continue;
