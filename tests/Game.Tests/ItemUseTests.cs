@@ -1,31 +1,48 @@
-// J36 item use: an AP drink used through the game's item use dialog (ItemUseDialogCtrl, which the song select opens
-// when AP runs short) against the server stand-in, which keeps the item screen's rule that a drink is used only while
-// AP is below its maximum and gives its value in percent of the maximum. The item screen itself (ItemSelect) has no
-// way in: no scene loads it, and its test login asks the Tellarel plugin before the plugin has started.
+// J36 item use: the item screen (ItemSelect) reached from Home by the common menu's items entry, as a user taps, an
+// AP drink picked from its list and used (its confirmation's OK), the result shown in the result dialog; against the
+// server stand-in, which keeps the item screen's rule that a drink is used only while AP is below its maximum and
+// gives its value in percent of the maximum. J35: the trophy screen by the menu's trophy entry.
 using UnityEngine;
 using Xunit;
 using static CardFlow;
+using static TitleTests;
 
 public class ItemUseTests
 {
-	[Fact]
-	public void AnApDrinkRefillsTheApASongTook()
+	static void MenuEntry(string button)
 	{
-		CardFlow.Home(character: 1);
-		CardFlow.PlaySong();   // 10 of the 20 AP
-		Assert.Equal(1, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.HEAL));
+		Frames.Tap("OnClickEtcMenu");
+		Frames.Step(30);
+		Device.Line("@MenuDialogBase/" + button);
+	}
 
-		ItemUseDialogCtrl dialog = new GameObject("ItemUseDialog").AddComponent<ItemUseDialogCtrl>();
-		bool closed = false;
-		dialog.Open("ＡＰ恢復", "要使用ＡＰ恢復藥嗎？", "ＡＰ恢復了！", ItemData.TYPE.HEAL, () => closed = true);
+	[Fact]
+	public void AnApDrinkPickedFromTheItemScreenRefillsTheApASongTook()
+	{
+		CardFlow.PastTutorial();
+		CardFlow.PlaySong();   // 10 of the 20 AP
+		MenuEntry("BtnItemSelect");
+		Assert.True(Frames.StepUntil(() => Find<ItemSelectMain>() != null));
+		Frames.Step(60);
+		Assert.Equal("ＡＰ恢復藥（１００%）", Device.Find("ListPanel/1/NameLabel").GetComponent<UILabel>().text);   // after the jewels
+		Frames.Tap("OnClickItemFrame", "SelectBase/ItemListBase/ListPanel/1/Frame");
+		Frames.Tap("OnClickUse");
 		int from = GameServerProcess.Lines().Length;
-		dialog.OnClickUse();
-		Assert.True(Frames.StepUntil(() => dialog.IsUse));
-		Assert.Single(GameServerProcess.Calls("item_data/use_item", from));
+		Frames.Answer();
+		Assert.True(CardFlow.Answered("item_data/use_item", from));
 		Assert.Equal(10 + 20, CardFlow.Status.playerState.Sp);   // all of the maximum, past it
-		Assert.Equal(0, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.HEAL));
-		dialog.OnClickOk();
-		Assert.True(closed);
+		CommonDialogCtrl result = Find<ItemSelectMain>().m_resultDlgCtrl;
+		Assert.True(Frames.StepUntil(() => result.gameObject.activeSelf));
+		Assert.Equal("已使用道具。", result.transform.Find("DialogPanel/InfoDialogBase/TitleLabel").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void TheMenusTrophyEntryShowsTheTrophies()
+	{
+		CardFlow.PastTutorial();
+		MenuEntry("BtnTrophy");
+		Assert.True(Frames.StepUntil(() => Find<TrophyBaseCtrl>() != null));
+		Assert.Equal("1", Device.Find("PlateBase_7/TargetBase/TargetLabel").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
