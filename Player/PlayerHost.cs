@@ -33,12 +33,23 @@ public static class PlayerHost
 						slide.enabled = false;
 					}
 					break;
-				case TabSwitchActionCmn d:   // a tab's on (group 0) and off (group 1) slides, at rest
-					for (int group = d.GetComponents<TweenPosition>().Length; group < 2; group++)
+				case TabSwitchActionCmn d: Slides(d.gameObject); break;   // a tab's on (group 0) and off (group 1) slides
+				case CharaProfileMainBaseMain d:   // its cast view, the controller's (hidden until a cast is viewed), whose page is this; the picture's and name plate's slides
+					UnityEngine.Object.Destroy(d.CastViewBase);
+					d.CastViewBase = d.controller.m_castView.gameObject;
+					d.CastViewBase.SetActive(false);
+					UnityEngine.Object.Destroy(d.controller.m_castView.CharaProfileMain);
+					d.controller.m_castView.CharaProfileMain = d.gameObject;
+					Slides(d.transform.Find("CharaFrame/CharaTex").gameObject);
+					Slides(d.transform.Find("CharaFrame/NamePlate").gameObject);
+					// its page scroller: a page (with its profile, which takes the touch) for each of the seven characters, side by side
+					ScrollViewLoopCtrl pages = d.transform.Find("ProfileInfoFrame/ScrollPanel").GetComponent<ScrollViewLoopCtrl>();
+					pages.cellWidth = 800f;
+					for (int i = 0; i < 7; i++)
 					{
-						TweenPosition slide = d.gameObject.AddComponent<TweenPosition>();
-						slide.tweenGroup = group;
-						slide.enabled = false;
+						Transform page = pages.transform.Find("ContainsBase_" + i);
+						page.GetComponent<ScrollViewContainsBase>().transform.localPosition = new Vector3(i * pages.cellWidth, 0f, 0f);
+						page.Find("CharaProfileStatusFrame_" + i).GetComponent<ScrollViewContains>().gameObject.AddComponent<BoxCollider>();
 					}
 					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
@@ -183,6 +194,17 @@ public static class PlayerHost
 		T[] parts = new T[n];
 		for (int i = 0; i < n; i++) parts[i] = at.Find(name + i).GetComponent<T>();
 		return parts;
+	}
+
+	// An object's two slides (tween groups 0 and 1) as the prefabs hold them, at rest.
+	static void Slides(GameObject g)
+	{
+		for (int group = g.GetComponents<TweenPosition>().Length; group < 2; group++)
+		{
+			TweenPosition slide = g.AddComponent<TweenPosition>();
+			slide.tweenGroup = group;
+			slide.enabled = false;
+		}
 	}
 
 	static void Ends(UITweener tween, EventDelegate.Callback handler)
