@@ -32,12 +32,7 @@ public static class PlayerHost
 					break;
 				case DispTweenCtrl _:   // its show (group 0) and hide (group 1) slides, at rest
 				case TabSwitchActionCmn _:   // a tab's on (group 0) and off (group 1) slides, at rest
-					for (int group = 0; group < 2; group++)
-					{
-						TweenPosition slide = c.gameObject.AddComponent<TweenPosition>();
-						slide.tweenGroup = group;
-						slide.enabled = false;
-					}
+					Slides(c.gameObject);
 					break;
 				case FadeCtrl2 d:   // its fade in (group 0, to clear) and out (group 1, to black), at rest
 					for (int group = 0; group < 2; group++)
@@ -59,6 +54,24 @@ public static class PlayerHost
 				case TheaterMain d:   // its fruits' and its visitors' pulse (TweenParam 0 and 1), at rest
 					for (int i = 0; i < 2; i++) d.gameObject.AddComponent<TweenParam>().enabled = false;
 					break;
+				case CharaProfileMainBaseMain d:   // its cast view, the controller's (hidden until a cast is viewed), whose page is this; the picture's and name plate's slides
+					UnityEngine.Object.Destroy(d.CastViewBase);
+					d.CastViewBase = d.controller.m_castView.gameObject;
+					d.CastViewBase.SetActive(false);
+					UnityEngine.Object.Destroy(d.controller.m_castView.CharaProfileMain);
+					d.controller.m_castView.CharaProfileMain = d.gameObject;
+					Slides(d.transform.Find("CharaFrame/CharaTex").gameObject);
+					Slides(d.transform.Find("CharaFrame/NamePlate").gameObject);
+					// its page scroller: a page (with its profile, which takes the touch) for each of the seven characters, side by side
+					ScrollViewLoopCtrl pages = d.transform.Find("ProfileInfoFrame/ScrollPanel").GetComponent<ScrollViewLoopCtrl>();
+					pages.cellWidth = 800f;
+					for (int i = 0; i < 7; i++)
+					{
+						Transform page = pages.transform.Find("ContainsBase_" + i);
+						page.GetComponent<ScrollViewContainsBase>().transform.localPosition = new Vector3(i * pages.cellWidth, 0f, 0f);
+						page.Find("CharaProfileStatusFrame_" + i).GetComponent<ScrollViewContains>().gameObject.AddComponent<BoxCollider>();
+					}
+					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MenuCommonDisp d:   // its jewel shop, hidden until opened; its back button's press animation (tween group 1), at rest
@@ -67,6 +80,9 @@ public static class PlayerHost
 					TweenPosition press = d.transform.Find("LeftAnchor/BtnReturnBase/ButtonReturn").gameObject.AddComponent<TweenPosition>();
 					press.tweenGroup = 1;
 					press.enabled = false;
+					// its menu dialog's entries for the profile, the trophies and the items, each leading to its scene
+					foreach (var (button, level) in new[] { ("BtnCharaProfile", MenuCommonDisp.LEVEL_ID.CHARA_PROFILE), ("BtnTrophy", MenuCommonDisp.LEVEL_ID.TROPHY), ("BtnItemSelect", MenuCommonDisp.LEVEL_ID.ITEM_SELECT) })
+						EventDelegate.Add(d.transform.Find("MenuDialog/MenuDialogBase/" + button).GetComponent<UIButtonCustom>().onClick, () => d.FadeToLoadLevel(level));
 					break;
 				case ShopDialogCtrl d:   // its dialogs, hidden until shown, opening from nothing; the age dialogs' close goes to the shop
 					foreach (string dialog in new[] { "JewelDialogBase", "AgeCheckDialog2Base", "AgeCheckInfoDialogBase", "ShopInfoPanel" })
@@ -138,13 +154,106 @@ public static class PlayerHost
 					help.gameObject.SetActive(false);
 					EventDelegate.Add(d.transform.Find("MenuDialogBase/HelpBtn").GetComponent<UIButton>().onClick, help.Open);
 					break;
-				case DeckMainListBase d:   // its leader skill's name and text, and a page mark for each of its 7 decks
-					d.LeaderSkillLabel = new[] { d.LeaderSkillLabel[0], d.transform.Find("LeaderSkillLabel1").GetComponent<UILabel>() };
-					for (int i = 0; i < 7; i++) d.PagePositionParent.Find("Page" + i).GetComponent<UISprite>();
+				case DeckMainListBase d:   // its leader skill's name and text, and a page dot for each of the seven decks
+					d.LeaderSkillLabel = Parts<UILabel>(d.transform, "LeaderSkillLabel", 2);
+					Parts<UISprite>(d.PagePositionParent, "Page", 7);
 					// in the song select, on the panel of its own controller (not the card scene's)
 					if (d.mController.transform.parent != d.transform) break;
 					UnityEngine.Object.DestroyImmediate(d.mController.gameObject);
 					d.mController = d.transform.parent.GetComponent<CardMainPanelByRhythm>();
+					break;
+				case CardMain d:   // its deck panel, the one made before it (which sets itself up before CardMain hides it)
+					UnityEngine.Object.Destroy(d.DeckMainListBase);
+					d.DeckMainListBase = d.transform.Find("DeckMainListBase").gameObject;
+					break;
+				case DeckExchangeBase d:   // its leader skill's name and text; the dragged card's frames (the others' and the leader's)
+					d.LeaderSkillLabel = Parts<UILabel>(d.transform, "LeaderSkillLabel", 2);
+					d.CardThumbnailPrefab = new[] { d.CardThumbnailPrefab[0], d.transform.Find("LeaderCardThumbnail").gameObject };
+					break;
+				case ResultBase d:   // its gauges (now, and what is added); its reward dialog's decide button
+					d.GaugeExpList = Parts<Transform>(d.transform, "GaugeExp", 2);
+					d.m_dialogBuilder.transform.Find("DecideBtnBase").GetComponent<UIButtonCustom>();
+					break;
+				case MergMainTopBase d:   // its labels (one at each LABEL_LIST_ID), ten material frames, gauges (now, added), level-up digits, skill labels
+					d.LabelList = Parts<UILabel>(d.transform, "Label", 8);
+					d.ThumbList = Parts<CardThumbnail>(d.ThumbnailListBase, "Thumb_", 10);
+					d.GaugeExpList = Parts<Transform>(d.transform, "GaugeExp", 2);
+					d.LvUpNumber = Parts<UISprite>(d.LvUpFrame.transform, "LvUpNumber", 3);
+					foreach (string label in new[] { "LabelSklPercent", "LabelSklLv" }) d.SkillLvUpFrame.transform.Find(label).GetComponent<UILabel>();
+					break;
+				case AwakeMainTopBase d:   // the result's, base's and other card's labels (one at each LABEL_LIST_ID)
+					d.ResultLabelList = Parts<UILabel>(d.transform, "ResultLabel", 7);
+					d.BaseLabelList = Parts<UILabel>(d.transform, "BaseLabel", 7);
+					d.OtherLabelList = Parts<UILabel>(d.transform, "OtherLabel", 7);
+					break;
+				case CardDetailDisp d:   // its labels, one at each LABEL_LIST_ID; its tabs (status, voice, drama), which it selects itself
+					d.LabelList = Parts<UILabel>(d.transform, "Label", 27);
+					d.TabButtonMng.m_tabSwitchActionList.AddRange(Parts<TabSwitchAction>(d.TabButtonMng.transform, "Tab", 3));
+					d.TabButtonMng.m_firstSelectIndex = -1;
+					break;
+				case CardDispMulti d:   // the card detail it is part of
+					CardDetailDisp[] detail = d.transform.parent.GetComponents<CardDetailDisp>();
+					if (detail.Length == 0 || d.m_cardDetailDisp == detail[0]) break;
+					UnityEngine.Object.Destroy(d.m_cardDetailDisp.gameObject);
+					d.m_cardDetailDisp = detail[0];
+					break;
+				case CardListCtrl d:   // its footers' labels (one at each LABEL_LIST_ID), gauges (now, and what is added), level-up digits
+					d.DeckChgLabelList = Parts<UILabel>(d.FooterFrame.transform, "DeckChgLabel", 15);
+					d.AwakeChgBaseLabelList = Parts<UILabel>(d.FooterFrame.transform, "AwakeChgBaseLabel", 15);
+					d.MergChgBaseLabelList = Parts<UILabel>(d.FooterFrame.transform, "MergChgBaseLabel", 15);
+					d.MergChgTgtLabelList = Parts<UILabel>(d.FooterFrame.transform, "MergChgTgtLabel", 15);
+					d.TableShowLabelList = Parts<UILabel>(d.FooterFrame.transform, "TableShowLabel", 15);
+					d.BuyMultipleLabelList = Parts<UILabel>(d.FooterFrame.transform, "BuyMultipleLabel", 15);
+					d.GaugeExpList = Parts<Transform>(d.FooterFrame.transform, "GaugeExp", 2);
+					d.LvUpNumber = Parts<UISprite>(d.LvUpFrame.transform, "LvUpNumber", 3);
+					// the list's ten columns of two cards, wrapped in its table's scroll view
+					d.BasePanel = d.CardListTable.GetComponent<UIPanel>();
+					d.BaseScrollView = d.CardListTable.GetComponent<UIScrollView>();
+					d.BaseWrapContent = new GameObject("Container", typeof(UIWrapContent)).GetComponent<UIWrapContent>();
+					d.BaseWrapContent.transform.parent = d.CardListTable.transform;
+					d.BaseWrapContent.itemSize = 137;
+					for (int i = 0; i < 10; i++)
+					{
+						Transform column = new GameObject(i.ToString(), typeof(ThumbnailContainer)).transform;
+						column.parent = d.BaseWrapContent.transform;
+						column.localPosition = new Vector3(i * 137, 0f, 0f);
+					}
+					break;
+				case GachaMainTopBaseV2 d:   // its banners' scroll bar and slide, wired to it
+					EventDelegate.Add(d.ScrollBar.onChange, d.OnValueChangeScrollBar);
+					Ends(d.GetComponent<TweenParam>(), d.OnFinishedScrollTween);
+					break;
+				case GachaThumbnailV2 d: EventDelegate.Add(d.boxResetButton.onClick, d.PressBoxReset); break;   // its box's reset button
+				case GachaTabRoot d:   // each tab's information, named for its tab
+					for (int i = 0; i < d.tabInfoArray.Length; i++) d.tabInfoArray[i].name = new[] { "Recommended", "Selection", "Ticket", "Friend" }[i];
+					break;
+				case GachaTabInfo d:   // its draw buttons, named for their kind; its rate button, wired to it
+					for (int i = 0; i < d.gachaButtonArray.Length; i++) d.gachaButtonArray[i].name = ((GachaTabInfo.ButtonKind)i).ToString();
+					EventDelegate.Add(d.rateButtonObject.GetComponent<UIButtonCustom>().onClick, d.OnPressRateButton);
+					break;
+				case GachaButton d: EventDelegate.Add(d.buttonCustom.onClick, d.OnPressButton); break;
+				case GachaAnimeController d:   // its scenes: a card opening, a card shown, all the cards drawn
+					d.m_animePrefab = Array.ConvertAll(Parts<Transform>(d.transform, "AnimePrefab", 3), t => t.gameObject);
+					break;
+				case GachaGrindAnimeController d:   // its cover takes no touch, its swipe hint hidden, until a draw's show starts
+					d.m_colider.enabled = false;
+					d.m_infoAttention.SetActive(false);
+					break;
+				case VariableBalloon d:   // its label, sprite and slide, which the fill leaves out that deep in the gacha screen
+					d.m_label = d.m_label ?? d.transform.Find("m_label").GetComponent<UILabel>();
+					d.m_sprite = d.m_sprite ?? d.transform.Find("m_sprite").GetComponent<UISprite>();
+					d.m_tweenPosition = d.m_tweenPosition ?? d.transform.Find("m_tweenPosition").GetComponent<TweenPosition>();
+					break;
+				case CastTreeMenuBaseMain d:   // its story frames (the casts' 1 to 7, the main tree's 8), each opening its tree list
+					for (int i = 1; i <= 8; i++)
+					{
+						int list = i;
+						EventDelegate.Add(d.transform.Find("StoryMainPanel/StoryMain/StoryListBase/StoryList/StoryFrame" + (i == 8 ? "Main" : i.ToString())).GetComponent<UIButtonCustom>().onClick, () => d.SendMessage("PressOpenTreeList", list, SendMessageOptions.RequireReceiver));
+					}
+					break;
+				case RewardVoiceBasePanelMain d:   // its list's row, hidden, whose cover shows only on a locked voice
+					d.transform.Find("ListBase/ListPanel/FrameBase/HideSpr").gameObject.SetActive(false);
+					d.transform.Find("ListBase/ListPanel/FrameBase").gameObject.SetActive(false);
 					break;
 				case CardDeckFrame d:   // its cast frames: the others' (0) and the leader's (1)
 					d.CastFramePrefab = new[] { d.CastFramePrefab[0], d.transform.Find("CastFramePrefab1").gameObject };
@@ -203,6 +312,25 @@ public static class PlayerHost
 			for (int chair = line * 10; chair < line * 10 + 10; chair++) Parts<VisitorMain>(lines[line].transform, "chair_" + chair + "/Visitor_" + chair);
 		}
 		return lines;
+	}
+
+	// The prefab's n parts of a kind under at, named name0, name1…
+	static T[] Parts<T>(Transform at, string name, int n) where T : Component
+	{
+		T[] parts = new T[n];
+		for (int i = 0; i < n; i++) parts[i] = at.Find(name + i).GetComponent<T>();
+		return parts;
+	}
+
+	// An object's two slides (tween groups 0 and 1) as the prefabs hold them, at rest.
+	static void Slides(GameObject g)
+	{
+		for (int group = g.GetComponents<TweenPosition>().Length; group < 2; group++)
+		{
+			TweenPosition slide = g.AddComponent<TweenPosition>();
+			slide.tweenGroup = group;
+			slide.enabled = false;
+		}
 	}
 
 	static void Ends(UITweener tween, EventDelegate.Callback handler)
@@ -301,16 +429,24 @@ public static class PlayerHost
 					c.transform.Find("ComboList/Combo" + i + "/EditBase/Label").GetComponent<UILabel>().text = Rhythm.RhythmTestData.GetInstance().comboBorder[i - 1].ToString();
 			}),
 			("StoryMain", typeof(StoryMainController), null),
-			("CardMain", typeof(CardMainController), null),
+			// CardMain's deck panel starts first, as the scene's Start order has it
+			("CardMain", typeof(CardMainController), c => GameObject.Find("CardMainPanel").transform.Find("CardMain/DeckMainListBase").GetComponent<DeckMainListBase>()),
 			("EtcMenu", typeof(EtcMenuMainController), c =>   // its option and friend panels beside it, hidden until it shows one
 			{
 				c.transform.parent = GameObject.Find("EtcMenu").transform;
 				foreach (string panel in new[] { "OptionMenuPanel", "FriendMenuPanel" }) c.transform.parent.Find(panel).gameObject.SetActive(false);
 			}),
-			("Album", typeof(AlbumController), null),
+			("Album", typeof(AlbumController), c =>   // its card list in its base; its story player hidden until a card's story plays
+			{
+				AlbumController album = (AlbumController)c;
+				album.m_albumBase.GetComponent<AlbumBaseMain>();
+				album.m_albumBase.Find("ThumbnailBase").GetComponent<ThumbnailBaseMain>();
+				album.m_albumBase.gameObject.SetActive(false);
+				album.m_storySceneMain.gameObject.SetActive(false);
+			}),
 			("AlbumTop", typeof(AlbumTopController), c => Panels(c, ("", typeof(AlbumTopBaseMain)))),
 			("Trophy", typeof(TrophyController), null),
-			("GachaMain", typeof(GachaMainController), null),
+			("GachaMain", typeof(GachaMainController), c => GameObject.Find("UI Root (2D)").transform.Find("Camera").GetComponent<Camera>()),   // its UI camera
 			("GoodsShop", typeof(GoodsShopController), c => ShopList(((GoodsShopController)c).m_goodsBase, typeof(GoodsShopMainBaseMain))),
 			("ItemShop", typeof(ItemShopController), c => ShopList(((ItemShopController)c).m_itemBase, typeof(ItemShopMainBaseMain))),
 			("ShopAllTop", typeof(ShopAllTopController), null),
