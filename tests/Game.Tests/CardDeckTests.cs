@@ -38,8 +38,10 @@ public class CardDeckTests
 		Assert.Equal(picked, Cast(2));
 
 		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "onPressPositionChange");
-		Tap<CardMainController>(CardMainController.MODE.DECK_POSITION_CHENGE, "@DeckExchangeBase/cardDeckFrame/CastFrame/3 PressSelectThumbnail");
-		Device.Line("@DeckExchangeBase/cardDeckFrame/CastFrame/0 PressSelectThumbnail");
+		// the fourth card dragged onto the leader (the frames' buttons are off: a card is moved by a drag)
+		Tap<CardMainController>(CardMainController.MODE.DECK_POSITION_CHENGE, "press DeckExchangeBase/cardDeckFrame/CastFrame/3");
+		Frames.Step(2);
+		Device.Line("release DeckExchangeBase/cardDeckFrame/CastFrame/0");
 		Frames.Step(60);   // the two cards slide into each other's place
 		Frames.Tap("OnPressDecide");
 		Assert.True(CardFlow.Answered("card_deck/change_deck_card", from, 2));

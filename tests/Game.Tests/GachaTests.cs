@@ -234,7 +234,7 @@ public class GachaTests
 		Draw("Recommended/Special");
 		Assert.Equal(0, Gacha(1).GetButtonData(3).canPlayCounts);
 		var check = new GachaData.CheckResultData();
-		Assert.False(Gacha(1).GetButtonData(3).CheckGachaExec(GachaData.CONDITIONTYPE.SALE, ref check));
+		Assert.True(Gacha(1).GetButtonData(3).CheckGachaLimit(ref check));   // its limit reached (and 20 jewels are too few)
 		Assert.Equal(GachaData.ERROR_TYPE.LIMIT_NUMBER, check.errType);
 		from = GameServerProcess.Lines().Length;
 		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 1, buttonID = 3, isSale = 1 }, true, true, true);
