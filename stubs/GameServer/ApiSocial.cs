@@ -41,6 +41,12 @@ namespace GameServer
 			playerCalls["character_data/get_character_data_theatre_talk"] = c => Talks(Int(c.args, "character_mst_id"));
 			playerCalls["backstage/update_backstage_status"] = c => Backstage(c.player);
 			playerCalls["backstage/send_present"] = SendPresent;
+			playerCalls["backstage/send_present_tutorial"] = c =>   // the backstage tutorial's present, which ends that tutorial
+			{
+				object result = SendPresent(c);
+				c.player.basic.tutorialMainCounter = Math.Max(c.player.basic.tutorialMainCounter, (int)PlayerData.TutorialMainID.MAIN008);
+				return result;
+			};
 		}
 
 		Player ById(long id) { return store.Players.FirstOrDefault(o => o.basic.id == id); }

@@ -140,4 +140,33 @@ public class GiftTests
 		Assert.Contains("refused (no present 1 held, EP 50 < 100)", Visit(null));
 		Assert.Equal(110, Idol(idol).lovelyExpTotal);
 	}
+
+	// The first backstage visit after the main tutorial's theatre part: its guide's messages, the door knocked and
+	// entered, a present given; the tutorial's present ends it (MAIN008).
+	[Fact]
+	public void TheBackstagesTutorialEndsWithItsPresent()
+	{
+		StoryMainTests.Home();
+		TheatreTests.Theatre();
+		int from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickBackstage");
+		Assert.True(Frames.StepUntil(() =>
+		{
+			if (Time.frameCount % 20 == 0) Frames.Tap("OnClickTouchEventPanel");
+			if (Time.frameCount % 20 == 10) Device.Line("@Door_1");
+			return TitleTests.Find<GiftMain>() != null && TitleTests.Find<GiftMain>().gameObject.activeInHierarchy && !Requests.GetIsRequesting();
+		}, 90));
+		Frames.Step(30);
+		Device.Line("@GiftItem0");
+		Frames.Tap("PressChangeSubMode");
+		Assert.True(Answered("backstage/send_present_tutorial", from));
+		Assert.True(Frames.StepUntil(() =>
+		{
+			Frames.Tap("TapTextArea");
+			return TitleTests.Find<BackstageBaseMain>() != null;
+		}, 60));
+		GameServerProcess.NextRun();
+		Assert.True(GameServerProcess.StepToTitle());
+		Assert.True(Status.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN008));
+	}
 }
