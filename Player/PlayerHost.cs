@@ -224,8 +224,9 @@ public static class PlayerHost
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedScrollTween);
 					break;
 				case GachaThumbnailV2 d: EventDelegate.Add(d.boxResetButton.onClick, d.PressBoxReset); break;   // its box's reset button
-				case GachaTabRoot d:   // each tab's information, named for its tab
+				case GachaTabRoot d:   // each tab's information, named for its tab; its tab buttons (TabRecommended...), wired to them
 					for (int i = 0; i < d.tabInfoArray.Length; i++) d.tabInfoArray[i].name = new[] { "Recommended", "Selection", "Ticket", "Friend" }[i];
+					foreach (GachaTabButton b in d.tabButtonArray) { b.name = "Tab" + d.tabInfoArray[Array.IndexOf(d.tabButtonArray, b)].name; EventDelegate.Add(b.buttonCustom.onClick, b.OnPressButton); }
 					break;
 				case GachaTabInfo d:   // its draw buttons, named for their kind; its rate button, wired to it
 					for (int i = 0; i < d.gachaButtonArray.Length; i++) d.gachaButtonArray[i].name = ((GachaTabInfo.ButtonKind)i).ToString();
