@@ -165,6 +165,8 @@ public static class PlayerHost
 				case CardMain d:   // its deck panel, the one made before it (which sets itself up before CardMain hides it)
 					UnityEngine.Object.Destroy(d.DeckMainListBase);
 					d.DeckMainListBase = d.transform.Find("DeckMainListBase").gameObject;
+					d.miniTutorialCtrl.isOnEnableSetting = d.miniTutorialCtrl.isAutoDestruct = false;   // its hint, set up for each mode, kept
+					d.miniTutorialCtrl.gameObject.SetActive(false);
 					break;
 				case DeckExchangeBase d:   // its leader skill's name and text; the dragged card's frames (the others' and the leader's)
 					d.LeaderSkillLabel = Parts<UILabel>(d.transform, "LeaderSkillLabel", 2);
