@@ -183,6 +183,8 @@ public static class PlayerHost
 					d.LvUpNumber = Parts<UISprite>(d.LvUpFrame.transform, "LvUpNumber", 3);
 					foreach (string label in new[] { "LabelSklPercent", "LabelSklLv" }) d.SkillLvUpFrame.transform.Find(label).GetComponent<UILabel>();
 					break;
+				case MergMainAnimBase d: Ends(d.whiteFillter, d.OnFinishedFadeToResult); break;   // its white fill's fade ends in the result
+				case AwakeMainAnimBase d: Ends(d.whiteFillter, d.OnFinishedFadeToResult); break;   // so does the awakening's
 				case AwakeMainTopBase d:   // the result's, base's and other card's labels (one at each LABEL_LIST_ID)
 					d.ResultLabelList = Parts<UILabel>(d.transform, "ResultLabel", 7);
 					d.BaseLabelList = Parts<UILabel>(d.transform, "BaseLabel", 7);
