@@ -7,7 +7,8 @@
 //   @PATH [Method [ARG]] NGUI's click on that object (press, release, OnClick), or one handler of it, of any access
 //   type PATH [TEXT]    the text typed into that input, then the keyboard's enter (its onSubmit)
 //   press [PATH]        the finger down on that object (or the screen's centre); drag DX DY: moved by so many
-//                       screen pixels (right, up); release: lifted
+//                       screen pixels (right, up); release [PATH]: lifted (over that object: NGUI's drop of the
+//                       object pressed on it)
 //   slide PATH VALUE    a slider moved to VALUE (0..1); toggle PATH [on|off]: a switch set (flipped)
 //   gui TEXT            the immediate-mode GUI button showing TEXT clicked (a developer scene's OnGUI buttons)
 //   guitype LABEL TEXT  TEXT typed into the immediate-mode text field shown after the label LABEL
@@ -28,7 +29,7 @@ public static class Device
 		string[] word = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 		if (word.Length == 0) return;
 		string rest = word.Length > 1 ? line.Trim().Substring(word[0].Length).Trim() : null;
-		GameObject at = word.Length > 1 && Array.IndexOf(new[] { "type", "press", "slide", "toggle" }, word[0]) >= 0 ? Find(word[1]) : null;
+		GameObject at = word.Length > 1 && Array.IndexOf(new[] { "type", "press", "release", "slide", "toggle" }, word[0]) >= 0 ? Find(word[1]) : null;
 		switch (word[0])
 		{
 			case "type":
@@ -50,6 +51,7 @@ public static class Device
 				return;
 			case "release":
 				Input.Release();
+				if (at != null && s_pressed != null) at.SendMessage("OnDrop", s_pressed, SendMessageOptions.DontRequireReceiver);
 				if (s_pressed != null) s_pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 				s_pressed = null;
 				return;

@@ -15,7 +15,8 @@ public class CardDeckTests
 	static List<int> Cast(int deck) { return Decks[deck - 1].cardList.OrderBy(s => s.index).Select(s => s.cardData != null ? s.cardData.mstId : 0).ToList(); }
 
 	// J30 through the card screen's taps: the second deck cast from the card list, its leader swapped in on the exchange
-	// panel, its name typed; then the first deck auto-cast from its dialog's music button.
+	// panel (a card dragged onto the leader's place), its name typed; then the first deck auto-cast from its dialog's
+	// music button.
 	[Fact]
 	public void ADeckIsCastLedNamedAndAutoCastByTheScreensTaps()
 	{
@@ -38,8 +39,12 @@ public class CardDeckTests
 		Assert.Equal(picked, Cast(2));
 
 		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "onPressPositionChange");
-		Tap<CardMainController>(CardMainController.MODE.DECK_POSITION_CHENGE, "@DeckExchangeBase/cardDeckFrame/CastFrame/3 PressSelectThumbnail");
-		Device.Line("@DeckExchangeBase/cardDeckFrame/CastFrame/0 PressSelectThumbnail");
+		Tap<CardMainController>(CardMainController.MODE.DECK_POSITION_CHENGE, "press DeckExchangeBase/cardDeckFrame/CastFrame/3");
+		foreach (string line in new[] { "drag -300 0", "release DeckExchangeBase/cardDeckFrame/CastFrame/0" })   // dropped on the leader's
+		{
+			Frames.Step(2);
+			Device.Line(line);
+		}
 		Frames.Step(60);   // the two cards slide into each other's place
 		Frames.Tap("OnPressDecide");
 		Assert.True(CardFlow.Answered("card_deck/change_deck_card", from, 2));
