@@ -249,6 +249,9 @@ public static class PlayerHost
 					d.m_sprite = d.m_sprite ?? d.transform.Find("m_sprite").GetComponent<UISprite>();
 					d.m_tweenPosition = d.m_tweenPosition ?? d.transform.Find("m_tweenPosition").GetComponent<TweenPosition>();
 					break;
+				case FolderTreeCellBaseMain d:   // a tree cell's button shows the cell in the footer (the cells are copies of CellBase)
+					if (d.name == "CellBase") EventDelegate.Add(d.transform.Find("CellBtnBase").GetComponent<UIButtonCustom>().onClick, d.transform.parent.parent.parent.GetComponent<FolderTreeCtrl>().OnTapCell);
+					break;
 				case CastTreeMenuBaseMain d:   // its story frames (the casts' 1 to 7, the main tree's 8), each opening its tree list
 					for (int i = 1; i <= 8; i++)
 					{
@@ -523,7 +526,11 @@ public static class PlayerHost
 				main.visitorLines = VisitorLines(main.transform.Find("MenuPanel/TheaterMain/FloorObjects"));
 			}),
 			("BingoCardMain", typeof(BingoCardMainController), null),
-			("CastTree", typeof(CastTreeController), c => Panels(c, ("", typeof(CastTreeBaseMain)))),
+			("CastTree", typeof(CastTreeController), c =>   // its dialog's reward (a frame with its name and picture)
+			{
+				Panels(c, ("", typeof(CastTreeBaseMain)));
+				Parts(((SceneCtrlBase)c).dialogBuilder.transform, "DispItemBaseSpr", "DispItemBaseSpr/DispItemNameLabel", "DispItemBaseSpr/DispItemIconTex");
+			}),
 			("CastTreeMenu", typeof(CastTreeMenuController), c => Panels(c, ("", typeof(CastTreeMenuBaseMain)))),
 			("CastTreeReward", typeof(CastTreeRewardController), c =>
 			{
