@@ -40,6 +40,7 @@ public class CardTrainingTests
 		Tap<CardMainController>(CardMainController.MODE.MERG_MAIN, "OnClickDecide");
 		CardFlow.Answer(1);
 		Assert.True(CardFlow.Answered("card_data/merg_card_list", from));
+		Assert.True(CardFlow.At<CardMainController>(CardMainController.MODE.MERG_RESULT));   // its show ended in the result
 
 		// two R materials of another attribute: 2 x 300 experience, levels 2-4 (100 + 150 + 200), 150 towards 5
 		CardData after = CardFlow.Status.orderMerg.afterCard;
@@ -69,6 +70,7 @@ public class CardTrainingTests
 		int from = GameServerProcess.Lines().Length;
 		Tap<CardMainController>(CardMainController.MODE.AWAKE_MAIN, "OnClickDecide");
 		Assert.True(CardFlow.Answered("card_data/awake_card_list", from));
+		Assert.True(CardFlow.At<CardMainController>(CardMainController.MODE.AWAKE_RESULT));   // its show ended in the result
 		OrderData.Awake awake = CardFlow.Status.orderAwake;
 		Assert.Equal(OrderData.Awake.AWAKE_MODE.AWAKE, awake.mode);
 		Assert.Equal(10114, awake.afterCard.mstId);
