@@ -1,7 +1,7 @@
 // J33 the cast tree: reached from Home's theatre button through the menu's story frame and its decide button, as a user
-// taps, the character's tree laid out from the collection tree masters; then the server stand-in's unlock rules (the
-// tree screen's unlock dialog is a DialogBuilder dialog, whose parts the scene stand-in does not hold yet): a cell
-// needs a cell above it unlocked and its keys, which it takes; the unlocked rewards shown by the album top's voice list.
+// taps, the character's tree laid out from the collection tree masters, its first cell unlocked from its footer's
+// dialog; then the server stand-in's unlock rules: a cell needs a cell above it unlocked and its keys, which it takes;
+// the unlocked rewards shown by the album top's voice list.
 using Xunit;
 using static TitleTests;
 
@@ -22,7 +22,13 @@ public class CastTreeTests
 
 		RequestManager requests = CardFlow.Requests;
 		CardFlow.Sent(() => requests.RequestCollectionTreeUnlock(1, 1, 2), "collectiontree/unlock", false);   // the cell above it is locked
-		CardFlow.Sent(() => requests.RequestCollectionTreeUnlock(1, 1, 1), "collectiontree/unlock", true);
+		int at = GameServerProcess.Lines().Length;
+		foreach (string line in new[] { "@BackLayer/0_No.1/CellBtnBase", "OnClickFooterButton", "@DecideBtnBase" })   // the cell, its keys given
+		{
+			Device.Line(line);
+			Frames.Step(30);
+		}
+		Assert.True(CardFlow.Answered("collectiontree/unlock", at));
 		CardFlow.Sent(() => requests.RequestCollectionTreeUnlock(1, 1, 1), "collectiontree/unlock", false);   // unlocked before
 		CardFlow.Sent(() => requests.RequestCollectionTreeUnlock(1, 1, 2), "collectiontree/unlock", true);
 		Assert.Equal(1, CardFlow.Status.GetItemStockNumByType(ItemData.TYPE.TREE_KEY));
