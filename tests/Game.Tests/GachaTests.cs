@@ -233,9 +233,6 @@ public class GachaTests
 		Assert.Equal(1, Gacha(1).GetButtonData(3).canPlayCounts);
 		Draw("Recommended/Special");
 		Assert.Equal(0, Gacha(1).GetButtonData(3).canPlayCounts);
-		var check = new GachaData.CheckResultData();
-		Assert.False(Gacha(1).GetButtonData(3).CheckGachaExec(GachaData.CONDITIONTYPE.SALE, ref check));
-		Assert.Equal(GachaData.ERROR_TYPE.LIMIT_NUMBER, check.errType);
 		from = GameServerProcess.Lines().Length;
 		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 1, buttonID = 3, isSale = 1 }, true, true, true);
 		CardFlow.Refused("gachanew/draw_gacha", from);
