@@ -165,6 +165,8 @@ public static class PlayerHost
 				case CardMain d:   // its deck panel, the one made before it (which sets itself up before CardMain hides it)
 					UnityEngine.Object.Destroy(d.DeckMainListBase);
 					d.DeckMainListBase = d.transform.Find("DeckMainListBase").gameObject;
+					d.miniTutorialCtrl.isOnEnableSetting = d.miniTutorialCtrl.isAutoDestruct = false;   // its hint, set up for each mode, kept
+					d.miniTutorialCtrl.gameObject.SetActive(false);
 					break;
 				case DeckExchangeBase d:   // its leader skill's name and text; the dragged card's frames (the others' and the leader's)
 					d.LeaderSkillLabel = Parts<UILabel>(d.transform, "LeaderSkillLabel", 2);
@@ -181,6 +183,8 @@ public static class PlayerHost
 					d.LvUpNumber = Parts<UISprite>(d.LvUpFrame.transform, "LvUpNumber", 3);
 					foreach (string label in new[] { "LabelSklPercent", "LabelSklLv" }) d.SkillLvUpFrame.transform.Find(label).GetComponent<UILabel>();
 					break;
+				case MergMainAnimBase d: Ends(d.whiteFillter, d.OnFinishedFadeToResult); break;   // its white fill's fade ends in the result
+				case AwakeMainAnimBase d: Ends(d.whiteFillter, d.OnFinishedFadeToResult); break;   // so does the awakening's
 				case AwakeMainTopBase d:   // the result's, base's and other card's labels (one at each LABEL_LIST_ID)
 					d.ResultLabelList = Parts<UILabel>(d.transform, "ResultLabel", 7);
 					d.BaseLabelList = Parts<UILabel>(d.transform, "BaseLabel", 7);
@@ -224,8 +228,9 @@ public static class PlayerHost
 					Ends(d.GetComponent<TweenParam>(), d.OnFinishedScrollTween);
 					break;
 				case GachaThumbnailV2 d: EventDelegate.Add(d.boxResetButton.onClick, d.PressBoxReset); break;   // its box's reset button
-				case GachaTabRoot d:   // each tab's information, named for its tab
+				case GachaTabRoot d:   // each tab's information, named for its tab; its tab buttons (TabRecommended...), wired to them
 					for (int i = 0; i < d.tabInfoArray.Length; i++) d.tabInfoArray[i].name = new[] { "Recommended", "Selection", "Ticket", "Friend" }[i];
+					foreach (GachaTabButton b in d.tabButtonArray) { b.name = "Tab" + d.tabInfoArray[Array.IndexOf(d.tabButtonArray, b)].name; EventDelegate.Add(b.buttonCustom.onClick, b.OnPressButton); }
 					break;
 				case GachaTabInfo d:   // its draw buttons, named for their kind; its rate button, wired to it
 					for (int i = 0; i < d.gachaButtonArray.Length; i++) d.gachaButtonArray[i].name = ((GachaTabInfo.ButtonKind)i).ToString();
@@ -243,6 +248,9 @@ public static class PlayerHost
 					d.m_label = d.m_label ?? d.transform.Find("m_label").GetComponent<UILabel>();
 					d.m_sprite = d.m_sprite ?? d.transform.Find("m_sprite").GetComponent<UISprite>();
 					d.m_tweenPosition = d.m_tweenPosition ?? d.transform.Find("m_tweenPosition").GetComponent<TweenPosition>();
+					break;
+				case FolderTreeCellBaseMain d:   // a tree cell's button shows the cell in the footer (the cells are copies of CellBase)
+					if (d.name == "CellBase") EventDelegate.Add(d.transform.Find("CellBtnBase").GetComponent<UIButtonCustom>().onClick, d.transform.parent.parent.parent.GetComponent<FolderTreeCtrl>().OnTapCell);
 					break;
 				case CastTreeMenuBaseMain d:   // its story frames (the casts' 1 to 7, the main tree's 8), each opening its tree list
 					for (int i = 1; i <= 8; i++)
@@ -518,7 +526,11 @@ public static class PlayerHost
 				main.visitorLines = VisitorLines(main.transform.Find("MenuPanel/TheaterMain/FloorObjects"));
 			}),
 			("BingoCardMain", typeof(BingoCardMainController), null),
-			("CastTree", typeof(CastTreeController), c => Panels(c, ("", typeof(CastTreeBaseMain)))),
+			("CastTree", typeof(CastTreeController), c =>   // its dialog's reward (a frame with its name and picture)
+			{
+				Panels(c, ("", typeof(CastTreeBaseMain)));
+				Parts(((SceneCtrlBase)c).dialogBuilder.transform, "DispItemBaseSpr", "DispItemBaseSpr/DispItemNameLabel", "DispItemBaseSpr/DispItemIconTex");
+			}),
 			("CastTreeMenu", typeof(CastTreeMenuController), c => Panels(c, ("", typeof(CastTreeMenuBaseMain)))),
 			("CastTreeReward", typeof(CastTreeRewardController), c =>
 			{

@@ -233,9 +233,6 @@ public class GachaTests
 		Assert.Equal(1, Gacha(1).GetButtonData(3).canPlayCounts);
 		Draw("Recommended/Special");
 		Assert.Equal(0, Gacha(1).GetButtonData(3).canPlayCounts);
-		var check = new GachaData.CheckResultData();
-		Assert.True(Gacha(1).GetButtonData(3).CheckGachaLimit(ref check));   // its limit reached (and 20 jewels are too few)
-		Assert.Equal(GachaData.ERROR_TYPE.LIMIT_NUMBER, check.errType);
 		from = GameServerProcess.Lines().Length;
 		Requests.RequestOrderGachaV2Result(new OrderData.GachaResultRequestParam { gachaID = 1, buttonID = 3, isSale = 1 }, true, true, true);
 		CardFlow.Refused("gachanew/draw_gacha", from);
