@@ -168,5 +168,6 @@ public class GiftTests
 		GameServerProcess.NextRun();
 		Assert.True(GameServerProcess.StepToTitle());
 		Assert.True(Status.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN008));
+		GiftMainController.SetTutorialEnable(false);   // a static, which a later test's GiftMain started directly reads
 	}
 }
