@@ -49,7 +49,7 @@ public static class PlayerHost
 					d.gameObject.SetActive(false);
 					break;
 				case MaskLayerCtrl d:   // its hole and the four panels around it, in that order
-					foreach (string part in new[] { "Mask", "Up", "Down", "Left", "Right" }) d.transform.Find(part).GetComponent<UITexture>();
+					Parts<UITexture>(d.transform, "Mask", "Up", "Down", "Left", "Right");
 					break;
 				case TheaterMain d:   // its fruits' and its visitors' pulse (TweenParam 0 and 1), at rest
 					for (int i = 0; i < 2; i++) d.gameObject.AddComponent<TweenParam>().enabled = false;
@@ -92,8 +92,9 @@ public static class PlayerHost
 					Ends(d.transform.Find("AgeCheckInfoDialogBase").GetComponent<TweenScale>(), d.OnFinishedAgeCheckInfo);
 					break;
 				case DialogBuilder d:   // the scenes' dialog: its frame, title, message and decide, cancel and close buttons
-					foreach (string part in new[] { "DialogBaseSpr", "TitleBaseLabel", "MessageBaseLabel", "DecideBtnBase", "CancelBtnBase", "CloseBtnBase" })
-						d.transform.Find(part).gameObject.GetComponent(part.EndsWith("Spr") ? typeof(UISprite) : part.EndsWith("Label") ? typeof(UILabel) : typeof(UIButtonCustom));
+					Part(d.transform, "DialogBaseSpr", typeof(UISprite));
+					Parts<UILabel>(d.transform, "TitleBaseLabel", "MessageBaseLabel");
+					Parts<UIButtonCustom>(d.transform, "DecideBtnBase", "CancelBtnBase", "CloseBtnBase");
 					break;
 				case PresentDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case MarkListDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
@@ -181,7 +182,7 @@ public static class PlayerHost
 					d.ThumbList = Parts<CardThumbnail>(d.ThumbnailListBase, "Thumb_", 10);
 					d.GaugeExpList = Parts<Transform>(d.transform, "GaugeExp", 2);
 					d.LvUpNumber = Parts<UISprite>(d.LvUpFrame.transform, "LvUpNumber", 3);
-					foreach (string label in new[] { "LabelSklPercent", "LabelSklLv" }) d.SkillLvUpFrame.transform.Find(label).GetComponent<UILabel>();
+					Parts<UILabel>(d.SkillLvUpFrame.transform, "LabelSklPercent", "LabelSklLv");
 					break;
 				case MergMainAnimBase d: Ends(d.whiteFillter, d.OnFinishedFadeToResult); break;   // its white fill's fade ends in the result
 				case AwakeMainAnimBase d: Ends(d.whiteFillter, d.OnFinishedFadeToResult); break;   // so does the awakening's
@@ -229,8 +230,12 @@ public static class PlayerHost
 					break;
 				case GachaThumbnailV2 d: EventDelegate.Add(d.boxResetButton.onClick, d.PressBoxReset); break;   // its box's reset button
 				case GachaTabRoot d:   // each tab's information, named for its tab; its tab buttons (TabRecommended...), wired to them
-					for (int i = 0; i < d.tabInfoArray.Length; i++) d.tabInfoArray[i].name = new[] { "Recommended", "Selection", "Ticket", "Friend" }[i];
-					foreach (GachaTabButton b in d.tabButtonArray) { b.name = "Tab" + d.tabInfoArray[Array.IndexOf(d.tabButtonArray, b)].name; EventDelegate.Add(b.buttonCustom.onClick, b.OnPressButton); }
+					for (int i = 0; i < d.tabInfoArray.Length; i++)
+					{
+						d.tabInfoArray[i].name = new[] { "Recommended", "Selection", "Ticket", "Friend" }[i];
+						d.tabButtonArray[i].name = "Tab" + d.tabInfoArray[i].name;
+						EventDelegate.Add(d.tabButtonArray[i].buttonCustom.onClick, d.tabButtonArray[i].OnPressButton);
+					}
 					break;
 				case GachaTabInfo d:   // its draw buttons, named for their kind; its rate button, wired to it
 					for (int i = 0; i < d.gachaButtonArray.Length; i++) d.gachaButtonArray[i].name = ((GachaTabInfo.ButtonKind)i).ToString();
@@ -363,8 +368,7 @@ public static class PlayerHost
 				foreach (GameObject part in new[] { ((TitleController)c).m_goMainBtns, ((TitleController)c).m_goMainTop, ((TitleController)c).m_goMainNewuserTop, ((TitleController)c).m_goMainLogos })
 					part.SetActive(false);
 				// The take-over input dialog's two inputs, the ID and the password.
-				foreach (string input in new[] { "InfoDialogBase/IDInput", "InfoDialogBase/PassInput" })
-					((TitleController)c).m_TakeoverInput.transform.Find(input).GetComponent<UIInput>();
+				Parts<UIInput>(((TitleController)c).m_TakeoverInput.transform, "InfoDialogBase/IDInput", "InfoDialogBase/PassInput");
 				Download(((TitleController)c).m_downloadDisp, c, "EventOnStartDownload", "EventOnFinishDownload", "EventOnRetryDownload", "EventOnCancelDownload");
 			}),
 			("TutorialNameEntry", typeof(TutorialNameEntryController), null),
@@ -559,8 +563,10 @@ public static class PlayerHost
 			("SocketTest", typeof(SocketTestController), c =>   // its dialog's parts; its receiver and sender off until one is picked
 			{
 				Panels(c, ("", typeof(SocketTestBaseMain)));
-				foreach (string part in new[] { "DialogBaseSpr", "MessageLabel", "InputLabel", "ReceiveBtn", "SendBtn", "DecideBtn", "CancelBtn", "DecorateBtn" })
-					Part(((SceneCtrlBase)c).dialogBuilder.transform, part, part.EndsWith("Spr") ? typeof(UISprite) : part.EndsWith("Label") ? (part == "InputLabel" ? typeof(UIInput) : typeof(UILabel)) : typeof(UIButtonCustom));
+				Transform dialog = ((SceneCtrlBase)c).dialogBuilder.transform;   // (its frame from the dialog builder's own fill)
+				Part(dialog, "MessageLabel", typeof(UILabel));
+				Part(dialog, "InputLabel", typeof(UIInput));
+				Parts<UIButtonCustom>(dialog, "ReceiveBtn", "SendBtn", "DecideBtn", "CancelBtn", "DecorateBtn");
 				SocketServerMain server = ((SceneCtrlBase)c).sceneMain.GetComponent<SocketServerMain>();
 				server.enabled = false;
 				((SceneCtrlBase)c).sceneMain.GetComponent<SocketClientMain>().enabled = false;
@@ -575,7 +581,7 @@ public static class PlayerHost
 			("TexEffectTest", typeof(TexEffectTestSceneController), c =>
 			{
 				Panels(c, ("", typeof(TexEffectTestBaseMain)));
-				foreach (string texture in new[] { "BgTex", "NoiseTex" }) ((SceneCtrlBase)c).sceneMain.Find(texture).GetComponent<UITexture>();   // the picture and the noise over it
+				Parts<UITexture>(((SceneCtrlBase)c).sceneMain, "BgTex", "NoiseTex");   // the picture and the noise over it
 			}),
 			("TexDrawTest", typeof(TexDrawTestController), null),
 			("MiniDramaTest", typeof(MiniDramaTestController), c =>   // its drama's script runner, which the drama player looks for
@@ -678,8 +684,7 @@ public static class PlayerHost
 	// dialog (the summary of what was taken).
 	static void PresentBox(PresentBoxSceneController c)
 	{
-		foreach (string part in new[] { "DialogBaseSpr", "TitleBaseLabel", "MessageBaseLabel", "BtnBase", "CloseBtnBase" })
-			Part(c.dialogBuilder.transform, part, part.EndsWith("Spr") ? typeof(UISprite) : part.EndsWith("Label") ? typeof(UILabel) : typeof(UIButtonCustom));
+		Part(c.dialogBuilder.transform, "BtnBase", typeof(UIButtonCustom));   // (its frame, title, message and close from the dialog builder's own fill)
 		foreach (string node in new[] { "BgPanel", "MenuCommonDispPanel", "CardNewbiePanel", "CardListPanel" }) c.sceneMain.Find(node);
 		Transform panel = c.sceneMain.Find("PresentBoxListPanel");
 		foreach (string tab in new[] { "PresentTab", "HistoryTab" })
@@ -688,7 +693,7 @@ public static class PlayerHost
 			Part(panel, tab + "/Label", typeof(UILabel));
 			Part(panel, tab, typeof(UIButton), typeof(TabSwitchAction));
 		}
-		foreach (string label in new[] { "ReceiveAreaLabel", "HelpLabel", "PresentBadgeLabel", "NoItemInfoLabel" }) Part(panel, label, typeof(UILabel));
+		Parts<UILabel>(panel, "ReceiveAreaLabel", "HelpLabel", "PresentBadgeLabel", "NoItemInfoLabel");
 		Part(panel, "PresentBadgeSpr", typeof(UISprite));
 		Part(panel, "ReceiveAreaBtn", typeof(UIPanel));
 		Transform list = Part(panel, "ScrollListBuilderBase", typeof(UIPanel), typeof(UIScrollView));
@@ -699,7 +704,7 @@ public static class PlayerHost
 		Transform cell = builder.contents.transform;
 		Part(cell, "IconTex/LoadingIcon");
 		Part(cell, "IconTex", typeof(UITexture));
-		foreach (string label in new[] { "TitleLabel", "DetailLabel", "ReceiveLabel" }) Part(cell, label, typeof(UILabel));
+		Parts<UILabel>(cell, "TitleLabel", "DetailLabel", "ReceiveLabel");
 		Part(cell, "ReceiveBtn", typeof(UIButtonCustom));
 		Part(cell, "CheckBoxBtn", typeof(UIButton));
 		Part(cell, "CheckSpr", typeof(UISprite));
