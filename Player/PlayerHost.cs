@@ -466,13 +466,13 @@ public static class PlayerHost
 			("Backstage", typeof(BackstageController), c =>
 			{
 				// Its three doors, each with its room number, light, animation and effect, their clicks going to the
-				// panel's door handler.
+				// panel's door handler; shut (colliders off) until the panel opens them.
 				Panels(c, ("", typeof(BackstageBaseMain)));
 				BackstageBaseMain main = ((SceneCtrlBase)c).sceneMain.GetComponent<BackstageBaseMain>();
 				for (int door = 0; door < 3; door++)
 				{
 					Transform button = main.transform.Find("MainPanel/BackstageMain/Door_" + door);
-					button.GetComponent<BoxCollider>();
+					button.GetComponent<BoxCollider>().enabled = false;
 					Parts<UISprite>(button, "LightOff_" + door, "Num_" + door);
 					EventDelegate.Add(button.GetComponent<UIButton>().onClick, main.OnClickDoor);
 				}

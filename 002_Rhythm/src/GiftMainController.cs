@@ -105,6 +105,7 @@ public class GiftMainController : Base {
 				m_storyScene.LoadScript(result.result_script_file_name);
 				break;
 			case STEP.EXIT:
+				if( s_isTutorial ) MonoSingleton<RequestManager>.GetInstance().RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN008, false, true, false);   // the backstage's tutorial ends with its present
 				m_storyScene.SetEnd();
 				Application.LoadLevel("Backstage");
 				break;

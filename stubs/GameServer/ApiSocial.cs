@@ -41,10 +41,12 @@ namespace GameServer
 			playerCalls["character_data/get_character_data_theatre_talk"] = c => Talks(Int(c.args, "character_mst_id"));
 			playerCalls["backstage/update_backstage_status"] = c => Backstage(c.player);
 			playerCalls["backstage/send_present"] = SendPresent;
-			playerCalls["backstage/send_present_tutorial"] = c =>   // the backstage tutorial's present, which ends that tutorial
+			playerCalls["backstage/send_present_tutorial"] = c =>   // the backstage tutorial's present: no visit of the day, no EP (its guide says so)
 			{
+				int visits = c.player.state.giftSendNum, ep = c.player.state.emotional;
 				object result = SendPresent(c);
-				c.player.basic.tutorialMainCounter = Math.Max(c.player.basic.tutorialMainCounter, (int)PlayerData.TutorialMainID.MAIN008);
+				c.player.state.giftSendNum = visits;
+				c.player.state.emotional = ep;
 				return result;
 			};
 		}

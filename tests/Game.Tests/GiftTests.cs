@@ -141,8 +141,9 @@ public class GiftTests
 		Assert.Equal(110, Idol(idol).lovelyExpTotal);
 	}
 
-	// The first backstage visit after the main tutorial's theatre part: its guide's messages, the door knocked and
-	// entered, a present given; the tutorial's present ends it (MAIN008).
+	// The first backstage visit after the main tutorial's theatre part: a door tapped before the guide points at one
+	// stays shut; its guide's messages, the door knocked and entered, a present given, which takes no visit and no EP;
+	// the tutorial's present ends it (MAIN008), so the next visit of the session is a normal one.
 	[Fact]
 	public void TheBackstagesTutorialEndsWithItsPresent()
 	{
@@ -150,6 +151,11 @@ public class GiftTests
 		TheatreTests.Theatre();
 		int from = GameServerProcess.Lines().Length;
 		Frames.Tap("OnClickBackstage");
+		Assert.True(Frames.StepUntil(() => TitleTests.Find<BackstageBaseMain>() != null && !Requests.GetIsRequesting()));
+		Frames.Step(60);
+		Device.Line("@Door_0");
+		Frames.Step(60);
+		Assert.True(TitleTests.Find<BackstageBaseMain>().transform.Find("MainPanel/BackstageMain/Door_0/Num_0").gameObject.activeSelf);   // its room number: not opened
 		Assert.True(Frames.StepUntil(() =>
 		{
 			if (Time.frameCount % 20 == 0) Frames.Tap("OnClickTouchEventPanel");
@@ -165,9 +171,9 @@ public class GiftTests
 			Frames.Tap("TapTextArea");
 			return TitleTests.Find<BackstageBaseMain>() != null;
 		}, 60));
-		GameServerProcess.NextRun();
-		Assert.True(GameServerProcess.StepToTitle());
+		Assert.True(Answered("backstage/update_backstage_status", from, 2));
 		Assert.True(Status.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN008));
-		GiftMainController.SetTutorialEnable(false);   // a static, which a later test's GiftMain started directly reads
+		Assert.Equal((5, 300), (Status.playerState.giftSendNum, Status.playerState.emotional));
+		Assert.Contains("(present 1 to ", Visit("GiftItem0"));   // no tutorial again: the door's idol talks
 	}
 }
