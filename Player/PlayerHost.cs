@@ -51,8 +51,20 @@ public static class PlayerHost
 				case MaskLayerCtrl d:   // its hole and the four panels around it, in that order
 					Parts<UITexture>(d.transform, "Mask", "Up", "Down", "Left", "Right");
 					break;
-				case TheaterMain d:   // its fruits' and its visitors' pulse (TweenParam 0 and 1), at rest
-					for (int i = 0; i < 2; i++) d.gameObject.AddComponent<TweenParam>().enabled = false;
+				case TheaterMain d:   // its fruits' and its visitors' pulse (TweenParam 0 and 1), at rest at full size; its collider
+					// over the screen (the base a fruit is dragged over); its UI camera three up, NGUI's (orthographic, the
+					// scene's main, a unit a screen pixel), by which it and DragHitFruit read a touch
+					for (int i = 0; i < 2; i++)
+					{
+						TweenParam pulse = Tween<TweenParam>(d.transform, 0);
+						pulse.from = pulse.to = Vector3.one;
+						pulse.Sample(1f, false);
+					}
+					d.GetComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
+					Camera ui = d.transform.parent.parent.parent.GetComponent<Camera>();
+					ui.tag = "MainCamera";
+					ui.orthographic = true;
+					ui.orthographicSize = Screen.height / 2f;
 					break;
 				case CharaProfileMainBaseMain d:   // its cast view, the controller's (hidden until a cast is viewed), whose page is this; the picture's and name plate's slides
 					UnityEngine.Object.Destroy(d.CastViewBase);
@@ -315,16 +327,41 @@ public static class PlayerHost
 		foreach (string path in paths) at.Find(path).GetComponent<T>();
 	}
 
-	// A theatre floor's three visitor lines of ten chairs, each chair with its visitor (chair_0 to chair_29).
+	// A theatre floor's three visitor lines of ten chairs (chair_0 to chair_29), each line 130 below the one before and
+	// half a chair aside; each chair with its visitor (an 80x100 box, its hit, idle and pop scales: tween groups 1-3) and
+	// its fruit, hidden until borne, 130 above it (a 60x60 box, its show and hide fade: tween group 3).
 	static GameObject[] VisitorLines(Transform floor)
 	{
 		var lines = new GameObject[3];
 		for (int line = 0; line < lines.Length; line++)
 		{
 			lines[line] = floor.Find("VisitorLine" + line).gameObject;
-			for (int chair = line * 10; chair < line * 10 + 10; chair++) Parts<VisitorMain>(lines[line].transform, "chair_" + chair + "/Visitor_" + chair);
+			lines[line].transform.localPosition = new Vector3(line % 2 * 55f, line * -130f, 0f);
+			for (int chair = line * 10; chair < line * 10 + 10; chair++)
+			{
+				Transform seat = lines[line].transform.Find("chair_" + chair);
+				seat.localPosition = new Vector3((chair % 10 - 4.5f) * 110f, 0f, 0f);
+				Transform visitor = seat.Find("Visitor_" + chair);
+				visitor.GetComponent<BoxCollider2D>().size = new Vector2(80f, 100f);
+				for (int group = 1; group <= 3; group++) Tween<TweenScale>(visitor, group);
+				visitor.GetComponent<VisitorMain>();
+				Transform fruit = visitor.Find("Fruit");
+				fruit.localPosition = new Vector3(0f, 130f, 0f);
+				fruit.GetComponent<BoxCollider2D>().size = new Vector2(60f, 60f);
+				Tween<TweenAlpha>(fruit, 3);
+				fruit.gameObject.SetActive(false);
+			}
 		}
 		return lines;
+	}
+
+	// A prefab's tween of a group, at rest.
+	static T Tween<T>(Transform at, int group) where T : UITweener
+	{
+		T tween = at.gameObject.AddComponent<T>();
+		tween.tweenGroup = group;
+		tween.enabled = false;
+		return tween;
 	}
 
 	// The prefab's n parts of a kind under at, named name0, name1…
@@ -546,10 +583,12 @@ public static class PlayerHost
 			("Theatre", typeof(TheatreController), c =>
 			{
 				// Under its UI camera (TheaterMain finds it three up); its layout and backstage panels hidden until it
-				// shows them; its floor's three visitor lines of ten chairs, each chair with its visitor; the twelve
-				// interiors' textures; the layout's tabs.
+				// shows them, as its dialog and its common menu's menu and bingo dialogs; its floor's three visitor lines of
+				// ten chairs, each chair with its visitor; the twelve interiors' textures; the layout's tabs.
 				TheatreController t = (TheatreController)c;
 				c.transform.parent = GameObject.Find("Camera").transform;
+				foreach (string dialog in new[] { "CmnDialogPanel/CmnDialog", "MenuCommonDisp/MenuDialog", "MenuCommonDisp/BingoCheckDialog" })
+					t.m_menuPanel.Find(dialog).gameObject.SetActive(false);
 				t.m_menuPanel.Find("TheaterLayoutMain").gameObject.SetActive(false);
 				t.m_menuPanel.Find("TheaterBackstageMain").gameObject.SetActive(false);
 				t.m_menuPanel.Find("TheaterBackstageMain").GetComponent<BackstageMain>();

@@ -37,6 +37,7 @@ namespace GameServer
 			playerCalls["theatre_visitor/get_spectator_list"] = c => new Hashtable { [nameof(UserStatus.visitorList)] = Spectators(c.player) };
 			playerCalls["theatre_visitor/update_spectator_list"] = c => new Hashtable { [nameof(UserStatus.visitorList)] = Spectators(c.player) };
 			playerCalls["theatre_visitor/harvest_spectator_list"] = Harvest;
+			playerCalls["backstage/is_new_present"] = c => false;   // asked at a harvest's end: the seats bear no presents
 			playerCalls["theatre_friend/get_visitor_list"] = TheatreVisitors;
 			playerCalls["theatre_friend/visit_friend_theatre"] = VisitFriendTheatre;
 			playerCalls["theatre_avatar/get_friend_avatar_list"] = c => Avatars(FriendOfCall(c, "friend_id"));
@@ -161,7 +162,8 @@ namespace GameServer
 			Player p = c.player;
 			int now = Now(), got = 0;
 			MasterData.UserDataLv lv = Level(p.state.level);
-			foreach (int index in (c.args["index_list"] as ArrayList ?? new ArrayList()).Cast<object>().Select(Convert.ToInt32).Where(i => i >= 1 && i <= TheatreSeats).Distinct())
+			List<int> seats = (c.args["index_list"] as ArrayList ?? new ArrayList()).Cast<object>().Select(Convert.ToInt32).ToList();
+			foreach (int index in seats.Where(i => i >= 1 && i <= TheatreSeats).Distinct())
 			{
 				while (p.harvestTimes.Count < index) p.harvestTimes.Add(0);
 				if (p.harvestTimes[index - 1] + HarvestSeconds > now) continue;
@@ -169,7 +171,7 @@ namespace GameServer
 				got += HarvestEmotional;
 			}
 			p.state.emotional = Math.Min(p.state.emotional + got, lv != null && lv.emotional_max > 0 ? Math.Max(lv.emotional_max, p.state.emotional) : int.MaxValue);
-			c.note = "EP +" + got + " -> " + p.state.emotional;
+			c.note = "seats " + string.Join(",", seats) + ": EP +" + got + " -> " + p.state.emotional;
 			return true;
 		}
 

@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine (not rebuilt): colliders keep their settings; there is no physics world, so every
-// query (raycast, overlap) finds nothing.
+// Stand-in for the Unity engine (not rebuilt): colliders keep their settings; there is no physics world, so a 3D
+// query finds nothing, and a 2D query answers from the active 2D colliders at its point, in the order they were made
+// (as NGUI's colliders are hit), a single raycast meeting the last made of them (a child's, over its parent's).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -51,6 +53,8 @@ namespace UnityEngine
 
 	public struct RaycastHit2D
 	{
+		public RaycastHit2D(Collider2D collider) { this.collider = collider; }
+
 		public Collider2D collider { get; }
 		public Transform transform => collider != null ? collider.transform : null;
 
@@ -68,9 +72,10 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public static Collider2D OverlapPoint(Vector2 point) => null;
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default(RaycastHit2D);
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) => new RaycastHit2D[0];
+		static IEnumerable<Collider2D> At(Vector2 point) => Object.FindObjectsOfType<Collider2D>().Where(c => c.OverlapPoint(point));
+		public static Collider2D OverlapPoint(Vector2 point) => At(point).FirstOrDefault();
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => new RaycastHit2D(At(origin).LastOrDefault());
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) => At(origin).Select(c => new RaycastHit2D(c)).ToArray();
 	}
 
 	// Layer names are project settings, which are not part of the source: Unity's built-in layers keep their

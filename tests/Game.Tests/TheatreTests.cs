@@ -1,6 +1,7 @@
 // J39 the theatre and J40 a friend's theatre, from Home by the Player's taps, against the server stand-in: the
 // theatre shows its layout and its seats (friends, then other players), an avatar the player lacks is bought for its
-// emotional points; a friend's theatre is visited from the theatre's friend list and cheered with a stamp.
+// emotional points, its fruits are harvested by a drag; a friend's theatre is visited from the theatre's friend list
+// and cheered with a stamp.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -51,6 +52,23 @@ public class TheatreTests
 		Frames.Tap("OnClickPositive");
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("theatre_avatar/change_avatar_deck", from).Length == 1 && Status.playerState.emotional == 200));
 		Assert.EndsWith("(stage 1002, wall 2001, floor 3001, chair 4001, bought 1002 for EP 100)", GameServerProcess.Calls("theatre_avatar/change_avatar_deck", from)[0]);
+	}
+
+	// The fruits of the first three seats, harvested by one drag across them: their seats sent, their points stored.
+	[Fact]
+	public void FruitsDraggedAcrossAreHarvested()
+	{
+		StoryMainTests.Home(1);
+		Theatre();
+		Assert.True(Frames.StepUntil(() => Object.FindObjectsOfType<FruitMain>().Length == 30 && AssetbundleLoader.getInstance().isLoaded("theatre_star_common"), 10));
+		int from = GameServerProcess.Lines().Length, ep = Status.playerState.emotional;
+		foreach (string line in new[] { "press Visitor_0/Fruit", "drag 110 0", "drag 110 0", "release" })
+		{
+			TutorialChainTests.Post(line);
+			Frames.Step(5);
+		}
+		Assert.True(Answered("theatre_visitor/harvest_spectator_list", from));
+		Assert.EndsWith("(seats 1,2,3: EP +30 -> " + (ep + 30) + ")", GameServerProcess.Calls("theatre_visitor/harvest_spectator_list", from)[0]);
 	}
 
 	// J40: Bob, Alice's friend, goes from his theatre's friend list to hers, where his cheer leaves its stamp and

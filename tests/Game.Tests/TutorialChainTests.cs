@@ -9,7 +9,7 @@ using Step = PlayerData.TutorialMainID;
 
 public class TutorialChainTests
 {
-	static void Post(string line) { Host.Post(() => Device.Line(line)); }
+	internal static void Post(string line) { Host.Post(() => Device.Line(line)); }
 
 	static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
