@@ -3,7 +3,7 @@
 // picks the Nth (from 0) of several.
 //   Method [ARG]        the button's handler, on every shown object that has it public; ARG, for a handler without a
 //                       parameter, names the button pressed (a path under that object), which a hidden or switched-off
-//                       button ignores
+//                       button ignores, as does a place the scene lacks (the path but the button); none pressed, it says so
 //   @PATH [Method [ARG]] NGUI's click on that object (press, release, OnClick), or one handler of it, of any access
 //   type PATH [TEXT]    the text typed into that input, then the keyboard's enter (its onSubmit)
 //   press [PATH]        the finger down on that object (or the screen's centre); drag DX DY: moved by so many
@@ -86,14 +86,20 @@ public static class Device
 		GameObject[] targets = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
 			.Where(mb => Methods(mb, word[0], false).Any()).Select(mb => mb.gameObject).Distinct().ToArray();
 		if (targets.Length == 0) Debug.LogError("tap " + word[0] + ": no object of the open scene has it");
+		bool pressed = false;
 		foreach (GameObject go in targets)
 		{
-			// ARG, for a handler without a parameter, is the button pressed: a path under its object.
+			// ARG, for a handler without a parameter, is the button pressed: a path under its object, in a place (all the
+			// path but the button) that the scene holds.
 			bool named = rest != null && go.GetComponents<MonoBehaviour>().SelectMany(mb => Methods(mb, word[0], false)).All(m => m.GetParameters().Length == 0);
-			GameObject button = named ? go.transform.Find(rest)?.gameObject : go;
+			int cut = rest?.LastIndexOf('/') ?? -1;
+			Transform place = cut < 0 ? go.transform : go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => PathOf(t) == PathOf(go.transform) + "/" + rest.Substring(0, cut));
+			GameObject button = named ? place?.Find(rest.Substring(cut + 1))?.gameObject : go;
 			if (button == null || !button.activeInHierarchy) continue;
 			Press(go, button, word[0], named ? null : rest, false);
+			pressed = true;
 		}
+		if (targets.Length > 0 && !pressed) Debug.LogError("tap " + line.Trim() + ": nothing shown there");
 	}
 
 	// The shown object whose path ends with PATH ("#N": the Nth of those); none, with a line saying why, else.

@@ -16,8 +16,8 @@ public static class PlayerHost
 		{
 			switch (c)
 			{
-				case SystemDialogBase d:
-					Ends(d.m_tweenScale ?? d.transform.Find("DialogPanel/InfoDialogBase").GetComponent<TweenScale>(), d.OnFinishedTween);
+				case SystemDialogBase d:   // its scale on its base (DialogPanel/InfoDialogBase), which holds its buttons
+					Ends(d.m_tweenScale = d.transform.Find("DialogPanel/InfoDialogBase").GetComponent<TweenScale>(), d.OnFinishedTween);
 					d.gameObject.SetActive(false);
 					break;
 				case CommonDialogCtrl d: d.gameObject.SetActive(false); break;
@@ -62,15 +62,14 @@ public static class PlayerHost
 					d.controller.m_castView.CharaProfileMain = d.gameObject;
 					Slides(d.transform.Find("CharaFrame/CharaTex").gameObject);
 					Slides(d.transform.Find("CharaFrame/NamePlate").gameObject);
-					// its page scroller: a page (with its profile, which takes the touch) for each of the seven characters, side by side
-					ScrollViewLoopCtrl pages = d.transform.Find("ProfileInfoFrame/ScrollPanel").GetComponent<ScrollViewLoopCtrl>();
-					pages.cellWidth = 800f;
-					for (int i = 0; i < 7; i++)
-					{
-						Transform page = pages.transform.Find("ContainsBase_" + i);
-						page.GetComponent<ScrollViewContainsBase>().transform.localPosition = new Vector3(i * pages.cellWidth, 0f, 0f);
-						page.Find("CharaProfileStatusFrame_" + i).GetComponent<ScrollViewContains>().gameObject.AddComponent<BoxCollider>();
-					}
+					Pages(d.transform.Find("ProfileInfoFrame/ScrollPanel"), "ContainsBase_", "CharaProfileStatusFrame_");   // its profiles
+					break;
+				case TutorialCastSelectMainBaseMain d:   // the first cast's select view and its profiles, a page a cast in each
+					Pages(d.transform.Find("SelectBase/ScrollPanel"), "ContaintsBase", "Containts");
+					Pages(d.transform.Find("TutorialCastDetail/ScrollPanel"), "ContaintsBase", "Containts");
+					break;
+				case ThumbnailFrameMain d:   // the album's column: its three thumbnails hidden until an owned card's is loaded
+					for (int i = 0; i < 3; i++) d.transform.Find("Thumbnail_" + i).gameObject.SetActive(false);
 					break;
 				case ShopInfoDialogCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
 				case ShopInfoPanelCtrl d: Ends(d.GetComponent<TweenScale>(), d.OnFinishedScale); break;
@@ -196,6 +195,7 @@ public static class PlayerHost
 					d.TabButtonMng.m_tabSwitchActionList.AddRange(Parts<TabSwitchAction>(d.TabButtonMng.transform, "Tab", 3));
 					d.TabButtonMng.m_firstSelectIndex = -1;
 					break;
+				case CardDetailDispTestBaseMain d: d.cardDetailDisp.gameObject.SetActive(false); break;   // its card detail is a prefab, not shown
 				case CardDispMulti d:   // the card detail it is part of
 					CardDetailDisp[] detail = d.transform.parent.GetComponents<CardDetailDisp>();
 					if (detail.Length == 0 || d.m_cardDetailDisp == detail[0]) break;
@@ -313,6 +313,20 @@ public static class PlayerHost
 	static void Parts<T>(Transform at, params string[] paths) where T : Component
 	{
 		foreach (string path in paths) at.Find(path).GetComponent<T>();
+	}
+
+	// A page scroller (ScrollViewLoopCtrl): a page for each of the seven characters, side by side, each holding its
+	// contents, which take the touch.
+	static void Pages(Transform scroller, string page, string contents)
+	{
+		ScrollViewLoopCtrl pages = scroller.GetComponent<ScrollViewLoopCtrl>();
+		pages.cellWidth = 800f;
+		for (int i = 0; i < 7; i++)
+		{
+			Transform at = pages.transform.Find(page + i);
+			at.GetComponent<ScrollViewContainsBase>().transform.localPosition = new Vector3(i * pages.cellWidth, 0f, 0f);
+			at.Find(contents + i).GetComponent<ScrollViewContains>().gameObject.AddComponent<BoxCollider>();
+		}
 	}
 
 	// A theatre floor's three visitor lines of ten chairs, each chair with its visitor (chair_0 to chair_29).

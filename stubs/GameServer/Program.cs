@@ -63,9 +63,10 @@ namespace GameServer
 		static bool maintenance;
 
 		// The web pages the game opens in its web view, by the start of their path, and their files in the contents
-		// folder: the terms, Home's news and the help's credits (a path ends with the session, "news_info/index/a?sid=…").
+		// folder: the terms, Home's news, the help's transaction-law page and credits (a path ends with the session,
+		// "news_info/index/a?sid=…").
 		static readonly (string path, string file)[] pages = { ("/sp/rule/", "web/rule.html"), ("/symfony/web/app.php/news_info/index/", "web/news.html"),
-			("/symfony/web/app.php/simple_web/credit/", "web/credit.html") };
+			("/sp/transaction/", "web/transaction.html"), ("/symfony/web/app.php/simple_web/credit/", "web/credit.html") };
 
 		static string Setting(string[] args, string flag, string env, string fallback)
 		{

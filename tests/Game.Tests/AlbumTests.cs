@@ -20,7 +20,7 @@ public class AlbumTests
 		Frames.Tap("OnClickCast");
 		Assert.True(Frames.StepUntil(() => Find<ThumbnailBaseMain>() != null));
 		Frames.Step(30);
-		Assert.Equal("10/12", Device.Find("CompBase/NumLabel").GetComponent<UILabel>().text);   // 7 starters and the box's 3 of the 12
+		Assert.Equal("10/13", Device.Find("CompBase/NumLabel").GetComponent<UILabel>().text);   // 7 starters and the box's 3 of the 13
 		Assert.True(Device.Find("ThumbnailPanel/0/Thumbnail_0") != null);
 
 		Frames.Tap("OnValueChangeSortButton");   // by rarity

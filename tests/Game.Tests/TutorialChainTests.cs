@@ -53,6 +53,23 @@ public class TutorialChainTests
 		Assert.Single(GameServerProcess.Calls("card_deck/create_starter", from));
 	}
 
+	// The first cast is the one turned to: the second page's, character 2, leads the starter deck.
+	[Fact]
+	public void FirstCastIsTheOneTurnedTo()
+	{
+		PlayerAt(Step.MAIN004);
+		Assert.True(TapToStart(typeof(TutorialCastSelectController)));
+		int from = GameServerProcess.Lines().Length;
+		Assert.True(Frames.StepUntil(() => Find<TutorialCastSelectMainBaseMain>()?.gameObject.activeInHierarchy == true));
+		Frames.Tap("OnClickPageScrollNext");
+		Frames.Step(60);
+		Frames.Tap("OnClickCastSelectDecide");
+		Frames.Answer();
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/set_leader_char", from).Length == 1, 30));
+		Assert.Contains("(character 2)", GameServerProcess.Calls("user_data/set_leader_char", from)[0]);
+		Assert.Single(GameServerProcess.Calls("card_deck/create_starter", from));
+	}
+
 	// The guide's messages move on by a press on the screen (Input's button down), and the guide then lets the
 	// difficulty be changed.
 	[Fact]
