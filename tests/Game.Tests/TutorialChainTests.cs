@@ -65,9 +65,9 @@ public class TutorialChainTests
 		Frames.Step(60);
 		Frames.Tap("OnClickCastSelectDecide");
 		Frames.Answer();
-		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/set_leader_char", from).Length == 1, 30));
+		// both calls, answered in either order
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/set_leader_char", from).Length == 1 && GameServerProcess.Calls("card_deck/create_starter", from).Length == 1, 30));
 		Assert.Contains("(character 2)", GameServerProcess.Calls("user_data/set_leader_char", from)[0]);
-		Assert.Single(GameServerProcess.Calls("card_deck/create_starter", from));
 	}
 
 	// The guide's messages move on by a press on the screen (Input's button down), and the guide then lets the
