@@ -106,7 +106,7 @@ namespace UnityEngine
 				}
 
 				MonoBehaviour[] list = s_Behaviours.ToArray();
-				foreach (MonoBehaviour mb in list)
+				foreach (MonoBehaviour mb in System.Linq.Enumerable.OrderBy(list, b => b.m_EnableOrder))   // as first enabled
 				{
 					if (!mb.m_EnableCalled || mb.m_Destroyed || mb.m_Started) continue;
 					mb.m_Started = true;
@@ -252,6 +252,7 @@ namespace UnityEngine
 		// ---------- components and their life cycle ----------
 
 		static bool s_Deferring;
+		static int s_Enables;
 		static readonly List<MonoBehaviour> s_Deferred = new List<MonoBehaviour>();
 
 		internal static Component AddComponent(GameObject go, Type type)
@@ -289,6 +290,7 @@ namespace UnityEngine
 			if (mb.m_Enabled && !mb.m_EnableCalled)
 			{
 				mb.m_EnableCalled = true;
+				if (mb.m_EnableOrder == 0) mb.m_EnableOrder = ++s_Enables;
 				CallMessage(mb, "OnEnable");
 			}
 		}

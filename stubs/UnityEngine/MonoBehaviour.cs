@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal bool m_Awoken;        // Awake has run
 		internal bool m_EnableCalled;  // OnEnable has run and OnDisable not since
 		internal bool m_Started;       // Start has run
+		internal int m_EnableOrder;    // when OnEnable first ran (1, 2…): the order of Start, as Unity queues it
 
 		// ---- coroutines ----
 

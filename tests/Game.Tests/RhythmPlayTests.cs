@@ -42,8 +42,14 @@ public class RhythmPlayTests
 	static void SongSelect()
 	{
 		CardFlow.StarterCastIn("Home", "home_scene/index");
+		System.IO.TextWriter console = System.Console.Out;
+		var log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
 		Frames.Tap("OnClickMusicSel");
-		SelRhythmMusicalController list = Listed();
+		SelRhythmMusicalController list;
+		try { list = Listed(); }
+		finally { System.Console.SetOut(console); }
+		Assert.DoesNotContain("Exception: ", log.ToString());   // none as it opens (its footer's badge check among them)
 		Frames.Tap("OnClickDownloadButton");
 		Answer("m_cmnDialog", 1);
 		Assert.True(Frames.StepUntil(() => Find<DownloadDispMain>()?.m_loadStartWindow.gameObject.activeInHierarchy == true));
