@@ -62,6 +62,7 @@ public class HomeTests
 		var voice = (CriAtomSource)typeof(AdxSoundManager).GetField("m_criAtomSourceVoice", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdxSoundManager.GetInstance());
 		Assert.True(Frames.StepUntil(() => voice.status == CriAtomSource.Status.Playing));
 		Assert.Equal("SystemVoice000", voice.cueSheet);
+		Assert.NotNull(CriAtom.GetCueSheet("CollaboVoice"));   // the collabo voices' sheet, read from the same download
 	}
 
 	// J21: Home's present button opens the present box, which lists the day's login bonus waiting there.
