@@ -92,9 +92,14 @@ public static class Device
 			// ARG, for a handler without a parameter, is the button pressed: a path under its object, in a place (all the
 			// path but the button) that the scene holds.
 			bool named = rest != null && go.GetComponents<MonoBehaviour>().SelectMany(mb => Methods(mb, word[0], false)).All(m => m.GetParameters().Length == 0);
-			int cut = rest?.LastIndexOf('/') ?? -1;
-			Transform place = cut < 0 ? go.transform : go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => PathOf(t) == PathOf(go.transform) + "/" + rest.Substring(0, cut));
-			GameObject button = named ? place?.Find(rest.Substring(cut + 1))?.gameObject : go;
+			GameObject button = go;
+			if (named)
+			{
+				int cut = rest.LastIndexOf('/');
+				Transform place = go.transform;
+				if (cut >= 0) foreach (string part in rest.Substring(0, cut).Split('/')) place = place?.Cast<Transform>().FirstOrDefault(t => t.name == part);
+				button = place?.Find(rest.Substring(cut + 1))?.gameObject;
+			}
 			if (button == null || !button.activeInHierarchy) continue;
 			Press(go, button, word[0], named ? null : rest, false);
 			pressed = true;

@@ -37,11 +37,9 @@ public static class PlayerHost
 				case FadeCtrl2 d:   // its fade in (group 0, to clear) and out (group 1, to black), at rest
 					for (int group = 0; group < 2; group++)
 					{
-						TweenAlpha fade = d.gameObject.AddComponent<TweenAlpha>();
-						fade.tweenGroup = group;
+						TweenAlpha fade = Tween<TweenAlpha>(d.transform, group);
 						fade.from = 1 - group;
 						fade.to = group;
-						fade.enabled = false;
 					}
 					break;
 				case GachaAnimeBase d when d.controller.transform.parent == d.transform:   // the tutorial's draw: no gacha scene's controller, hidden until drawn
@@ -88,9 +86,7 @@ public static class PlayerHost
 				case MenuCommonDisp d:   // its jewel shop, hidden until opened; its back button's press animation (tween group 1), at rest
 					d.transform.Find("ShopDialog").gameObject.SetActive(false);
 					d.transform.Find("ShopDialog").GetComponent<ShopDialogCtrl>();
-					TweenPosition press = d.transform.Find("LeftAnchor/BtnReturnBase/ButtonReturn").gameObject.AddComponent<TweenPosition>();
-					press.tweenGroup = 1;
-					press.enabled = false;
+					Tween<TweenPosition>(d.transform.Find("LeftAnchor/BtnReturnBase/ButtonReturn"), 1);
 					// its menu dialog's entries for the profile, the trophies and the items, each leading to its scene
 					foreach (var (button, level) in new[] { ("BtnCharaProfile", MenuCommonDisp.LEVEL_ID.CHARA_PROFILE), ("BtnTrophy", MenuCommonDisp.LEVEL_ID.TROPHY), ("BtnItemSelect", MenuCommonDisp.LEVEL_ID.ITEM_SELECT) })
 						EventDelegate.Add(d.transform.Find("MenuDialog/MenuDialogBase/" + button).GetComponent<UIButtonCustom>().onClick, () => d.FadeToLoadLevel(level));
@@ -389,12 +385,7 @@ public static class PlayerHost
 	// An object's two slides (tween groups 0 and 1) as the prefabs hold them, at rest.
 	static void Slides(GameObject g)
 	{
-		for (int group = g.GetComponents<TweenPosition>().Length; group < 2; group++)
-		{
-			TweenPosition slide = g.AddComponent<TweenPosition>();
-			slide.tweenGroup = group;
-			slide.enabled = false;
-		}
+		for (int group = g.GetComponents<TweenPosition>().Length; group < 2; group++) Tween<TweenPosition>(g.transform, group);
 	}
 
 	static void Ends(UITweener tween, EventDelegate.Callback handler)

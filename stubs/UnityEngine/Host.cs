@@ -106,7 +106,7 @@ namespace UnityEngine
 				}
 
 				MonoBehaviour[] list = s_Behaviours.ToArray();
-				foreach (MonoBehaviour mb in System.Linq.Enumerable.OrderBy(list, b => b.m_EnableOrder))   // as first enabled
+				foreach (MonoBehaviour mb in System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Where(list, b => !b.m_Started), b => b.m_EnableOrder))   // those not started, as first enabled
 				{
 					if (!mb.m_EnableCalled || mb.m_Destroyed || mb.m_Started) continue;
 					mb.m_Started = true;
