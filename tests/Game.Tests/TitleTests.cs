@@ -118,9 +118,10 @@ public class TitleTests
 	public void DateChangeInSongSelectLeadsHome()
 	{
 		HomeTests.NewPlayerHome();
-		Assert.True(Frames.StepUntil(() => !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		long loggedIn = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		Assert.True(Frames.StepUntil(() => DateTimeOffset.UtcNow.ToUnixTimeSeconds() > loggedIn));   // a second later than the login
+		// Home's last call, its banners, answered before the server stops
+		Assert.True(Frames.StepUntil(() => Singleton<UserStatus>.GetInstance().bannerList != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		using (GameServerProcess.Restarted("--date-change", DateTimeOffset.UtcNow.ToOffset(TimeSpan.FromHours(8)).ToString("HH:mm:ss")))
 		{
 			Frames.Tap("OnClickMusicSel");
