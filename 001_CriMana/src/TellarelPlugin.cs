@@ -36,6 +36,7 @@ public class TellarelPlugin : MonoBehaviour {
             gameId, gameKey, publicKey, isShowDebugLog});
 
         callonCreate();
+        m_isInit = true;
     }
 
     public void callonCreate()
