@@ -417,6 +417,7 @@ public class ProfilePlaneBaseMain : MonoBehaviour
 			// tab directly.
 			m_bgTr.gameObject.SetActive(true);
 			m_inviteBgTex.gameObject.SetActive(false);
+			ShowTitleEditIfAgreed();
 			m_inviteTab.SwitchOff();
 			m_infoMode = INFO_MODE.PROFILE;
 			m_dispProfileInfo.gameObject.SetActive(true);
