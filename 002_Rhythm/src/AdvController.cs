@@ -79,6 +79,9 @@ public class AdvController : Base {
 	void		OnEnable()
 	{
 		m_step = STEP.DATA_REQ;
+		m_stepHis = STEP.NO;
+		m_advStep = 0;
+		m_advStepHis = -1;
 	}
 
 	// Update is called once per frame
