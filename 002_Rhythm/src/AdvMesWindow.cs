@@ -153,9 +153,10 @@ public class AdvMesWindow : MenuBase {
                 m_mesDispLoc++;
 					// []で囲まれた部分は色データ
 					if(m_message.Length > m_mesDispLoc && m_message[m_mesDispLoc] == '[') {
-						// A '[' skips 8 characters at once, so a color tag of that fixed length is
-						// never shown half written. Tags of any other length break this count.
-						m_mesDispLoc += 8;
+						// A '[' skips to just past its closing ']', so a color tag is never shown
+						// half written, whatever its length.
+						int close = m_message.IndexOf(']', m_mesDispLoc);
+						m_mesDispLoc = (close >= 0) ? close + 1 : Mathf.Min(m_mesDispLoc + 8, m_message.Length);
 					}
                 m_mesStr.text = m_message.Substring(0, m_mesDispLoc);
                 m_mesDispTime = Time.realtimeSinceStartup;

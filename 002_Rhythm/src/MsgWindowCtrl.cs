@@ -125,7 +125,8 @@ public class MsgWindowCtrl : MonoBehaviour
                 m_mesDispLoc++;
                 if(m_message.Length > m_mesDispLoc &&
                     m_message[m_mesDispLoc-1] == '['){
-                        m_mesDispLoc+=8;
+                        int close = m_message.IndexOf(']', m_mesDispLoc);
+                        m_mesDispLoc = (close >= 0) ? close + 1 : m_mesDispLoc + 8;
                         if(m_mesDispLoc > m_message.Length){
                             m_mesDispLoc = m_message.Length;
                         }
