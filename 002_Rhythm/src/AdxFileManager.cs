@@ -737,6 +737,7 @@ public class AdxFileManager : MonoBehaviour {
 	{
 		GetInstance(true).UnbindCpkAll();
 		GetInstance(true).FinishInstallCpkFileAll();
+		GetInstance(true).existCpkList.Clear();
 
 		var files = Directory.GetFiles(CriWare.installTargetPath, "*.cpk");
 		foreach(var file in files)
