@@ -90,7 +90,8 @@ public class AppLogGUI : MonoBehaviour {
 		case AppLog.TYPE.ERROR:   GUI.skin.button.normal.textColor = Color.red;    break;
 		}
 
-		if( GUI.Button(new Rect(0,0,Screen.width,Screen.height*0.95f), (string)Singleton<AppLog>.GetInstance().LogList[ m_detailNo ].log) ) {
+		string detail = Singleton<AppLog>.GetInstance().LogList[ m_detailNo ].log as string;   if( detail == null ) detail = "no message";
+		if( GUI.Button(new Rect(0,0,Screen.width,Screen.height*0.95f), detail) ) {
 			m_logMode = LOG_MODE.LIST;
 		}
 
@@ -98,7 +99,7 @@ public class AppLogGUI : MonoBehaviour {
 		if (GUI.Button (new Rect (0, Screen.height * 0.95f, Screen.width, Screen.height * 0.05f), "Send Mail")) {
 			var to = "bugreport@studio.example";
 			var subject = "Bug Report from AppLog";
-			var body = (string)Singleton<AppLog>.GetInstance().LogList [m_detailNo].log;
+			var body = detail;
 			// The body is percent-encoded so that line breaks and symbols in the log survive
 			// inside the mailto URL.
 			body = System.Uri.EscapeDataString (body);
