@@ -145,7 +145,10 @@ public class AssetbundleLoader : MonoBehaviour
 			LogDebug (string.Format("AssetBundle Load Error. [{0}]", file));
 			yield return new WaitForSeconds (5.0f);
 			loading.Remove (file);
-			Load(file, callback);
+			Load(file, cblist.Count > 0 ? cblist[0] : null);
+			for (int i = 1; i < cblist.Count; i++) {
+				Load(file, cblist[i]);
+			}
 		}
 	}
     void Start()
