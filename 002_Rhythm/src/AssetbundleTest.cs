@@ -231,7 +231,9 @@ public class AssetbundleTest : MonoBehaviour
 						loaded = true;
 					} catch (Exception e) {
 						LogError(string.Format("{0} [{1}]", e.Message, url));
-						w.assetBundle.Unload (false);
+						if (w.assetBundle != null) {
+							w.assetBundle.Unload (false);
+						}
 						w.Dispose ();
 						err_msg = e.Message;
 					}
