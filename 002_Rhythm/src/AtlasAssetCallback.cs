@@ -40,7 +40,7 @@ public class AtlasAssetCallback : AssetCallBackBase
 		{
 			Dorbetor.Log.e("AtlasAssetCallBack : null.");
 		}
-		if (this.m_sprite != null)
+		if (this.m_sprite != null && obj_ != null)
 		{
 			GameObject gameObject = (GameObject)obj_;
 			UIAtlas safeComponent = gameObject.GetSafeComponent<UIAtlas>();
