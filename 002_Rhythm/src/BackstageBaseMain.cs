@@ -554,6 +554,7 @@ public class BackstageBaseMain : SystemCtrlBase
 			if( text_[m_msgCnt] == '[' )
 			{
 				MsgScriptWork( tgtId_, text_, ref disp );
+				continue;
 			}
 			disp += text_[m_msgCnt];
 
