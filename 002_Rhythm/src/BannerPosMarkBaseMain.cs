@@ -30,6 +30,13 @@ public class BannerPosMarkBaseMain : SystemCtrlBase
 		}
 
 		m_pageNum = pageNum_;
+		if(m_sprList != null)
+		{
+			foreach(UISprite spr in m_sprList)
+			{
+				if(spr != null) Destroy(spr.gameObject);
+			}
+		}
 		m_sprList = new UISprite[m_pageNum];
 		for(int i = 0;i < m_pageNum;i++)
 		{
@@ -56,6 +63,7 @@ public class BannerPosMarkBaseMain : SystemCtrlBase
 			m_sprList[i] = clone.transform.GetSafeComponent<UISprite>();
 		}
 		// Page 0 is marked active after every setup.
+		m_nowActive = -1;
 		SetActiveMark(0);
 	}
 
