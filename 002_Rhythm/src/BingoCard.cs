@@ -117,6 +117,7 @@ public class BingoCard : MonoBehaviour {
 			BingoCardButton button = buttonObj.GetComponent<BingoCardButton>();
 			button.Initialize( data, this, bingoCardData );
 			statusList.Add( data );
+			buttonList.Add( button );
 			//ビンゴデータの左上1列目をデフォルト選択する
 			if( data.index_line == 1 && data.index_column == 1 ){
 				GameObject infoBase = this.gameObject.transform.FindChild( "InfoBase" ).gameObject;
@@ -136,8 +137,6 @@ public class BingoCard : MonoBehaviour {
 			GameObject rewardObj = lineRewardTableObj.transform.FindChild( "LineType" + data.index_type.ToString() + "_Index" + data.index.ToString() ).gameObject;
 			BingoCardLineRewardButton reward = rewardObj.GetComponent<BingoCardLineRewardButton>();
 			reward.Initialize( data, this, bingoCardData );
-			// Line rewards are stored here, but the squares are never added to buttonList. Lookups
-			// by square therefore search only what buttonList already holds.
 			rewardList.Add( reward );
 		});
 	}
