@@ -53,13 +53,16 @@ public class BingoCardPanel : MonoBehaviour
         this.bingoCardInfo = _bingoCardInfo;
         this.parentObject = _parent;
 
-        // Find returns null when no user data has this manager id, and the InfoId read below would
-        // then throw.
+        // Find returns null when no user data has this manager id; the card is then not built and
+        // the banner stays disabled.
         this.bingoCardData = UserStatus.GetInstance().BingoCardManager.bingoCardData.Find(data => data.manager_mst_id == bingoCardInfo.manager_mst_id);
-        this.bingoCard.CreateCard(this.bingoCardInfo, this.bingoCardData, this.gameObject);
+        if (this.bingoCardData != null)
+        {
+            this.bingoCard.CreateCard(this.bingoCardInfo, this.bingoCardData, this.gameObject);
+        }
         // The banner can only be pressed when the card has a news entry. The press handler checks
         // the same rule again.
-        this.bannerButtonCustom.isEnabled = this.bingoCardData.InfoId > 0;
+        this.bannerButtonCustom.isEnabled = this.bingoCardData != null && this.bingoCardData.InfoId > 0;
 
         this.SetInfo();
         this.SetPageInfo();
