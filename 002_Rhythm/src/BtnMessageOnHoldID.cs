@@ -3,8 +3,9 @@ using UnityEngine;
 public class BtnMessageOnHoldID : MonoBehaviour {
 
 	/// <summary>
-	/// ID is private and never assigned, so receivers always get -1.
+	/// ID is set in the inspector and sent to receivers so they can tell buttons apart.
 	/// </summary>
+	[SerializeField]
 	private int ID = -1;
 	public GameObject OnClickNotify = null;
 	public bool isEnableClick = true;
