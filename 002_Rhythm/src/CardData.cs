@@ -192,8 +192,12 @@ public class CardData
             foreach (MasterData.CardLeaderSkillMst leaderSkillMst in leaderSkillMstList)
             {
                 MasterData.CardLeaderSkillDetail leaderSkillDetail = Singleton<MasterStatus>.GetInstance().GetCardLeaderSkillDetail(leaderSkillMst.leader_skill_detail_mst_id);
-                // Unlike the skill loop, a missing detail is not skipped here. The LeaderSkill
-                // constructor dereferences it.
+                // As in the skill loop, a missing detail is skipped.
+                if (leaderSkillDetail == null)
+                {
+                    Debug.LogError(leaderSkillMst.leader_skill_detail_mst_id.ToString() + " 無技能詳細資訊");
+                    continue;
+                }
                 leaderSkill.Add(new LeaderSkill(leaderSkillDetail));
             }
         }
