@@ -119,7 +119,7 @@ public class CardDetailCtrl
         else
         {
             // An evolved card with no original id leaves the base view without data, so switching
-            // to the base tab then passes null to CardDataSetting.
+            // to the base tab is then ignored.
             if (m_clickCardData.awakeOriginalId != 0)
             {
                 m_orgCardData = (CardData)UserStatus.GetInstance().cardPictorialTable[m_clickCardData.awakeOriginalId];
@@ -344,10 +344,9 @@ public class CardDetailCtrl
             if (0 == data_.expNum) {
                 expGage.transform.localScale = new Vector3(0.0f, 1.0f, 1.0f);
             } else {
-                // The gauge width is the clamped result of integer division, so it only ever comes
-                // out as 0 or 1 and never a fraction in between; for example 100/30 gives 3, which
-                // clamps to 1.
-                expGage.transform.localScale = new Vector3((float)Mathf.Clamp((float)(data_.expMax / data_.expNum), 0.0f, 1.0f),1.0f,1.0f);
+                // The gauge width is the current experience as a fraction of the maximum, clamped
+                // to between 0 and 1.
+                expGage.transform.localScale = new Vector3((float)Mathf.Clamp((float)data_.expNum / (float)data_.expMax, 0.0f, 1.0f),1.0f,1.0f);
             }
             performLabel.text = data_.performance.ToString();
             toughnessLabel.text = data_.toughness.ToString();
@@ -517,6 +516,11 @@ public class CardDetailCtrl
             }
         }        
 
+
+        if (mode == INFO_MODE.NORMAL && m_orgCardData == null)
+        {
+            return;
+        }
 
         // 表示.
         switch (mode)
