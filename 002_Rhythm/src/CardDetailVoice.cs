@@ -196,8 +196,9 @@ public class CardDetailVoice : MonoBehaviour
             if (m_cardPictorialData.isMainCharacter || m_cardPictorialData.isCollaboCharacter)
             {
                 Hashtable musicalGroupHash = Singleton<MasterStatus>.GetInstance().GetPerformMusicalGroupList();
-                // Every group with a public MC record for this card adds itself to the list and
-                // overwrites m_soloVoiceID. After the loop the ID belongs to the last match.
+                // Every group with a public MC record for this card adds itself to the list, and
+                // m_soloVoiceID is overwritten only by groups whose voice file exists. After the
+                // loop the ID belongs to the last such match.
                 foreach (DictionaryEntry musicalGroupData in musicalGroupHash)
                 {
                     MasterData.PerformMusicalGroup data = (MasterData.PerformMusicalGroup)musicalGroupData.Value;
@@ -209,7 +210,7 @@ public class CardDetailVoice : MonoBehaviour
                         m_voiceEnable[(int)VoiceType.SoloMain] = CheckVoiceTerm();
                         m_musicalGroupList.Add(data);
                         // とりあえず1枚目のみ
-                        m_soloVoiceID = pubMcCardData.mc_voice_id;
+                        int soloVoiceID = pubMcCardData.mc_voice_id;
 
                         // タップしたタイミングでファイルが出来る可能性もゼロではないので常にファイルがないか探す
                         int now = Singleton<UserStatus>.GetInstance().playerBasic.now();
@@ -217,16 +218,17 @@ public class CardDetailVoice : MonoBehaviour
                         // Availability is decided by whether a downloadable CPK entry exists with
                         // the prefix plus the voice ID, as of the server's current time.
                         var list = Singleton<MasterStatus>.GetInstance().GetCpkFileVersionListByPrefixNameFast(
-                            CardDetailVoicePlayer.SoloVoicePrefix + m_soloVoiceID.ToString(), now);
+                            CardDetailVoicePlayer.SoloVoicePrefix + soloVoiceID.ToString(), now);
 
                         // With no file, the SOLO frame stays hidden even though m_voiceEnable
                         // marks it PlayOK.
                         if (list.Count > 0)
                         {
+                            m_soloVoiceID = soloVoiceID;
                             voiceNum ++;
                             UpdateFrame((int)VoiceType.SoloMain);
                         }
-                        else
+                        else if (voiceNum == 0)
                         {
                             m_voiceFrameGuiList[(int)VoiceType.SoloMain].m_root.gameObject.SetActive(false);
                         }
