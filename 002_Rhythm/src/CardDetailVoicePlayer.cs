@@ -110,7 +110,7 @@ public class CardDetailVoicePlayer : MonoBehaviour
         {
             string cueName = AdxSoundManager.GetVoiceCueName(
                 _character_mst_id, _voiceId, "skv_" );
-            m_cpkSceneBindManager.RequestBind(cueName);
+            m_cpkSceneBindManager.RequestBind(CardDetailVoicePlayer.SkillVoicePrefix);
             while(m_cpkSceneBindManager.IsBindCpkFileAll() == false)
             {
                 yield return null;
