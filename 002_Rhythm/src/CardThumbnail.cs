@@ -587,10 +587,11 @@ public class CardThumbnail : MonoBehaviour
 		case CardThumbnail.TYPE.DECK_SELECT:
 		case CardThumbnail.TYPE.DECK_POSITION:
 			{
-				// Attribute is 1-based; unlike SettingIcon this value is not clamped, so an
-				// attribute of 0 gives -1 and indexes outside AssetNameCardBaseTexture. Valid
+				// Attribute is 1-based; as in SettingIcon this value is clamped at 0, so an
+				// attribute of 0 uses the first entry of AssetNameCardBaseTexture. Valid
 				// attributes are 1..4 (four entries per size block).
 				int attr = (int)mCardData.attribute - 1;
+				attr = attr < 0 ? 0 : attr;
 
 				SetActiveObj(texCardBg, true);
 				SetActiveObj(texCardImage, true);
