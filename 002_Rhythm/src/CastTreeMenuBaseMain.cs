@@ -475,9 +475,9 @@ public class CastTreeMenuBaseMain : SystemCtrlBase
 		// table.
 		m_treeGroupIdx = 1;
 
-		// The guard uses less than, so an index equal to Count still passes and SettingList would
-		// then index past the end; for example Count 3 with index 3.
-		if (m_colliectionTreeData.Count < (int)m_treeIdx)
+		// The guard rejects any index equal to or above Count, so SettingList never indexes past
+		// the end; for example Count 3 with index 3.
+		if (m_colliectionTreeData.Count <= (int)m_treeIdx)
 		{
 			return;
 		}
