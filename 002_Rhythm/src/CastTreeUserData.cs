@@ -165,9 +165,9 @@ public class CastTreeUserData
 		}
 
 		// その他の検査
-		DramaData.CharaList charaList2 = dramaData.OtherCharaDrama;
+		DramaData.CharaList charaList2 = ( dramaData != null ) ? dramaData.OtherCharaDrama : null;
 		num = 0;
-		if( charaList2.SubEpisode != null )
+		if( charaList2 != null && charaList2.SubEpisode != null )
 		{
 			foreach ( DramaData.EpisodeData episodeData in charaList2.SubEpisode ) 
 			{
@@ -189,7 +189,7 @@ public class CastTreeUserData
 		}
 		dramaOtherCastNum = num;
 		num = 0;
-		if( charaList2.ExtEpisode != null )
+		if( charaList2 != null && charaList2.ExtEpisode != null )
 		{
 			foreach ( DramaData.EpisodeData episodeData in charaList2.ExtEpisode ) 
 			{
