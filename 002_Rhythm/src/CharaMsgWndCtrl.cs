@@ -198,7 +198,7 @@ public class CharaMsgWndCtrl : MonoBehaviour
 		// is set and this loop would never end.
 		if( m_openTween.enabled ) { return; }
 
-		while( m_mesDispLoc != m_message.Length )
+		while( m_mesDispLoc != m_message.Length && !m_isAct && !m_isClose )
 		{
 			// Clearing the timer and the wait makes each pass emit at once.
 			m_mesDispTime = 0.0f;
