@@ -381,8 +381,9 @@ public class CharaProfileMainBaseMain : MonoBehaviour
 		Singleton<YmCmnLib>.GetInstance().ChangeSpriteNGUI(this.m_scrollBtnCharaIcon[1], this.scrollBtnCharaSpriteNameList[num2]);
 		// The slide-out starts only when the image is at the out-tween's start position. This
 		// stops a fast second swipe from restarting it midway.
-		if (this.m_charaTex.transform.localPosition.x == this.m_charaTexTween[0].from.x)
+		if (this.m_charaTexTween[1].enabled || this.m_charaTex.transform.localPosition.x == this.m_charaTexTween[0].from.x)
 		{
+			this.m_isChangePageWork = false;
 			this.m_charaTexTween[1].enabled = false;
 			this.m_namePlateTween[1].enabled = false;
 			this.m_charaTexTween[0].ResetToBeginning();
