@@ -61,6 +61,10 @@ public class CoinGetAction : MonoBehaviour
 	{
 		base.transform.position = this.m_ResetPos;
 		base.transform.localScale = Vector3.one;
+		this.m_Scale = Vector3.one;
+		this.m_Rad = 0f;
+		this.m_Count = 0f;
+		this.m_Mode = "SPIN_UP";
 		base.gameObject.SetActive(false);
 		base.enabled = false;
 	}
