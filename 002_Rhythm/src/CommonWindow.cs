@@ -291,6 +291,7 @@ public class CommonWindow : MonoSingleton<CommonWindow>
         // The window is hidden before the callback runs, so a callback may call Open again without
         // being closed by force.
         m_goWindow.SetActive(false);
+        string type = m_data.type;
         if (m_btn1CallBack != null)
         {
             m_btn1CallBack();
@@ -298,7 +299,7 @@ public class CommonWindow : MonoSingleton<CommonWindow>
         Dorbetor.Log.i("Cw OnClick Btn1");
 
         // Error時はApp終了する。
-        if (m_data.type.CompareTo("CmnWinErr") == 0)
+        if (type.CompareTo("CmnWinErr") == 0)
         {
             Dorbetor.Log.e("CommonWindow error.");
             Application.Quit();
