@@ -150,6 +150,8 @@ public class ContainerSwitchCtrl : UISlider
 
 	void OnDisable()
 	{
+		if (m_tweenParam.enabled)
+			ColliderEnable = true;
 		m_tweenParam.enabled = false;
 		// Assigning the property to itself snaps a half-finished animation to 0 or 1.
 		valueSw = valueSw;
