@@ -34,16 +34,18 @@ public class CpkSceneBindManager : MonoBehaviour
 			var instance = AdxFileManager.GetInstance (true);
 			instance.BindCpkFile (cpk.cpk_file_name, cpk.priority);
 			int index = m_bindCpkList.FindIndex( (item) => item.cpk_file_name == cpk.cpk_file_name );
-			if (index < 0) 
+			if (index >= 0) 
 			{
-				m_bindCpkList.Add (cpk);
+				m_bindCpkList.RemoveAt (index);
 			}
+			m_bindCpkList.Add (cpk);
 		}
 		// unbind cpk avoid limit
 		if (m_bindCpkList.Count > BindLimitNum) {
-			for (int i = BindLimitNum; i < m_bindCpkList.Count; i++) {
+			while (m_bindCpkList.Count > BindLimitNum) {
 				var instance = AdxFileManager.GetInstance (true);
-				instance.UnblindCpk (m_bindCpkList[i].cpk_file_name);
+				instance.UnblindCpk (m_bindCpkList[0].cpk_file_name);
+				m_bindCpkList.RemoveAt (0);
 			}
 		}
 	}
