@@ -184,6 +184,21 @@ public class DeckMainListBase : MonoBehaviour, DeckMainListBaseInterface, CardTh
 			ChangeSprite(mPagePositionList[i], (i==kIndex)?"musical_active":"musical_passive");
 		}
 
+		{
+			CardData		kCardData = mCardDeckFrameList[kIndex].GetComponent<CardDeckFrame>().GetLeaderCardData();
+			LeaderSkillSpr.gameObject.SetActive( false );
+			string			kLeaderSkillLabel0 = "無";
+			string			kLeaderSkillLabel1 = "---";
+			if( kCardData != null && kCardData.leaderSkill != null && kCardData.leaderSkill.Count > 0 ) {
+				kLeaderSkillLabel0 = kCardData.leaderSkill[0].name;
+				kLeaderSkillLabel1 = kCardData.leaderSkill[0].text;
+				LeaderSkillSpr.gameObject.SetActive( true );
+				LeaderSkillSpr.spriteName = MusicalGameUtill.LeaderSkillType2SprName( kCardData.leaderSkill[0].type );
+			}
+			LeaderSkillLabel[0].text = kLeaderSkillLabel0;
+			LeaderSkillLabel[1].text = kLeaderSkillLabel1;
+		}
+
 		UpdateCursor(nextIndex);
 		UpdateMainEnableButton(nextIndex);
 	}
@@ -584,15 +599,15 @@ public class DeckMainListBase : MonoBehaviour, DeckMainListBaseInterface, CardTh
 	public bool onHoldCardThumbnail(int _idx, CardData _data)
 	{
 		Debug.Log("onHoldCardThumbnail: " + _idx);
-		// The detail view is built once, with the first card held. Later holds only reactivate it
-		// and don't pass in the new card.
+		// The detail view is built once, with the first card held. Every hold reactivates it
+		// and passes in the held card.
 		if (mCardDetailDisp == null) {
 			mCardDetailDisp = (GameObject)Instantiate(CardDetailDispPrefab);
 			CardDetailDisp	kCardDetailDisp = mCardDetailDisp.GetComponent<CardDetailDisp>();
 			kCardDetailDisp.Init( CardDetailDisp.DetailType.DEFAULT );
-			kCardDetailDisp.Setting(_data, null);
 		}
 		mCardDetailDisp.SetActive(true);
+		mCardDetailDisp.GetComponent<CardDetailDisp>().Setting(_data, null);
 		return true;
 	}
 
