@@ -45,7 +45,7 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
-		WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			m_Url = url;
 			Task.Run(() => Fetch(postData, headers));

@@ -36,19 +36,20 @@ namespace Dorbetor
                 mForm.AddField(key, form[key]);
             }
 
+            HttpHeader requestHeaders = mForm.headers;
             HttpHeader header = Http.getHeader();
             foreach (string key in header.Keys)
             {
-                mForm.headers[key] = header[key];
+                requestHeaders[key] = header[key];
             }
 
             header = handler.getHeader();
             foreach (string key in header.Keys)
             {
-                mForm.headers[key] = header[key];
+                requestHeaders[key] = header[key];
             }
 
-            mWWW = new WWW(url, mForm);
+            mWWW = new WWW(url, mForm.data, requestHeaders);
 		}
 		
 		public override HttpConnector.Status status()
