@@ -42,7 +42,7 @@ public class DragHitCoin : MonoBehaviour
 	private void Update()
 	{
 		// Down and up are checked in the same frame with down first, so a tap that both presses
-		// and releases in one frame is treated as pressed.
+		// and releases in one frame hits in that frame and then ends released.
 		if (this.GetMouseButtonDown())
 		{
 			this.m_isDrag = true;
@@ -55,6 +55,7 @@ public class DragHitCoin : MonoBehaviour
 		{
 			return;
 		}
+		this.m_isDrag = !this.GetMouseButtonUp();
 		Vector2 vector = this.m_uiCam.ScreenToWorldPoint(this.GetMousePosition());
 		Collider2D collider2D = Physics2D.OverlapPoint(vector);
 		if (!collider2D)
