@@ -44,7 +44,7 @@ public class DramaPtRankingMain : SystemTreeCtrlBase
 	}
 	
 	/// <summary>
-	/// Every entry except the last becomes a reward line. An empty list makes REWARD mode throw.
+	/// Every entry except the last becomes a reward line. An empty list makes REWARD mode get skipped.
 	/// </summary>
 	void CreateRewardRankLineList()
 	{
@@ -182,6 +182,10 @@ public class DramaPtRankingMain : SystemTreeCtrlBase
 		if( m_sortMode != EventAllRankingBase.SORT_MODE.REWARD )
 		{
 			m_sortMode = (EventAllRankingBase.SORT_MODE)( ( (int)m_sortMode + 1 ) % (int)EventAllRankingBase.SORT_MODE.MAX );
+			if( m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0 )
+			{
+				m_sortMode = (EventAllRankingBase.SORT_MODE)( ( (int)m_sortMode + 1 ) % (int)EventAllRankingBase.SORT_MODE.MAX );
+			}
 		}
 		else
 		{
