@@ -91,8 +91,8 @@ public class Draw2DLine : MonoBehaviour {
 			tris[ cnt*6+1 ] = cnt * 4 + 2;
 			tris[ cnt*6+2 ] = cnt * 4 + 1;
 			tris[ cnt*6+3 ] = cnt * 4 + 2;
-			tris[ cnt*6+4 ] = cnt * 4 + 3;
-			tris[ cnt*6+5 ] = cnt * 4 + 1;
+			tris[ cnt*6+4 ] = cnt * 4 + 0;
+			tris[ cnt*6+5 ] = cnt * 4 + 3;
 
 			cnt++;
 		}
