@@ -93,9 +93,9 @@ public class EventAllRankingController : SceneCtrlBase
 
     protected override void OnFinishedRequestBoot()
     {
-        // This switches on the inspector field, not on m_startMode. It fetches the first 100
+        // This switches on the inspector field, or on m_startMode when the field is NONE. It fetches the first 100
         // entries (offset 0) of one character's ranking.
-        switch (startMode)
+        switch (startMode != RANK_MODE.NONE ? startMode : m_startMode)
         {
             case RANK_MODE.CHARA_0_PT:
                 MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForTop(EventDataAccessor.Common.eventMstID, CharacterData.ID.MAIN_0, EventDataAccessor.Common.EventRankingShowIndex, 0, 100, false);
