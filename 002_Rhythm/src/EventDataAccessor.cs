@@ -194,10 +194,10 @@ public class EventDataAccessor
                 _tmpData.mc_voteRankingRewardList[i].index = i;
             }
 
-            // Only the story event type (config_type 1, ConfigType.DRAMA) builds story contents
-            // and the bonus item id. For other types mc_storyContentsList keeps its empty initial
-            // list and mc_pointBonusItemAssetId stays 0.
-            if (_tmpData.m_manager.config_type == 1)
+            // Only the story event type (config_type 1, ConfigType.DRAMA) with loaded story
+            // contents builds story contents and the bonus item id. Otherwise mc_storyContentsList
+            // keeps its empty initial list and mc_pointBonusItemAssetId stays 0.
+            if (_tmpData.m_manager.config_type == 1 && _tmpData.m_storyContents != null)
             {
                 _tmpData.mc_storyContentsList = new List<StoryContents>();
                 for (int i = 0; i < _tmpData.m_storyContents.Count; i++)
@@ -814,9 +814,14 @@ public class EventDataAccessor
                 public static int TargetMusicalCurrentId
         {
             get {
-                // This dereferences TargetMusicalMst, which is null when the player has no event
-                // musical group.
-                var rankList = Singleton<UserStatus>.GetInstance().GetMusicalGameDataByGrpRank(TargetMusicalMst.group_mst_id, MusicalData.Rank.EASY);
+                // TargetMusicalMst is null when the player has no event musical group; the id is
+                // then 0.
+                var targetMst = TargetMusicalMst;
+                if (targetMst == null)
+                {
+                    return 0;
+                }
+                var rankList = Singleton<UserStatus>.GetInstance().GetMusicalGameDataByGrpRank(targetMst.group_mst_id, MusicalData.Rank.EASY);
                 if (rankList.Count > 0)
                 {
                     return rankList[0].mm_mstID;
