@@ -125,11 +125,12 @@ public class FadeCtrl : MonoBehaviour
 				m_tex.enabled = false;
 			}
 		}
-		// Callbacks run once and are then cleared, so each one fires for a single fade.
-		for (int i = 0; i < m_callback.Count; i++) {
-			m_callback[i].Execute();
-		}
+		// Callbacks are taken out and then run once, so each one fires for a single fade.
+		List<EventDelegate> callbacks = new List<EventDelegate>(m_callback);
 		m_callback.Clear ();
+		for (int i = 0; i < callbacks.Count; i++) {
+			callbacks[i].Execute();
+		}
 	}
 
 }
