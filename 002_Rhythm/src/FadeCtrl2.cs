@@ -128,10 +128,11 @@ public class FadeCtrl2 : MonoBehaviour
 				m_tex.enabled = false;
 			}
 		}
-		for (int i = 0; i < m_callback.Count; i++) {
-			m_callback[i].Execute();
-		}
+		List<EventDelegate> callbacks = new List<EventDelegate>(m_callback);
 		m_callback.Clear ();
+		for (int i = 0; i < callbacks.Count; i++) {
+			callbacks[i].Execute();
+		}
 	}
 
 }
