@@ -230,8 +230,7 @@ public class CharaPtRankingMain : SystemTreeCtrlBase
 	/// <summary>
 	/// The mode increments before the switch, so each case describes the mode that is now selected.
 	/// In REWARD mode each press advances one threshold, and after the last threshold the mode
-	/// wraps to RANK. With an empty threshold list, the first entry into REWARD indexes
-	/// m_rewardLineList[0] and throws.
+	/// wraps to RANK. With an empty threshold list, REWARD is skipped.
 	/// </summary>
 	public void OnClickSortModeBtn()
 	{
@@ -240,6 +239,10 @@ public class CharaPtRankingMain : SystemTreeCtrlBase
 		{
 			// MAX is the mode count (3), so this wraps REWARD to RANK.
 			m_sortMode = (EventAllRankingBase.SORT_MODE)( ( (int)m_sortMode + 1 ) % (int)EventAllRankingBase.SORT_MODE.MAX );
+			if( m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0 )
+			{
+				m_sortMode = (EventAllRankingBase.SORT_MODE)( ( (int)m_sortMode + 1 ) % (int)EventAllRankingBase.SORT_MODE.MAX );
+			}
 		}
 		else
 		{

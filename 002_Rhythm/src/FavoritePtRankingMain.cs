@@ -376,6 +376,10 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
             if (m_sortMode != EventAllRankingBase.SORT_MODE.REWARD)
             {
                 m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)m_sortMode + 1) % 3);
+                if (m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0)
+                {
+                    m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)m_sortMode + 1) % 3);
+                }
             }
             else
             {
@@ -489,9 +493,9 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
 
     public void OnClickTab()
     {
-        // Clicks before the first build are ignored, so a tab cannot switch while the list is
-        // still unset.
-        if (!m_scrollList.IsInit)
+        // Clicks before the first build are ignored, unless there was no favourite data to build
+        // the list from.
+        if (!m_scrollList.IsInit && m_favoriteDataList.Count > 0)
         {
             return;
         }
@@ -513,7 +517,14 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
 
                 m_listMode = LIST_MODE.FAVORITE;
                 CreateFavoriteDataList();
-                m_scrollList.Build(m_favoriteDataList.Count).SetCellSettingInitDelegate(OnInitScrollList);
+                if (m_favoriteDataList.Count > 0)
+                {
+                    m_scrollList.Build(m_favoriteDataList.Count).SetCellSettingInitDelegate(OnInitScrollList);
+                }
+                else
+                {
+                    m_scrollList.gameObject.SetActive(false);
+                }
 
                 break;
 
@@ -526,6 +537,7 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
                 AccessComponent<TabSwitchAction>("ScoreTabSwitch").Switch();
 
                 m_listMode = LIST_MODE.SCORE;
+                m_scrollList.gameObject.SetActive(true);
                 // Uses the default isCreate_ = true, so the list shown is whatever
                 // ScorePtRankingMain currently holds.
                 CreateScoreDataList();
