@@ -961,6 +961,7 @@ public class FolderTreeCtrl : SystemCtrlBase
 		// 作成済みセルに含まれている場合は作らない
 		if( m_createCellHash.ContainsKey( list_[m_createIdx].title ) == true )
 		{
+			OnFinishedCreateCell( baseCell_ );
 			return;
 		}
 
@@ -1358,7 +1359,7 @@ public class FolderTreeCtrl : SystemCtrlBase
 				FolderTreeCellState info  = main.GetState();
 				
 				// 子供が存在しない場合は、対象から外す
-				if( info.childList == null )
+				if( info.childList == null || info.childList.Count == 0 )
 				{
 					removeHash.Add( key, main );
 				}
@@ -1411,7 +1412,7 @@ public class FolderTreeCtrl : SystemCtrlBase
 		}
 
 		// 前回選択済みが存在していれば非表示にする
-		if( m_prevSelectName != null )
+		if( m_prevSelectName != null && m_cellMainHash.ContainsKey( m_prevSelectName ) )
 		{
 			// Only the cursor of the previous selection is hidden, which requires that its name is
 			// still a key in m_cellMainHash.
