@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 //============================================
 //フレンド劇場スタンプ選択メイン
@@ -35,6 +36,7 @@ public class FriendTheatreStampSelectMain : SystemCtrlBase
 	private Transform m_stampTips;
 	private bool m_isOpen;
 	private Transform m_tapArea;
+	private List<GameObject> m_frameList = new List<GameObject>();
 
 	private SET_STAMP_INFO m_setStampInfo = null;
 
@@ -66,7 +68,19 @@ public class FriendTheatreStampSelectMain : SystemCtrlBase
 		// each time it is shown.
 		m_stampHash = TheatreStampParam.CreateHash(
 			Singleton<UserStatus>.GetInstance().cheerStampAssetList );
+		// A saved stamp that is no longer in the list counts as no saved choice.
+		if( !m_stampHash.ContainsKey( useStamp ) )
+		{
+			useStamp = 0;
+		}
 		int index = 0;
+		foreach( GameObject oldFrame in m_frameList )
+		{
+			GameObject.Destroy( oldFrame );
+		}
+		m_frameList.Clear();
+		m_currentStampObject = null;
+		m_currentStampParam = null;
 		foreach( int id in m_stampHash.Keys )
 		{
 			TheatreStampParam data
@@ -83,6 +97,7 @@ public class FriendTheatreStampSelectMain : SystemCtrlBase
 			newLayoutFrame.transform.localScale
 				= Vector3.one;
 			newLayoutFrame.name = id.ToString();
+			m_frameList.Add( newLayoutFrame );
 			newLayoutFrame.SetActive(true);
 			UITexture avatorTex = newLayoutFrame.transform
 				.SafeFind("AvatorTex").GetSafeComponent<UITexture>();
@@ -96,8 +111,7 @@ public class FriendTheatreStampSelectMain : SystemCtrlBase
 			{
 				useStamp = id;
 			}
-			// The null check keeps the first match only, so a second Open does not move the
-			// selection to a later frame.
+			// The null check keeps the first match only.
 			if( id == useStamp &&
 				m_currentStampObject == null )
 			{
