@@ -180,8 +180,8 @@ public class GachaDetailList : MonoBehaviour, CardThumbnailInterface
 			SprBackground.SetDimensions( (int)PANEL_DEFAULT_SIZE_W, (int)( panelSizeH ) );
 
 			//下地のサイズ変更に合わせて列の下部に余白を作る
-			this.marginObject.transform.position =
-				new Vector2( marginObject.transform.position.x, -panelSizeH );
+			this.marginObject.transform.localPosition =
+				new Vector3( marginObject.transform.localPosition.x, -panelSizeH, marginObject.transform.localPosition.z );
 		}
 	}
 
