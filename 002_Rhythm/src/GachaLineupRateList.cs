@@ -232,16 +232,16 @@ public class GachaLineupRateList : MonoBehaviour, CardThumbnailInterface
 			this.sprBackground.SetDimensions( (int)PANEL_DEFAULT_SIZE_W, (int)( panelSizeH ) );
 			
 			//下地のサイズ変更に合わせて列の下部に余白を作る
-			this.marginObject.transform.position =
-				new Vector2( marginObject.transform.position.x, -panelSizeH );
+			this.marginObject.transform.localPosition =
+				new Vector3( marginObject.transform.localPosition.x, -panelSizeH, marginObject.transform.localPosition.z );
 		}else{
 			//注意書きのみ対応
 			float panelSizeH = PANEL_DEFAULT_SIZE_H + offsetY;
 			this.sprBackground.SetDimensions( (int)PANEL_DEFAULT_SIZE_W, (int)( panelSizeH ) );
 			
 			//下地のサイズ変更に合わせて列の下部に余白を作る
-			this.marginObject.transform.position =
-				new Vector2( marginObject.transform.position.x, -panelSizeH );
+			this.marginObject.transform.localPosition =
+				new Vector3( marginObject.transform.localPosition.x, -panelSizeH, marginObject.transform.localPosition.z );
 		}
 	}
 
