@@ -337,7 +337,7 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterfaceV2
 		// is kept in that case.
 		DeleteGachaBannerList();
 		MakeGachaDataList(_tabType, false);
-		MakeGachaBannerList(_tabType);	
+		MakeGachaBannerList(currentGachaTabType);	
 	}
 
 	private void DeleteGachaBannerList()
