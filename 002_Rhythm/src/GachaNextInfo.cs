@@ -133,6 +133,7 @@ public class GachaNextInfo : MonoBehaviour
 	public void ChangeText(GachaData _gachaData , int _buttonID)
 	{
 		gachaData = _gachaData;
+		buttonID = _buttonID;
 		
 		//アイテム情報
 		SetItemInfo( _gachaData, _buttonID );
