@@ -190,10 +190,19 @@ public class GachaLineupRateTabButton : MonoBehaviour
 			var tween = this.buttonCustom.gameObject.GetComponent<TweenPosition>();
 			if(tween != null) {
 				this.isTweenAnime = true;
+				EventDelegate.Add(tween.onFinished, this.OnNotSelectTweenFinished, true);
 				tween.ResetToBeginning();
 				tween.PlayReverse();
 				Debug.Log("ChangeNotSelect = " + this.tabType);
 			}
 		}
+	}
+
+	/// <summary>
+	/// 非選択のTween終了時
+	/// </summary>
+	private void OnNotSelectTweenFinished()
+	{
+		this.isTweenAnime = false;
 	}
 }

@@ -192,11 +192,20 @@ public class GachaTabButton : MonoBehaviour
             if (tweenPos != null)
             {
                 isTweenAnime = true;
+                EventDelegate.Add(tweenPos.onFinished, OnNotSelectTweenFinished, true);
                 tweenPos.ResetToBeginning();
                 tweenPos.PlayReverse();
                 Debug.Log("ChangeNotSelect = " + tabType);
             }
         }
+    }
+
+    /// <summary>
+    /// 選択解除アニメーション終了時
+    /// </summary>
+    private void OnNotSelectTweenFinished()
+    {
+        isTweenAnime = false;
     }
 
 }
