@@ -49,6 +49,10 @@ public class GageUVAction : MonoBehaviour {
 		}
 		set {
 			m_tex = value;
+			if (null != m_tex) {
+				m_orgSize.x = m_tex.width;
+				m_orgSize.y = m_tex.height;
+			}
 		}
 	}
 
