@@ -389,7 +389,7 @@ public class GiftMain : MenuBase
 
 	/// <summary>
 	/// Returns the first unlocked item that is owned or affordable in sorted order. If none
-	/// qualifies it returns 0, which may not have a built frame.
+	/// qualifies it returns the first built item in sorted order, or 0 when none was built.
 	/// </summary>
 	private int GetActiveTopItemNum()
 	{
@@ -404,6 +404,10 @@ public class GiftMain : MenuBase
 					return current;
 				}
 			}
+		}
+		if(m_giftItemSortList.Count > 0)
+		{
+			return m_giftItemSortList[0];
 		}
 		return 0;
 	}
