@@ -384,17 +384,18 @@ public class HelpMainController : MonoBehaviour
 				if (info.ContainsKey("img" + i.ToString()))
 				{
 					textureNameList.Add((string)info["img" + i.ToString()]);
+					int slot = textureNameList.Count - 1;
 					
 					// Names that start with "help_" use the smaller picture size.
-					if (textureNameList[i].IndexOf("help_") == 0)
+					if (textureNameList[slot].IndexOf("help_") == 0)
 					{
-						textureList[i].width	= 307;
-						textureList[i].height	= 173;
+						textureList[slot].width	= 307;
+						textureList[slot].height	= 173;
 					}
 					else
 					{
-						textureList[i].width	= 956;
-						textureList[i].height	= 359;
+						textureList[slot].width	= 956;
+						textureList[slot].height	= 359;
 					}
 				}
 			}
