@@ -67,7 +67,10 @@ public class HomeCardBaseMain : SystemCtrlBase
         m_deckCardList = Singleton<DORVELIOCmnLib>.GetInstance().GetDeckCardList(1);
 
         m_deckCardIdx = 0;
-        m_dispCharaId = m_deckCardList[m_deckCardIdx].characterId;
+        if (m_deckCardList.Count > 0)
+        {
+            m_dispCharaId = m_deckCardList[m_deckCardIdx].characterId;
+        }
 
         // CardDetailBase複製処理
         GameObject newCharaBase = (GameObject)Instantiate(m_charaTexBase);
@@ -129,6 +132,11 @@ public class HomeCardBaseMain : SystemCtrlBase
 
     public void StartWork()
     {
+        // An empty deck keeps the component disabled, as Awake left it.
+        if (m_deckCardList.Count <= 0)
+        {
+            return;
+        }
         enabled = true;
 
         AddTask(UpdateChangeCard);
