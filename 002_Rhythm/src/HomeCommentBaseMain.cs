@@ -23,11 +23,11 @@ public class HomeCommentBaseMain : SystemCtrlBase
 
 		m_charaId = m_controller.LeaderCardCharaId ;
 
-		// With no leader character the panel is hidden, but the code below still runs with the
-		// DUMMY id.
+		// With no leader character the panel is hidden and nothing else is set up.
 		if( m_charaId == CharacterData.ID.DUMMY )
 		{
 			this.gameObject.SetActive( false );
+			return;
 		}
 
 		UILabel nameLabel = this.transform.SafeFind( "NameBaseSpr/NameLabel" ).GetSafeComponent< UILabel >();
