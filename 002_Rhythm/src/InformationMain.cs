@@ -118,12 +118,11 @@ public class InformationMain : MonoBehaviour
 		for (int i = 0; i < cellList.Count; i++)
 		{
 			LoadScrollView.CellInfo cellInfo = (LoadScrollView.CellInfo)cellList[i];
-			// The first cell past the data is hidden and the loop stops there, so later cells are
-			// left as they were.
+			// Every cell past the data is hidden.
 			if (i >= num)
 			{
 				cellInfo.obj.SetActive(false);
-				break;
+				continue;
 			}
 			if (this.m_infoMode == InformationMain.INFO_MODE.MANAGEMENT)
 			{
@@ -170,7 +169,7 @@ public class InformationMain : MonoBehaviour
 			if (topIdx + i >= num)
 			{
 				cellInfo.obj.SetActive(false);
-				break;
+				continue;
 			}
 			cellInfo.obj.SetActive(true);
 			// The cell's name holds its item index, which OnClickCell parses back.

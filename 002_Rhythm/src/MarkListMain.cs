@@ -133,13 +133,11 @@ public class MarkListMain : MonoBehaviour
 		{
 			LoadScrollView.CellInfo cell = (LoadScrollView.CellInfo)cell_list[index];
 
-			// 限界を超えたら残りのセルを非表示にして終了
+			// 限界を超えたセルは非表示にする
 			if(top_index + index >= info_num)
 			{
 				cell.obj.SetActive(false);
-				// Only the first overflow cell is hidden here; cells after it keep whatever active
-				// state they had.
-				break;
+				continue;
 			}
 			
 			cell.obj.SetActive(true);
