@@ -132,14 +132,17 @@ public class ItemSelectMain : MonoBehaviour {
     /// </summary>
     private void SetData()
     {
+        receiveItemList = new List<ITEM_INFO>();
         if (Singleton<UserStatus>.GetInstance().itemStock == null)
         {
             Debug.Log("itemStock is null");
+            receiveItemList.Add(new ITEM_INFO());
             return;
         }
         if(Singleton<UserStatus>.GetInstance().itemStock.Count == 0)
         {
             Debug.Log("itemStock is count 0");
+            receiveItemList.Add(new ITEM_INFO());
             return;
         }
 
@@ -461,7 +464,7 @@ public class ItemSelectMain : MonoBehaviour {
         //所持数
         m_detailObj.haveNum.text = targetList_[idx].haveNum.ToString();
         //詳細表示
-        m_detailObj.detailComment.text = targetList_[idx].detailComment.Replace(@"\n", "\n");
+        m_detailObj.detailComment.text = (targetList_[idx].detailComment ?? string.Empty).Replace(@"\n", "\n");
         switch (targetList_[idx].listType)
         {
             case ITEM_LIST_TYPE.NORMAL:
