@@ -278,16 +278,18 @@ public class ItemShopMainBaseMain : MonoBehaviour {
             }
 
             //2014-07-15 17:41:04
-            string[] dateArray1 = info.endDate.Split('-');
-            // endDate must have the form shown above, "2014-07-15 17:41:04": splitting on '-'
-            // gives ["2014","07","15 17:41:04"], so joining parts 1 and 2 yields "07-15 17:41:04".
-            // Fewer than two dashes throws an index error here.
-            string date1 = dateArray1[1] + "-" + dateArray1[2];
-            // Splitting "07-15 17:41:04" on ':' and keeping the first two parts drops the seconds,
-            // so the label shows "07-15 17:41".
-            string[] dateArray2 = date1.Split(':');
-            string date2 = dateArray2[0] + ":" + dateArray2[1];
-            frameObj.transform.SafeFind("TimeLimitBase/TimeLimitLabel").GetSafeComponent<UILabel>().text = date2;
+            if (info.endDate != null) {
+                string[] dateArray1 = info.endDate.Split('-');
+                // endDate must have the form shown above, "2014-07-15 17:41:04": splitting on '-'
+                // gives ["2014","07","15 17:41:04"], so joining parts 1 and 2 yields "07-15 17:41:04".
+                // Fewer than two dashes throws an index error here.
+                string date1 = dateArray1[1] + "-" + dateArray1[2];
+                // Splitting "07-15 17:41:04" on ':' and keeping the first two parts drops the seconds,
+                // so the label shows "07-15 17:41".
+                string[] dateArray2 = date1.Split(':');
+                string date2 = dateArray2[0] + ":" + dateArray2[1];
+                frameObj.transform.SafeFind("TimeLimitBase/TimeLimitLabel").GetSafeComponent<UILabel>().text = date2;
+            }
             UILabel dateLabel = frameObj.transform.SafeFind("InfoPanel/InfoLabel").GetSafeComponent<UILabel>();
             dateLabel.text = info.detailText;
             dateLabel.AssumeNaturalSize();
