@@ -485,18 +485,20 @@ public class LayoutMain : MonoBehaviour {
 
 		//既にロードしていれば更新したものに戻す
 		if(this.avatorList != null){
-			List<AvatarData> tmp = new List<AvatarData>();
-			foreach(AvatarData data_ in this.m_userStatus.stageList){
-				if(!data_.isBuy && data_.num == 0){
-					continue;
-				}
-				tmp.Add(data_);
+			List<AvatarData> tmp = null;
+			switch(this.layoutCtrlParam.tab){
+			case LayoutCtrlPrm.TAB_ID.STAGE: tmp = this.m_userStatus.stageList; break;
+			case LayoutCtrlPrm.TAB_ID.WALL: tmp = this.m_userStatus.wallList; break;
+			case LayoutCtrlPrm.TAB_ID.FLOOR: tmp = this.m_userStatus.floorList; break;
+			case LayoutCtrlPrm.TAB_ID.CHAIR: tmp = this.m_userStatus.chairList; break;
+			case LayoutCtrlPrm.TAB_ID.INTERIOR: tmp = this.m_userStatus.interiorList; break;
 			}
 
-			// Frames are refreshed from the stage list whatever the current tab or filter, and tmp
-			// must hold at least as many entries as there are frames.
+			// Frames are refreshed from the current tab's list using the catalog index carried in
+			// each frame name.
 			for (int i = 0; i < this.avatorList.Count; i++) {
-				this.SetAvatorFrameStatusIcons(i,tmp[i]);
+				int id = int.Parse(((GameObject)this.avatorList[i]).name.Split("_"[0])[2]);
+				this.SetAvatorFrameStatusIcons(i,tmp[id]);
 			}
 			this.SetAvatorFrameEquipFrame();
 
@@ -636,9 +638,8 @@ public class LayoutMain : MonoBehaviour {
 				//お金が足りなければ赤文字で価格表示
 				this.avatorObjectList[i].priceLabel.color = Color.white;
 				// Red marks an item whose price plus the points already owed exceeds the player's
-				// points. This indexes the full list by frame position i, which matches only while
-				// the filter keeps every entry in list order.
-				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.stageList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
+				// points. The full list is indexed by the frame's catalog index.
+				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.stageList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
 					this.avatorObjectList[i].priceLabel.color = Color.red;
 				}
 			}
@@ -653,7 +654,7 @@ public class LayoutMain : MonoBehaviour {
 				}
 				//お金が足りなければ赤文字で価格表示
 				this.avatorObjectList[i].priceLabel.color = Color.white;
-				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.wallList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
+				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.wallList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
 					this.avatorObjectList[i].priceLabel.color = Color.red;
 				}
 			}
@@ -669,7 +670,7 @@ public class LayoutMain : MonoBehaviour {
 				}
 				//お金が足りなければ赤文字で価格表示
 				this.avatorObjectList[i].priceLabel.color = Color.white;
-				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.floorList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
+				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.floorList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
 					this.avatorObjectList[i].priceLabel.color = Color.red;
 				}
 			}
@@ -685,7 +686,7 @@ public class LayoutMain : MonoBehaviour {
 				}
 				//お金が足りなければ赤文字で価格表示
 				this.avatorObjectList[i].priceLabel.color = Color.white;
-				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.chairList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
+				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.chairList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
 					this.avatorObjectList[i].priceLabel.color = Color.red;
 				}
 			}
@@ -704,7 +705,7 @@ public class LayoutMain : MonoBehaviour {
 				//お金が足りなければ赤文字で価格表示
 				this.avatorObjectList[i].priceLabel.color = Color.white;
 				
-				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.interiorList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
+				if(this.layoutCtrlParam.buyPriceEp + this.m_userStatus.interiorList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional){
 					this.avatorObjectList[i].priceLabel.color = Color.red;
 				}
 				
