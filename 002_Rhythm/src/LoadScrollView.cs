@@ -187,6 +187,7 @@ public class LoadScrollView : MonoBehaviour {
 		foreach (CellInfo info in m_cellList) {
 			Destroy(info.obj);
 		}
+		m_cellList.Clear();
 		
 		//全部クリアしておく
 		m_listNum = 0;
