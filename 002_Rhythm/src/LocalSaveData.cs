@@ -29,9 +29,9 @@ public class LocalSaveData : MonoSingleton<LocalSaveData>
 
 	void Load()
 	{
-		// A list that already exists, such as one set before Awake, is kept and not overwritten
+		// A list that already holds entries, such as one set before Awake, is kept and not overwritten
 		// from PlayerPrefs.
-		if( pushList != null )
+		if( pushList != null && pushList.Count > 0 )
 		{
 			return;
 		}
