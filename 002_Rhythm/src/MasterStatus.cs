@@ -121,12 +121,11 @@ public class MasterStatus : Singleton<MasterStatus>
 		foreach (DictionaryEntry kvp in _list)
 		{
 			MasterBase.System now_sys = (MasterBase.System)kvp.Value;
-			// The first entry enumerated is taken unconditionally, without the time check. A
-			// non-empty table therefore never yields null, even when no entry is in its window.
-			if (ret != null)
+			// Every entry, the first one included, must pass the checks below. When no entry
+			// qualifies, null is returned.
 			{
-				// When a record id is given, later entries are only compared by id: the matching
-				// one replaces the pick and the search stops, and the dates are not checked.
+				// When a record id is given, entries are only compared by id: the matching one
+				// is picked and the search stops, and the dates are not checked.
 				if (_recodeId > 0)
 				{
 					if (_recodeId != now_sys.id)
@@ -138,7 +137,7 @@ public class MasterStatus : Singleton<MasterStatus>
 					break;
 
 				}
-				if (tmpId > now_sys.id)
+				if (ret != null && tmpId > now_sys.id)
 				{
 					continue;
 				}
@@ -154,7 +153,7 @@ public class MasterStatus : Singleton<MasterStatus>
 			}
 			tmpId = now_sys.id;
 			ret = now_sys;
-			// This stops early when the first enumerated entry already has the requested id.
+			// This stops early when the picked entry already has the requested id.
 			if (_recodeId == tmpId)
 			{
 				break;
