@@ -105,11 +105,11 @@ public class MenuBase : Base {
 		_anim.ResetToBeginning();
 	}
 	/// <summary>
-	/// Uniform scale in x and y. z is set to 0, which suits flat NGUI widgets.
+	/// Uniform scale in x and y. z is kept at 1, which suits flat NGUI widgets.
 	/// </summary>
 	protected void SetTweenScale(GameObject _go, ref TweenScale _anim, float _from, float _to, float _time = 0.3f, UITweener.Method _method = UITweener.Method.EaseIn)
 	{
-		SetTweenScale(_go, ref _anim, new Vector3(_from,_from,0), new Vector3(_to,_to,0), _time, _method);
+		SetTweenScale(_go, ref _anim, new Vector3(_from,_from,1), new Vector3(_to,_to,1), _time, _method);
 	}
 
 }
