@@ -190,6 +190,7 @@ public class MenuBingoCheckMain : MonoBehaviour
 			// 一回表示の準備完了まで待つ
 			if (Singleton<UserStatus>.GetInstance().bingoCardInfoList != null)
 			{
+				task_list.Clear();
 				task_list.Add(BingoCardManager.REQUEST_TASK.REWARD_AND_UPDATE_INDEX.ToString());
 				task_list.Add(BingoCardManager.REQUEST_TASK.BINGO_CARD_DATA.ToString());
 				RequestManager.GetInstance().RequestGetBingoCardData(task_list, 0, index_data_list, false, true, true);
