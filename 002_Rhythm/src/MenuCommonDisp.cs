@@ -1048,9 +1048,9 @@ public class MenuCommonDisp : MenuBase
 	
 	// リターンボタンの表示
 	public void OpenBtnReturn(){
-		// m_bReturnEnable is not changed here, so later Init calls still compare against the
-		// earlier state.
+		// m_bReturnEnable is updated here, so later Init calls compare against this state.
 		if( !m_bReturnEnable ){
+			m_bReturnEnable = true;
 			UITweener _tween = m_BtnReturnBase.GetSafeComponent<UITweener>();
 			_tween.onFinished.Clear();
 			_tween.PlayForward();
@@ -1063,6 +1063,7 @@ public class MenuCommonDisp : MenuBase
 	// リターンボタンの非表示
 	public void CloseBtnReturn(){
 		if( m_bReturnEnable ){
+			m_bReturnEnable = false;
 			UITweener _tween = m_BtnReturnBase.GetSafeComponent<UITweener>();
 			_tween.PlayReverse();
 			_tween.ResetToBeginning();
