@@ -17,7 +17,7 @@ public class MenuTweenRestarter : Base
 		}
 
 		m_twList = new List<UITweener>();
-		UITweener[] tw = gameObject.GetComponentsInChildren<UITweener>();
+		UITweener[] tw = gameObject.GetComponentsInChildren<UITweener>(true);
 		foreach(UITweener t in tw)
 		{
 			m_twList.Add(t);
