@@ -247,9 +247,9 @@ public class MergMainTopBase : MonoBehaviour ,CardThumbnailInterface
 				_levelUp++;
 			}
 
-			if (_levelUp > baseData.levelMax)
+			if (_levelUp > baseData.levelMax - baseData.levelNum)
 			{
-				_levelUp = baseData.levelMax - 1;
+				_levelUp = Math.Max(0, baseData.levelMax - baseData.levelNum);
 			}
 			
 			m_addLevelUp = _levelUp;
@@ -395,8 +395,8 @@ public class MergMainTopBase : MonoBehaviour ,CardThumbnailInterface
 
 		if ( mCardDetailDisp == null )
 		{
-			// The detail view is instantiated and set up only once. Later holds just reactivate
-			// the same instance.
+			// The detail view destroys itself when closed, so each hold instantiates and sets up
+			// a new one with the held card's data.
 			mCardDetailDisp = (GameObject)Instantiate(CardDetailDispPrefab);
 			CardDetailDisp dspScript = mCardDetailDisp.GetComponent<CardDetailDisp>();
 			dspScript.Init( CardDetailDisp.DetailType.DEFAULT );
@@ -428,6 +428,10 @@ public class MergMainTopBase : MonoBehaviour ,CardThumbnailInterface
 		}
 
 		CardData BaseCard = Singleton<UserStatus>.GetInstance().GetCardData(kBaseDataId);
+		if (BaseCard == null)
+		{
+			return;
+		}
 		
 		// ベースで使用してるカードの除外リスト
 		Hashtable _exceptionList = new Hashtable();
