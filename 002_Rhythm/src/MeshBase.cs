@@ -367,6 +367,8 @@ public class MeshBase : MonoBehaviour
 	    sprRect	      = spr_;
 	    imgRect[0]    = imgA_;
 	    imgRect[1]    = imgB_;
+	    surf	      = surf_;
+	    setZ	      = z_;
 
 	    SetSprPos(spr_, surf_, z_);
 	    SetSprUV(imgA_, imgB_);
@@ -625,6 +627,7 @@ public class MeshBase : MonoBehaviour
 			if (animNum < 0) {
 				//	無限ループ
 				animIdx = 0;
+				SetSprPosAspect(new Vector2(animInfoList[animIdx].uvRect.width, animInfoList[animIdx].uvRect.height));
 				SetSprUV(animInfoList[animIdx].uvRect);
 				animTime	= animInfoList[animIdx].time;
 				return;
