@@ -1543,7 +1543,7 @@ public class MiniDramaScriptWork : MonoBehaviour
 			return false;
 		}
 
-		if ((int)m_tmpList[idx] <= (int)m_tmpList[idx1])
+		if ((int)m_tmpList[idx] < (int)m_tmpList[idx1])
 		{
 			m_checkTmpBool = true;
 		}
