@@ -434,7 +434,10 @@ public class MiniTutorialCtrl : MonoBehaviour
 
         if ( isOpen_ )
         {
+            bool isOnEnableSetting_ = isOnEnableSetting;
+            isOnEnableSetting = false;
             transform.gameObject.SetActive( true );
+            isOnEnableSetting = isOnEnableSetting_;
             Open();
         }
     }
