@@ -821,6 +821,7 @@ public class NetworkTest : MonoBehaviour, PaymentVerifyInterface ,PurchaseInterf
 				UserStatus.GetInstance ().sKey = acc.session_key;
 			}
 			RequestManager.GetInstance ().RequestPlayerCreate (1, true, false, true);
+			is_login = true;
 			break;
 		case Ralnezo.CmnAccount.RetMes.FAILED:
 			Log.e ("USER製作失敗");
