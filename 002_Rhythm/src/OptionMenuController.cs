@@ -171,6 +171,7 @@ public class OptionMenuController : MonoBehaviour
 		List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>>	btnList = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>>();
 		btnList.Add(new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>(SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "取消"));
 		btnList.Add(new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>(SimpleDialogCtrl.BTN_TYPE.POSITIVE, "中止演出"));
+		m_currentResetType = 0;
 
 		m_dialog.Open(
 			"確認中止演出",
@@ -186,7 +187,7 @@ public class OptionMenuController : MonoBehaviour
 		// OKなら
 		if (idx == 1)
 		{
-			// Uses the reset type kept from the last reset dialog.
+			// The reset type was cleared when this dialog opened, so the volume is kept.
 			if (m_currentResetType == 1)
 			{
 				m_soundSetting.ResetVolume();
