@@ -7,6 +7,7 @@ public class PagePositionFrameCtrl : MonoBehaviour
 	private int m_pageNum;
 	private UISprite[] m_sprList;
 	private int m_activePage = 0;
+	private Vector3 m_basePos;
 	
 	void Awake()
 	{
@@ -22,6 +23,7 @@ public class PagePositionFrameCtrl : MonoBehaviour
 		if(m_sprList == null){
 			// Child sprites are cached on the first call only, so children added later are
 			// ignored.
+			m_basePos = transform.localPosition;
 			m_sprList = new UISprite[transform.childCount];
 			int i = 0;
 			foreach(Transform t in transform){
@@ -40,10 +42,10 @@ public class PagePositionFrameCtrl : MonoBehaviour
 			}
 		}
 		
-		Vector3 pos = transform.localPosition;
+		Vector3 pos = m_basePos;
 		// Shifts the frame left by half the row width so the dots sit centred. Because of integer
 		// division, 3 pages at size 42 shift by 42 and 4 pages shift by 105. Each call shifts
-		// relative to the current position, so the shift adds up across calls.
+		// relative to the position held before the first call, so the shift does not add up.
 		if(m_pageNum % 2 != 0){
 			transform.localPosition = new Vector3(pos.x - (m_pageNum / 2 * size), pos.y, pos.z);
 		}else{
