@@ -98,10 +98,10 @@ public class PresentBoxCardList : SystemTreeCtrlBase
 
 		// スクロール可能な範囲を取得.
 		m_minX = 0.0f;
-		// Scroll limit is total column width minus one 896-unit view, floored at 0, plus the
-		// margin. Example: 10 columns give 1280 - 896 = 384, so m_maxX = 423; up to 7 columns give
+		// Scroll limit is total column width (134-unit spacing) minus one 896-unit view, floored at 0, plus the
+		// margin. Example: 10 columns give 1340 - 896 = 444, so m_maxX = 483; up to 6 columns give
 		// 0 + 39 = 39.
-		m_maxX = Mathf.Clamp( ( ( float )CELL_W * (( float )coluomNum ) - 896.0f ), 0.0f, (float)CELL_W * (float)coluomNum ) + PresentBoxCardList.AREA_MARGIN_X;
+		m_maxX = Mathf.Clamp( ( ( ( float )CELL_W + 6.0f ) * (( float )coluomNum ) - 896.0f ), 0.0f, ( (float)CELL_W + 6.0f ) * (float)coluomNum ) + PresentBoxCardList.AREA_MARGIN_X;
 
 		// ページ位置フレームの方の設定を行う.
 		// ページ数を行数から算出.
