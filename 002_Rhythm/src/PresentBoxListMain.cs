@@ -474,12 +474,11 @@ public class PresentBoxListMain : SystemTreeCtrlBase, CardNewbieSceneInterface
     }
 
     /// <summary>
-    /// Called once the card list closes. It sends the receive request again and then shows the
-    /// summary.
+    /// Called once the card list closes. It shows the summary for the claim already sent.
     /// </summary>
     public void OnFinishedReceiveCardList()
     {
-        Request(RequestReceive, OnFinishedRequestReceive);
+        OnFinishedRequestReceive();
     }
 
     /// <summary>
