@@ -112,11 +112,11 @@ public class PresentMain : MonoBehaviour
 		{
 			LoadScrollView.CellInfo cell = (LoadScrollView.CellInfo)cell_list[index];
 
-			// 限界を超えたら残りのセルを非表示にして終了
+			// 限界を超えたセルは非表示にする
 			if(index >= info_num)
 			{
 				cell.obj.SetActive(false);
-				break;
+				continue;
 			}
 			
 			PresentBoxData	pd;
@@ -172,11 +172,11 @@ public class PresentMain : MonoBehaviour
 		{
 			LoadScrollView.CellInfo cell = (LoadScrollView.CellInfo)cell_list[index];
 
-			// 限界を超えたら残りのセルを非表示にして終了
+			// 限界を超えたセルは非表示にする
 			if(top_index + index >= info_num)
 			{
 				cell.obj.SetActive(false);
-				break;
+				continue;
 			}
 			
 			cell.obj.SetActive(true);
