@@ -1148,6 +1148,7 @@ public class PurchaseTest : MonoBehaviour
             MonoSingleton<RequestManager>.GetInstance().RequestPlayerCreate(
                 1, true,                 // 要求手段
                 false, true, false);        // ダイアログの種類
+            is_login = true;
             break;
             
         case CmnAccount.RetMes.FAILED:
