@@ -17,8 +17,8 @@ public class RenderFrontThanNGUI : MonoBehaviour {
 		Transform _tpSelf = transform;
 		for (int ii = 0; ii < _tpSelf.childCount; ++ii){
 			Transform _tpChild = _tpSelf.GetChild( ii );
-			// Every direct child must have a renderer, or this line throws.
-			_tpChild.gameObject.renderer.material.renderQueue = _RenderQueue;
+			// Direct children without a renderer are skipped.
+			if( _tpChild.gameObject.renderer != null ){ _tpChild.gameObject.renderer.material.renderQueue = _RenderQueue; }
 		}
 	}
 }
