@@ -126,7 +126,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         //リクエスト状態をスタート
         setRequest("GetCheerStampAssetList", true);
 
-        Singleton<UserStatus>.GetInstance().cheerStampList = null;
+        Singleton<UserStatus>.GetInstance().cheerStampAssetList = null;
 
         //リクエストログ表示
         Dorbetor.Log.i(name + ": Request GetCheerStampAssetList");
@@ -254,6 +254,8 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                     // 戻る前に切る
                     return;
                 }
+
+                Singleton<UserStatus>.GetInstance().orderFriendCancel = _datas.orderFriendCancel;
 
                 RequestPlayerRequestFriends(true, _isUseCw, _isLogin);
 
