@@ -295,9 +295,9 @@ public partial class RequestManager : MonoSingleton<RequestManager> {
 
 							if( Singleton<UserStatus>.GetInstance().mainQuestClearInfoList != null )
 							{
-								// The loop runs to Count - 1, so the last entry of the list is not
-								// visited. An empty list gives -1, and the loop does not run.
-								int cnt = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count - 1;
+								// The loop runs to Count, so every entry of the list is visited.
+								// An empty list gives 0, and the loop does not run.
+								int cnt = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count;
 								for(int i=0; i<cnt; ++i)
 								{
 									PlayerData.MainQuestInfo info = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList[i];
