@@ -93,7 +93,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 			if (GachaData.V2Type.Friend == gachaData.GachaV2Type && 0 == gachaButtonData.cost)
 			{
 			}
-			else
+			else if (_dat != null)
 			{
 				foreach (AssetData.Asset asset in _dat.usedAssets)
 				{
@@ -106,7 +106,10 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 
 			// Draw data is updated from afterData only after InitParam has run on it above, and
 			// after the cards and costs have been applied.
-			Singleton<UserStatus>.GetInstance().UpdateGachaData(_param.gachaID, _dat.afterData);
+			if (_dat != null)
+			{
+				Singleton<UserStatus>.GetInstance().UpdateGachaData(_param.gachaID, _dat.afterData);
+			}
 
 			setRequest("OrderGachaV2Result", false);
 		};
@@ -124,7 +127,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 			}
 
 			Singleton<UserStatus>.GetInstance().orderGachaResult = data;
-			setRequest("OrderGachaResult", false);
+			setRequest("OrderGachaV2Result", false);
 		}
 		else
 		{
