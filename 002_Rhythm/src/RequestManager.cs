@@ -851,7 +851,7 @@ public partial class RequestManager : MonoSingleton<RequestManager> {
 	
 
 	public void RequestPlayerDetail( bool _isForce = false, bool _isUseCw = true, bool _isLogin = true ) {
-		if( false == _isForce && null != Singleton<UserStatus>.GetInstance().playerState ){
+		if( false == _isForce && null != Singleton<UserStatus>.GetInstance().playerDetail ){
 			return;
 		}
 		setRequest( "PlayerDetail", true );
