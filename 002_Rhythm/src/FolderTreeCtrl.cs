@@ -675,6 +675,7 @@ public class FolderTreeCtrl : SystemCtrlBase
 
 		// キャラ画像は非表示
 		footerBase.SafeFind("TgtRankBaseSpr/DramaIconSpr/CharaSpr").gameObject.SetActive( false );
+		footerBase.SafeFind("RewardTex").gameObject.SetActive( false );
 
 		// 解放条件の値をフッターに設定
 		if( info_.lock_type == FolderTreeCellState.MAIN_LOCK_TYPE.LEVEL )

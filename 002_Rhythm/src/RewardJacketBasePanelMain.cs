@@ -216,6 +216,7 @@ public class RewardJacketBasePanelMain : SystemCtrlBase
         }
 
         rewardInfoBase.SafeFind("TgtRankBaseSpr/DramaIconSpr/CharaSpr").gameObject.SetActive(false);
+        rewardInfoBase.SafeFind("RewardTex").gameObject.SetActive(false);
 
         // LEVEL and LOVELY_LEVEL are values of a single lock_type, so at most one of these two
         // icons shows; the drama lock is a separate field and can show alongside either.
@@ -268,8 +269,8 @@ public class RewardJacketBasePanelMain : SystemCtrlBase
         //報酬情報が存在するか
         if (is_rewardinfo == false)
         {
-            // With no rank, affection or drama condition, the medal slots stay hidden and the
-            // reward texture is not reloaded, leaving the previous one in place.
+            // With no rank, affection or drama condition, the medal slots and the reward texture
+            // stay hidden.
             return;
         }
 

@@ -205,6 +205,7 @@ public class RewardLittleStoryBasePanelMain : SystemCtrlBase
             target.SafeFind("TgtMedalBaseSpr/MedalBase_" + i ).gameObject.SetActive(false);
         }
         target.SafeFind("TgtRankBaseSpr/DramaIconSpr/CharaSpr").gameObject.SetActive(false);
+        target.SafeFind("RewardTex").gameObject.SetActive(false);
         
         //--- ロック条件 ---
         //ランク
@@ -276,7 +277,7 @@ public class RewardLittleStoryBasePanelMain : SystemCtrlBase
         }
 
         // When there is no rank, love-level or drama lock, the method stops here. The medal rows
-        // stay hidden from the reset above, and the reward texture is not touched.
+        // and the reward texture stay hidden from the reset above.
         if( set == false )
         {
             return;

@@ -226,6 +226,7 @@ public class RewardMiniDramaBasePanelMain : SystemCtrlBase
 			tgtTrans.SafeFind("TgtMedalBaseSpr/MedalBase_" + i).gameObject.SetActive (false);
 		}
 		tgtTrans.SafeFind("TgtRankBaseSpr/DramaIconSpr/CharaSpr").gameObject.SetActive (false);
+		tgtTrans.SafeFind("RewardTex").gameObject.SetActive (false);
 
 		//ランクがロックされている.
 		if (info_.lock_type == FolderTreeCellState.MAIN_LOCK_TYPE.LEVEL) {

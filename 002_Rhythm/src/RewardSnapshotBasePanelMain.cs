@@ -132,6 +132,7 @@ public class RewardSnapshotBasePanelMain : SystemCtrlBase {
 			rewardInfoBase.SafeFind("TgtMedalBaseSpr/MedalBase_" + i).gameObject.SetActive(false);
 		}
 		rewardInfoBase.SafeFind("TgtRankBaseSpr/DramaIconSpr/CharaSpr").gameObject.SetActive(false);
+		rewardInfoBase.SafeFind("RewardTex").gameObject.SetActive(false);
 		if (info_.lock_type == FolderTreeCellState.MAIN_LOCK_TYPE.LEVEL) {
 			rewardInfoBase.SafeFind("TgtRankBaseSpr/RankIconSpr").gameObject.SetActive(true);
 			rewardInfoBase.SafeFind("TgtRankBaseSpr/RankIconSpr/TgtRankLabel").GetSafeComponent<UILabel>().text = info_.lock_value.ToString();
@@ -181,7 +182,7 @@ public class RewardSnapshotBasePanelMain : SystemCtrlBase {
 			visible = true;
 		}
 		// When there is no level, affection or drama condition, this returns early. Medal counts
-		// and the reward icon are not updated.
+		// and the reward icon stay hidden.
 		if (!visible) {
 			return;
 		}

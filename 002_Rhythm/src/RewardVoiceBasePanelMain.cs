@@ -161,6 +161,7 @@ public class RewardVoiceBasePanelMain : SystemCtrlBase {
             t.SafeFind("TgtMedalBaseSpr/MedalBase_" + i).gameObject.SetActive(false);
         }
         t.SafeFind("TgtRankBaseSpr/DramaIconSpr/CharaSpr").gameObject.SetActive(false);
+        t.SafeFind("RewardTex").gameObject.SetActive(false);
 
         // Both the level and love-level checks compare the same lock_type, so at most one of the
         // two icons shows. The drama icon is independent of them.
@@ -218,8 +219,8 @@ public class RewardVoiceBasePanelMain : SystemCtrlBase {
             isShow = true;
         }
 
-        // With no rank, love-level or drama condition, the medal slots and reward texture are left
-        // as they were. That can include a texture shown for an earlier selection.
+        // With no rank, love-level or drama condition, the medal slots and reward texture stay
+        // hidden.
         if(isShow == false) { return; }
 
         // Medal slots are filled in order, and only three slots exist (MedalBase_0 to
