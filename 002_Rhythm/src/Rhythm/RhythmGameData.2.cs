@@ -307,7 +307,7 @@ namespace Rhythm
 				});
 			}
 			// Tutorial 1 and calibration have no leader, so the leader master data stays null in
-			// those modes.
+			// those modes unless debug mode supplies a stand-in below.
 			if(m_tutorialMode != 1 && calibrationMode == 0)
 			{
 				CardData leaderData = GetCardDataByLeader();
@@ -327,9 +327,10 @@ namespace Rhythm
 				m_leaderCard = new CardData();
 			}
 
-			// In debug mode, a tutorial or calibration run would hit a null m_leaderMasterData
+			// In debug mode, a tutorial or calibration run gets an empty m_leaderMasterData
 			// here.
 			if(m_isDebugMode){
+				if(m_leaderMasterData == null)m_leaderMasterData = new MasterData.CardMst();
 				//リーダーがいないのでデバッグ用に代替処理を行っている
 				m_leaderMasterData.character_mst_id = Singleton<RhythmTestData>.GetInstance().mainCharaId;
 				m_leaderCard.characterId = Singleton<RhythmTestData>.GetInstance().mainCharaId;
