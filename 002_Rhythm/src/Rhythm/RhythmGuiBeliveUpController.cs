@@ -54,6 +54,8 @@ namespace Rhythm
 				for(int i = 0; i < 8; ++i)
 				{
 					CardData obsCardData = rgd.GetCardDataByRhythmIndex(i);
+					if( obsCardData == null )
+						continue;
 
 					obsCardData.friendlyNum = 20;
 					obsCardData.friendlyMax = 100;
@@ -214,7 +216,7 @@ namespace Rhythm
 						//現在残っている愛情度を見る
 						for(int i = 0; i < charaPlate.Length; ++i)
 						{
-							if(!charaPlate[i].isHapenEvent)
+							if(!charaPlate[i].isHapenEvent && charaExpMax[i] > 0)
 							{
 								// Among plates this reward would fill, the one closest to full is
 								// chosen to level up first.
