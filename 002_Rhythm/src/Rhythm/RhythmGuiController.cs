@@ -676,7 +676,7 @@ namespace Rhythm
 			int unitDamage = m_rhythmGameData.m_personal.mm_damageList[1];
 			// lifeCount counts started segments, so the gauge is drawn in whole segment steps
 			// rather than smoothly. At zero life it is collapsed to zero width.
-			int m_borderRest = m_borderCount * unitDamage - life;
+			int m_borderRest = life % unitDamage;
 			lifeCount = life / unitDamage;
 			if ( m_borderRest != 0 ) {
 				lifeCount++;
