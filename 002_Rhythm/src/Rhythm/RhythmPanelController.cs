@@ -694,10 +694,8 @@ namespace Rhythm{
                     if (hitLag >= 0) {
                         target.result = new ChipResultData(ChipResultState.CRS_FINISH, hitLag, mr_config.lag2result(hitLag));
 
-                        if (target.chipCtrl.putMusicData.m_detachInterval > 0 && target.result.noteResult != NoteResult.BOO) {
-                            target.chipCtrl.FinishAction();
-                            rhythmBarObsList.Remove(target);
-                        }
+                        target.chipCtrl.FinishAction();
+                        rhythmBarObsList.Remove(target);
 
                         break;
                     }
