@@ -105,9 +105,9 @@ namespace Rhythm
 
       for (int i = 0; i < this.m_ballTween.Length; i++)
       {
-        // Duration is the slide interval squared over 1,000,000; an interval of 1000 gives 1
+        // Duration is the slide interval converted from milliseconds; an interval of 1000 gives 1
         // second.
-        m_ballTween[i].duration = (float)pcd.m_slideInterval * (float)pcd.m_slideInterval / 1000000f;
+        m_ballTween[i].duration = (float)pcd.m_slideInterval / 1000f;
       }
     }
 
