@@ -532,9 +532,9 @@ namespace Rhythm
 		/// </summary>
 		public void OnFinishedFadeOutByMatchingInfo()
 		{
-			// Once the screen is opaque, fades back from 0 to 1 again and swaps the visible
+			// Once the screen is opaque, fades back from 1 to 0 and swaps the visible
 			// panels; OnFinishedFadeIn does nothing.
-			m_fadeFilter.Begin (0, 1, 0.2f, OnFinishedFadeIn);
+			m_fadeFilter.Begin (1, 0, 0.2f, OnFinishedFadeIn);
 			m_selRhythmMusical.gameObject.SetActive(false);
 			m_selRhythmFriend.gameObject.SetActive(false);
 			m_selRhythmCasting.gameObject.SetActive(false);
