@@ -53,7 +53,7 @@ namespace Rhythm
 			m_musicalController = _musicalController;
 			var width = m_bgSprite.width;
 			// Buttons are packed left to right, so hidden categories leave no gap.
-			var posX = m_normalButton.position.x;
+			var posX = m_normalButton.localPosition.x;
 
 			SetButtonEvent(m_normalButton, MusicalData.Type.NORMAL);
 
@@ -65,8 +65,8 @@ namespace Rhythm
 			{
 				width += AddingWidthForBg;
 				posX += AddingPosXForButton;
-				// The x is accumulated from a world position but assigned as a local position.
-				m_specialButton.localPosition = new Vector3(posX, m_specialButton.position.y, 0f);
+				// The x is accumulated from a local position and assigned as a local position.
+				m_specialButton.localPosition = new Vector3(posX, m_specialButton.localPosition.y, 0f);
 			}
 
 			// The event tab appears only for an enabled event of the score config type.
@@ -77,7 +77,7 @@ namespace Rhythm
 			{
 				width += AddingWidthForBg;
 				posX += AddingPosXForButton;
-				m_eventButton.localPosition = new Vector3(posX, m_eventButton.position.y, 0f);
+				m_eventButton.localPosition = new Vector3(posX, m_eventButton.localPosition.y, 0f);
 			}
 
 			var isExtraActive = m_musicalController.m_musicalData[MusicalData.Type.EXTRA].getEnableMusicalNum(MusicalData.Rank.NO) > 0;
@@ -87,7 +87,7 @@ namespace Rhythm
 			{
 				width += AddingWidthForBg;
 				posX += AddingPosXForButton;
-				m_extraButton.localPosition = new Vector3(posX, m_extraButton.position.y, 0f);
+				m_extraButton.localPosition = new Vector3(posX, m_extraButton.localPosition.y, 0f);
 			}
 
 			// SetMode runs after visibility is set, because SetButtonEnable skips inactive
