@@ -122,9 +122,11 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			foreach (Component c in Host.ComponentsInChildren(this, typeof(T), false)) return (T)(object)c;
+			foreach (Component c in Host.ComponentsInChildren(this, typeof(T), includeInactive)) return (T)(object)c;
 			return (T)(object)Host.AddBlank(this, typeof(T));
 		}
 

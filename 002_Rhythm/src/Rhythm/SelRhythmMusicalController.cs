@@ -156,6 +156,7 @@ namespace Rhythm
 			m_mainQuestClearDialog = transform.parent.FindChild("MainQuestClearDialog").GetComponent<MainQuestClearDialogController>();
 
 			m_selRhythmReward = transform.FindChild("PanelRhythmReward").GetComponent<SelRhythmRewardController>();
+			m_selRhythmRanking = GetComponentInChildren<SelRhythmRankingController>(true);
 			m_selRhythmTutorial = GameObject.Find("TutorialGui").GetComponent<SelRhythmTutorialContoroller>();
 
 			m_selRhythmModeSelector = transform.SafeFind("ModeSelector").GetComponent<SelRhythmModeSelector>();
