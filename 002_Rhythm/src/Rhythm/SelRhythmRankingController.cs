@@ -368,8 +368,7 @@ namespace Rhythm
 		
 		private bool OnSwitchRanking( int index ){
 			m_infoLabel.gameObject.SetActive(false);
-			StopCoroutine("LoadMainCardTexture");
-			StopCoroutine("LoadDeckTexture");
+			StopAllCoroutines();
 			
 			switch (index) {
 			case 0:
@@ -423,11 +422,12 @@ namespace Rhythm
 		{
 			if( rankingPlateList != null && isFinishMainTexture == false && rankinglistNum != 0 ){
 				// The deck and guest pictures start only after the leader pictures of the first 10
-				// rows (or all rows, if fewer) report loaded. Until then this returns early, so
+				// rows (or all rows, if fewer) report loaded or have been passed by the leader
+				// loader. Until then this returns early, so
 				// ScrollContents is skipped on those frames.
 				for( int i = 0 ; i < (rankinglistNum > 10 ? 10 : rankinglistNum ) ; ++i )
 				{
-					if( !rankingPlateList[i].m_MainLoadFlag ) return;
+					if( !rankingPlateList[i].m_MainLoadFlag && loadLeaderNum <= i ) return;
 				}
 				isFinishMainTexture = true;
 				
