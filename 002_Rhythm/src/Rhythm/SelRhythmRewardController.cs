@@ -374,13 +374,14 @@ namespace Rhythm
 			int achive_num = 0;
 			for (int i = 0; i < 4; i++) {
 				var innerCounter = i;
-				// Slots are checked in order. A slot without a reward hides every child and shows
-				// the "no reward" note, and a later slot that has a reward shows its own panel
-				// again and hides the note. So the result depends on slot order.
+				// Slots are checked in order. A slot without a reward hides only its own slot, and an
+				// empty first slot shows the "no reward" note, which a later slot that has a reward
+				// hides again.
 				if (mgd.mm_playNumRewardList != null  &&  i < mgd.mm_playNumRewardList.Length  &&  mgd.mm_playNumRewardList[i].type != AssetData.TYPE.NONE) {
 					// 上の報酬表示にヌケがあるかもしれない
 					var specialReward = m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("SpriteSpecialReward" + innerCounter.ToString() + "/Panel").gameObject;
 					specialReward.SetActive(true);
+					specialReward.transform.parent.gameObject.SetActive(true);
 					specialReward.transform.FindChild("LabelTitle").GetComponent<UILabel>().text = "公演" + mgd.mm_playNumBorderList[i].ToString() + "次獎勵";
 					specialReward.transform.FindChild("TextureReward").GetComponent<UITexture>().mainTexture = m_textureLoderWrapper.GetTexture(mgd.mm_playNumRewardList[i].GetTextureName(true));
 					specialReward.transform.FindChild("SpriteOption").GetComponent<UISprite>().spriteName = (mgd.md_totalClearNum >= mgd.mm_playNumBorderList[i]) ? "rankpresent_got" : "rankpresent_lock";
@@ -392,10 +393,8 @@ namespace Rhythm
 					}
 					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote").gameObject.SetActive(false);
 				} else {
-					foreach (Transform child in m_panelSpecialReward.m_rewardContains[parts].transform) {
-						child.gameObject.SetActive(false);
-					}
-					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote").gameObject.SetActive(true);
+					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("SpriteSpecialReward" + innerCounter.ToString()).gameObject.SetActive(false);
+					if (i == 0) m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote").gameObject.SetActive(true);
 					// 無を表示
 					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote/Panel/_Label").GetComponent<UILabel>().text = "本Part公演次數無獎勵";
 				}
