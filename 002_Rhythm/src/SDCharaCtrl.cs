@@ -100,7 +100,6 @@ public class SDCharaCtrl : MonoBehaviour
 	public void CreateReserveModel( int id_ )
 	{
 		m_reserveModel = ( GameObject )Resources.Load( idolResourcePath [ id_ ] );
-		m_reserveModel.SetActive( false );
 	}
 
 	public void DestroyModel()
