@@ -216,6 +216,10 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 		{
 			// The modulo 3 assumes SORT_MODE has exactly three values in this order.
 			this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+			if (this.m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && this.m_rewardLineList.Count == 0)
+			{
+				this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+			}
 		}
 		else
 		{
