@@ -72,7 +72,7 @@ public class ScrollViewCenteringCtrl : MonoBehaviour
     /// </summary>
     private void OnFinishedTween()
     {
-        float ofs = m_pageNo * cellSize.x;
+        float ofs = startPosition.x + m_pageNo * cellSize.x;
         m_panel.transform.localPosition = new Vector3(-ofs, 0f, 0f);
         m_panel.clipOffset = new Vector2(ofs, 0f);
 
@@ -150,8 +150,7 @@ public class ScrollViewCenteringCtrl : MonoBehaviour
 
             m_tween.ResetToBeginning();
             m_tween.from = new Vector3(m_panel.clipOffset.x, 0f, 0f);
-            // The tween target adds startPosition while OnFinishedTween does not, so a non-zero
-            // startPosition makes the final snap jump.
+            // The tween target adds startPosition, matching the final snap in OnFinishedTween.
             m_tween.to = startPosition + new Vector3(m_pageNo * cellSize.x, 0f, 0f);
             m_tween.PlayForward();
         }
