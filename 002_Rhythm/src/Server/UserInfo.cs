@@ -56,7 +56,7 @@ namespace Server
                 switch ((int)((double)rpc.err))
                 {
                     case 2: Dorbetor.Log.e("DB連線錯誤"); break;
-                    case 1: Dorbetor.Log.e("查無指定USER"); mData = null; mLoaded = true; break;
+                    case 1: Dorbetor.Log.e("查無指定USER"); mData = null; mLoaded = true; return;
                     default: break;
                 }
                 reconnect();
