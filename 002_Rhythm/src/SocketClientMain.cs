@@ -180,7 +180,11 @@ public class SocketClientMain : SystemCtrlBase
     void OnCloseToSettingClient() {
         string ipEdit = this.DialogBuilder().AccessComponent<UIInput>("InputLabel").value;
         //  Set IP
-        m_ipAddress = System.Net.IPAddress.Parse( ipEdit );
+        if( !System.Net.IPAddress.TryParse( ipEdit, out m_ipAddress ) ) {
+            //  Ask for the address again.
+            StartClient();
+            return;
+        }
 
         //  Log.
         Singleton<LogCatcher>.GetInstance().Log( "Client Connect To : " + m_ipAddress );
