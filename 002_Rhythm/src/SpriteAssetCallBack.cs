@@ -39,6 +39,8 @@ public class SpriteAssetCallBack : AssetCallBackBase
 		if( _obj == null )
 		{
 			Dorbetor.Log.e( "Sprite call back : null." );
+			m_isReady = true;
+			return;
 		}
 		Texture2D tex = ( Texture2D )_obj;
 		// The rect covers the whole texture, and pivot (0.5, 0.5) centres the sprite.
