@@ -166,7 +166,7 @@ public class StoryMainController : Base {
 				// the flag survives to the next CONNECT frame, where the mode switch uses it.
 				if (m_bCheckQuest) {
 					if (Singleton<UserStatus>.GetInstance().mainQuestClearInfoList != null) {
-						for (int cntClear = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count - 1, i = 0; i < cntClear; i++) {
+						for (int cntClear = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count, i = 0; i < cntClear; i++) {
 							PlayerData.MainQuestInfo dataRecv = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList[i];
 							if (dataRecv.rewardType == PlayerData.MainQuestInfo.RewardType.UNLOCK_DORAMA) {
 								// Unlocking a story changes the story list, so it is requested
