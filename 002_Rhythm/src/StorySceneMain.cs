@@ -233,9 +233,9 @@ public class StorySceneMain : MenuBase
         tweener.PlayReverse();
         tweener.ResetToBeginning();
         tweener.PlayReverse();
-        // If no unlocked-story dialog is left to show, the end sequence moves on at once;
-        // otherwise the dialog's finish callback continues it.
-        if (OpenResultOpenStoryWindow() == false)
+        // If the result window is still to come or no unlocked-story dialog is left to show, the
+        // end sequence moves on at once; otherwise the dialog's finish callback continues it.
+        if ((m_bOpenResultWindow == true) || (OpenResultOpenStoryWindow() == false))
         {
             m_isDecide = false;
             SkipEnd();
