@@ -308,7 +308,7 @@ public class SystemCtrlBase : ComponentCtrl
         if ( callback_ != null )
         {
             m_fadeCallback = new EventDelegate();
-            m_fadeCallback.Set( (MonoBehaviour)callback_.Target, callback_.Method.Name );
+            m_fadeCallback.Set( callback_ );
         }
 
         // フェードテクスチャの色設定
@@ -347,12 +347,13 @@ public class SystemCtrlBase : ComponentCtrl
     {
         if ( m_guardMaskLayer == null ) return;
 
+        if ( m_fadeTween != null ) Destroy( m_fadeTween );
         m_fadeTween = gameObject.AddComponent<TweenBase>();
 
         if ( callback_ != null )
         {
             m_fadeCallback = new EventDelegate();
-            m_fadeCallback.Set( (MonoBehaviour)callback_.Target, callback_.Method.Name );
+            m_fadeCallback.Set( callback_ );
         }
 
         // The fade-in does not register the mask; it fades a mask that a fade-out already showed
@@ -371,6 +372,7 @@ public class SystemCtrlBase : ComponentCtrl
     private bool UpdateGuardFade( object value_ )
     {
         FADE _state = (FADE)value_;
+        if ( m_fadeTween == null ) return true;
         if ( _state == FADE.OUT )
         {
             m_guardMaskTex.alpha = m_fadeTween.tweenFactor;
@@ -402,7 +404,7 @@ public class SystemCtrlBase : ComponentCtrl
     private bool TermGuardFade( object value_ )
     {
         FADE _state = (FADE)value_;
-        Destroy( gameObject.GetComponent<TweenBase>() );
+        if ( m_fadeTween != null ) Destroy( m_fadeTween );
         m_fadeTween = null;
 
         // Only a fade-in releases the mask and restores the saved color, so after a fade-out the
