@@ -65,6 +65,7 @@ public class SystemDialogController : MonoBehaviour
     }
     public void ReOpen()
     {
+        m_bActiveDialog = true;
         transform.root.gameObject.SetActive(true);
         m_DialogCtrl.Open(CloseDialogDelegate);
     }
@@ -113,6 +114,7 @@ public class SystemDialogController : MonoBehaviour
     public void CloseDialogDelegate()
     {
         transform.root.gameObject.SetActive(false);
+        m_bActiveDialog = false;
         string clickName = m_DialogCtrl.GetClickBtnName();
         switch (clickName)
         {
@@ -144,8 +146,6 @@ public class SystemDialogController : MonoBehaviour
                 }
                 break;
         }
-
-        m_bActiveDialog = false;
     }
 
     public YieldInstruction WaitForActive(MonoBehaviour mb)
