@@ -125,7 +125,7 @@ public class TCPMngr
 	{
 		// This throws if called before StartClient, and after a finished send, because buffer is
 		// null then.
-		now_ = m_sendObject.sendSize;
+		now_ = m_sendObject.bufferSize;
 		max_ = m_sendObject.buffer.Length;
 		return (float)now_ / max_;
 	}
@@ -262,7 +262,7 @@ public class TCPMngr
 		{
 			m_sendObject.buffer = stream_;
 			m_sendObject.bufferSize = 0;
-			m_sendObject.sendSize = 128;
+			m_sendObject.sendSize = Math.Min(128, stream_.Length);
 		}
 
 		// bufferSize is used here as the send offset and sendSize as the chunk length. Each
