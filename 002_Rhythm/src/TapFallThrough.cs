@@ -37,7 +37,11 @@ public class TapFallThrough : MonoBehaviour {
 		// UICamera.fallThroughにこのオブジェクトが格納されているならNULLにする
 		if(this.isSetObject)
 		{
-			UICamera.fallThrough = null;
+			if(UICamera.fallThrough == this.gameObject)
+			{
+				UICamera.fallThrough = null;
+			}
+			isSetObject = false;
 		}
 	}
 
