@@ -14,8 +14,9 @@ public class TextureLoderWrapper
 	public void Clear()
 	{
 		m_textureList.Clear();
-		// m_requestList and m_requestCount are not reset here.
-		m_textureMakeCount = 0;
+		// Loads already in flight are no longer counted; queued requests are kept.
+		m_requestCount = 0;
+		m_textureMakeCount = m_requestList.Count;
 	}
 
 	public void RequestLoad(string fileName)
@@ -52,7 +53,7 @@ public class TextureLoderWrapper
 	private void AddDictionary(UnityEngine.Object _obj)
 	{
 		var texture = (UnityEngine.Texture)_obj;
-		if (m_textureList.ContainsKey(texture.name))
+		if (m_textureList.ContainsKey(texture.name) && m_textureList[texture.name] == null)
 		{
 			// Only names already registered as pending are accepted, so a texture whose name
 			// differs from the requested file name is never counted.
