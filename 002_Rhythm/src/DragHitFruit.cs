@@ -273,13 +273,12 @@ public class DragHitFruit : MonoBehaviourCtrl
         //Visitor用の処理はここから
         if (nowMode_ == TheatreController.THEATER_MODE.MAIN)
         {
-            // Visitor objects must be named "Visitor_<index>"; the index after the underscore
-            // selects the entry in activeVisitorList, and a name without one throws here.
+            // Visitor objects are named "Visitor_<index>"; the hit object itself carries the
+            // VisitorMain.
             string[] splitedStr = fruitHit.transform.name.Split('_');
             if (splitedStr[0] == "Visitor")
             {
-                int id = int.Parse(splitedStr[1]);
-                VisitorMain visitor = (VisitorMain)Singleton<TheaterComponent>.GetInstance().activeVisitorList[id];
+                VisitorMain visitor = fruitHit.transform.GetSafeComponent<VisitorMain>();
                 visitor.TouchActionBegin();
 
                 if (Singleton<DorviTra>.GetInstance().IsTapTrigger())
@@ -505,12 +504,8 @@ public class DragHitFruit : MonoBehaviourCtrl
         m_touchTime = touchTime;
 
         GameObject tgtObj = ret.hit.collider.gameObject;
-        // The fruit's parent must be named "<prefix>_<index>"; that index selects the visitor in
-        // activeVisitorList.
-        string[] splitedStr = tgtObj.transform.parent.name.Split('_');
-        int id = int.Parse(splitedStr[1]);
-
-        VisitorMain visitor = (VisitorMain)Singleton<TheaterComponent>.GetInstance().activeVisitorList[id];
+        // The fruit's parent is the visitor that bears it.
+        VisitorMain visitor = tgtObj.transform.parent.GetSafeComponent<VisitorMain>();
 
         if (visitor.IsRare())
         {

@@ -156,10 +156,9 @@ public class ExtraAction : MonoBehaviour
     {
         if (m_visitorMain == null)
         {
-            // The object name must be "<prefix>_<index>"; the index selects the visitor in
-            // activeVisitorList.
+            // The object name is "<prefix>_<index>"; the visitor is the VisitorMain on this object.
             m_visitorId = int.Parse(name.Split('_')[1]);
-            m_visitorMain = (VisitorMain)Singleton<TheaterComponent>.GetInstance().activeVisitorList[m_visitorId];
+            m_visitorMain = GetComponent<VisitorMain>();
         }
 
         switch (m_Param.workType)

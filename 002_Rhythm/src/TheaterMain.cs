@@ -318,10 +318,13 @@ public class TheaterMain : MonoBehaviourCtrl {
 		m_userStatus.Load();
 		
 		foreach(VisitorData visitorData in m_userStatus.m_visitorList){
-			// Treats visitor index minus 1 as a position in activeVisitorList. This holds only if
-			// indices run 1, 2, 3... in the order VisitorDisp added them.
-			VisitorMain visitor = (VisitorMain)Singleton<TheaterComponent>.GetInstance().activeVisitorList[visitorData.index-1];
-			visitor.SetVisitorData(visitorData);
+			// Finds the shown visitor whose data carries the same index.
+			foreach (VisitorMain visitor in Singleton<TheaterComponent>.GetInstance().activeVisitorList){
+				if (visitor.GetVisitorData().index == visitorData.index){
+					visitor.SetVisitorData(visitorData);
+					break;
+				}
+			}
 		}
 	}
 
@@ -546,6 +549,9 @@ public class TheaterMain : MonoBehaviourCtrl {
 	private void ExecVisitorIdleAction()
 	{
 		// ランダムにビジターの不定期アニメーション
+		if (Singleton<TheaterComponent>.GetInstance().activeVisitorList.Count == 0){
+			return;
+		}
 		int execVisitorNum = Random.Range(1, Singleton<TheaterComponent>.GetInstance().activeVisitorList.Count);	// アクション人数を決める
 		int safeBreak = 0;
 		while(execVisitorNum > 0){
@@ -636,12 +642,10 @@ public class TheaterMain : MonoBehaviourCtrl {
 			if (!hit){
 				return;
 			}
-			// Tap targets are named "Visitor_N". N is used directly as a position in
-			// activeVisitorList.
+			// Tap targets are named "Visitor_N". The hit object itself carries the VisitorMain.
 			string[] str = hit.transform.name.Split("_"[0]);
 			if (str[0] == "Visitor"){
-				int visitorIdx = int.Parse(str[1]);
-				VisitorMain visitor = (VisitorMain)Singleton<TheaterComponent>.GetInstance().activeVisitorList[visitorIdx];
+				VisitorMain visitor = hit.transform.GetSafeComponent<VisitorMain>();
 				visitor.TouchActionBegin();
 			}
 		}
