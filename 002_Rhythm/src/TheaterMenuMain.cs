@@ -244,7 +244,7 @@ public class TheaterMenuMain : MonoBehaviour
 
             // A normal close returns the theatre to MAIN; a close started by a mode change or by
             // Close leaves the mode as the caller set it.
-            if (!m_isCutModeChange)
+            if (!m_isCutModeChange && m_menuController != null)
             {
                 // m_menuController is null in the tutorial scene, so this line runs only where the
                 // main theatre controller exists.
