@@ -1786,7 +1786,10 @@ public class TheatreController : SceneCtrlBase
     }
     public void OnClickVisit(FriendTheaterData friendTheaterData_ = null)
     {
-        SetStartFriendTheaterMode(friendTheaterData_);
+        if(friendTheaterData_ != null)
+        {
+            SetStartFriendTheaterMode(friendTheaterData_);
+        }
         m_menuDisp.SetChangeHomeFriend(false);
     }
     public void OnClickMarkList()
