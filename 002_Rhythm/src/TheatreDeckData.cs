@@ -132,6 +132,7 @@ public class TheatreDeckData
                     idxList[i] = -1;
                     continue;
                 }
+                idxList[i] = -1;
                 foreach (var item in listInterior)
                 {
                     if (item.id == interiorId[i])
@@ -242,6 +243,7 @@ public class TheatreDeckData
                     idxList[i] = -1;
                     continue;
                 }
+                idxList[i] = -1;
                 foreach (var item in listInterior)
                 {
                     if (item.id == interiorId[i])
