@@ -11,7 +11,7 @@ public class TimeOutChecker : MonoBehaviour {
 	void Start()
 	{
 		// Stay idle until StartCheck is called.
-		enabled = false;
+		if (mTime <= 0 && mCallback == null) enabled = false;
 	}
 
 	public void StartCheck(float sec_, EventDelegate.Callback cb_)
