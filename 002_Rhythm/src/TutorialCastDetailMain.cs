@@ -98,9 +98,8 @@ public class TutorialCastDetailMain : MonoBehaviour {
 	
 		// ループ用のInit
 		m_scrollPanel.Init( page_ );
-		// Reset to 0 so that ChangePage below sees a difference and refreshes the arrows and card;
-		// when page_ is 0 it returns early and the arrow icons are left unset.
-		m_nowPage = 0;
+		// Reset to -1 so that ChangePage below always sees a difference and refreshes the arrows and card.
+		m_nowPage = -1;
 		m_pagePositionCtrl.Setting(MAIN_CHARA_MAX);
 
 		// ページを表示するよ
