@@ -266,6 +266,7 @@ public class TutorialCastSelectController : MonoBehaviour
 				break;
 				case STEP.CONNECT:
 				{
+					SetRequest();
 				}
 				break;
 				case STEP.MAIN:
@@ -293,8 +294,8 @@ public class TutorialCastSelectController : MonoBehaviour
 		{
 			case STEP.NO:
 			{
-				// When the first batch finishes, m_mode becomes MAIN, and CONNECT sends nothing
-				// new, so the MAIN branch of SetRequest never runs in this flow.
+				// When the first batch finishes, m_mode becomes MAIN, and entering CONNECT
+				// sends the MAIN branch of SetRequest.
 				if( !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting( false ) )
 				{
 					m_mode = MODE.MAIN;
