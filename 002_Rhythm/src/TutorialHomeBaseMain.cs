@@ -239,7 +239,11 @@ public class TutorialHomeBaseMain : SystemCtrlBase
 		else
 		{
 			if (m_textFinishCallback != null)
-				m_textFinishCallback();
+			{
+				EventDelegate.Callback t_cb = m_textFinishCallback;
+				m_textFinishCallback = null;
+				t_cb();
+			}
 		}
 	}
 	
