@@ -61,6 +61,7 @@ public class TweenDispCtrl : TweenBase
 		// Activated even when hiding so the reverse tween can run; it is deactivated once that
 		// finishes.
 		this.gameObject.SetActive(true);
+		RemoveOnFinished(OnFinishedDispCtrlShow);
 		AddOnFinished(OnFinishedDispCtrlHide);
 		PlayReverse();
 
@@ -124,6 +125,8 @@ public class TweenDispCtrl : TweenBase
 
 	public bool IsShow()
 	{
+		Setting();
+
 		switch (dispType)
 		{
 			case DISP_TYPE.POSITION:
@@ -140,6 +143,8 @@ public class TweenDispCtrl : TweenBase
 
 	public bool IsHide()
 	{
+		Setting();
+
 		switch (dispType)
 		{
 			case DISP_TYPE.POSITION:
