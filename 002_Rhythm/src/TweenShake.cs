@@ -95,6 +95,8 @@ public class TweenShake : UITweener {
 
     static public TweenShake Begin(GameObject go, float duration, float _speed, Vector3 _from,
   Vector3 _to, SHAKE_TYPE _type = SHAKE_TYPE.WAVE ) {
+        TweenShake prev = go.GetComponent<TweenShake>();
+        bool wasRunning = prev != null && prev.enabled;
         TweenShake comp = UITweener.Begin<TweenShake>(go, duration);
         comp.from = _from;
         comp.to = _to;
@@ -102,8 +104,9 @@ public class TweenShake : UITweener {
         // The first random offset is drawn only after speed seconds; until then the offset is
         // zero.
         comp._random_time = _speed;
-        // The shake is relative to the position at the time Begin is called.
-        comp.base_value = comp.value;
+        // The shake is relative to the position at the time Begin is called, or to the base of a
+        // shake still running.
+        comp.base_value = (wasRunning && comp == prev) ? comp.base_value : comp.value;
         comp.shakeType = _type;
 
         if (duration <= 0f) {
