@@ -44,9 +44,12 @@ public class VisitorAtlasAssetCallback : AssetCallBackBase
 
     public void BaseCallBack(UnityEngine.Object obj_)
     {
-        // A null asset is only logged; the cast and GetComponent after it then fail.
+        // A null asset is logged and nothing is rebound.
         if (obj_ == null)
+        {
             Dorbetor.Log.e("PrefabAssetCallBack : null.");
+            return;
+        }
         m_obj = (GameObject)obj_;
 
         // Ready is marked before the sprites are rebound, so a reader checking it can see sprites
