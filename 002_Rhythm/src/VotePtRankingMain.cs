@@ -323,6 +323,10 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			if (this.m_sortMode != EventAllRankingBase.SORT_MODE.REWARD)
 			{
 				this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+				if (this.m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && this.m_rewardLineList.Count == 0)
+				{
+					this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+				}
 			}
 			else
 			{
@@ -441,9 +445,9 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 	/// </summary>
 	public void OnClickTab()
 	{
-		// Tab clicks are ignored until the scroll list has been built, so a rebuild never starts
-		// on an uninitialized list.
-		if (!m_scrollList.IsInit)
+		// Tab clicks are ignored while the shown scroll list has not been built, so a rebuild never
+		// starts on an uninitialized list.
+		if (!m_scrollList.IsInit && m_scrollList.gameObject.activeSelf)
 		{
 			return;
 		}
@@ -476,6 +480,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			this.AccessComponent<TabSwitchAction>("FavoriteTabSwitch").Switch();
 			this.AccessComponent<TabSwitchAction>("ScoreTabSwitch").Switch();
 			this.m_listMode = LIST_MODE.SCORE;
+			this.m_scrollList.gameObject.SetActive(true);
 			// Built with isCreate_ true, so existing rows are always shown, whatever sort mode was
 			// last used.
 			CreateScoreDataList();
