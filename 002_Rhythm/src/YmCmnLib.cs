@@ -207,7 +207,7 @@ public class YmCmnLib : Singleton<YmCmnLib>
         // out of range.
         if (tapBuff.Count <= 1)
         {
-            for (int i = 0; i < TAP_BUFF_MAX; ++i)
+            for (int i = tapBuff.Count; i < TAP_BUFF_MAX; ++i)
             {
                 this.tapBuff.Add(new TapData());
             }
