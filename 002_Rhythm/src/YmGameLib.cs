@@ -157,7 +157,7 @@ public class YmGameLib : Singleton<YmGameLib> {
                 bc *= Mathf.Pow (d_, n) * Mathf.Pow (1f - d_, cp.Length - 1 - n);
 
                 bze.x += bc * _cp.x;
-                bze.y += _cp.y;
+                bze.y += bc * _cp.y;
                 bze.z += bc * _cp.z;
             }
 
@@ -693,7 +693,7 @@ public class YmGameLib : Singleton<YmGameLib> {
                 fps = 60f;
             }
 
-            if (0 < gravity_) {
+            if (0 > gravity_) {
                 gravity = gravity_;
             }
             else {
