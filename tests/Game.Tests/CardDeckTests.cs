@@ -23,6 +23,8 @@ public class CardDeckTests
 		CardFlow.PastTutorial();
 		Frames.Tap("OnClickDeckMenu");
 		Tap<CardMainController>(CardMainController.MODE.MAIN, "PressOpenDeckMain");
+		Settled<CardMainController>(CardMainController.MODE.DECK_MAIN);   // on deck 1: its leader's skill shown
+		Assert.Equal(Decks[0].cardList.OrderBy(s => s.index).First().cardData.leaderSkill[0].name, Find<DeckMainListBase>().LeaderSkillLabel[0].text);
 		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "PressOpenDeckChange BtnArrowRight");
 		Assert.True(Frames.StepUntil(() => Find<DeckMainListBase>().DeckSelectIndex == 1 && !Find<DeckMainListBase>().isMovingScrollView));
 		Tap<CardMainController>(CardMainController.MODE.DECK_MAIN, "@DeckMainList/1/CastFrame/0 PressSelectThumbnail");
@@ -66,6 +68,11 @@ public class CardDeckTests
 		// the music (or all-round) cards first, the strongest first
 		Assert.Equal(new[] { 10001, 10004, 10007, 10002, 10003, 10005, 10006 }, Cast(1));
 		Assert.Equal(DeckData.TYPE.MAIN, Decks[0].mainFlg);
+
+		Device.Line("press DeckMainList/0/CastFrame/1");   // a card of the deck held: its detail shows that card
+		System.Threading.Thread.Sleep(1000);
+		Frames.Step(2);
+		Assert.Equal(Shown("DeckMainList/0/CastFrame/1").mstId, Find<DeckMainListBase>().mCardDetailDisp.GetComponent<CardDetailDisp>().DispCardData.mstId);
 	}
 
 	[Fact]

@@ -47,5 +47,13 @@ public class OptionsTests
 		Assert.True(Frames.StepUntil(() => Options.swPnoteByApRecover));
 		Assert.Equal(AdxSoundManager.DEFAULT_VOLUME, Sound.m_volumeBGM);
 		Assert.False(Sound.m_muteSE);
+
+		// the effects turned off after the reset keep the volume
+		Device.Line("slide VolumeContainer/SliderBGM 0.3");
+		Frames.Tap("OnClickEffectOff");
+		Frames.Step(60);
+		Frames.Tap("@ContainerBtn/1");
+		Assert.True(Frames.StepUntil(() => System.Array.TrueForAll(Options.swRhythmEffect, on => !on)));
+		Assert.Equal(0.3f, Sound.m_volumeBGM);
 	}
 }

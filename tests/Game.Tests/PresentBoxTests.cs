@@ -76,6 +76,22 @@ public class PresentBoxTests
 		Assert.Contains(bonus.message, Row(panel, 0));
 	}
 
+	// A claim of two cards or more opens the card list; its decide shows the summary of the claim already sent.
+	[Fact]
+	public void AClaimOfCardsThroughTheCardListIsSentOnce()
+	{
+		PresentBoxSceneController scene = OpenBox(() => Status.presentBoxList.Add(new PresentBoxData { id = 9001, asset = new AssetData.Asset(0, AssetData.TYPE.CARD, 10002, 2, "藤村　伊織"), message = "", createDate = "" }));
+		PresentBoxListMain panel = Panel();
+		int from = GameServerProcess.Lines().Length;
+		Frames.Tap("OnClickAllReceive");
+		Assert.True(Frames.StepUntil(() => !panel.gameObject.activeInHierarchy && !Requests.GetIsRequesting()));
+		// the card list's decide, as PresentBoxCardList.OnClickDecide does it (the Player's CardListPanel is a bare node)
+		Find<PresentBoxMain>().ActiveNode("PresentBoxListPanel", true);
+		panel.OnFinishedReceiveCardList();
+		Assert.True(Frames.StepUntil(() => Dialog(scene).AccessComponent<UILabel>("TitleBaseLabel").text == "領取結束"));
+		Assert.Single(GameServerProcess.Calls("present_box/accept_present", from));
+	}
+
 	// Accepting all takes a card present only while the whole of it still fits in the card storage (the rest are
 	// named in the summary); the server gives only what is in the box, once.
 	[Fact]

@@ -138,6 +138,9 @@ public class RhythmPlayTests
 		Frames.Tap("ButtonOpenRewardWindow", "ContainerPart/SpritePartPanel3");
 		Assert.True(CardFlow.Answered("musical/get_ranking_data", from));
 		Assert.True(Frames.StepUntil(() => Shown("SelRhythmMusical/PanelRhythmReward") && Find<SelRhythmRankingController>().isActiveAndEnabled));
+		// its play-count page holds the part's two rewards (the master's), not the "no reward" note
+		Transform special = Find<SelRhythmRewardController>().transform.Find("SpriteWindow/PanelReward/PanelSpecialReward/_SpriteReward/ListSpecialReward/Grid3/_Container3");
+		Assert.Equal(new[] { true, true, false }, new[] { "SpriteSpecialReward0", "SpriteSpecialReward1", "PanelNote" }.Select(n => special.Find(n).gameObject.activeSelf));
 		Frames.Tap("OnClickBtnDecide");
 		Assert.True(Frames.StepUntil(() => !Shown("SelRhythmMusical/PanelRhythmReward")));
 
@@ -206,6 +209,19 @@ public class RhythmPlayTests
 		Play(play, false);
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("musical/finish_by_musical", from).Length == 1));
 		Assert.Contains("score 0 (NO), combo 0", GameServerProcess.Calls("musical/finish_by_musical", from)[0]);
+	}
+
+	// The EASY chart's miss costs one segment (20) of the gauge's 40 (life 800): after the first, 39 are shown.
+	[Fact]
+	public void AMissTakesOneSegmentOffTheLifeGauge()
+	{
+		SongSelect();
+		Guest();
+		RhythmController play = Cast();
+		Assert.True(Frames.StepUntil(() => Step(play) == "PLAYING" && play.GetRhythmData().m_life < play.GetRhythmData().m_totalToughness, 30));
+		RhythmGameData gd = play.GetRhythmData();
+		Assert.Equal(new[] { 780, 800 }, new[] { gd.m_life, gd.m_totalToughness });
+		Assert.Equal(39f / 40f, ((UISprite)Field(Find<RhythmGuiController>(), "m_gageLife")).transform.localScale.x, 4);
 	}
 
 	[Fact]

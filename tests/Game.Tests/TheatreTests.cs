@@ -99,8 +99,12 @@ public class TheatreTests
 		Assert.True(Frames.StepUntil(() => TitleTests.Find<FriendTheatreStampSelectMain>() != null && Status.visitFriend != null && !Requests.GetIsRequesting(), 30));
 		Assert.EndsWith("(friend " + aliceId + ")", Assert.Single(GameServerProcess.Calls("theatre_friend/visit_friend_theatre", from)));
 		Frames.Step(60);
-		Frames.Tap("OnClickedCheer");
-		Frames.Step(30);
+		for (int i = 0; i < 3; i++)   // cheer, cancel, cheer: one frame per stamp
+		{
+			Frames.Tap("OnClickedCheer");
+			Frames.Step(30);
+		}
+		Assert.Equal(Status.cheerStampAssetList.Count, TitleTests.Find<FriendTheatreStampSelectMain>().transform.Find("LayoutPanel").Cast<Transform>().Count(t => t.name != "LayoutFrame"));
 		Frames.Tap("OnClickTapArea");
 		Assert.True(Answered("theatre_friend/cheer_friend_theatre", from));
 		Assert.EndsWith(", gave GACHA x10)", GameServerProcess.Calls("theatre_friend/cheer_friend_theatre", from)[0]);

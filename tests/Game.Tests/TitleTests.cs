@@ -92,7 +92,8 @@ public class TitleTests
 	}
 
 	// J07: a client older than the server allows (1004: its --min-version) cannot start: the title's buttons come up
-	// without the master data, and its tap only opens the update window with the server's message.
+	// without the master data, and its tap only opens the update window with the server's message; its 更新 button
+	// opens the store and leaves the window open.
 	[Fact]
 	public void OutdatedClientsTapOnlyOpensTheUpdateWindow()
 	{
@@ -109,6 +110,9 @@ public class TitleTests
 			Frames.Step(120);
 			Assert.NotNull(Find<TitleController>());
 			Assert.Empty(GameServerProcess.Calls("user_data/update_tutorial_main", from));
+			Frames.Answer("Decide1Btn");   // 更新: the store's page, and the window again, still counted open
+			Frames.Step(60);
+			Assert.True(SystemDialogController.GetInstance().m_DialogCtrl.gameObject.activeInHierarchy && SystemDialogController.GetInstance().IsActiveDialog());
 		}
 	}
 

@@ -111,8 +111,9 @@ public class TutorialChainTests
 		Frames.Answer();
 		Assert.True(Frames.StepUntil(() => !reward.gameObject.activeSelf));
 		Assert.True(tapUntil(false));
+		Frames.Tap("OnClickTapArea");   // one more, while it leaves: the last message's step is not taken again
 		Assert.True(Frames.StepUntil(() => Find<HomeController>() != null, 30));
-		Assert.NotEmpty(GameServerProcess.Calls("user_data/update_tutorial_main", from));   // (a tap while it is sent sends it again)
+		Assert.Single(GameServerProcess.Calls("user_data/update_tutorial_main", from));
 		Assert.True(Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(Step.MAIN007));
 	}
 
