@@ -1,5 +1,5 @@
 // J16 Home and J17 the login bonus: Home through the Player's start (played as the scene open in Unity's editor:
-// its test login) and the server stand-in; then the rules by which RequestManager.9.cs's HomeSceneDataRequest takes
+// its test login) and the server stand-in; then the rules by which RequestManager.SceneDataRequests.cs's HomeSceneDataRequest takes
 // the pages of home_scene/index into UserStatus.
 using System.Collections;
 using System.Collections.Generic;
