@@ -1,5 +1,5 @@
-// Stand-in for the game's server (not rebuilt): the calls of the cards, decks and gacha (J30, J31), item use (J36),
-// the cast tree (J33) and the character profile (J34). The gachas on offer are the stand-in's own tables: gacha (one
+// Stand-in for the game's server (not rebuilt): the calls of the cards, decks and gacha, item use,
+// the cast tree and the character profile. The gachas on offer are the stand-in's own tables: gacha (one
 // row a gacha), gacha_button (its draw buttons: what a press costs and how many cards it draws) and gacha_lineup (the
 // cards it draws; for a box gacha, how many of each the box holds). A draw takes a rarity by the GACHA_SYSTEM
 // master's rates (the free rates for the friend gacha, the jewel rates for the others), then a card of that rarity

@@ -1,4 +1,4 @@
-// J45 / issue 7: the first purchase of a session goes through the age dialogs (AgeCheckDialog2Ctrl, then
+// The first purchase of a session goes through the age dialogs (AgeCheckDialog2Ctrl, then
 // AgeCheckInfoDialogCtrl), whose results reach ShopDialogCtrl through their close tweens, as the prefab wires them
 // (Player/PlayerHost.cs).
 // The store's calls are caught by a connector that records them and never answers.

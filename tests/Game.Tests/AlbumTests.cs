@@ -1,4 +1,4 @@
-// J32 the album: reached from Home through the cast tree menu and the album top, as a user taps, with the starter cast
+// The album: reached from Home through the cast tree menu and the album top, as a user taps, with the starter cast
 // and the whole box of gacha 4 owned: the owned cards are counted and shown, sorted by rarity (highest first) by the
 // sort buttons, and a card's detail opened from the list.
 using System.Linq;

@@ -1,4 +1,4 @@
-// J01 Boot and J02 the Tellarel SDK bridge, through the Player's start and the server stand-in.
+// Boot and the Tellarel SDK bridge, through the Player's start and the server stand-in.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -45,7 +45,7 @@ public class BootTests
 		Assert.Null(TellarelPluginManager.CallBack);
 	}
 
-	// J54: calls held under the 15 s limit are each answered, however many wait at once; one held past it is sent again
+	// Calls held under the 15 s limit are each answered, however many wait at once; one held past it is sent again
 	// without a dialog, and the title goes on.
 	[Fact]
 	public void SlowCallsKeepTheirOwnTimeOutAndOnePastItIsSentAgainSilently()

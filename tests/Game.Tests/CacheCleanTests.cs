@@ -1,4 +1,4 @@
-// J06 cache repair on the title: through the Player's start, the server stand-in and taps.
+// Cache repair on the title: through the Player's start, the server stand-in and taps.
 using UnityEngine;
 using Xunit;
 using static TitleTests;

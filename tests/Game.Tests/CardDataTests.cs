@@ -1,4 +1,4 @@
-// CardData as the card screens (J30), the album (J32), gacha results (J31) and the rhythm game's skills (J26) read it:
+// CardData as the card screens, the album, gacha results and the rhythm game's skills read it:
 // skills from the master in priority order with their 1-based term slots, skill growth by level, awakening against the
 // album, limit-break level caps, image names.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J30 decks: the card screen (CardMain) reached from Home's footer through the Player's start, with the starter cast
+// Decks: the card screen (CardMain) reached from Home's footer through the Player's start, with the starter cast
 // the tutorial's cast select makes, and the deck orders the screen sends, against the server stand-in, which keeps the deck rules of the screen: a deck is
 // seven different cards of the player, only a full deck becomes the main deck, and the main or an empty deck is not
 // reset.
@@ -14,7 +14,7 @@ public class CardDeckTests
 
 	static List<int> Cast(int deck) { return Decks[deck - 1].cardList.OrderBy(s => s.index).Select(s => s.cardData != null ? s.cardData.mstId : 0).ToList(); }
 
-	// J30 through the card screen's taps: the second deck cast from the card list, its leader swapped in on the exchange
+	// Through the card screen's taps: the second deck cast from the card list, its leader swapped in on the exchange
 	// panel (a card dragged onto the leader's place), its name typed; then the first deck auto-cast from its dialog's
 	// music button.
 	[Fact]

@@ -1,4 +1,4 @@
-// J30 training and letting go: the card screen's merge (level up), awakening and selling against the server stand-in,
+// Training and letting go: the card screen's merge (level up), awakening and selling against the server stand-in,
 // with the starter cast and the cards of a box gacha (three R 10102, one UR 10103, two SR 10104, whose awakened form
 // is 10114). The server keeps the screen's checks: materials are free cards (in no deck, not locked, not the base),
 // an awakening takes a card of the same line, and locked or deck cards are never let go.
@@ -20,7 +20,7 @@ public class CardTrainingTests
 
 	static List<ulong> Of(int mstId) { return CardFlow.Status.cardStock.Where(c => c.mstId == mstId).Select(c => c.dataId).ToList(); }
 
-	// J30 through the card screen's taps: a base picked from the list, two materials for its frame, the decide button
+	// Through the card screen's taps: a base picked from the list, two materials for its frame, the decide button
 	// and the rare-material warning's OK.
 	[Fact]
 	public void MergingLevelsTheBaseWithItsMaterialsExperience()
@@ -51,7 +51,7 @@ public class CardTrainingTests
 		Assert.Equal(baseId, after.dataId);
 	}
 
-	// J30 through the card screen's taps: an SR picked as the base, its twin as the other card, the decide button.
+	// Through the card screen's taps: an SR picked as the base, its twin as the other card, the decide button.
 	[Fact]
 	public void AnSrIsAwakenedWithItsTwinByTheScreensTaps()
 	{
@@ -77,7 +77,7 @@ public class CardTrainingTests
 		Assert.Contains(awake.afterCard.dataId, sr);
 	}
 
-	// J30 through the card screen's taps: a card's detail from the list, locked with its lock button and so refused
+	// Through the card screen's taps: a card's detail from the list, locked with its lock button and so refused
 	// when its let-go button is pressed; another let go, confirmed twice (once for its rarity).
 	[Fact]
 	public void ALockedCardIsRefusedAndAnotherLetGoByTheScreensTaps()

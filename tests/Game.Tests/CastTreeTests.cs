@@ -1,4 +1,4 @@
-// J33 the cast tree: reached from Home's theatre button through the menu's story frame and its decide button, as a user
+// The cast tree: reached from Home's theatre button through the menu's story frame and its decide button, as a user
 // taps, the character's tree laid out from the collection tree masters, its first cell unlocked from its footer's
 // dialog; then the server stand-in's unlock rules: a cell needs a cell above it unlocked and its keys, which it takes;
 // the unlocked rewards shown by the album top's voice list.

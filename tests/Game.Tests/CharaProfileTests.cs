@@ -1,4 +1,4 @@
-// J34 the character profile: reached from Home by the common menu's profile entry, as a user taps; its page scroller
+// The character profile: reached from Home by the common menu's profile entry, as a user taps; its page scroller
 // turned to the second character's page, whose chibi-cast button makes that character the leader (the theatre's
 // chibi cast) at the server stand-in; the leader's own button is refused on the screen.
 using Xunit;

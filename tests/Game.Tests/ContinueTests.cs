@@ -1,4 +1,4 @@
-// J27 (continue): when life runs out, continuing costs the song's jewels and is offered only to a player who has them
+// Continue: when life runs out, continuing costs the song's jewels and is offered only to a player who has them
 // (otherwise the jewel shop is offered); declining warns that the rewards are lost before ending, and a song without a
 // continue price just ends.
 using System.Linq;

@@ -1,4 +1,4 @@
-// J53 the legacy loaders and J60 the developer scenes, each started by name as Unity's editor plays a scene, through
+// The legacy loaders and the developer scenes, each started by name as Unity's editor plays a scene, through
 // the Player's start, the server stand-in and the taps (and immediate-mode GUI clicks) as the Player sends them.
 using System;
 using System.IO;
@@ -9,7 +9,7 @@ using Xunit;
 
 public class DeveloperSceneTests
 {
-	// J53: NetworkTest's start points the legacy loaders at the server, whose page answers their connection check; its
+	// NetworkTest's start points the legacy loaders at the server, whose page answers their connection check; its
 	// buttons send the game's requests. The adventure scene's script comes by the legacy master load, grouped by dungeon.
 	[Fact]
 	public void LegacyLoadersAndNetworkTestReachTheServer()
@@ -29,7 +29,7 @@ public class DeveloperSceneTests
 		Assert.Contains("(lang_adv_jp, 3 rows)", Assert.Single(GameServerProcess.Calls("arpg/MasterData/load", from)));
 	}
 
-	// J60: the developer scenes that log in as the editor plays them each start by name and show their main once their
+	// The developer scenes that log in as the editor plays them each start by name and show their main once their
 	// requests are answered; EncryptionTest's main then logs its text encrypted and decrypted again.
 	[Fact]
 	public void DeveloperScenesStartByName()
@@ -47,7 +47,7 @@ public class DeveloperSceneTests
 		finally { Console.SetOut(console); }
 	}
 
-	// J60: RhythmTest, started by name, fetches the song its popups name and plays its chart in the rhythm scene (offline,
+	// RhythmTest, started by name, fetches the song its popups name and plays its chart in the rhythm scene (offline,
 	// as the editor plays it).
 	[Fact]
 	public void RhythmTestPlaysTheChartItsPopupsName()

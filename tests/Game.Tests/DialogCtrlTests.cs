@@ -1,4 +1,4 @@
-// J39 (a visitor's friend request in the theatre), and every screen's common dialog / issue 7: DialogCtrl shows the
+// A visitor's friend request in the theatre, and every screen's common dialog: DialogCtrl shows the
 // buttons its Open call names; a press closes it and, once closed, runs the close callback (which can read the
 // button pressed) and then the button's own, which may open the next dialog; the profile button runs without
 // closing; presses while closing are ignored.

@@ -1,4 +1,4 @@
-// J44a / J44c: the lists EventDataAccessor builds from the event masters (as MasterManager stores them in
+// The lists EventDataAccessor builds from the event masters (as MasterManager stores them in
 // MasterStatus) for the player's current event, which the event top and the event rewards screen show.
 using System.Collections.Generic;
 using System.Linq;

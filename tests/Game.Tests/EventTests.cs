@@ -1,4 +1,4 @@
-// J44a-e, J24: the running event from Home through the Player's start (Home played as the scene open in the editor)
+// The running event from Home through the Player's start (Home played as the scene open in the editor)
 // against the server stand-in, whose master holds a score event running now: its top from Home's banner, its
 // ranking, its rewards, the reward quests, the bingo cards and the score battle's players; and the game's own "event
 // over" once its end has passed (the server's clock run ahead).
@@ -226,7 +226,7 @@ public class EventTests
 		}
 	}
 
-	// J38: the story event's first story, opened from its top's story list, plays its script and is read.
+	// The story event's first story, opened from its top's story list, plays its script and is read.
 	[Fact]
 	public void TheStoryEventsStoryPlaysFromItsTop()
 	{

@@ -1,4 +1,4 @@
-// J43 friends: players find each other by public id, name or level, ask, accept, reject and remove, through
+// Friends: players find each other by public id, name or level, ask, accept, reject and remove, through
 // RequestManager's friend calls and the friend screen (FriendMainController) against the server stand-in, which
 // keeps a request waiting with the other player and holds each player to the friend_max of their level.
 using System.Collections.Generic;
@@ -278,7 +278,7 @@ public class FriendTests
 		return GameServerProcess.Calls(call, from)[0];
 	}
 
-	// J43 by the Player's taps: from Home's menu, Bob finds Alice by her typed name and by her typed public id and
+	// By the Player's taps: from Home's menu, Bob finds Alice by her typed name and by her typed public id and
 	// asks her, as Carol does; Alice accepts Bob, rejects Carol, then removes Bob.
 	[Fact]
 	public void FriendsFoundByTypingAreAskedAcceptedRejectedAndRemoved()

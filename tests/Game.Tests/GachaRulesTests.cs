@@ -1,4 +1,4 @@
-// J31 gacha: the checks GachaMain runs on a draw button before it asks the server (GachaData.GachaButtonData.CheckGachaExec)
+// Gacha: the checks GachaMain runs on a draw button before it asks the server (GachaData.GachaButtonData.CheckGachaExec)
 // — the paid or all-jewel balance, tickets, the draw limit, the end time, room for the cards — and the friend gacha's
 // free draws.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J31 gacha: the gacha screen (GachaMain) reached from Home's footer through the Player's start (Home played as the scene
+// Gacha: the gacha screen (GachaMain) reached from Home's footer through the Player's start (Home played as the scene
 // open in the editor) against the server stand-in, which draws from the master's lineup with the GACHA_SYSTEM rates
 // and keeps the screen's checks: the paid or all jewels a button counts, tickets, gacha points, a button's presses,
 // the cards left in a box and its reset.
@@ -190,7 +190,7 @@ public class GachaTests
 		return CardFlow.Status.orderGachaResult;
 	}
 
-	// J31 through the gacha screen's taps: a single draw with the player's ticket, then, with the gacha points of an
+	// Through the gacha screen's taps: a single draw with the player's ticket, then, with the gacha points of an
 	// UR let go, the friend gacha's ten-draw, each shown on the result screen.
 	[Fact]
 	public void ASingleAndATenDrawArePeeledOpenOnTheResultScreen()

@@ -1,4 +1,4 @@
-// J41 the backstage and J42 presents for the idols: the backstage (played as the scene open in the editor) shows the
+// The backstage and presents for the idols: the backstage (played as the scene open in the editor) shows the
 // player's leader and the idols they are fondest of; its present button opens GiftMain, where a present given raises
 // the idol's affection by the present's lovely (BACKSTAGE_PRESENT_MST), counted out in CHARACTER_LOVELY levels, and
 // the player's tension by its tension. The server stand-in takes a present the player holds first, else its price in
@@ -123,7 +123,7 @@ public class GiftTests
 		return GameServerProcess.Calls("backstage/send_present", from)[0];
 	}
 
-	// J41 and J42 by the Player's taps: the backstage from the theatre; a door opened shows its idol talking, the same
+	// By the Player's taps: the backstage from the theatre; a door opened shows its idol talking, the same
 	// door again leads to the presents; a cake raises the idol's affection; once the emotional points are too few
 	// for any present the server refuses it.
 	[Fact]

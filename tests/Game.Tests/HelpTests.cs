@@ -1,4 +1,4 @@
-// J50 help and legal pages: the common menu's help entry opens the help layer, whose topics come from
+// Help and legal pages: the common menu's help entry opens the help layer, whose topics come from
 // help/help_set.json in the help CPK the title downloads; a topic opens, and a topic's button opens its legal page
 // (the credits) in the web view. Through the title and taps as the Player sends them.
 using System.Linq;

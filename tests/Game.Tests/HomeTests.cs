@@ -1,4 +1,4 @@
-// J16 Home and J17 the login bonus: Home through the Player's start (played as the scene open in Unity's editor:
+// Home and the login bonus: Home through the Player's start (played as the scene open in Unity's editor:
 // its test login) and the server stand-in; then the rules by which RequestManager.SceneDataRequests.cs's HomeSceneDataRequest takes
 // the pages of home_scene/index into UserStatus.
 using System.Collections;
@@ -47,7 +47,7 @@ public class HomeTests
 		Assert.Empty(GameServerProcess.Calls("present_box/get_list", from));
 	}
 
-	// J56: the voice CPK comes with the title's download and is bound on Home, whose login bonus, once the news is
+	// The voice CPK comes with the title's download and is bound on Home, whose login bonus, once the news is
 	// closed, says its stamp's line from that sheet.
 	[Fact]
 	public void LoginBonusSaysItsLineFromTheVoiceCpk()
@@ -65,7 +65,7 @@ public class HomeTests
 		Assert.NotNull(CriAtom.GetCueSheet("CollaboVoice"));   // the collabo voices' sheet, read from the same download
 	}
 
-	// J21: Home's present button opens the present box, which lists the day's login bonus waiting there.
+	// Home's present button opens the present box, which lists the day's login bonus waiting there.
 	[Fact]
 	public void PresentButtonOpensTheBoxHoldingTheDaysBonus()
 	{
@@ -116,7 +116,7 @@ public class HomeTests
 		Assert.True(Frames.StepUntil(() => { Frames.Tap("OnClickText"); return !bonus.gameObject.activeSelf; }));
 	}
 
-	// J16: on the first visit the footer tutorial's tap ends it into Home's UI: the banners come in and the deck's
+	// On the first visit the footer tutorial's tap ends it into Home's UI: the banners come in and the deck's
 	// cards turn (the next one after cardChangeTime).
 	[Fact]
 	public void FirstVisitShowsTheBannersAndTurnsTheCardsAfterTheFooterTutorial()
@@ -143,7 +143,7 @@ public class HomeTests
 		return from;
 	}
 
-	// J18: Home's news button opens the news page in the web view; the schedule button opens this month's calendar.
+	// Home's news button opens the news page in the web view; the schedule button opens this month's calendar.
 	[Fact]
 	public void TheNewsAndTheScheduleOpenFromHome()
 	{
@@ -157,7 +157,7 @@ public class HomeTests
 		Assert.Equal(Color.white, days.Find(today.ToString() + "/BackSpr").GetComponent<UISprite>().color);
 	}
 
-	// J19: the day's mini-drama plays on Home, a tap takes it to its end, which is sent once: the next Home has none.
+	// The day's mini-drama plays on Home, a tap takes it to its end, which is sent once: the next Home has none.
 	[Fact]
 	public void TheMiniDramaPlaysOnHomeAndItsEndIsSent()
 	{

@@ -1,4 +1,4 @@
-// J04: a ticked notice is reported read to the server stand-in; the title waits for its answer, which clears the
+// A ticked notice is reported read to the server stand-in; the title waits for its answer, which clears the
 // notice, and goes on; the server sends it no more.
 using System;
 using Xunit;

@@ -1,7 +1,7 @@
-// J36 item use: the item screen (ItemSelect) reached from Home by the common menu's items entry, as a user taps, an
+// Item use: the item screen (ItemSelect) reached from Home by the common menu's items entry, as a user taps, an
 // AP drink picked from its list and used (its confirmation's OK), the result shown in the result dialog; against the
 // server stand-in, which keeps the item screen's rule that a drink is used only while AP is below its maximum and
-// gives its value in percent of the maximum. J35: the trophy screen by the menu's trophy entry.
+// gives its value in percent of the maximum. The trophy screen by the menu's trophy entry.
 using UnityEngine;
 using Xunit;
 using static CardFlow;

@@ -1,4 +1,4 @@
-// J52 / issue 6: master rows in {k, v} form become MasterData rows through MasterManager's own decoding, and a
+// Master rows in {k, v} form become MasterData rows through MasterManager's own decoding, and a
 // sync downloads only the tables whose revision changed.
 using Ralnezo;
 using Xunit;

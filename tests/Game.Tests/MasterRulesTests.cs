@@ -1,6 +1,6 @@
-// Master-data rules the synced tables (J52) are read by: date windows in server time (J44a event gate, J55 CPK stages,
-// card skills), the system row in force, NG words (J08 name entry, J20b profile, J30 deck names), the 1-based slots of
-// terms / reward / agree rows (J23, J44c), avatar unlocks per song (J23 rewards), and the time texts (J23, J43).
+// Master-data rules the synced tables are read by: date windows in server time (event gate, CPK stages,
+// card skills), the system row in force, NG words (name entry, profile, deck names), the 1-based slots of
+// terms / reward / agree rows, avatar unlocks per song (song rewards), and the time texts.
 using System;
 using System.Linq;
 using Xunit;

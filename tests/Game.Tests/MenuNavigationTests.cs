@@ -1,4 +1,4 @@
-// J20a the common menu's navigation (MenuCommonDisp): a footer or header button fades to its scene by LEVEL_ID, and
+// The common menu's navigation (MenuCommonDisp): a footer or header button fades to its scene by LEVEL_ID, and
 // the back button returns to the last level remembered, which the pass-through levels (the shops, cast tree,
 // rhythm) never are. Through the Player's start from Home (its test login), the server stand-in and taps.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J08 name entry (TutorialNameEntry): the opening story, then the player's name, through the Player's start, the
+// Name entry (TutorialNameEntry): the opening story, then the player's name, through the Player's start, the
 // server stand-in and taps as the Player sends them.
 using UnityEngine;
 using Xunit;

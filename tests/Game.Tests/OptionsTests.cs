@@ -1,4 +1,4 @@
-// J49 options: from Home the menu's option entry opens EtcMenu on its option panel. A volume slider moved, a mute
+// Options: from Home the menu's option entry opens EtcMenu on its option panel. A volume slider moved, a mute
 // toggled and a switch flipped change the settings; leaving saves them, the next run reads them back, and the
 // reset (with its dialog's OK) puts them back to default. Through the title (Boot reads the saved options) and taps.
 using UnityEngine;

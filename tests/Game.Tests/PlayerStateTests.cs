@@ -1,6 +1,6 @@
-// PlayerData: the menu badges kept across runs per account (J20a, J57), the server clock the timers run on, the caps
-// the state and the user-data-system row named by the state set (J21 present box, J30/J31 card room, J25 spectators,
-// J39 tension).
+// PlayerData: the menu badges kept across runs per account, the server clock the timers run on, the caps
+// the state and the user-data-system row named by the state set (present box, card room, spectators,
+// tension).
 using UnityEngine;
 using Xunit;
 using Badge = PlayerData.BadgeInfo;

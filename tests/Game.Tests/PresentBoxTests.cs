@@ -1,4 +1,4 @@
-// J21 present box: through the Player's start (Home's present button), the server stand-in and taps on the box's
+// Present box: through the Player's start (Home's present button), the server stand-in and taps on the box's
 // list panel (PresentBoxListMain) as the scene holds it.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J20b the profile: the common menu's profile layer opened on Home, a comment typed into its input dialog and saved at
+// The profile: the common menu's profile layer opened on Home, a comment typed into its input dialog and saved at
 // the server stand-in, through taps as the Player sends them.
 using System.Collections.Generic;
 using Xunit;

@@ -1,4 +1,4 @@
-// J45 the purchase gate: the jewel shop (ShopDialogCtrl under the common menu's MenuCommonDisp), opened from the shop
+// The purchase gate: the jewel shop (ShopDialogCtrl under the common menu's MenuCommonDisp), opened from the shop
 // hub reached from Home, against the server stand-in and the Tellarel SDK stand-in, which never pays.
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J51 / issue 6: an error reply reaches RequestManager.GetErrorResponce, which retries, reboots, or opens the
+// An error reply reaches RequestManager.GetErrorResponce, which retries, reboots, or opens the
 // maintenance or version-up path by its code.
 using System.Text;
 using Ralnezo;

@@ -1,4 +1,4 @@
-// J25 (rhythm play): how a tap's lag becomes a judgement (EASY and NORMAL judge with the wider Sub windows), which
+// Rhythm play: how a tap's lag becomes a judgement (EASY and NORMAL judge with the wider Sub windows), which
 // config key each judgement's timing ratio and life change come from, the combo brackets, when a break note breaks,
 // and where a slide note ends.
 using Rhythm;

@@ -1,4 +1,4 @@
-// J23-J29 (song select, deck and guest, rhythm play, skills, continue, result, timing calibration): from Home (its test
+// Song select, deck and guest, rhythm play, skills, continue, result, timing calibration: from Home (its test
 // login) to the song select and the rhythm scene, against the server stand-in, by the lines the Player sends: the
 // screens' taps, and presses on the lanes at the chart's notes (watched in-process to time them, as a player sees them).
 using System.Linq;
@@ -133,7 +133,7 @@ public class RhythmPlayTests
 		SongSelect();
 		PlayerData.State before = CardFlow.State();
 
-		// J23: the rewards window of the FULL part opens on the song's ranking
+		// The rewards window of the FULL part opens on the song's ranking
 		from = GameServerProcess.Lines().Length;
 		Frames.Tap("ButtonOpenRewardWindow", "ContainerPart/SpritePartPanel3");
 		Assert.True(CardFlow.Answered("musical/get_ranking_data", from));
@@ -144,7 +144,7 @@ public class RhythmPlayTests
 		Frames.Tap("OnClickBtnDecide");
 		Assert.True(Frames.StepUntil(() => !Shown("SelRhythmMusical/PanelRhythmReward")));
 
-		// J24: the other player guests; a look at the next deck and back, and the main deck plays
+		// The other player guests; a look at the next deck and back, and the main deck plays
 		Guest();
 		Assert.NotEqual(0ul, CardFlow.Status.musicalFriendActorList[0].id);
 		foreach (string arrow in new[] { "BtnArrowRight", "BtnArrowLeft" })
@@ -155,14 +155,14 @@ public class RhythmPlayTests
 		from = GameServerProcess.Lines().Length;
 		RhythmController play = Cast();
 
-		// J25, J26: every note hit, combo unbroken, a card's skill fired
+		// Every note hit, combo unbroken, a card's skill fired
 		Assert.True(Play(play, true));
 		RhythmGameData gd = play.GetRhythmData();
 		Assert.Equal(before.leaderCardDataId, gd.GetCardDataByLeader().dataId);
 		Assert.Equal(new[] { 9, 0, 9 }, new[] { gd.m_maxCombo, gd.m_chipRankNum[(int)MusicalData.NoteResult.BOO], gd.m_maxChipNum });
 		Assert.True(gd.m_score > 0);   // a play with no press scores none (below)
 
-		// J28: the result shows the score and rank of the presses, uploaded with the guest; the rewards shown with taps
+		// The result shows the score and rank of the presses, uploaded with the guest; the rewards shown with taps
 		Assert.True(Frames.StepUntil(() => Find<RhythmGuiGameResultController>()?.effectStep == 18, 40));
 		Transform score = Find<RhythmGuiGameResultController>().transform.Find("SpritePanelScore");
 		Assert.Equal(gd.m_score.ToString(), score.Find("LabelScore").GetComponent<UILabel>().text);

@@ -1,4 +1,4 @@
-// J24, J25, J28 (deck for a song, rhythm play, result): what one judged note adds to score, combo and life, how a
+// Deck for a song, rhythm play, result: what one judged note adds to score, combo and life, how a
 // hold is judged, when combo rewards fall, the clear rank, reward tiers and combo status the result sends, which
 // decks can play, and the deck's performance and toughness from its cards, leader skills and the guest's leader card.
 using System.Collections;

@@ -1,4 +1,4 @@
-// J54 / issue 6: a server reply, X_OR-encoded with the shipped key, decodes through Ralnezo.Rpc into the game's classes.
+// A server reply, X_OR-encoded with the shipped key, decodes through Ralnezo.Rpc into the game's classes.
 using System.Collections.Generic;
 using System.Text;
 using Ralnezo;

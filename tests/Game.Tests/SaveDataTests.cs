@@ -1,4 +1,4 @@
-// J57 local save data: the options (OptionMenuData) saved in one run are what the next run reads back at Boot's start.
+// Local save data: the options (OptionMenuData) saved in one run are what the next run reads back at Boot's start.
 using System.Linq;
 using Xunit;
 

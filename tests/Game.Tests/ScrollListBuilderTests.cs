@@ -1,4 +1,4 @@
-// J21 (present box), J43, J44b (rankings) / issue 7: the lists those screens build with ScrollListBuilder: one cell
+// Present box, friends, rankings: the lists those screens build with ScrollListBuilder: one cell
 // per entry in order, the cell-setting delegates in their order and kept or dropped by their answer (the present
 // box keeps its fill for the tab switch's rebuild and drops its fade-in), and the scroll to the player's own row.
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
-// J46 the shop hub (ShopAllTop), reached from Home's shop button: jewels enlarge the card box or refill AP, through the
-// controller's confirm and result dialogs (the scene's dialog builder, its buttons pressed as NGUI clicks them); J47 the
-// item shop and J48 the goods shop, reached from the hub, sell for jewels and for tickets within each product's trade
+// The shop hub (ShopAllTop), reached from Home's shop button: jewels enlarge the card box or refill AP, through the
+// controller's confirm and result dialogs (the scene's dialog builder, its buttons pressed as NGUI clicks them); the
+// item shop and the goods shop, reached from the hub, sell for jewels and for tickets within each product's trade
 // limit. The server stand-in keeps the jewel, ticket, AP and limit checks in force.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J26 (in-play skills): a card skill's level grows its effect or its chance, its trigger terms (time, life, combo,
+// In-play skills: a card skill's level grows its effect or its chance, its trigger terms (time, life, combo,
 // judgement counts and runs) draw it only when met, it lasts its duration and its number of uses, each card's skill
 // sits on that card's panels, tutorial and calibration play have none, and the judgement-up effect raises a result.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J28 then J23 (result, back on the song select): the result shows what the play gained against the snapshot taken
+// Result, then back on the song select: the result shows what the play gained against the snapshot taken
 // before it, and the songs it unlocked join the song select's open list; each main-quest clear the play brought is
 // shown as a dialog on the song select, one at a time until none is left.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J22 the camera and the wallpaper: Home's camera button opens WebCamTest, whose snapshot is saved serialized
+// The camera and the wallpaper: Home's camera button opens WebCamTest, whose snapshot is saved serialized
 // (BinaryFormatter, ARSO.ari); Home's wallpaper button then shows it. Before any snapshot the button finds no file
 // and Home goes on with its card background.
 using System.IO;

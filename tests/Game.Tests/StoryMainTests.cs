@@ -1,4 +1,4 @@
-// J37 (story mode) / issue 8: StoryMain, the story scene's list. A kind opens its episode list (all chapters in one
+// Story mode: StoryMain, the story scene's list. A kind opens its episode list (all chapters in one
 // list) and tells the controller; a tapped episode hands the controller its kind, id and script file and starts
 // playback (a collection entry plays as the kind it overrides to); back from a story the list is built again with
 // current read marks; the back button returns from an episode list to the top, and does nothing at the top.
@@ -142,7 +142,7 @@ public class StoryMainTests
 		return GameServerProcess.Calls("story_data/finish_story", from)[0];
 	}
 
-	// J37: the story button on Home, the main story, back to the top, then the member story of the first cast; each
+	// The story button on Home, the main story, back to the top, then the member story of the first cast; each
 	// plays its script and gives its reward the first time only.
 	[Fact]
 	public void StoriesFromHomePlayTheirScriptsAndRewardOnce()

@@ -1,4 +1,4 @@
-// J30 (deck frame, card detail), J44c (event rewards), J23 (song rewards) / issue 7: a tab row of TabSwitchAction
+// Deck frame, card detail, event rewards, song rewards: a tab row of TabSwitchAction
 // tabs under a TabButtonManager. The first tab is on at start; a tap on another switches the old one off and the
 // new one on and tells the screen its index once; a tap on the current tab does nothing; a disabled tab (the card
 // detail's evolved tab of a card that cannot evolve) ignores taps until it is enabled again.

@@ -1,4 +1,4 @@
-// J05 data take-over: the title's take-over dialogs through the Player's start and the server stand-in: one device
+// Data take-over: the title's take-over dialogs through the Player's start and the server stand-in: one device
 // issues a code, another enters it, and the account moves to the second device.
 using System;
 using System.IO;

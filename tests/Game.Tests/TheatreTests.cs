@@ -1,4 +1,4 @@
-// J39 the theatre and J40 a friend's theatre, from Home by the Player's taps, against the server stand-in: the
+// The theatre and a friend's theatre, from Home by the Player's taps, against the server stand-in: the
 // theatre shows its layout and its seats (friends, then other players), an avatar the player lacks is bought for its
 // emotional points, its fruits are harvested by a drag; a friend's theatre is visited from the theatre's friend list
 // and cheered with a stamp.
@@ -71,7 +71,7 @@ public class TheatreTests
 		Assert.EndsWith("(seats 1,2,3: EP +30 -> " + (ep + 30) + ")", GameServerProcess.Calls("theatre_visitor/harvest_spectator_list", from)[0]);
 	}
 
-	// J40: Bob, Alice's friend, goes from his theatre's friend list to hers, where his cheer leaves its stamp and
+	// Bob, Alice's friend, goes from his theatre's friend list to hers, where his cheer leaves its stamp and
 	// gives him gacha points.
 	[Fact]
 	public void FriendsTheatreIsVisitedFromTheFriendListAndCheered()

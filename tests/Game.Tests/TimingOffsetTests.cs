@@ -1,4 +1,4 @@
-// J29 then J25 (timing calibration, rhythm play): the offset calibration saves (in 10 ms steps) outlives a restart and
+// Timing calibration, then rhythm play: the offset calibration saves (in 10 ms steps) outlives a restart and
 // the options' reset, and every later play shifts the chart's notes and part borders by it; calibration itself reads
 // the chart unshifted; a part play keeps only the notes of its part.
 using System.Collections;

@@ -1,4 +1,4 @@
-// J03 Title, J04 the terms/policy notice, J07 maintenance, version-up and date change, through the Player's start,
+// Title, the terms/policy notice, maintenance, version-up and date change, through the Player's start,
 // the server stand-in (restarted with its settings where a job needs one) and taps as the Player sends them.
 using System;
 using System.IO;
@@ -69,7 +69,7 @@ public class TitleTests
 			Assert.Equal(TutorialCastSelectController.CAST_SELECT_MODE.SELECT, Find<TutorialCastSelectController>().startMode);
 	}
 
-	// J07: a server under maintenance answers 503, to Boot's first call (before any key) or to the title's own: Title
+	// A server under maintenance answers 503, to Boot's first call (before any key) or to the title's own: Title
 	// opens the maintenance page and asks for nothing more; closing the page boots again.
 	[Theory]
 	[InlineData("ralnezo/connector")]
@@ -91,7 +91,7 @@ public class TitleTests
 		Assert.True(GameServerProcess.StepToTitle());
 	}
 
-	// J07: a client older than the server allows (1004: its --min-version) cannot start: the title's buttons come up
+	// A client older than the server allows (1004: its --min-version) cannot start: the title's buttons come up
 	// without the master data, and its tap only opens the update window with the server's message; its 更新 button
 	// opens the store and leaves the window open.
 	[Fact]
@@ -116,7 +116,7 @@ public class TitleTests
 		}
 	}
 
-	// J07: the server's day changes (its --date-change, now) while the player is at Home: song select's first call is
+	// The server's day changes (its --date-change, now) while the player is at Home: song select's first call is
 	// refused with 1102, and the dialog's button leads Home.
 	[Fact]
 	public void DateChangeInSongSelectLeadsHome()
@@ -138,7 +138,7 @@ public class TitleTests
 		}
 	}
 
-	// J03/J57: the title's buttons come up with its sponsor logos (and title voice) once the master data are set up; a
+	// The title's buttons come up with its sponsor logos (and title voice) once the master data are set up; a
 	// higher asset version from the server (its --asset-version) cleans the asset bundle cache, the version kept; the
 	// terms button opens its page.
 	[Fact]
@@ -159,7 +159,7 @@ public class TitleTests
 		}
 	}
 
-	// J03: Boot does not wait for the login before it opens Title; Title stays still until the key comes.
+	// Boot does not wait for the login before it opens Title; Title stays still until the key comes.
 	[Fact]
 	public void TitleWaitsForTheSessionKey()
 	{
@@ -175,7 +175,7 @@ public class TitleTests
 		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("user_data/get_basic", from).Length == 1));
 	}
 
-	// J04: the server with a notice (the privacy policy's, id 7) in its master file's notice table, until disposed.
+	// The server with a notice (the privacy policy's, id 7) in its master file's notice table, until disposed.
 	internal static IDisposable NoticeServer()
 	{
 		string file = Frames.SaveFolder + "-master.json";
@@ -185,7 +185,7 @@ public class TitleTests
 		return GameServerProcess.Restarted("--master", file);
 	}
 
-	// J04: a new player on the title (of a NoticeServer), tapped until the notice shows. from: the server log's length
+	// A new player on the title (of a NoticeServer), tapped until the notice shows. from: the server log's length
 	// before.
 	internal static CommonDialogCtrl NoticeShown(out int from)
 	{
@@ -197,7 +197,7 @@ public class TitleTests
 		return notice;
 	}
 
-	// J04: a notice in the player's basic data is shown before the download; the server is told it was read only
+	// A notice in the player's basic data is shown before the download; the server is told it was read only
 	// when its box is ticked, and the game goes on either way.
 	[Theory]
 	[InlineData(false)]

@@ -1,4 +1,4 @@
-// J09-J14 (issue 15): the tutorial from its first song to Home, by the Player's taps: the song left for the tutorial's
+// The tutorial from its first song to Home, by the Player's taps: the song left for the tutorial's
 // next story (TutorialStory2), the first cast chosen; the song select's guide; TutorialHome to Home; the first theatre
 // visit. A press or release is posted to the frame loop as the Player posts every line (Input reports it that frame).
 using System.Reflection;

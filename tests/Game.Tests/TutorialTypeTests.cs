@@ -1,4 +1,4 @@
-// J09, J11 (tutorial rhythm play, first song select and play) / issue 8: the tutorialType names the song select and
+// Tutorial rhythm play, first song select and play: the tutorialType names the song select and
 // the rhythm screen use must carry the numbers the title and cast select set (1: first rhythm tutorial, 2: first
 // play from the song list, 3: first musical), so that the spend request records the tutorial step those numbers
 // stand for; the practice replay (HOLD) is the rhythm screen's AGAIN and records none.

@@ -1,4 +1,4 @@
-// Every SceneCtrlBase screen (J21 present box, J39 theatre, J41 backstage, J44 events …) / issue 7: its scene task
+// Every SceneCtrlBase screen (present box, theatre, backstage, events …): its scene task
 // runs through UpdateSystemCtrl (init once, update until it answers true, term once), and its request through
 // RequestSystemCtrl: the connecting layer shows while the request is out, the callback runs only after the
 // request has ended, and the same request is refused while one is out.

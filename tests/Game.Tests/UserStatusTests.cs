@@ -1,6 +1,6 @@
-// The player's in-memory bookkeeping (UserStatus) that the menus read between server calls: tutorial steps (J03 title
-// routing, J12, J14), jewels and items after a grant or a spend (J21, J31, J36, J45-J47), the card stock (J30, J31) and
-// deck slots (J24, J30), the idols (J34, J41).
+// The player's in-memory bookkeeping (UserStatus) that the menus read between server calls: tutorial steps (title
+// routing), jewels and items after a grant or a spend, the card stock and
+// deck slots, the idols.
 using System.Collections.Generic;
 using Xunit;
 using Main = PlayerData.TutorialMainID;

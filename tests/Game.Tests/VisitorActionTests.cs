@@ -1,4 +1,4 @@
-// J39 (theatre harvest) / issue 8: after a fruit is taken, the visitor's VisitorAction runs its named list of extra
+// Theatre harvest: after a fruit is taken, the visitor's VisitorAction runs its named list of extra
 // actions one after another (the move effect starts alongside the next one rather than being waited for), then
 // tells the visitor once with OnTweenListActionFinish, which the harvest waits for before it returns to the theatre.
 // A name with no list finishes at once, so the harvest does not wait forever.
