@@ -1221,7 +1221,7 @@ namespace GameServer
 				if (k >= 0) given.Add(Asset(song.mm_playNumRewardList[k]));
 			}
 			given.Add(new AssetData.Asset(0, AssetData.TYPE.EXP, 0, row.cost, "EXP"));
-			Player helper = store.Players.FirstOrDefault(o => o != p && (ulong)o.basic.id == (ulong)Int(c.args, "friend_id"));
+			Player helper = store.Players.FirstOrDefault(o => o != p && o.basic.id == Int(c.args, "friend_id"));
 			MasterData.PerformSystem system = PerformSystem();
 			if (helper != null && system != null) given.Add(new AssetData.Asset(0, AssetData.TYPE.GACHA, 0, system.appear_other_gacha_point, string.Empty));
 			MusicalData.TensionBonusResult.Effect bonus = play.md_tensionBonusResult != null ? play.md_tensionBonusResult.currentEffect : null;

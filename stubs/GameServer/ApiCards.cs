@@ -451,7 +451,7 @@ namespace GameServer
 			DeckData deck = Deck(c);
 			var type = (DeckData.AUTO)Int(c.args, "type");
 			if (type <= DeckData.AUTO.NONE || type >= DeckData.AUTO.MAX) throw No("no auto type " + type);
-			var attribute = (CardData.ATTRIBUTE)(int)type;
+			var attribute = (CardData.ATTRIBUTE)type;
 			List<CardData> cards = c.player.cards.Select(o => Card(c.player, o)).Where(o => o.cardType == CardData.CARD_TYPE.NORMAL)
 				.OrderBy(o => type == DeckData.AUTO.MAXIMAM || o.attribute == attribute || o.attribute == CardData.ATTRIBUTE.ALL ? 0 : 1)
 				.ThenByDescending(o => o.performance).ThenByDescending(o => o.toughness).ThenBy(o => o.dataId).ToList();
