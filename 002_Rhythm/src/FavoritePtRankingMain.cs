@@ -367,7 +367,7 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
 
     /// <summary>
     /// Acts only on the score tab. The cycle is RANK, then OWN, then REWARD once per reward line,
-    /// then back to RANK. The modulo 3 wrap assumes the three sort modes are numbered 0 to 2.
+    /// then back to RANK.
     /// </summary>
     public void OnClickSortModeBtn()
     {
@@ -375,10 +375,10 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
         {
             if (m_sortMode != EventAllRankingBase.SORT_MODE.REWARD)
             {
-                m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)m_sortMode + 1) % 3);
+                m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
                 if (m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0)
                 {
-                    m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)m_sortMode + 1) % 3);
+                    m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
                 }
             }
             else
@@ -389,7 +389,7 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
                 if (m_rewardSortIdx >= m_rewardLineList.Count)
                 {
                     m_rewardSortIdx = 0;
-                    m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)m_sortMode + 1) % 3);
+                    m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
                 }
             }
 

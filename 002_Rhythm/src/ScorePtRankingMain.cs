@@ -214,11 +214,11 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 		// line, and only after the last one does it wrap back to RANK.
 		if (this.m_sortMode != EventAllRankingBase.SORT_MODE.REWARD)
 		{
-			// The modulo 3 assumes SORT_MODE has exactly three values in this order.
-			this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+			// MAX is the mode count (3), so this wraps REWARD to RANK.
+			this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
 			if (this.m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && this.m_rewardLineList.Count == 0)
 			{
-				this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+				this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
 			}
 		}
 		else
@@ -229,7 +229,7 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 			if (this.m_rewardSortIdx >= this.m_rewardLineList.Count)
 			{
 				this.m_rewardSortIdx = 0;
-				this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+				this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
 			}
 		}
 		switch (this.m_sortMode)

@@ -322,10 +322,10 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 		{
 			if (this.m_sortMode != EventAllRankingBase.SORT_MODE.REWARD)
 			{
-				this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+				this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
 				if (this.m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && this.m_rewardLineList.Count == 0)
 				{
-					this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+					this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
 				}
 			}
 			else
@@ -336,7 +336,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 				if (this.m_rewardSortIdx >= this.m_rewardLineList.Count)
 				{
 					this.m_rewardSortIdx = 0;
-					this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % 3);
+					this.m_sortMode = (EventAllRankingBase.SORT_MODE)(((int)this.m_sortMode + 1) % (int)EventAllRankingBase.SORT_MODE.MAX);
 				}
 			}
 			switch (this.m_sortMode)
