@@ -633,13 +633,13 @@ public class CardListCtrl : MonoBehaviour, CardThumbnailInterface
 		foreach( var dd in deckDataList )
 		{
 			List<DeckData.DeckDetail> deckCardList = dd.cardList;
-			foreach( var ddd in deckCardList )
+			foreach( var detail in deckCardList )
 			{
-				CardData cd = ddd.cardData;
+				CardData cd = detail.cardData;
 				if( cd == null ) continue;
 				// One card can appear in several decks; the hash only records membership.
-				if( deckCardHash.ContainsKey(ddd.cardData.dataId) == true ) continue;
-				deckCardHash.Add(ddd.cardData.dataId,true) ;
+				if( deckCardHash.ContainsKey(detail.cardData.dataId) == true ) continue;
+				deckCardHash.Add(detail.cardData.dataId,true) ;
 			}
 		}
 

@@ -153,11 +153,11 @@ public class FolderTreeCellBaseMain : SystemCtrlObject
 			else			data = m_state.childList;
 		}
 
-		foreach( FolderTreeCellState egg in data )
+		foreach( FolderTreeCellState cellState in data )
 		{
 			// 引き継ぐデータを作る
 			System.Collections.Generic.List<FolderTreeCellState> takeOnData = new System.Collections.Generic.List<FolderTreeCellState>();
-			FolderTreeCellState state = egg;
+			FolderTreeCellState state = cellState;
 			while( true )
 			{
 				takeOnData.Add( state );

@@ -138,10 +138,10 @@ void TextureSetting()
     // arrived.
     new TextureAssetCallBack(ref target, file_cutin, new TextureAssetCallBack.CallBack(OnFinishedTextureLoad));
 
-    var hogehoge = m_currentAnimateMngr.transform.FindChild ("Group_1/Amazing");
-    if (hogehoge != null)
+    var amazing = m_currentAnimateMngr.transform.FindChild ("Group_1/Amazing");
+    if (amazing != null)
     {
-        hogehoge.GetSafeComponent<NguiPrefabWrapper>().Create();
+        amazing.GetSafeComponent<NguiPrefabWrapper>().Create();
     }
 }
 

@@ -75,34 +75,34 @@ public class RewardJacketBasePanelMain : SystemCtrlBase
                 continue;
             }
 
-            var it1 = colliectionTreeData.folderTreeCellStateGroupHash.Keys.GetEnumerator();
-            while (it1.MoveNext())
+            var keys = colliectionTreeData.folderTreeCellStateGroupHash.Keys.GetEnumerator();
+            while (keys.MoveNext())
             {
-                int cnt1 = (int)it1.Current;
+                int key = (int)keys.Current;
 
-                var list1 = colliectionTreeData.folderTreeCellStateGroupHash[cnt1];
+                var cellStateList = colliectionTreeData.folderTreeCellStateGroupHash[key];
 
-                foreach (var it2 in list1)
+                foreach (var cellState in cellStateList)
                 {
-                    if (it2.reward == null)
+                    if (cellState.reward == null)
                     {
                         continue;
                     }
 
                     // Only tree-item rewards become list rows; every other reward type is skipped.
-                    if (it2.reward.type != (int)ColectionTreeAssetData.COLLECTION_TREE_ASSET_TYPE.JACKET)
+                    if (cellState.reward.type != (int)ColectionTreeAssetData.COLLECTION_TREE_ASSET_TYPE.JACKET)
                     {
                         continue;
                     }
 
-                    var cnt2 = new CastTreeRewardController.ListInfo();
+                    var listInfo = new CastTreeRewardController.ListInfo();
                     // treeId is the index into the tree list, later cast to
                     // CollectionTreeData.TREE_INDEX in SetShowRewardInfo, so the tree list order
                     // has to match that enum.
-                    cnt2.treeId = i;
-                    cnt2.treeGroupHashKey = cnt1;
-                    cnt2.cellState = it2;
-                    m_assetDataList.Add(cnt2);
+                    listInfo.treeId = i;
+                    listInfo.treeGroupHashKey = key;
+                    listInfo.cellState = cellState;
+                    m_assetDataList.Add(listInfo);
                 }
             }
         }

@@ -45,13 +45,13 @@ public class SimpleLineRenderer : MonoBehaviour {
 		
 		
 		// Vector2.Angle has no sign, so the sign comes from which point lies further left.
-		int isMinus = m_element0.x < m_element1.x?1:-1;
+		int sign = m_element0.x < m_element1.x?1:-1;
 		
 		
 		
 		m_lineSprite.transform.localPosition = new Vector3(midPoint.x, midPoint.y, 0);
 		
-		m_lineSprite.transform.localRotation = Quaternion.Euler(new Vector3(0,0,isMinus * Vector2.Angle(new Vector2(0,1), angle)));
+		m_lineSprite.transform.localRotation = Quaternion.Euler(new Vector3(0,0,sign * Vector2.Angle(new Vector2(0,1), angle)));
 		
 		m_lineSprite.transform.localScale = new Vector3(m_unitWidth * m_width, m_unitHeight * height, 1);
 	}

@@ -59,14 +59,14 @@ public class TutorialCastDetailMain : MonoBehaviour {
 			for( int i=0; i<MAIN_CHARA_MAX; i++ ){
 				// Assumes characterList holds at least seven entries, with entry i matching
 				// profile ID i+1.
-				CharacterData				monster			= Singleton<UserStatus>.GetInstance().characterList[i];
+				CharacterData				chara			= Singleton<UserStatus>.GetInstance().characterList[i];
 				CharacterDataProfileTable.CharacterDataMainProfile	profile		= Singleton<CharacterDataProfileTable>.GetInstance().GetMainProfile( (CharacterData.ID)(i+1) );
 
 				Transform	containtsBase	= transform.SafeFind("ScrollPanel/ContaintsBase" + i + "/Containts" + i);
 				Transform	profInfoBase	= containtsBase.SafeFind("ProfileInfoBase");
 
 				// 名前/名前の読み/声優
-				profInfoBase.SafeFind("NameBase/TitleSpr/TextLabel").GetSafeComponent<UILabel>().text		= monster.name + "（"+ profile.furigana + "）／CV." + profile.cv;
+				profInfoBase.SafeFind("NameBase/TitleSpr/TextLabel").GetSafeComponent<UILabel>().text		= chara.name + "（"+ profile.furigana + "）／CV." + profile.cv;
 				profInfoBase.SafeFind("BirthBase/TitleSpr/TextLabel").GetSafeComponent<UILabel>().text		= profile.birthday;
 				profInfoBase.SafeFind("ConstellationBase/TitleSpr/TextLabel").GetSafeComponent<UILabel>().text		= profile.constellation;
 				profInfoBase.SafeFind("BloodGroupBase/TitleSpr/TextLabel").GetSafeComponent<UILabel>().text	= profile.BloodTypeString;

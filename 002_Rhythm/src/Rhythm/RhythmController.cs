@@ -3022,9 +3022,9 @@ namespace Rhythm
 						m_obsAnimation.Play("guiGameResultCharaAnime0");
 						m_currentAnimationList.Add(m_obsAnimation["guiGameResultCharaAnime0"]);
 						GameObject go = GameObject.Find("ClearEffect");
-						AnimationObserver ayo = go.GetComponent<AnimationObserver>();
+						AnimationObserver observer = go.GetComponent<AnimationObserver>();
 						m_obsAnimation = go.GetComponent<Animation>();
-						ayo.PlayAnimation("bgAnimeClear", null);
+						observer.PlayAnimation("bgAnimeClear", null);
 						m_currentAnimationList.Add(m_obsAnimation["bgAnimeClear"]);
 						m_effStep = 101;
 					}

@@ -289,10 +289,10 @@ namespace Rhythm
 		private void UpdatePointByRewrd(GameObject target, int num){
 			target.GetComponent<UILabel>().text = "+" + num.ToString();
 			target.GetComponent<ParticleWrapper>().Play(false);
-			TweenScale pg4 = target.GetComponent<TweenScale>();
-			pg4.enabled = true;
-			pg4.ResetToBeginning();
-			pg4.PlayForward();
+			TweenScale tween = target.GetComponent<TweenScale>();
+			tween.enabled = true;
+			tween.ResetToBeginning();
+			tween.PlayForward();
 		}
 
 

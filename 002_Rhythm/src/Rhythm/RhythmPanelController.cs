@@ -59,9 +59,9 @@ namespace Rhythm{
         public Texture m_testTex;
 
         private bool isSyncDisp= false;
-        private long isSyncDispTime = 0;
+        private long syncDispTime = 0;
         private bool isBreakDisp= false;
-        private long isBreakDispTime = 0;
+        private long breakDispTime = 0;
 
         // Awake
         protected void Awake() {
@@ -377,10 +377,10 @@ namespace Rhythm{
                 if ( !m_soundCtrl.isFinish() ) {
                     // The spot shows only after its display time has passed; a dispTime of 0 shows
                     // it at once.
-                    m_panelSpot.UpdateAction(isSyncDisp && !(isSyncDispTime > playTime), playTime, 0f);
+                    m_panelSpot.UpdateAction(isSyncDisp && !(syncDispTime > playTime), playTime, 0f);
                     // The active-panel filter fades in only when no note is pending on this panel.
                     m_panelFilter.UpdateAction(rhythmBarObsList.Count == 0, playTime, ActivePanelAlpha);
-                    m_panelBreak.UpdatePingPongAction(isBreakDisp && !(isBreakDispTime > playTime), playTime, 0f);
+                    m_panelBreak.UpdatePingPongAction(isBreakDisp && !(breakDispTime > playTime), playTime, 0f);
                 }
             }
         }
@@ -468,7 +468,7 @@ namespace Rhythm{
 
         public void SetDispSync(bool d, long dispTime = 0) {
             isSyncDisp = d;
-            isSyncDispTime = dispTime;
+            syncDispTime = dispTime;
         }
 
         /// <summary>
@@ -481,7 +481,7 @@ namespace Rhythm{
 
         public void SetDispBreak(bool d, long dispTime = 0) {
             isBreakDisp = d;
-            isBreakDispTime = dispTime;
+            breakDispTime = dispTime;
         }
 
         public RhythmChipData.ResultIF PutBar(PutChipData pmData) {

@@ -72,25 +72,25 @@ public class RhythmTextureController : MonoBehaviour {
 			info.Add(vertTmp);
 		}
 		info.Sort(CompareVec);
-		VerticesInfo[] biku = info.ToArray();
+		VerticesInfo[] sorted = info.ToArray();
 		VerticesInfo[] ret = new VerticesInfo[4];
 		
 		// y==0が同じだったらx==0を比較する
-		if (biku[0].vert.x < biku[1].vert.x) {
-			ret[0] = biku[0];
-			ret[1] = biku[1];
+		if (sorted[0].vert.x < sorted[1].vert.x) {
+			ret[0] = sorted[0];
+			ret[1] = sorted[1];
 		}else{
-			ret[0] = biku[1];
-			ret[1] = biku[0];
+			ret[0] = sorted[1];
+			ret[1] = sorted[0];
 		}
 		
 		// y==1が同じだったら比較する
-		if (biku[2].vert.x < biku[3].vert.x) {
-			ret[2] = biku[2];
-			ret[3] = biku[3];
+		if (sorted[2].vert.x < sorted[3].vert.x) {
+			ret[2] = sorted[2];
+			ret[3] = sorted[3];
 		}else{
-			ret[2] = biku[3];
-			ret[3] = biku[2];
+			ret[2] = sorted[3];
+			ret[3] = sorted[2];
 		}
 		return ret;
 	}
