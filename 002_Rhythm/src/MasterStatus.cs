@@ -123,33 +123,31 @@ public class MasterStatus : Singleton<MasterStatus>
 			MasterBase.System now_sys = (MasterBase.System)kvp.Value;
 			// Every entry, the first one included, must pass the checks below. When no entry
 			// qualifies, null is returned.
+			// When a record id is given, entries are only compared by id: the matching one
+			// is picked and the search stops, and the dates are not checked.
+			if (_recodeId > 0)
 			{
-				// When a record id is given, entries are only compared by id: the matching one
-				// is picked and the search stops, and the dates are not checked.
-				if (_recodeId > 0)
+				if (_recodeId != now_sys.id)
 				{
-					if (_recodeId != now_sys.id)
-					{
-						continue;
-					}
-					tmpId = now_sys.id;
-					ret = now_sys;
-					break;
+					continue;
+				}
+				tmpId = now_sys.id;
+				ret = now_sys;
+				break;
 
-				}
-				if (ret != null && tmpId > now_sys.id)
-				{
-					continue;
-				}
-				
-				int start = Utility.DateTime2UnixTime(now_sys.start_date_utc);
-				int end = Utility.DateTime2UnixTime(now_sys.end_date_utc);
-				// Both ends are inclusive. For start 1000 and end 2000, times 1000 and 2000 pass
-				// and 2001 does not.
-				if (start > _time || _time > end)
-				{
-					continue;
-				}
+			}
+			if (ret != null && tmpId > now_sys.id)
+			{
+				continue;
+			}
+			
+			int start = Utility.DateTime2UnixTime(now_sys.start_date_utc);
+			int end = Utility.DateTime2UnixTime(now_sys.end_date_utc);
+			// Both ends are inclusive. For start 1000 and end 2000, times 1000 and 2000 pass
+			// and 2001 does not.
+			if (start > _time || _time > end)
+			{
+				continue;
 			}
 			tmpId = now_sys.id;
 			ret = now_sys;
