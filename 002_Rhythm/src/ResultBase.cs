@@ -338,8 +338,8 @@ public	int			debugId;
 			this.GaugeExpList[(int)GAUGE_EXP.NOW_GAUGE].gameObject.SetActive(true);
 			this.GaugeExpList[(int)GAUGE_EXP.ADD_GAUGE].gameObject.SetActive(false);
 
-			// After rewards, make-up mode goes on to STORY_CHECK, while strengthening mode reaches
-			// the story only through the skill-up path.
+			// After rewards, make-up mode goes on to STORY_CHECK, while strengthening mode never
+			// reaches the story: after its rewards it goes to FINISH_STEP.
 			m_step = STEP.REWARD_CHECK;
 
 			if(this.mCardCollider != null) {
