@@ -184,20 +184,7 @@ public class DeckMainListBase : MonoBehaviour, DeckMainListBaseInterface, CardTh
 			ChangeSprite(mPagePositionList[i], (i==kIndex)?"musical_active":"musical_passive");
 		}
 
-		{
-			CardData		kCardData = mCardDeckFrameList[kIndex].GetComponent<CardDeckFrame>().GetLeaderCardData();
-			LeaderSkillSpr.gameObject.SetActive( false );
-			string			kLeaderSkillLabel0 = "無";
-			string			kLeaderSkillLabel1 = "---";
-			if( kCardData != null && kCardData.leaderSkill != null && kCardData.leaderSkill.Count > 0 ) {
-				kLeaderSkillLabel0 = kCardData.leaderSkill[0].name;
-				kLeaderSkillLabel1 = kCardData.leaderSkill[0].text;
-				LeaderSkillSpr.gameObject.SetActive( true );
-				LeaderSkillSpr.spriteName = MusicalGameUtill.LeaderSkillType2SprName( kCardData.leaderSkill[0].type );
-			}
-			LeaderSkillLabel[0].text = kLeaderSkillLabel0;
-			LeaderSkillLabel[1].text = kLeaderSkillLabel1;
-		}
+		SetLeaderSkill( mCardDeckFrameList[kIndex].GetComponent<CardDeckFrame>().GetLeaderCardData() );
 
 		UpdateCursor(nextIndex);
 		UpdateMainEnableButton(nextIndex);
@@ -526,24 +513,29 @@ public class DeckMainListBase : MonoBehaviour, DeckMainListBaseInterface, CardTh
 
 			GameObject		kObj = mCardDeckFrameList[kIndex];
 			CardDeckFrame	kCardDeckFrame = kObj.GetComponent<CardDeckFrame>();
-			CardData		kCardData = kCardDeckFrame.GetLeaderCardData();
-			LeaderSkillSpr.gameObject.SetActive( false );
-			string			kLeaderSkillLabel0 = "無";
-			string			kLeaderSkillLabel1 = "---";
-			// A missing leader or a leader without skills shows "無" and "---" and hides the icon.
-			if( kCardData != null && kCardData.leaderSkill != null && kCardData.leaderSkill.Count > 0 ) {
-				kLeaderSkillLabel0 = kCardData.leaderSkill[0].name;
-				kLeaderSkillLabel1 = kCardData.leaderSkill[0].text;
-				LeaderSkillSpr.gameObject.SetActive( true );
-				LeaderSkillSpr.spriteName = MusicalGameUtill.LeaderSkillType2SprName( kCardData.leaderSkill[0].type );
-			}
-			LeaderSkillLabel[0].text = kLeaderSkillLabel0;
-			LeaderSkillLabel[1].text = kLeaderSkillLabel1;
+			SetLeaderSkill( kCardDeckFrame.GetLeaderCardData() );
 
 			UpdateCursor(kIndex);
 			UpdateMainEnableButton(kIndex);
 			kCardDeckFrame.OnCurrentMine();
 		}
+	}
+
+	// リーダースキルの表示
+	private void SetLeaderSkill( CardData kCardData )
+	{
+		LeaderSkillSpr.gameObject.SetActive( false );
+		string			kLeaderSkillLabel0 = "無";
+		string			kLeaderSkillLabel1 = "---";
+		// A missing leader or a leader without skills shows "無" and "---" and hides the icon.
+		if( kCardData != null && kCardData.leaderSkill != null && kCardData.leaderSkill.Count > 0 ) {
+			kLeaderSkillLabel0 = kCardData.leaderSkill[0].name;
+			kLeaderSkillLabel1 = kCardData.leaderSkill[0].text;
+			LeaderSkillSpr.gameObject.SetActive( true );
+			LeaderSkillSpr.spriteName = MusicalGameUtill.LeaderSkillType2SprName( kCardData.leaderSkill[0].type );
+		}
+		LeaderSkillLabel[0].text = kLeaderSkillLabel0;
+		LeaderSkillLabel[1].text = kLeaderSkillLabel1;
 	}
 	
 	
