@@ -222,6 +222,7 @@ public class Boot : MonoBehaviour
 				MonoSingleton<TellarelPluginManager>.GetInstance().callonLanding(true);
 				return;
 			}
+			result = Singleton<UserStatus>.GetInstance().tellarelSession;
 		}
 		Singleton<UserStatus>.GetInstance().tellarelSession = result;
 		Tellarel.TellarelAccount tellarelAccount = new Tellarel.TellarelAccount();

@@ -45,6 +45,28 @@ public class BootTests
 		Assert.Null(TellarelPluginManager.CallBack);
 	}
 
+	// A reinstall (saved data gone, the SDK's session kept) whose login gets no answer: Boot starts again with the
+	// session already known, and the SDK is closed; Boot goes on with that session and its player.
+	[Fact]
+	public void CloseWithASessionAlreadyKnownGoesOnWithThatSession()
+	{
+		TitleTests.PlayerAt(PlayerData.TutorialMainID.NONE);
+		string uuid = PlayerPrefs.GetString("GaiaUserUUID");
+		PlayerPrefs.DeleteAll();
+		Boot.uuid = string.Empty;   // the new install's program
+		int from = GameServerProcess.Lines().Length;
+		GameServerProcess.DropNext = "ralnezo/login";
+		GameServerProcess.NextRun();
+		Assert.True(Frames.StepUntil(() => GameServerProcess.Calls("ralnezo/connector", from).Length == 2 && TellarelPluginManager.CallBack != null));
+		MonoSingleton<TellarelPluginManager>.GetInstance().getResponse("close SDK");
+		Assert.True(GameServerProcess.StepToTitle());
+
+		string token = File.ReadAllText(Path.Combine(Application.persistentDataPath, "tellarel_session")).Trim();
+		Assert.Equal(token, Singleton<UserStatus>.GetInstance().tellarelSession);
+		Assert.Equal(uuid, PlayerPrefs.GetString("GaiaUserUUID"));
+		Assert.Empty(GameServerProcess.Calls("ralnezo/create", from));
+	}
+
 	// Calls held under the 15 s limit are each answered, however many wait at once; one held past it is sent again
 	// without a dialog, and the title goes on.
 	[Fact]
