@@ -152,10 +152,10 @@ public partial class RequestManager : MonoSingleton<RequestManager> {
 			Debug.LogError ("skey null");
 		}
 
-		// The call continues after the null log above, so a missing session key fails here on
-		// dereference. The caller's Hashtable is also mutated, and Add throws if it already holds
-		// any of these keys.
-		data.Add ("sid", session_key.sid);
+		// The call continues after the null log above and sends no sid, which the server refuses
+		// as a lost session (log in again). The caller's Hashtable is also mutated, and Add throws
+		// if it already holds any of these keys.
+		data.Add ("sid", (session_key != null) ? session_key.sid : null);
 		data.Add ("version", Ralnezo.ServerConnector.GetGameVersion ());
 		data.Add ("platform", 2 /*Android */ );
 		System.DateTime dt_epoc = new System.DateTime( 2015, 1, 1 );
