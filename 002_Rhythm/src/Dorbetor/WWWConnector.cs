@@ -30,13 +30,21 @@ namespace Dorbetor
             }
 
             WWWForm mForm = new WWWForm();
+            string param = string.Empty;
             HttpHeader form = handler.getForm();
             foreach (string key in form.Keys)
             {
-                mForm.AddField(key, form[key]);
+                if (handler.method == HttpHandler.Method.POST)
+                {
+                    mForm.AddField(key, form[key]);
+                }
+                else
+                {
+                    param += ((param.Length == 0) ? "?" : "&") + WWW.EscapeURL(key) + "=" + WWW.EscapeURL(form[key]);
+                }
             }
 
-            HttpHeader requestHeaders = mForm.headers;
+            HttpHeader requestHeaders = (handler.method == HttpHandler.Method.POST) ? mForm.headers : new HttpHeader();
             HttpHeader header = Http.getHeader();
             foreach (string key in header.Keys)
             {
@@ -49,7 +57,7 @@ namespace Dorbetor
                 requestHeaders[key] = header[key];
             }
 
-            mWWW = new WWW(url, mForm.data, requestHeaders);
+            mWWW = new WWW(url + param, (handler.method == HttpHandler.Method.POST) ? mForm.data : null, requestHeaders);
 		}
 		
 		public override HttpConnector.Status status()
