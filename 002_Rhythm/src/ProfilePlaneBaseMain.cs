@@ -206,7 +206,7 @@ public class ProfilePlaneBaseMain : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Mapping: thxComment takes the go-out label and comment takes the welcome label.
+	/// Mapping: comment takes the go-out label and thxComment takes the welcome label, as they are sent.
 	/// </summary>
 	public SETTING_TEXT GetSettingText()
 	{
@@ -214,8 +214,8 @@ public class ProfilePlaneBaseMain : MonoBehaviour
 		settingText.name = m_dispNameLabel.text;
 		settingText.nameReal = m_dispNameCharaLabel.text;
 		settingText.myselfComment = m_dispProfileLabel.text;
-		settingText.thxComment = m_dispCommentGoLabel.text;
-		settingText.comment = m_dispCommentWelcomeLabel.text;
+		settingText.thxComment = m_dispCommentWelcomeLabel.text;
+		settingText.comment = m_dispCommentGoLabel.text;
 		return settingText;
 	}
 
