@@ -549,7 +549,7 @@ public class AwakeMainTopBase : MonoBehaviour , CardThumbnailInterface
 		}
 
 		// 天導開始前にまず確認表示
-		if (m_isLimitBreak && Controller.limitBreakDialogCtrl != null)
+		if (m_isLimitBreak && mCardResultData != null && Controller.limitBreakDialogCtrl != null)
 		{
 			Transform baseTrans = Controller.limitBreakDialogCtrl.transform;
 			UITexture tex = (baseTrans.SafeFind("TexThumnail")).GetComponent<UITexture>();
