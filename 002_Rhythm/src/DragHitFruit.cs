@@ -397,10 +397,11 @@ public class DragHitFruit : MonoBehaviourCtrl
                 if (m_isPresentGet)
                 {
                     // With a rare visitor in the drag, the component switches itself off until a
-                    // dialog button calls back; in this path the action list is not cleared.
-                    PresentGet();
+                    // dialog button calls back, or PresentGet's abort calls back at once; in this
+                    // path the action list is not cleared.
                     //果実取得まで還らない
                     enabled = false;
+                    PresentGet();
                 }
                 else
                 {
