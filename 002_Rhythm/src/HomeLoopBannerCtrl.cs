@@ -94,6 +94,9 @@ public class HomeLoopBannerCtrl : SystemCtrlBase
 		if(m_eventInfo != null) SettingEventBanner();				// イベントバナー設定
 		if(m_tresureInfo != null) SettingTresureBanner();			// お宝ページバナー設定
 
+		// エラー表示
+		m_errorDlg = transform.parent.parent.SafeFind("BannerErrorDialog").GetSafeComponent<CommonDialogCtrl>();
+
 		// 表示するものが無かったら止める
 		if(m_infoList.Count <= 0)
 		{
@@ -108,9 +111,6 @@ public class HomeLoopBannerCtrl : SystemCtrlBase
 			transform.parent.GetSafeComponent<TweenPositionDisp>().to = transform.parent.localPosition;
 			return;
 		}
-
-		// エラー表示
-		m_errorDlg = transform.parent.parent.SafeFind("BannerErrorDialog").GetSafeComponent<CommonDialogCtrl>();
 
 		// ループするバナー設定
 		SettingLoopBanner();
