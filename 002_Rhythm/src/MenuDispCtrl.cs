@@ -70,6 +70,8 @@ public class MenuDispCtrl : MonoBehaviour
 			openTweener.PlayForward();
 		}
 
+		// A Show cancels the deactivation that a Hide still in its reverse play asked for.
+		m_isActiveCtrl = false;
 		m_isDisp = true;
 	}
 

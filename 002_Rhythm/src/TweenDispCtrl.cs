@@ -51,6 +51,7 @@ public class TweenDispCtrl : TweenBase
 		Setting();
 
 		this.gameObject.SetActive(true);
+		RemoveOnFinished(OnFinishedDispCtrlHide);
 		AddOnFinished(OnFinishedDispCtrlShow);
 		PlayForward();
 	}

@@ -54,6 +54,34 @@ public class TheatreTests
 		Assert.EndsWith("(stage 1002, wall 2001, floor 3001, chair 4001, bought 1002 for EP 100)", GameServerProcess.Calls("theatre_avatar/change_avatar_deck", from)[0]);
 	}
 
+	// A view hidden and shown again while it still fades out stays shown: the idol comment, on a quick return from
+	// the theatre look; the layout's avatar list, after a pick and the next button, when the look button hides it.
+	[Fact]
+	public void ViewShownAgainWhileHidingStaysOn()
+	{
+		StoryMainTests.Home(1);
+		TheatreController theatre = Theatre();
+		Frames.Step(120);
+		Frames.Tap("OnClickTheaterLook");
+		Mode(theatre, TheatreController.THEATER_MODE.THEATER_LOOK);
+		Frames.Tap("OnTouchTheaterLookReturn");
+		Mode(theatre, TheatreController.THEATER_MODE.MAIN);
+		Frames.Step(120);
+		Assert.True(((TweenAlphaDisp)typeof(TheatreController).GetField("m_dispIdolComment", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(theatre)).gameObject.activeSelf);
+
+		Frames.Tap("OnClickLayout");
+		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT);
+		Frames.Tap("OnDecideAvator", "AvatorSelect/LayoutPanel/avatorFrame_0_0");
+		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT_INTERIOR);
+		Frames.Tap("OnClickBtnNext");
+		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT);
+		Frames.Step(120);
+		Frames.Tap("OnClickBtnLook");
+		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT_LOOK);
+		Frames.Step(120);
+		Assert.True(TitleTests.Find<LayoutMain>().GetDispAvatorSelect().gameObject.activeSelf);
+	}
+
 	// The fruits of the first three seats, harvested by one drag across them: their seats sent, their points stored.
 	[Fact]
 	public void FruitsDraggedAcrossAreHarvested()
