@@ -211,7 +211,8 @@ public class RhythmPlayTests
 		Assert.Contains("score 0 (NO), combo 0", GameServerProcess.Calls("musical/finish_by_musical", from)[0]);
 	}
 
-	// The EASY chart's miss costs one segment (20) of the gauge's 40 (life 800): after the first, 39 are shown.
+	// The EASY chart's miss costs one segment (20) of the gauge (life 800 with the first friend listed, more with
+	// another): after the first, one segment fewer is shown.
 	[Fact]
 	public void AMissTakesOneSegmentOffTheLifeGauge()
 	{
@@ -220,8 +221,9 @@ public class RhythmPlayTests
 		RhythmController play = Cast();
 		Assert.True(Frames.StepUntil(() => Step(play) == "PLAYING" && play.GetRhythmData().m_life < play.GetRhythmData().m_totalToughness, 30));
 		RhythmGameData gd = play.GetRhythmData();
-		Assert.Equal(new[] { 780, 800 }, new[] { gd.m_life, gd.m_totalToughness });
-		Assert.Equal(39f / 40f, ((UISprite)Field(Find<RhythmGuiController>(), "m_gageLife")).transform.localScale.x, 4);
+		int segments = (gd.m_totalToughness + 19) / 20;
+		Assert.Equal(gd.m_totalToughness - 20, gd.m_life);
+		Assert.Equal((segments - 1f) / segments, ((UISprite)Field(Find<RhythmGuiController>(), "m_gageLife")).transform.localScale.x, 4);
 	}
 
 	[Fact]
