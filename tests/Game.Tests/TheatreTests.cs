@@ -26,6 +26,17 @@ public class TheatreTests
 		Assert.True(Frames.StepUntil(() => theatre.TheaterMode == mode && !Requests.GetIsRequesting()));
 	}
 
+	// The layout opened, its first stage picked and the next button pressed: back on the layout.
+	static void PickFirstStage(TheatreController theatre)
+	{
+		Frames.Tap("OnClickLayout");
+		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT);
+		Frames.Tap("OnDecideAvator", "AvatorSelect/LayoutPanel/avatorFrame_0_0");
+		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT_INTERIOR);
+		Frames.Tap("OnClickBtnNext");
+		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT);
+	}
+
 	[Fact]
 	public void TheatreShowsItsLayoutAndSeatsAndBuysAnAvatar()
 	{
@@ -40,12 +51,7 @@ public class TheatreTests
 
 		// the layout: the stage the player lacks (1002, 100 EP) picked, taken, the layout decided and the purchase OK'd
 		int from = GameServerProcess.Lines().Length;
-		Frames.Tap("OnClickLayout");
-		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT);
-		Frames.Tap("OnDecideAvator", "AvatorSelect/LayoutPanel/avatorFrame_0_0");
-		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT_INTERIOR);
-		Frames.Tap("OnClickBtnNext");
-		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT);
+		PickFirstStage(theatre);
 		Frames.Tap("OnClickBtnDecide");
 		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT_CHECK);
 		Frames.Step(30);   // the purchase dialog opens
@@ -69,12 +75,7 @@ public class TheatreTests
 		Frames.Step(120);
 		Assert.True(((TweenAlphaDisp)typeof(TheatreController).GetField("m_dispIdolComment", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(theatre)).gameObject.activeSelf);
 
-		Frames.Tap("OnClickLayout");
-		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT);
-		Frames.Tap("OnDecideAvator", "AvatorSelect/LayoutPanel/avatorFrame_0_0");
-		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT_INTERIOR);
-		Frames.Tap("OnClickBtnNext");
-		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT);
+		PickFirstStage(theatre);
 		Frames.Step(120);
 		Frames.Tap("OnClickBtnLook");
 		Mode(theatre, TheatreController.THEATER_MODE.LAYOUT_LOOK);
