@@ -31,10 +31,11 @@ namespace Dorbetor
 
             WWWForm mForm = new WWWForm();
             string param = string.Empty;
+            bool isPost = (handler.method == HttpHandler.Method.POST);
             HttpHeader form = handler.getForm();
             foreach (string key in form.Keys)
             {
-                if (handler.method == HttpHandler.Method.POST)
+                if (isPost)
                 {
                     mForm.AddField(key, form[key]);
                 }
@@ -44,7 +45,7 @@ namespace Dorbetor
                 }
             }
 
-            HttpHeader requestHeaders = (handler.method == HttpHandler.Method.POST) ? mForm.headers : new HttpHeader();
+            HttpHeader requestHeaders = isPost ? mForm.headers : new HttpHeader();
             HttpHeader header = Http.getHeader();
             foreach (string key in header.Keys)
             {
@@ -57,7 +58,7 @@ namespace Dorbetor
                 requestHeaders[key] = header[key];
             }
 
-            mWWW = new WWW(url + param, (handler.method == HttpHandler.Method.POST) ? mForm.data : null, requestHeaders);
+            mWWW = new WWW(url + param, isPost ? mForm.data : null, requestHeaders);
 		}
 		
 		public override HttpConnector.Status status()
