@@ -632,23 +632,24 @@ namespace UnityEngine
 
 		// Scripts that only a scene file holds: wired to its controller by a serialized field, and held by no field of
 		// the code (so nothing finds them). The scene is loaded with them, on blank children of its root.
-		static HashSet<Type> s_Held;
+		static readonly Dictionary<Assembly, HashSet<Type>> s_Held = new Dictionary<Assembly, HashSet<Type>>();   // by the controller's assembly
 		static readonly Dictionary<Type, List<Type>> s_ScriptsOf = new Dictionary<Type, List<Type>>();
 		static List<Type> SceneScripts(Type controller)
 		{
 			List<Type> list;
 			if (s_ScriptsOf.TryGetValue(controller, out list)) return list;
-			if (s_Held == null)
+			HashSet<Type> held;
+			if (!s_Held.TryGetValue(controller.Assembly, out held))
 			{
-				s_Held = new HashSet<Type>();
+				s_Held[controller.Assembly] = held = new HashSet<Type>();
 				foreach (Type t in controller.Assembly.GetTypes())
 					if (!t.IsDefined(typeof(CompilerGeneratedAttribute), false) && !(t.DeclaringType?.IsDefined(typeof(CompilerGeneratedAttribute), false) ?? false))
 						foreach (FieldInfo f in t.GetFields(AnyInstance | BindingFlags.Static))
-							s_Held.Add(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType);
+							held.Add(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType);
 			}
 			s_ScriptsOf[controller] = list = new List<Type>();
 			foreach (Type t in controller.Assembly.GetTypes())
-				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !s_Held.Contains(t)
+				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !held.Contains(t)
 					&& Array.Exists(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), f => IsSerialized(f) && f.FieldType == controller))
 					list.Add(t);
 			return list;
